@@ -1,0 +1,18 @@
+using System;
+using System.Reflection;
+
+namespace BelteTor
+{
+    public class TgBinder : UBinder
+    {
+        /// <summary>
+        /// Resolves typeName in this assembly only, ignoring assemblyName; an unknown name gives
+        /// null.
+        /// </summary>
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Assembly t = Assembly.GetExecutingAssembly();
+            return t.GetType(typeName);
+        }
+    }
+}

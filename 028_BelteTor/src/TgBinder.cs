@@ -1,0 +1,21 @@
+using System;
+using System.Runtime.Serialization.Formatters.Binary;
+using ToolLib.Serialization;
+using System.Reflection;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Resolves every serialized type by name in this assembly only, ignoring the assembly name
+    /// recorded in the stream; a name not found here yields null.
+    /// </summary>
+    public class TgBinder : UBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Assembly thisAssembly = Assembly.GetExecutingAssembly();
+
+            return thisAssembly.GetType(typeName);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelteTor
+{
+    /// <summary>
+    /// Empty class; it has no members.
+    /// </summary>
+    public class LedEffects
+    {
+    }
+}
