@@ -1035,5 +1035,32 @@ namespace LangLibrary
         LcdCountOutofLimit,
         #endregion
         #endregion
+        // Keys that the other copies of this enum add, appended so that no number above moves.
+        USBSpeedSwitch,
+        WebLinkTips,
+        WebDriver,
+        MechanicalShaftSOCD,
+        FireButton,
+        CloseMovingMouseLight,
+        RepeatTime,
+        SplitMaterial,
+        EnlargeTrack,
+        UndoRedo,
+        ZoomOutTrack,
+        ExportVideo,
+        Deselect,
+        FFreeTransform,
+        MMergeDown,
+        Line,
+        Circle,
+        Trim,
+        Move,
+        AppConfig,
+        OutSOCDRange,
+        FRCZ,
+        ZYCZ,
+        JmSOCDTips,
+        MapleStoryGameMode,
+        TravelReset,
     }
 }
