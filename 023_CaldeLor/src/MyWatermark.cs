@@ -1,4 +1,4 @@
-using Language;
+using LangLibrary;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -1,6 +1,5 @@
 using ConfigData;
 using System.Collections.Generic;
-using ToolLib;
 
 namespace BelteTor
 {

@@ -1,4 +1,3 @@
-using ToolLib;
 using System.Runtime.CompilerServices;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
-using ToolLib.Serialization;
 using System.Reflection;
 
 namespace BelteTor

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DeviceBase;
 using TgTravelBase;
-using ToolLib;
 using UsbHidDevice;
 
 namespace BelteTor

@@ -13,7 +13,6 @@ using System.Windows.Threading;
 
 using UsbHidDevice;
 
-using ToolLib;
 using MsgDef;
 using Color = System.Windows.Media.Color;
 using System.Windows.Controls.Primitives;

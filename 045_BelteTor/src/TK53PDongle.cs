@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using GalbeRa.Lib;
-using ToolLib;
 using MsgDef;
 using UsbHidDevice;
 

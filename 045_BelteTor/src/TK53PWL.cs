@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using GalbeRa.Lib;
-using ToolLib;
 using MsgDef;
 using UsbHidDevice;
 

@@ -113,7 +113,7 @@ namespace CaldeLor.Dialogs
             lbPosX.DataContext = this;
             lbPosY.DataContext = this;
 
-            Width = LangLibrary.Language.LangId == LanguageIndex.ENGLISH ? 920 : 770;
+            Width = LangLibrary.Language.LangId == LanguageIndex.English ? 920 : 770;
 
             // Draws a trapezoid one pixel row above the top edge. For a width of 770: the top runs
             // 0 to 770 at y=-2, the bottom 20 to 750 at y=40.

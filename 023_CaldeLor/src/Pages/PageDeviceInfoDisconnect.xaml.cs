@@ -8,16 +8,13 @@
 using CaldeLor.Op;
 using BelteTor;
 using LanberioType;
-using ToolLib;
-using ToolLib.Binding;
-using ToolLib.Resource;
+using ToolLibrary;
 using System;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media;
-using ToolLib.Rx;
 
 namespace CaldeLor.Pages
 {

@@ -3,8 +3,8 @@ using CaldeLor.Devices;
 using BelteTor;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ToolLib;
-using LangLib;
+using ToolLibrary;
+using LangLibrary;
 
 namespace CaldeLor.Pages
 {

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using ToolLib;
+using ToolLibrary;
 
 namespace CaldeLor.Pages
 {
@@ -119,7 +119,7 @@ namespace CaldeLor.Pages
             {
                 tbSleepTime.Height = 15;
             }
-            else if (LangLibrary.Language.LangId == LanguageIndex.SimplifiedChinses)
+            else if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 tbSleepTime.Height = 15;
             }

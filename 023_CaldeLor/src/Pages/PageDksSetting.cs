@@ -692,7 +692,7 @@ namespace CaldeLor.Pages
         /// </summary>
         private void LanguageChanged()
         {
-            if (LangLibrary.Language.LangId == LanguageIndex.LANG_EN)
+            if (LangLibrary.Language.LangId == LanguageIndex.English)
             {
                 SetOffset(chkb1.DataContext, (-1 * (100 - chkb1.Width) / 2), 0);
                 SetOffset(chkb2.DataContext, (-1 * (100 - chkb1.Width) / 2), 0);

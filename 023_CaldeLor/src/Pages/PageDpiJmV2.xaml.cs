@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using BelteTor;
 using System.Windows.Media.Animation;
-using ToolLib.Config;
 using ToolLibrary;
 using System.Xml.Linq;
 using System.Linq.Expressions;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using UiLib;
 using BelteTor;
-using ToolLib;
+using ToolLibrary;
 
 namespace CaldeLor.Pages
 {

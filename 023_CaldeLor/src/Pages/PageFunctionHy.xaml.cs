@@ -24,7 +24,7 @@ using System.Windows.Navigation;
 
 using LangLibrary;
 using UiLibrary;
-using ToolLib;
+using ToolLibrary;
 using BelteTor;
 using LedController;
 using CaldeLor.Models;

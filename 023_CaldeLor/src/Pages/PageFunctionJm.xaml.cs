@@ -14,7 +14,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
-using ToolLib;
+using ToolLibrary;
 using UiLibrary;
 
 namespace CaldeLor.Pages

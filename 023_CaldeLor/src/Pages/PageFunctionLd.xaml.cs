@@ -21,7 +21,7 @@ using System.Windows.Navigation;
 using System.Windows.Threading;
 using UiLibrary;
 using LangLibrary;
-using ToolLib;
+using ToolLibrary;
 using CaldeLor.Pages.FunctionMenu;
 using CaldeLor.Pages.Keyboard;
 using BelteTor;

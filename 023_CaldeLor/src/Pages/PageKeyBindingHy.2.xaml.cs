@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
-using ToolLib;
+using ToolLibrary;
 using UiLibrary;
-using LanguageLibrary;
+using LangLibrary;
 using SingleKeyIris;
 using BelteTor;
 

@@ -6,9 +6,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 
-using ToolLib;
+using ToolLibrary;
 using UiLibrary;
-using LanguageLibrary;
+using LangLibrary;
 using SingleKeyIris;
 using BelteTor;
 

@@ -3,7 +3,7 @@ using CaldeLor.UserCtr;
 using CaldeLor.Windows;
 using BelteTor;
 using BelteTor.EK1308;
-using LanguageUi;
+using LangLibrary;
 using LedController;
 using PictureEditorLib;
 using PictureEditorLib.LedBar;

@@ -584,7 +584,7 @@ namespace CaldeLor.Pages
                 lbMacList.FontSize = 12;
                 btnRecord.Width = 180;
             }
-            else if (LangLibrary.Language.LangId == LanguageIndex.Japan)
+            else if (LangLibrary.Language.LangId == LanguageIndex.Japanese)
             {
                 lbMacList.FontSize = 12;
                 btnRecord.Width = 130;

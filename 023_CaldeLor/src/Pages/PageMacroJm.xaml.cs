@@ -489,12 +489,12 @@ namespace CaldeLor.Pages
             }
             // Russian and French labels get a smaller list title, and Russian gets a wider record
             // button.
-            if (LangLibrary.Language.LangId == LanguageIndex.Russia)
+            if (LangLibrary.Language.LangId == LanguageIndex.Russian)
             {
                 lbMacList.FontSize = 12;
                 btnRecord.Width = 180;
             }
-            else if (LangLibrary.Language.LangId == LanguageIndex.France)
+            else if (LangLibrary.Language.LangId == LanguageIndex.French)
             {
                 lbMacList.FontSize = 12;
                 btnRecord.Width = 130;

@@ -89,7 +89,7 @@ namespace CaldeLor.Pages
 
         private void LanguageChanged()
         {
-            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.EN)
+            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
             {
                 // The offset is half the gap between the language's reference width and the
                 // checkbox width: English gives -(198 - 198) / 2 = 0, other languages -(356 - 198)

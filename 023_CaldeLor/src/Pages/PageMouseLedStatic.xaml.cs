@@ -6,7 +6,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using CaldeLor.Pages.PageModule;
-using ToolLib;
+using ToolLibrary;
 using UiLibrary;
 using System.Runtime.InteropServices.ComTypes;
 

@@ -290,7 +290,7 @@ namespace CaldeLor.Pages
 
         private void LanguageChanged()
         {
-            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.en_US)
+            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
             {
                 // This centres a label 116 wide (160 in other languages) over the box. With a box
                 // width of 60: -(116-60)/2 = -28. Both boxes use chkbClick's width.

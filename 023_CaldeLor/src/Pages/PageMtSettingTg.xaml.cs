@@ -298,7 +298,7 @@ namespace CaldeLor.Pages
 
         void LanguageChanged()
         {
-            if (LangLibrary.Language.LangId == LanguageIndex.CHINESE)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 // This centres a label wider than the 56-wide box. For example, -(116 - 56) / 2 =
                 // -30, or -(160 - 56) / 2 = -52 for the wider label. Both boxes use

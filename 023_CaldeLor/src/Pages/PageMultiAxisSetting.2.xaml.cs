@@ -79,7 +79,7 @@ namespace CaldeLor.Pages
                         Button _button = new Button();
                         // English labels are given 180 wide buttons and every other language 220.
                         // Height stays at 60 in both cases.
-                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.EN)
+                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
                         {
                             _button.Width = 180;
                             _button.Height = 60;
@@ -109,7 +109,7 @@ namespace CaldeLor.Pages
                     if (param.Type == MagneticAxisType.J1 || param.Type == MagneticAxisType.J2 || param.Type == MagneticAxisType.J3)
                     {
                         Button _button = new Button();
-                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.EN)
+                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
                         {
                             _button.Width = 180;
                             _button.Height = 60;
@@ -134,7 +134,7 @@ namespace CaldeLor.Pages
                     if (param.Type == MagneticAxisType.G1 || param.Type == MagneticAxisType.G2)
                     {
                         Button _button = new Button();
-                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.EN)
+                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
                         {
                             _button.Width = 180;
                             _button.Height = 60;
@@ -159,7 +159,7 @@ namespace CaldeLor.Pages
                     if (param.Type == MagneticAxisType.Z1 || param.Type == MagneticAxisType.Z2)
                     {
                         Button _button = new Button();
-                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.EN)
+                        if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
                         {
                             _button.Width = 180;
                             _button.Height = 60;

@@ -119,7 +119,7 @@ namespace CaldeLor.Pages
                         // Buttons are 180 wide for the CHN language and 220 for every other
                         // language. The height is always 60, and a left margin of 10 separates
                         // neighbors.
-                        if (LangLibrary.Language.LangId == LanguageIndex.CHN)
+                        if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
                         {
                             btn.Width = 180;
                             btn.Height = 60;
@@ -147,7 +147,7 @@ namespace CaldeLor.Pages
                     {
                         Button btn = new Button();
                         btn.Style = FindResource("AxisButtonStyle") as Style;
-                        if (LangLibrary.Language.LangId == LanguageIndex.CHN)
+                        if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
                         {
                             btn.Width = 180;
                             btn.Height = 60;
@@ -173,7 +173,7 @@ namespace CaldeLor.Pages
                     {
                         Button btn = new Button();
                         btn.Style = FindResource("AxisButtonStyle") as Style;
-                        if (LangLibrary.Language.LangId == LanguageIndex.CHN)
+                        if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
                         {
                             btn.Width = 180;
                             btn.Height = 60;
@@ -199,7 +199,7 @@ namespace CaldeLor.Pages
                     {
                         Button btn = new Button();
                         btn.Style = FindResource("AxisButtonStyle") as Style;
-                        if (LangLibrary.Language.LangId == LanguageIndex.CHN)
+                        if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
                         {
                             btn.Width = 180;
                             btn.Height = 60;
@@ -225,7 +225,7 @@ namespace CaldeLor.Pages
                     {
                         Button btn = new Button();
                         btn.Style = FindResource("AxisButtonStyle") as Style;
-                        if (LangLibrary.Language.LangId == LanguageIndex.CHN)
+                        if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
                         {
                             btn.Width = 180;
                             btn.Height = 60;

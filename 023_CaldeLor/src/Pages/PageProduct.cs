@@ -1,7 +1,7 @@
 using CaldeLor.ComponentHelper;
 using CaldeLor.UserCtr;
 using BelteTor;
-using LanguageUi;
+using LangLibrary;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -167,7 +167,7 @@ namespace CaldeLor.Pages
                 // item. Example: width 180 gives -181.
                 int dlgX = -141;
                 int strWidth = 140;
-                if (LangLibrary.Language.LangId == LanguageIndex.CN)
+                if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
                 {
                     strWidth = 140;
                     dlgX = -141;

@@ -159,7 +159,7 @@ namespace CaldeLor.Pages
                 chbx.Style    = (Style)FindResource("STModeCheckBoxStyle");
                 chbx.Tag      = param.Type;
                 chbx.DataContext = param;
-                if (LangLibrary.Language.LangId == LanguageIndex.CN)
+                if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
                 {
                     chbx.Width    = 76;
                     chbx.Height   = 25;

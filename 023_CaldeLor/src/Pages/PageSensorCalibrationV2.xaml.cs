@@ -434,11 +434,11 @@ namespace CaldeLor.Pages
         {
             // English and Russian get a wider label column. Other languages leave the width as it
             // was, 100 at first from the layout.
-            if (LangLibrary.Language.LangId == LanguageIndex.ENGLISH)
+            if (LangLibrary.Language.LangId == LanguageIndex.English)
             {
                 gdRowDescription.Width = new GridLength(120);
             }
-            if (LangLibrary.Language.LangId == LanguageIndex.RUSSIAN)
+            if (LangLibrary.Language.LangId == LanguageIndex.Russian)
             {
                 gdRowDescription.Width = new GridLength(165);
             }

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using LangLibrary;
-using ToolLib;
+using ToolLibrary;
 using UiLib;
 using Microsoft.Win32.SafeHandles;
 using System.Windows.Threading;

@@ -259,14 +259,14 @@ namespace CaldeLor.Pages
         {
             // Only Chinese and English change the widths. Other languages keep the widths they
             // already had.
-            if (LangLibrary.Language.LangId == LanguageIndex.CHN)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 btnSetQuickTrigger.Width = btnSetPressStroke.Width = 160;
                 chkbModeShow.Width = 150;
                 lbNotIncluded.Width = 80;
                 scvNotIncluded.Margin = new Thickness(-30, 0, 20, 0);
             }
-            else if(LangLibrary.Language.LangId == LanguageIndex.EN)
+            else if(LangLibrary.Language.LangId == LanguageIndex.English)
             {
                 btnSetQuickTrigger.Width = btnSetPressStroke.Width = 180;
                 chkbModeShow.Width = 220;
@@ -761,7 +761,7 @@ namespace CaldeLor.Pages
             WndImageNotice btnSkinDlg;
             // Chinese gets its own image. Every other language shows the English one, in a modal
             // window.
-            if(LangLibrary.Language.LangId == LanguageIndex.CHN)
+            if(LangLibrary.Language.LangId == LanguageIndex.Chinese)
                 btnSkinDlg = new WndImageNotice(Global.ASSEMBLY_RESOURCE("/Images/HyImg/Travel_Intro_Lanberio_CN.png"));
             else
                 btnSkinDlg = new WndImageNotice(Global.ASSEMBLY_RESOURCE("/Images/HyImg/Travel_Intro_Lanberio_EN.png"));

@@ -238,14 +238,14 @@ namespace CaldeLor.Pages
         public void LanguageChanged()
         {
             //两种语言之间按钮宽度不同
-            if (LangLibrary.Language.LangId == LanguageIndex.Zn)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 btnSetQuickTrigger.Width = btnSetPressStroke.Width = 160;
                 chkbModeShow.Width = 150;
                 lbNotIncluded.Width = 80;
                 scvNotIncluded.Margin = new Thickness(-30, 0, 20, 0);
             }
-            else if (LangLibrary.Language.LangId == LanguageIndex.En)
+            else if (LangLibrary.Language.LangId == LanguageIndex.English)
             {
                 btnSetQuickTrigger.Width = btnSetPressStroke.Width = 180;
                 chkbModeShow.Width = 220;
@@ -757,7 +757,7 @@ namespace CaldeLor.Pages
         {
             WndImageNotice wnd;
             //教学图
-            if (LangLibrary.Language.LangId == LanguageIndex.Zn)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 var imgUri = Global.ASSEMBLY_RESOURCE("/Images/HyImg/Travel_Intro_Lanberio_CN.png");
                 wnd = new WndImageNotice(imgUri);

@@ -118,7 +118,7 @@ namespace CaldeLor.Pages
                 lbText.FontSize = 12;
                 lbText.Margin = new Thickness(5, 5, 0, 0);
             }
-            else if (LangLibrary.Language.LangId == LanguageIndex.English || LangLibrary.Language.LangId == LanguageIndex.China)
+            else if (LangLibrary.Language.LangId == LanguageIndex.English || LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 lbTitle.Width = 300;
                 lbText.FontSize = 14;

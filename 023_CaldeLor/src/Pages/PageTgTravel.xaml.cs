@@ -182,7 +182,7 @@ namespace CaldeLor.Pages
         {
             // Only Chinese and English adjust the layout. Other languages keep whatever sizes were
             // last set.
-            if (LangLibrary.Language.LangId == LanguageIndex.Chinese_Simplified)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 this.lbNotIncluded.Width = 80;
                 this.scvNotIncluded.Margin = new System.Windows.Thickness(-30, 0, 20, 0);

@@ -265,7 +265,7 @@ namespace CaldeLor.Pages
 
         private void LanguageChanged()
         {
-            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.EN)
+            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
             {
                 // English gives -(116 - 116) / 2 = 0, other languages -(160 - 116) / 2 = -22.
                 SetOffset(chkbTgl.DataContext, -1 * (116 - chkbTgl.Width) / 2, 0);

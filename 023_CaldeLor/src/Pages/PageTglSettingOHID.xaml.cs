@@ -288,7 +288,7 @@ namespace CaldeLor.Pages
         private void LanguageChanged()
         {
             //可供设置的键按钮
-            if (LangLibrary.Language.LangId == LanguageIndex.CN)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 SetOffset(this.chkbTgl.DataContext, -1 * (116 - this.chkbTgl.Width) / 2, 0);
             }

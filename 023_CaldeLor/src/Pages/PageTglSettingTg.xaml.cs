@@ -245,7 +245,7 @@ namespace CaldeLor.Pages
 
         private void LanguageChanged()
         {
-            if(LangLibrary.Language.LangId == LanguageIndex.CN)
+            if(LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 // This shifts by half the difference between 116 (Chinese) or 160 and the checkbox
                 // width. For a width of 60 the Chinese offset is -(116-60)/2 = -28.

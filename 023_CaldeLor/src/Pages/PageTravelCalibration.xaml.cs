@@ -70,7 +70,7 @@ namespace CaldeLor.Pages
                 btnStart.Content = Language.GetText(LangKey.Start);
             }
 
-            if (LangLibrary.Language.LangId == LanguageIndex.ZH)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 btnStart.Width = 150;
             }

@@ -1,6 +1,6 @@
 #region Usings
 using BelteTor;
-using LangLib;
+using LangLibrary;
 using System;
 using System.Linq;
 using System.Windows;

@@ -89,7 +89,7 @@ namespace CaldeLor.WPFWindows
             this.lbPosY.DataContext = this;
 
             // Width is set before the path is built so the path corners match the final width.
-            this.Width = (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.LANG_ZH_CN) ? 920 : 770;
+            this.Width = (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.Chinese) ? 920 : 770;
             // With Width 770 the outline is (0,-2), (20,40), (750,40), (770,-2). This tapers to
             // the bottom and starts 2 px above the window top.
             string data = $"M0,-2 L20,40 L{this.Width - 20},40 L{this.Width},-2 z";

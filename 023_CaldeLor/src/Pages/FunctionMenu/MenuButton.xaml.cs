@@ -3,11 +3,9 @@ using System.Windows.Controls;
 
 using LangLibrary;
 
-using ToolLib.Controls;
 
 using BelteTor;
 
-using Logger = ToolLib.Logger;
 
 namespace CaldeLor.Pages.FunctionMenu
 {

@@ -287,7 +287,7 @@ public partial class MenuButtonV1 : MenuButton
 	private void LanguageChanged()
 	{
 		bool isLargeLang = false;
-		if (Language.LangId == LanguageIndex.Ja || Language.LangId == LanguageIndex.Ko)
+		if (Language.LangId == LanguageIndex.Japanese || Language.LangId == LanguageIndex.Korean)
 		{
 			isLargeLang = true;
 		}

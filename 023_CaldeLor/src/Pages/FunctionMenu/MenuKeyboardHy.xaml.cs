@@ -199,7 +199,7 @@ namespace CaldeLor.Pages.FunctionMenu
             cmbbKeySource.ItemsSource = source;
             cmbbKeySource.SelectedIndex = index;
 
-            if (Language.LangId == LanguageIndex.SP || Language.LangId == LanguageIndex.PT)
+            if (Language.LangId == LanguageIndex.Spanish || Language.LangId == LanguageIndex.Portuguese)
             {
                 // KeysOperator.usage_id_str_list_shift is shared state. Switching it here affects
                 // every user of KeysOperator, not just this page, and it always changes together

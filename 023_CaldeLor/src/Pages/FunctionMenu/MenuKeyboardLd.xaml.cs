@@ -215,7 +215,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // the first load this picks 0, keyboard capture.
             cmbbKeySource.SelectedIndex = source;
 
-            if (LangLibrary.Language.LangId == LanguageIndex.SP || LangLibrary.Language.LangId == LanguageIndex.PT)
+            if (LangLibrary.Language.LangId == LanguageIndex.Spanish || LangLibrary.Language.LangId == LanguageIndex.Portuguese)
             {
                 BelteTor.KeysOperator.usage_id_str_list_shift = BelteTor.KeysOperator.usage_id_str_list_shift_SP;
                 // Spanish and Portuguese use their own symbol layout, switched together with

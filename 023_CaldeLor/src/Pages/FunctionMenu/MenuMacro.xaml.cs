@@ -7,7 +7,7 @@ using BelteTor.Objects;
 using LangLibrary;
 using System.Windows;
 using System.Windows.Controls;
-using ToolLib;
+using ToolLibrary;
 
 namespace CaldeLor.Pages.FunctionMenu
 {

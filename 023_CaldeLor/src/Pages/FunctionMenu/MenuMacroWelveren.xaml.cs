@@ -23,7 +23,7 @@ using System.Text.RegularExpressions;
 using UiLibrary;
 using BelteTor;
 using UiLib;
-using Veltadex.Common.Language;
+using LangLibrary;
 
 namespace CaldeLor.Pages.FunctionMenu
 {

@@ -6,7 +6,6 @@
 using LanberioLighting.Common;
 using LanberioLighting.Common.Enumerate;
 using LanberioLighting.Common.ExchangeData;
-using ToolLib.KeyboardWin32;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

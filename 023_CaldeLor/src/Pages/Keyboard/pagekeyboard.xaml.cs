@@ -587,7 +587,7 @@ namespace CaldeLor.Pages.Keyboard
         public void LanguageChanged()
         {
             //西語和葡語鍵盤有些特殊的鍵位沒有usageId 和 keystring對應，給用戶綁定， 在windows 會跟著客戶綁定的語言走，暫時此處作此特殊處理
-            if (Language.LangId == LanguageIndex.PORTUGLS || Language.LangId == LanguageIndex.SPAIN)
+            if (Language.LangId == LanguageIndex.Portuguese || Language.LangId == LanguageIndex.Spanish)
             {
                 usage_id_str_list_shift = usage_id_str_list_shift_SP;
                 // Each key id and its paired usage id are rewritten together: 17 with 53, 28 with

@@ -1,4 +1,4 @@
-using CaldeLor.Language;
+using LangLibrary;
 using BelteTor;
 using System.Collections.Generic;
 using System.Windows;

@@ -63,7 +63,7 @@ namespace CaldeLor.Pages.PageHyOHIDV2
         }
         public void LanguageChanged()
         {
-            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.EN_US)
+            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.English)
             {
                 // English uses a shorter tips row and larger tip font; other languages get a
                 // taller row and pull the tip down to 6.

@@ -105,7 +105,7 @@ namespace CaldeLor.Pages.PageModule
         private void LanguageChange()
         {
             // German and French get a sync button 80 wide; every other language gets 65.
-            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.Germany || LangLibrary.Language.LangId == LangLibrary.LanguageIndex.French)
+            if (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.German || LangLibrary.Language.LangId == LangLibrary.LanguageIndex.French)
             {
                 btnSynced.Width = 80;
             }
