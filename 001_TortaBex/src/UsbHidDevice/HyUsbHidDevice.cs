@@ -9,7 +9,7 @@ using System.IO.Ports;
 
 namespace UsbHidDevice
 {
-    public class HyUsbHidDevice
+    public class HyUsbHidDevice : UsbHidDeviceBase
     {
         public const byte IDX_HEAD = 1;
         public const byte IDX_LENGTH = 2;
@@ -18,7 +18,6 @@ namespace UsbHidDevice
         public const byte IDX_DATA = 5;
 
         volatile byte[] _pkt;
-        public int Handle;
         public UInt16 Vid;
         public UInt16 Pid;
         public UInt16 Ver;
@@ -26,9 +25,7 @@ namespace UsbHidDevice
         public String ProductName;
         public String Manufacturer;
         public String SerialNumber;
-        public UInt16 ReportSize;
         public Int32 ReportId;
-        public String FilePath;
         public String ParentPath;
 
         public UInt16 Usage;
@@ -657,8 +654,8 @@ namespace UsbHidDevice
             InitCmd(CommandIndex.CMD_dB);
             this._package.Data = new byte[10];
             this._package.Data[0] = 1;
-            this._package.Data[1] = (Byte)((ticks & 0xFF00));
-            this._package.Data[2] = (Byte)(ticks & 0x00000);
+            this._package.Data[1] = (Byte)(ticks & 0xFF);
+            this._package.Data[2] = (Byte)((ticks >> 8) & 0xFF);
             this._package.Data[3] = dBi;
             this._package.Data[4] = dt_dB;
             this._package.Data[5] = dt_RdB;
@@ -1387,18 +1384,18 @@ namespace UsbHidDevice
             return 1; // count
         }
 
-        public bool GetProfileActive(ref byte profileId)
+        public override bool GetProfileActive(ref byte profileId)
         {
             profileId = 1;
             return true;
         }
 
-        public bool SetProfileActive(byte profileId)
+        public override bool SetProfileActive(byte profileId)
         {
             return true;
         }
 
-        public bool SetProfileReset(byte profileId)
+        public override bool SetProfileReset(byte profileId)
         {
             return SetOrder(OrderIndex.KB2_ORDER_FACTORY);
         }
@@ -1956,7 +1953,7 @@ namespace UsbHidDevice
         return ret;
     }
 
-    public virtual void CloseDeviceHandle()
+    public override void CloseDeviceHandle()
     {
         if (this.Handle != -1)
         {

@@ -1,0 +1,6 @@
+namespace UsbHidDevice
+{
+    public static class HidDevice
+    {
+    }
+}

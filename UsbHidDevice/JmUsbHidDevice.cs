@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using UsbLibrary;
+using static UsbHidDevice.HidCommandID;
+
+namespace UsbHidDevice
+{
+    /// <summary>
+    /// The Jm transport: the Tg feature reports, with every payload led by the device's class id
+    /// (Cid) and mode id (Mid), so that a receiver passes the command on to the device it names.
+    /// </summary>
+    public class JmUsbHidDevice : TgUsbHidDevice
+    {
+        public byte Cid;
+        public byte Mid;
+
+        /// <summary>
+        /// The LCD's own interface, reopened before each image is written.
+        /// </summary>
+        public int LCD_Handle = -1;
+        public String LcdFilePath = "";
+
+        public class LcdInformation
+        {
+            public int LcdSpeed;
+            public int GifFlashAddress;
+            public int Width;
+            public int Height;
+            public int FrameCount;
+        }
+
+        public class LcdAttr
+        {
+            public List<LcdInformation> LcdInfors = new List<LcdInformation>();
+            public int LcdStartAddress;
+            /// <summary>
+            /// Counts from 1.
+            /// </summary>
+            public int CurrentLcdId;
+        }
+
+        /// <summary>
+        /// Sends the payload behind Cid and Mid and returns the reply's payload behind them.
+        /// </summary>
+        protected override byte[] Command(byte classId, byte cmdId, byte profileId, params byte[] payload)
+        {
+            byte[] data = new byte[payload.Length + 2];
+            data[0] = Cid;
+            data[1] = Mid;
+            Array.Copy(payload, 0, data, 2, payload.Length);
+
+            byte[] reply = base.Command(classId, cmdId, profileId, data);
+            if (reply == null)
+                return null;
+
+            byte[] result = new byte[reply.Length - 2];
+            Array.Copy(reply, 2, result, 0, result.Length);
+            return result;
+        }
+
+        /// <summary>
+        /// True when the given profile is the device's active one.
+        /// </summary>
+        public override bool CheckActive(byte profileId)
+        {
+            byte activeId = 0;
+            return GetProfileActive(ref activeId) && activeId == profileId;
+        }
+
+        /// <summary>
+        /// Payload: [0] key id, [1] data size, then the data.
+        /// </summary>
+        private bool SetKeyData(byte classId, byte cmdId, byte profileId, int keyId, byte[] data)
+        {
+            byte[] payload = new byte[2 + data.Length];
+            payload[0] = (byte)keyId;
+            payload[1] = (byte)data.Length;
+            Array.Copy(data, 0, payload, 2, data.Length);
+            return Command(classId, cmdId, profileId, payload) != null;
+        }
+
+        public override bool SetButtonAssign(byte profileId, int keyId, byte[] data)
+        {
+            return SetKeyData(CLASS_BUTTON, CMD_BUTTON_ASSIGNMENT, profileId, keyId, data);
+        }
+
+        public override bool GetButtonAssign(byte profileId, int keyId, out byte[] data)
+        {
+            byte[] reply = Command(CLASS_BUTTON, CMD_GET | CMD_BUTTON_ASSIGNMENT, profileId, (byte)keyId);
+            data = new byte[reply == null ? 0 : Math.Min((int)reply[1], reply.Length - 2)];
+            if (reply != null)
+                Array.Copy(reply, 2, data, 0, data.Length);
+            return reply != null;
+        }
+
+        /// <summary>
+        /// The key's data beside its button assignment (the second buffer the button conversion
+        /// gives).
+        /// </summary>
+        public override bool SetKeyButtonData(byte profileId, int keyId, byte[] data)
+        {
+            return SetKeyData(CLASS_KEY, CMD_KEY_ASSIGNMENT, profileId, keyId, data);
+        }
+
+        /// <summary>
+        /// Payload: the time, little-endian.
+        /// </summary>
+        public override bool SetLedTimeToSleep(byte profileId, int time)
+        {
+            return Command(CLASS_POWER, CMD_TIME_TO_SLEEP, profileId, (byte)time, (byte)(time >> 8)) != null;
+        }
+
+        public bool GetLongDistanceMode(byte profileId, ref bool isOn)
+        {
+            byte[] reply = Command(CLASS_SENSOR, CMD_GET | CMD_SENSOR_LIFTED_V2, profileId);
+            if (reply != null)
+                isOn = reply[0] == 1;
+            return reply != null;
+        }
+
+        /// <summary>
+        /// Closes the handle and opens the path again as LCD_Handle.
+        /// </summary>
+        public bool ReOpen(int handle, string filePath)
+        {
+            if (handle > 0)
+                Win32Usb.CloseHandle(new IntPtr(handle));
+
+            IntPtr newHandle = Win32Usb.CreateFile(filePath, 0xC0000000, 3, IntPtr.Zero, 3, 0, IntPtr.Zero);
+            bool ret = newHandle != IntPtr.Zero && newHandle != Win32Usb.INVILD_HANLE_VALUE;
+            this.LCD_Handle = ret ? (int)newHandle.ToInt64() : -1;
+            this.LcdFilePath = filePath;
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using HidControl;
+using static UsbHidDevice.HidCommandID;
+
+namespace UsbHidDevice
+{
+    /// <summary>
+    /// The Tg transport: each command is one feature report, sent through TgHidUsb, which waits
+    /// for the device's reply in the same report.
+    /// </summary>
+    public class TgUsbHidDevice : UsbHidDeviceBase
+    {
+        private const byte IDX_REPORT_ID = 0;
+        private const byte IDX_HDR_SIZE = 2;
+        private const byte IDX_HDR_CLASS = 3;
+        private const byte IDX_HDR_ID = 4;
+        private const byte IDX_HDR_PROFILE = 5;
+        private const byte IDX_HDR_CRC = 6;
+        private const byte IDX_PAYLOAD_BASE = 7;
+
+        public TgHidUsb HidUsb = new TgHidUsb();
+        public byte ReportId = 0;
+
+        /// <summary>
+        /// LCD flash table: the active video slot and the slots the device holds.
+        /// </summary>
+        public class FlashTable
+        {
+            public byte ActiveId;
+            public byte MaxVideoNumb;
+            public byte VideoNumb;
+            public List<VideoParam> VideoList = new List<VideoParam>();
+        }
+
+        /// <summary>
+        /// One video slot: frames stored, frames it can hold, and its flash address.
+        /// </summary>
+        public struct VideoParam
+        {
+            public ushort Count;
+            public ushort MaxCount;
+            public uint Address;
+
+            public VideoParam(ushort count, ushort maxCount, uint address)
+            {
+                Count = count;
+                MaxCount = maxCount;
+                Address = address;
+            }
+        }
+
+        /// <summary>
+        /// Starts the command worker on an opened handle. delayTime, busyGetCounts and setCounts
+        /// are the device's CmdDelay, BusyGetCounts and SetCounts; isCheckCRC marks an ICheckCRC
+        /// device.
+        /// </summary>
+        public void Init(int handle, uint size, int delayTime, int busyGetCounts, int setCounts, bool isCheckCRC)
+        {
+            this.Handle = handle;
+            this.ReportSize = (UInt16)size;
+            HidUsb.IsCheckCRC = isCheckCRC;
+            HidUsb.Init(handle, size, 500, delayTime, busyGetCounts, setCounts);
+        }
+
+        public bool Open(string devicePath, int delayTime, int busyGetCounts, int setCounts, bool isCheckCRC)
+        {
+            bool ret = OpenDevice(devicePath);
+            if (ret)
+                Init(this.Handle, this.ReportSize, delayTime, busyGetCounts, setCounts, isCheckCRC);
+            return ret;
+        }
+
+        public override void CloseDeviceHandle()
+        {
+            HidUsb.Free();
+            base.CloseDeviceHandle();
+        }
+
+        /// <summary>
+        /// Builds the report ([0] report ID, [2] payload size, [3] class, [4] command, [5] profile,
+        /// [6] CRC, payload from [7]), sends it and waits for the reply. Returns the reply's
+        /// payload, or null when the command fails.
+        /// </summary>
+        protected virtual byte[] Command(byte classId, byte cmdId, byte profileId, params byte[] payload)
+        {
+            byte[] report = new byte[ReportSize];
+            report[IDX_REPORT_ID] = ReportId;
+            report[IDX_HDR_SIZE] = (byte)payload.Length;
+            report[IDX_HDR_CLASS] = classId;
+            report[IDX_HDR_ID] = cmdId;
+            report[IDX_HDR_PROFILE] = profileId;
+            Array.Copy(payload, 0, report, IDX_PAYLOAD_BASE, payload.Length);
+            // TgHidUsb adds the sequence nibble in the high half.
+            if (HidUsb.IsCheckCRC)
+                report[IDX_HDR_CRC] = HidUsb.GetCRC(report);
+
+            if (!HidUsb.SetCommand(ref report))
+                return null;
+
+            byte[] reply = new byte[report.Length - IDX_PAYLOAD_BASE];
+            Array.Copy(report, IDX_PAYLOAD_BASE, reply, 0, reply.Length);
+            return reply;
+        }
+
+        /// <summary>
+        /// Reply: [0] count, then the ids. At most size ids are copied.
+        /// </summary>
+        private uint GetIdList(byte classId, byte cmdId, ref byte[] buf, int size)
+        {
+            byte[] reply = Command(classId, (byte)(CMD_GET | cmdId), 0);
+            if (reply == null)
+                return 0;
+
+            int count = Math.Min(Math.Min((int)reply[0], reply.Length - 1), Math.Min(size, buf.Length));
+            Array.Copy(reply, 1, buf, 0, count);
+            return (uint)count;
+        }
+
+        public override uint GetKeyIdList(ref byte[] buf, int size)
+        {
+            return GetIdList(CLASS_KEY, CMD_KEY_ID_LIST, ref buf, size);
+        }
+
+        public override uint GetLedIdList(ref byte[] buf, int size)
+        {
+            return GetIdList(CLASS_LED, CMD_LED_ID_LIST, ref buf, size);
+        }
+
+        /// <summary>
+        /// Reply: [0] LED id, [1] type, [2] fps, [3] matrix X, [4] matrix Y, [5] effect count,
+        /// then the effect ids.
+        /// </summary>
+        public override bool GetLedAttribute(byte ledId, out byte ledType, out byte fps, out byte matrixX, out byte matrixY, out List<byte> effectList)
+        {
+            ledType = fps = matrixX = matrixY = 0;
+            effectList = new List<byte>();
+            byte[] reply = Command(CLASS_LED, CMD_GET | CMD_LED_ATTRIBUTE, 0, ledId);
+            if (reply != null)
+            {
+                ledType = reply[1];
+                fps = reply[2];
+                matrixX = reply[3];
+                matrixY = reply[4];
+                for (int i = 0; i < reply[5] && 6 + i < reply.Length; i++)
+                    effectList.Add(reply[6 + i]);
+            }
+            return reply != null;
+        }
+
+        /// <summary>
+        /// Sends a set whose payload is a single value.
+        /// </summary>
+        private bool SetValue(byte classId, byte cmdId, byte profileId, byte value)
+        {
+            return Command(classId, cmdId, profileId, value) != null;
+        }
+
+        /// <summary>
+        /// Reads a get whose reply is a single value at payload [0].
+        /// </summary>
+        private bool GetValue(byte classId, byte cmdId, byte profileId, ref byte value)
+        {
+            byte[] reply = Command(classId, (byte)(CMD_GET | cmdId), profileId);
+            if (reply != null)
+                value = reply[0];
+            return reply != null;
+        }
+
+        /// <summary>
+        /// The device mode: what the device is busy with, e.g. the performance mode that turns the
+        /// LED preview off.
+        /// </summary>
+        public override bool GetPerformaceStatus(ref byte status)
+        {
+            return GetValue(CLASS_DEVICE, CMD_DEVICE_MODE, 0, ref status);
+        }
+
+        public override bool SetTravelCalibration(bool start)
+        {
+            return SetValue(CLASS_MAGNETIC_AXIS, CMD_TRAVEL_CALIBRATION, 0, (byte)(start ? 1 : 0));
+        }
+
+        public override bool GetRTAdaptive(ref byte value)
+        {
+            return GetValue(CLASS_MAGNETIC_AXIS, CMD_RT_ADAPTIVE, 0, ref value);
+        }
+
+        public override bool SetRTAdaptive(byte value)
+        {
+            return SetValue(CLASS_MAGNETIC_AXIS, CMD_RT_ADAPTIVE, 0, value);
+        }
+
+        /// <summary>
+        /// Payload: [0] id, [1..2] value, little-endian.
+        /// </summary>
+        public override bool GetDeadZoneAdjustment(byte id, ref short value)
+        {
+            byte[] reply = Command(CLASS_MAGNETIC_AXIS, CMD_GET | CMD_DEAD_ZONE, 0, id);
+            if (reply != null)
+                value = BitConverter.ToInt16(reply, 1);
+            return reply != null;
+        }
+
+        public override bool SetDeadZoneAdjustment(byte id, short value)
+        {
+            return Command(CLASS_MAGNETIC_AXIS, CMD_DEAD_ZONE, 0, id, (byte)value, (byte)(value >> 8)) != null;
+        }
+
+        /// <summary>
+        /// Payload: [0] key count, then a key id and its axis type for each key.
+        /// </summary>
+        private static byte[] KeyTypePairs(byte[] keys, byte type)
+        {
+            byte[] payload = new byte[1 + keys.Length * 2];
+            payload[0] = (byte)keys.Length;
+            for (int i = 0; i < keys.Length; i++)
+            {
+                payload[1 + i * 2] = keys[i];
+                payload[2 + i * 2] = type;
+            }
+            return payload;
+        }
+
+        public override bool GetMixedAxis(byte[] keys, ref byte[] types)
+        {
+            byte[] reply = Command(CLASS_MAGNETIC_AXIS, CMD_GET | CMD_MIXED_AXIS, 0, KeyTypePairs(keys, 0));
+            if (reply != null)
+            {
+                for (int i = 0; i < keys.Length && i < types.Length; i++)
+                    types[i] = reply[2 + i * 2];
+            }
+            return reply != null;
+        }
+
+        public override bool SetMixedAxis(byte[] keys, byte type)
+        {
+            return Command(CLASS_MAGNETIC_AXIS, CMD_MIXED_AXIS, 0, KeyTypePairs(keys, type)) != null;
+        }
+
+        public override bool GetSOCDModeStatus(ref byte status)
+        {
+            return GetValue(CLASS_KEY, CMD_KEY_SOCD, 0, ref status);
+        }
+
+        public override bool SetSOCDModeStatus(byte status)
+        {
+            return SetValue(CLASS_KEY, CMD_KEY_SOCD, 0, status);
+        }
+
+        public override bool GetProfileActive(ref byte profileId)
+        {
+            return GetValue(CLASS_PROFILE, CMD_PROFILE_ACTIVE, 0, ref profileId);
+        }
+
+        public override bool SetProfileActive(byte profileId)
+        {
+            return SetValue(CLASS_PROFILE, CMD_PROFILE_ACTIVE, 0, profileId);
+        }
+
+        public override bool SetProfileCreat(byte profileId)
+        {
+            return Command(CLASS_PROFILE, CMD_PROFILE_CREATE, profileId) != null;
+        }
+
+        public override bool SetProfileDelete(byte profileId)
+        {
+            return Command(CLASS_PROFILE, CMD_PROFILE_DELETE, profileId) != null;
+        }
+
+        public override bool SetProfileReset(byte profileId)
+        {
+            return Command(CLASS_PROFILE, CMD_PROFILE_RESET, profileId) != null;
+        }
+
+        /// <summary>
+        /// Reply: [0] name length in bytes, then the name. Returns the bytes copied, at most size.
+        /// </summary>
+        public override uint GetProfileName(byte profileId, ref byte[] name, byte size)
+        {
+            byte[] reply = Command(CLASS_PROFILE, CMD_GET | CMD_PROFILE_NAME, profileId);
+            if (reply == null)
+                return 0;
+
+            int count = Math.Min(Math.Min((int)reply[0], reply.Length - 1), Math.Min(size, name.Length));
+            Array.Copy(reply, 1, name, 0, count);
+            return (uint)count;
+        }
+
+        /// <summary>
+        /// Payload: [0] USB speed mode, [1] polling rate index.
+        /// </summary>
+        public override bool GetDevicePollingRate(byte profileId, ref byte speed, ref byte rate)
+        {
+            byte[] reply = Command(CLASS_DEVICE, CMD_GET | CMD_DEVICE_POLLING, profileId);
+            if (reply != null)
+            {
+                speed = reply[0];
+                rate = reply[1];
+            }
+            return reply != null;
+        }
+
+        public override bool SetDevicePollingRate(byte profileId, int speed, byte rate)
+        {
+            return Command(CLASS_DEVICE, CMD_DEVICE_POLLING, profileId, (byte)speed, rate) != null;
+        }
+
+        public override bool GetReportRate(byte profileId, ref byte speed, ref byte rate)
+        {
+            return GetDevicePollingRate(profileId, ref speed, ref rate);
+        }
+
+        /// <summary>
+        /// Payload: [0] sensor id, [1..2] DPI X, [3..4] DPI Y, little-endian.
+        /// </summary>
+        public override bool SetSensorDpiActive(byte profileId, int sensorId, int dpiX, int dpiY)
+        {
+            return Command(CLASS_SENSOR, CMD_DPI_ACTIVE, profileId, (byte)sensorId,
+                (byte)dpiX, (byte)(dpiX >> 8), (byte)dpiY, (byte)(dpiY >> 8)) != null;
+        }
+
+        /// <summary>
+        /// Payload: [0] button id, [1] layer (0 base, 1 Fn), [2] function id, [3] data size, then
+        /// size bytes of data.
+        /// </summary>
+        public override bool SetButtonAssign(byte profileId, int keyId, int layer, byte functionId, byte[] data, int size)
+        {
+            byte[] payload = new byte[4 + size];
+            payload[0] = (byte)keyId;
+            payload[1] = (byte)layer;
+            payload[2] = functionId;
+            payload[3] = (byte)size;
+            Array.Copy(data, 0, payload, 4, size);
+            return Command(CLASS_BUTTON, CMD_BUTTON_ASSIGNMENT, profileId, payload) != null;
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using UsbHidDevice;
+using Xunit;
+
+namespace CaldeLor.Tests
+{
+    // The Tg and Jm transports over HidControl.TgHidUsb, against the device stand-in stubs/hid.c (handles 10-13,
+    // one per test). Commands run off managed thread 1, where TgHidUsb pumps Windows Forms messages.
+    public class UsbHidDeviceTgJmTests
+    {
+        [DllImport("hidstub")]
+        private static extern void HidStub_Next(int handle, int busy, int status, int fault);
+
+        private static bool Run(Func<bool> command) => Task.Run(command).Result;
+
+        private static T Open<T>(T device, int handle, int busy = 30, int set = 1, bool crc = false) where T : TgUsbHidDevice
+        {
+            device.Init(handle, 64, 0, busy, set, crc);
+            return device;
+        }
+
+        [Fact]
+        public void TgCommands_SentAndReadBack_CarryTheirData()
+        {
+            var tg = Open(new TgUsbHidDevice(), 10);
+            try
+            {
+                byte speed = 0, rate = 0;
+                short deadZone = 0;
+                var types = new byte[2];
+                Assert.True(Run(() => tg.SetDevicePollingRate(1, 1, 3)));
+                Assert.True(Run(() => tg.GetDevicePollingRate(1, ref speed, ref rate)));
+                Assert.True(Run(() => tg.SetDeadZoneAdjustment(1, 300)));
+                Assert.True(Run(() => tg.GetDeadZoneAdjustment(1, ref deadZone)));
+                Assert.True(Run(() => tg.SetMixedAxis(new byte[] { 4, 5 }, 6)));
+                Assert.True(Run(() => tg.GetMixedAxis(new byte[] { 4, 5 }, ref types)));
+                Assert.Equal(new byte[] { 1, 3 }, new[] { speed, rate });
+                Assert.Equal(300, deadZone);
+                Assert.Equal(new byte[] { 6, 6 }, types);
+            }
+            finally { tg.HidUsb.Free(); }
+        }
+
+        [Fact]
+        public void BusyGetCounts_AndSetCounts_ReachTgHidUsb_AndAFailedGetLeavesTheValue()
+        {
+            var tg = Open(new TgUsbHidDevice(), 11, busy: 2);
+            var retried = Open(new TgUsbHidDevice(), 12, set: 2);
+            try
+            {
+                byte active = 9;
+                HidStub_Next(11, 5, 0, 0);
+                Assert.False(Run(() => tg.GetProfileActive(ref active)));
+                Assert.Equal(9, active);
+                HidStub_Next(11, 0, 5, 0);
+                Assert.False(Run(() => tg.SetProfileActive(2)));
+                HidStub_Next(11, 1, 0, 0);
+                Assert.True(Run(() => tg.SetProfileActive(2)));
+
+                HidStub_Next(12, 0, 3, 0);
+                Assert.True(Run(() => retried.SetProfileActive(3)));
+                Assert.True(Run(() => retried.GetProfileActive(ref active)));
+                Assert.Equal(3, active);
+            }
+            finally { tg.HidUsb.Free(); retried.HidUsb.Free(); }
+        }
+
+        [Fact]
+        public void CheckCrc_AcceptsTheDevicesReplies_AndRejectsABadCrc()
+        {
+            var tg = Open(new TgUsbHidDevice(), 13, crc: true);
+            try
+            {
+                byte status = 0;
+                Assert.True(Run(() => tg.SetRTAdaptive(1)));
+                Assert.True(Run(() => tg.GetRTAdaptive(ref status)));
+                Assert.Equal(1, status);
+                HidStub_Next(13, 0, 0, 2);
+                Assert.False(Run(() => tg.GetRTAdaptive(ref status)));
+            }
+            finally { tg.HidUsb.Free(); }
+        }
+
+        [Fact]
+        public void JmCommands_LeadWithCidAndMid_AndAButtonAssignmentReadsBack()
+        {
+            var jm = Open(new JmUsbHidDevice { Cid = 10, Mid = 37 }, 14);
+            var tgView = Open(new TgUsbHidDevice(), 14);
+            try
+            {
+                byte[] data = null;
+                byte first = 0;
+                Assert.True(Run(() => jm.SetButtonAssign(1, 8, new byte[] { 0x13, 0x01, 0x02 })));
+                Assert.True(Run(() => jm.GetButtonAssign(1, 8, out data)));
+                Assert.Equal(new byte[] { 0x13, 0x01, 0x02 }, data);
+
+                Assert.True(Run(() => jm.SetProfileActive(2)));
+                Assert.True(Run(() => jm.CheckActive(2)));
+                Assert.False(Run(() => jm.CheckActive(1)));
+                // Read without the Jm framing, the payload starts with Cid.
+                Assert.True(Run(() => tgView.GetProfileActive(ref first)));
+                Assert.Equal(10, first);
+            }
+            finally { jm.HidUsb.Free(); tgView.HidUsb.Free(); }
+        }
+    }
+
+    // HyUsbHidDevice's 65-byte packets: [1] head 0x5C, [2] length, [3] command, [4] checksum, payload from [5].
+    public class UsbHidDeviceHyTests
+    {
+        private static byte[] Packet(HyUsbHidDevice hy, HyUsbHidDevice.CommandIndex cmd, byte[] data)
+        {
+            var package = new HyUsbHidDevice.Package();
+            package.InitCmd(cmd);
+            package.Data = data;
+            package.Len = (byte)data.Length;
+            package.CheckSum = hy.GetCheckSum(package);
+            return package.ComboReportData();
+        }
+
+        [Fact]
+        public void KeyFunctionPacket_ChecksumsHeadLengthCommandAndLastDataByte()
+        {
+            var hy = new HyUsbHidDevice();
+            // As SetKeyFunction lays it out: write, key, two parameter bytes.
+            byte[] report = Packet(hy, HyUsbHidDevice.CommandIndex.CMD_KEY, new byte[] { 1, 0x21, 0x04, 0x2C });
+
+            Assert.Equal(65, report.Length);
+            Assert.Equal(new byte[] { 0, 0x5C, 4, 0x23, unchecked((byte)(0x35 + 0x5C + 4 + 0x23 + 0x2C)), 1, 0x21, 0x04, 0x2C, 0 }, report.Take(10));
+            Assert.Equal(report[HyUsbHidDevice.IDX_CHECK_SUM], hy.CheckSum(report));
+            // An empty packet checksums only its header.
+            Assert.Equal(unchecked((byte)(0x35 + 0x5C + 0x01)), Packet(hy, HyUsbHidDevice.CommandIndex.CMD_SYNC, new byte[0])[HyUsbHidDevice.IDX_CHECK_SUM]);
+        }
+
+        [Fact]
+        public void TravelPacket_ReadsBackFromAReply_AndAnyTransportAnswersItsProfileThroughTheBase()
+        {
+            var hy = new HyUsbHidDevice();
+            // As SetDbFunction lays it out: write, ticks (low, high), dBi, dt_dB, dt_RdB, db1-3, end mark.
+            byte[] report = Packet(hy, HyUsbHidDevice.CommandIndex.CMD_dB, new byte[] { 1, 0x34, 0x12, 8, 12, 20, 1, 2, 3, 0xFF });
+            var reply = new HyUsbHidDevice.Package(report);
+
+            Assert.Equal(new byte[] { 0x5C, 10, 0x29, unchecked((byte)(0x35 + 0x5C + 10 + 0x29 + 0xFF)) }, new[] { reply.Head, reply.Len, reply.Cmd, reply.CheckSum });
+            Assert.Equal(new byte[] { 1, 0x34, 0x12, 8, 12, 20, 1, 2, 3, 0xFF }, reply.Data.Take(10));
+            Assert.False(new HyUsbHidDevice.Package().ConvertFromData(new byte[64]));
+
+            UsbHidDeviceBase device = hy;
+            byte profileId = 0;
+            Assert.True(device.GetProfileActive(ref profileId));
+            Assert.Equal(1, profileId);
+        }
+    }
+}
