@@ -10,6 +10,7 @@ using UsbLibrary;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
+using static TortaBex.UpdateRules;
 
 
 namespace TortaBex
@@ -38,33 +39,6 @@ namespace TortaBex
             Wrangler
         }
 
-        enum UpgradeResultParam
-        {
-            Success = 0x01,
-            TimeOutError = 0x02,
-            DeviceNotMatch = 0x03,
-            MultiNormalDeviceError = 0x04,
-            MultiBootDeviceError = 0x05,
-            NotBootFoundDeviceError = 0x06,
-            NormalUsbError = 0x07,
-            BootUsbError = 0x08,
-            BootDeviceError = 0x09
-        }
-
-        enum UpgradeState
-        {
-            DownLoadFile = 0x01,
-            UpgradeResult = 0x02,
-            UpgradeState = 0x03,
-        }
-
-        public struct Version
-        {
-            public int X;
-            public int Y;
-            public int Z;
-        }
-
         public static string NewVerNum = null;
         public static string NewVer = null;
         public static string NowVerNum = null;
@@ -79,8 +53,8 @@ namespace TortaBex
         private ButtonParam btnCloseParam    = new ButtonParam();
         private ButtonParam btnUpdateParam   = new ButtonParam();
         private ProfileHelper.CmdInfo cmdInfo;
-        public MainWindow.Version NowVersion;
-        public MainWindow.Version NewVersion;
+        public UpdateRules.Version NowVersion;
+        public UpdateRules.Version NewVersion;
         public static IntPtr dfuHandle = IntPtr.Zero;
 
         public MainWindow()
@@ -383,71 +357,6 @@ namespace TortaBex
         }
 
 
-        public MainWindow.Version GetVersionInt(string ver)
-        {
-            // If the string does not have exactly three dot-separated parts, the result stays
-            // 0.0.0. int.Parse throws on any part that is not a decimal number.
-            Version version = new Version();
-            string[] str = ver.Split('.');
-            if (str.Length == 3)
-            {
-                version.X = int.Parse(str[0]);
-                version.Y = int.Parse(str[1]);
-                version.Z= int.Parse(str[2]);
-            }
-            return version;
-        }
-
-        public string VersionToString(MainWindow.Version ver)
-        {         
-            // This uses the same format as NowVerNum, so the two labels read alike. Z is printed
-            // in hex, so a file version of "1.2.16" is shown as "1.2.10".
-            return string.Format("{0}.{1}.{2:X2}", ver.X, ver.Y, ver.Z);          
-        }
-
-        /// <summary>
-        /// This is the inverse of the packed device layout. For example, 0x01020A becomes X=1, Y=2,
-        /// Z=10. Any bits above bit 23 are ignored.
-        /// </summary>
-        public Version GetVersionHex(int ver)
-        {
-            Version version = new Version();
-            version.X = (ver & 0xFF0000) >> 16;
-            version.Y = (ver & 0xFF00) >> 8;
-            version.Z = ver & 0xFF;
-            return version;
-        }
-        
-        /// <summary>
-        /// This returns true only when newVer is strictly greater, comparing X first, then Y, then
-        /// Z. Equal versions return false, so no update is offered. For example, now 1.2.5 against
-        /// new 1.3.0 gives true, and 2.0.0 against 1.9.9 gives false.
-        /// </summary>
-        public bool CompareVerion(Version nowVer, Version newVer)
-        {
-            if (newVer.X > nowVer.X )
-            {
-                return true;
-            }
-            else if (newVer.X == nowVer.X)
-            {
-                if (newVer.Y > nowVer.Y)
-                    return true;
-                else if (newVer.Y == nowVer.Y)
-                {
-                    if (newVer.Z > nowVer.Z)
-                        return true;
-                    else
-                        return false;
-                }
-                else
-                {
-                    return false;
-                }
-            }
-            return false;
-        }
-
         public void NoDeviceConnectedSet()
         {
             Label_Percent.Visibility = Visibility.Hidden;
@@ -548,6 +457,77 @@ namespace TortaBex
             RegisterCanDevice();
         }
 
+        /// <summary>
+        /// Arrival and removal of a HID interface redraw the connection state. While flashing, the
+        /// device leaves and comes back in its boot loader, so a removal then is only noted. After a
+        /// successful flash the device's return shows the finished state; otherwise its version
+        /// is read again and compared with the dat file's.
+        /// </summary>
+        private unsafe IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if (msg != DEVICE_FLAG.WM_DEVICECHANGE || lParam == IntPtr.Zero || _analysisDatFile == null
+                || ((DEV_BROADCAST_DEVICEINTERFACE*)lParam)->dbcc_devicetype != DEVTYP_DEVICEINTERFACE)
+                return IntPtr.Zero;
+            int eventType = wParam.ToInt32();
+            if (eventType != DEVICE_FLAG.DEVICE_ARRIVAL && eventType != DEVICE_FLAG.DEVICE_REMOVECOMPLETE)
+                return IntPtr.Zero;
+            var idNormal = JmDevice.FindHidDevicesByDefaultDeviceId("260D", _analysisDatFile.FileParam.Pid);
+            if (idNormal.Length == 0)
+            {
+                bConnected = false;
+                if (UpdateState == UPDATE_STATE.STATE_UPDATING)
+                {
+                    bRemoveInupdate = eventType == DEVICE_FLAG.DEVICE_REMOVECOMPLETE;
+                }
+                else if (UpdateState != UPDATE_STATE.STATE_UPDATED)
+                {
+                    bRemoveNormal = eventType == DEVICE_FLAG.DEVICE_REMOVECOMPLETE;
+                    NoDeviceConnectedSet();
+                }
+            }
+            else if (!bConnected)
+            {
+                bConnected = true;
+                if (UpdateState == UPDATE_STATE.STATE_UPDATED)
+                {
+                    UpdatedControllorSet();
+                }
+                else if (UpdateState != UPDATE_STATE.STATE_UPDATING)
+                {
+                    NowVersion = GetVersionHex(JmDevice.GetVersion(idNormal[0]));
+                    NowVerNum = VersionToString(NowVersion);
+                    NewVersion = GetVersionInt(_analysisDatFile.FileParam.Version);
+                    NewVerNum = VersionToString(NewVersion);
+                    needUpdate = CompareVerion(NowVersion, NewVersion);
+                    DeviceConnectedSet(needUpdate);
+                }
+            }
+            return IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// The external flasher's progress (HsUpdateParam), reported from its output thread.
+        /// </summary>
+        public void UpdateFwProcessChanged(HsUpdateParam.RETURN_FLAG flag, int scale)
+        {
+            this.Dispatcher.Invoke((Action)(() =>
+            {
+                Label_Percent.Content = scale + "%";
+                Progress.Value = scale;
+                if (flag == HsUpdateParam.RETURN_FLAG.FLAG_READY)
+                    UpdateState = UPDATE_STATE.STATE_FW_READY;
+                else if (flag == HsUpdateParam.RETURN_FLAG.FLAG_UPDATING || flag == HsUpdateParam.RETURN_FLAG.FLAG_COMPLETE)
+                    UpdateState = UPDATE_STATE.STATE_UPDATING;
+                else if (flag == HsUpdateParam.RETURN_FLAG.FLAG_SUCCESS)
+                {
+                    UpdateState = UPDATE_STATE.STATE_UPDATED;
+                    UpdatedControllorSet();
+                }
+                else
+                    UpdateState = UPDATE_STATE.STATE_FILED;
+            }));
+        }
+
 
         public const int DEVTYP_DEVICEINTERFACE = 5;
         private IntPtr h_Notification;
@@ -612,54 +592,45 @@ namespace TortaBex
             }
         }
         /// <summary>
-        /// Only packets whose first byte is 0x07 are handled. Byte 1 selects the kind of report,
-        /// and byte 2 holds either a percent from 0 to 100 or a result code. The state byte and any
-        /// other value are ignored.
+        /// UpgradeStateOf reads the packet: a download report gives the percent in byte 2, a result
+        /// report success or failure. Any other packet is ignored.
         /// </summary>
         private void UpgradeDataHandler(byte[] command)
         {
-            if (command[0] == 0x07)
+            switch (UpgradeStateOf(command))
             {
-                switch ((UpgradeState)command[1])
-                {
-                    case UpgradeState.DownLoadFile:
+                case UPDATE_STATE.STATE_UPDATING:
+                    {
+                        Label_Percent.Content = command[2].ToString() + "%";
+                        // UpdateProgress is null until an update is started. Packets arrive
+                        // only after UsbUpgrade_Start, which comes after the handler is
+                        // attached.
+                        UpdateProgress(command[2]);
+                        UpdateState = UPDATE_STATE.STATE_UPDATING;
+                        break;
+                    }
+                case UPDATE_STATE.STATE_UPDATED:
+                    {
+                        Label_Percent.Content = "100%";
+                        UpdateProgress(100);
+                        UpdateState = UPDATE_STATE.STATE_UPDATED;
+                        break;
+                    }
+                case UPDATE_STATE.STATE_FILED:
+                    {
+                        if (language == LANGUAGE.CN)
                         {
-                            Label_Percent.Content = command[2].ToString() + "%";
-                            // UpdateProgress is null until an update is started. Packets arrive
-                            // only after UsbUpgrade_Start, which comes after the handler is
-                            // attached.
-                            UpdateProgress(command[2]);
-                            UpdateState = UPDATE_STATE.STATE_UPDATING;
-                            break;
+                            Label_UpdateStates.Content = "升级失败";
                         }
-                    case UpgradeState.UpgradeResult:
+                        else
                         {
-                            // Only the code 0x01, which matches UpgradeResultParam.Success, counts
-                            // as success. Any other code is shown as a failure, without saying
-                            // which error it was.
-                            if (command[2] == 0x01)//success
-                            {
-                                Label_Percent.Content = "100%";
-                                UpdateProgress(100);
-                                UpdateState = UPDATE_STATE.STATE_UPDATED;
-                            }
-                            else
-                            {
-                                if (language == LANGUAGE.CN)
-                                {
-                                    Label_UpdateStates.Content = "升级失败";
-                                }
-                                else
-                                {
-                                    Label_UpdateStates.Content = "Update Failed";
-                                }
-                                UpdateState = UPDATE_STATE.STATE_FILED;
-                            }
-                            break;
+                            Label_UpdateStates.Content = "Update Failed";
                         }
-                    default:
-                        return;
-                }
+                        UpdateState = UPDATE_STATE.STATE_FILED;
+                        break;
+                    }
+                default:
+                    return;
             }
         }
         /// <summary>
@@ -668,15 +639,6 @@ namespace TortaBex
         /// </summary>
         public void UpgradeHandler(byte[] command)
             => this.Dispatcher.Invoke((Action)(() => UpgradeDataHandler(command)));
-
-        public enum UPDATE_STATE
-        {
-            STATE_NORMAL,
-            STATE_UPDATING,
-            STATE_UPDATED,
-            STATE_FILED,
-            STATE_FW_READY
-        }
 
         /// <summary>
         /// FileMode.Create overwrites any earlier copy, so the file always holds the latest
