@@ -12,6 +12,10 @@ namespace BelteTor
     /// </summary>
     public class TM00J : JmMouse, IDpi, IBattery, ILiftedJm, IDpiLed, IJmFPSEsport
     {
+        public TM00J() { }
+
+        public TM00J(object obj) : base(obj) { }
+
         private ButtonKeyIndex[] _buttonKeyIdArray;
         /// <summary>
         /// Static, so the wired and wireless classes share one table, built by whichever instance

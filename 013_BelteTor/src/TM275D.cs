@@ -10,6 +10,10 @@ namespace BelteTor
     /// </summary>
     public class TM275D : JmMouse, IBattery, ILiftedThreeJm, ILiftedJm, IDpi
     {
+        public TM275D() { }
+
+        public TM275D(object obj) : base(obj) { }
+
         /// <summary>
         /// Inside this class the field named Assembly hides the type, so the next initializer calls
         /// GetName on this field. Static initializers run in textual order, so moving s_version

@@ -1,4 +1,4 @@
-using DeviceBase;
+using BelteTor;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,4 @@
-using LanberioDevices;
-using LanberioProductFactory;
+using BelteTor;
 using System;
 using System.Collections.Generic;
 
@@ -25,7 +24,7 @@ namespace BelteTor
     /// Wireless variant. It keeps the wired model's profiles, sensor limits and label layout and
     /// changes only the device type and the full-speed rate table.
     /// </summary>
-    public class TM290F08007G08GWL : TM290F08007G08G, LanberioDevices.IWireless
+    public class TM290F08007G08GWL : TM290F08007G08G, IWireless
 
     {
         public TM290F08007G08GWL()

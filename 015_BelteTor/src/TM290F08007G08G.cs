@@ -1,11 +1,10 @@
 using System;
-using LanberioDevices;
+using BelteTor;
 using System.Windows.Media.Imaging;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Windows;
 using System.Reflection;
-using LanberioProductFactory;
 
 namespace BelteTor
 {
@@ -14,6 +13,10 @@ namespace BelteTor
     /// </summary>
     public class TM290F08007G08G : JmMouse, IDpi, IBattery, ILiftedJm, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
+        public TM290F08007G08G() { }
+
+        public TM290F08007G08G(object obj) : base(obj) { }
+
         #region constant
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         private static Version s_version = Assembly.GetName().Version;
@@ -159,16 +162,16 @@ namespace BelteTor
             // It is built from MaxDpi, so MaxDpi must already be set above this line.
             if (_dpiDictionary == null)
             {
-                _dpiDictionary = SensorDPIStage.GetSensorDPIStage(LanberioDevices.SensorIndex.MSEW313, (int)this.SensorParam.MaxDpi);
+                _dpiDictionary = SensorDPIStage.GetSensorDPIStage(SensorIndex.MSEW313, (int)this.SensorParam.MaxDpi);
             }
         }
 
-        public override LanberioProductFactory.ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
+        public override ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
         {
             return new TM290F08007G08GProfile(id, profileId, name, isOnBoard);
         }
 
-        public override LanberioProductFactory.ProfileBase CreateProfile(LanberioProductFactory.ProfileBase profile)
+        public override ProfileBase CreateProfile(ProfileBase profile)
         {
             return new TM290F08007G08GProfile(profile);
         }

@@ -1,4 +1,4 @@
-using LanberioProductFactory;
+using BelteTor;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,6 +9,10 @@ namespace BelteTor
 {
     public partial class TM270F_1212 : JmMouse, IBattery, ILiftedJm, IDpiLed, IDpi
     {
+        public TM270F_1212() { }
+
+        public TM270F_1212(object obj) : base(obj) { }
+
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         /// <summary>
         /// Static initializers run in text order. This line reads the Assembly field above, so that

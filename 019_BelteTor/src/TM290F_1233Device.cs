@@ -21,6 +21,10 @@ namespace BelteTor
 
     public class TM290F_1233 : JmMouse, IDpi, IBattery, ILiftedJm, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
+        public TM290F_1233() { }
+
+        public TM290F_1233(object obj) : base(obj) { }
+
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         static readonly Version s_version = Assembly.GetName().Version;
         static readonly int s_swVersion = s_version.Major << 24 | s_version.Minor << 16 | s_version.Build << 8 | s_version.Revision;

@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using UiLibrary;
-using UiLibrary.Common;
+using UiLibrary;
 
 namespace CaldeLor
 {

@@ -13,6 +13,10 @@ namespace BelteTor
     /// </summary>
     public class TM287_1235 : JmMouse, IDpi, IBattery, ILiftedJm, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
+        public TM287_1235() { }
+
+        public TM287_1235(object obj) : base(obj) { }
+
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         private static Version s_version = Assembly.GetName().Version;
         private static int s_swVersion = ((s_version.Major << 24 | s_version.Minor << 16) |

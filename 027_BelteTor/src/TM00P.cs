@@ -10,6 +10,10 @@ namespace BelteTor
 {
     public partial class TM00P : JmMouse, IDpi, IBattery, ILiftedJm, IDpiLed, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
+        public TM00P() { }
+
+        public TM00P(object obj) : base(obj) { }
+
         #region fields
 
         public static Assembly Assembly = Assembly.GetExecutingAssembly();

@@ -21,6 +21,10 @@ namespace BelteTor
     /// </summary>
     public class TM00A : JmMouse, IDpi, IBattery, ILiftedJm, IAngleSnapping, IRippleControl, IMutiAppShortCut
     {
+        public TM00A() { }
+
+        public TM00A(object obj) : base(obj) { }
+
 
         private ButtonKeyIndex[] _buttonKeyIdArray;
 

@@ -1,4 +1,4 @@
-using DeviceBase;
+using BelteTor;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -176,50 +176,50 @@ namespace BelteTor
         /// These explicit interface members pass each call to the TgKeyboard version unchanged.
         /// They are reachable only through an ILedTg or ILed reference.
         /// </summary>
-        void DeviceBase.ILedTg.SetAudiovisualizerParam(int profile_sel, int regionSelId, byte asvMode, bool avsSyncedBg)
+        void ILedTg.SetAudiovisualizerParam(int profile_sel, int regionSelId, byte asvMode, bool avsSyncedBg)
         {
             base.SetAudiovisualizerParam(profile_sel, regionSelId, asvMode, avsSyncedBg);
         }
 
-        VirtualLedEffectFrame DeviceBase.ILed.VirtualLedEffectFrameFunc { get => base.VirtualLedEffectFrameFunc; set => base.VirtualLedEffectFrameFunc = value; }
-        List<TgLedRegion> DeviceBase.ILed.RegionList { get => base.RegionList; set => base.RegionList = value; }
-        TgLedRegion DeviceBase.ILed.MainRegion { get => base.MainRegion; }
-        BitmapImage DeviceBase.ILed.ImgMask { get => base.ImgMask; set => base.ImgMask = value; }
-        BitmapImage DeviceBase.ILed.ImgLedOff { get => base.ImgLedOff; set => base.ImgLedOff = value; }
-        BitmapImage DeviceBase.ILed.ImgSideMask { get => base.ImgSideMask; set => base.ImgSideMask = value; }
-        BitmapImage DeviceBase.ILed.ImgSideLedOff { get => base.ImgSideLedOff; set => base.ImgSideLedOff = value; }
-        BitmapImage DeviceBase.ILed.ImgReserved { get => base.ImgReserved; set => base.ImgReserved = value; }
+        VirtualLedEffectFrame ILed.VirtualLedEffectFrameFunc { get => base.VirtualLedEffectFrameFunc; set => base.VirtualLedEffectFrameFunc = value; }
+        List<TgLedRegion> ILed.RegionList { get => base.RegionList; set => base.RegionList = value; }
+        TgLedRegion ILed.MainRegion { get => base.MainRegion; }
+        BitmapImage ILed.ImgMask { get => base.ImgMask; set => base.ImgMask = value; }
+        BitmapImage ILed.ImgLedOff { get => base.ImgLedOff; set => base.ImgLedOff = value; }
+        BitmapImage ILed.ImgSideMask { get => base.ImgSideMask; set => base.ImgSideMask = value; }
+        BitmapImage ILed.ImgSideLedOff { get => base.ImgSideLedOff; set => base.ImgSideLedOff = value; }
+        BitmapImage ILed.ImgReserved { get => base.ImgReserved; set => base.ImgReserved = value; }
 
-        bool DeviceBase.ILed.SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
+        bool ILed.SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
         {
             return base.SetLedEffect(regionId, effectId, flag, speed, colorList, setCmd);
         }
 
-        bool DeviceBase.ILed.SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
+        bool ILed.SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
         {
             return base.SetLedEffect(regionId, effectId, flag, speed, colorList, isRandow, setCmd);
         }
 
 
-        bool DeviceBase.ILed.SetLedEffectByProfile(int selectedId)
+        bool ILed.SetLedEffectByProfile(int selectedId)
         {
             return base.SetLedEffectByProfile(selectedId);
         }
 
 
-        bool DeviceBase.ILed.SetLedBrigtness(byte profileId, byte ledId, byte level)
+        bool ILed.SetLedBrigtness(byte profileId, byte ledId, byte level)
         {
             return base.SetLedBrigtness(profileId, ledId, level);
         }
 
 
-        int DeviceBase.ILed.RegionIdToSelectedId(byte regionId)
+        int ILed.RegionIdToSelectedId(byte regionId)
         {
             return base.RegionIdToSelectedId(regionId);
         }
 
 
-        byte DeviceBase.ILed.SelectedIdToRegionId(int selectedId)
+        byte ILed.SelectedIdToRegionId(int selectedId)
         {
             return base.SelectedIdToRegionId(selectedId);
         }
@@ -231,7 +231,7 @@ namespace BelteTor
         /// This explicit implementation compiles only while ISOCD is among the interfaces this
         /// class implements, directly or through IMechanicalShaftSOCD.
         /// </summary>
-        List<int> DeviceBase.ISOCD.SettingSOCDNums
+        List<int> ISOCD.SettingSOCDNums
         {
             get
             {

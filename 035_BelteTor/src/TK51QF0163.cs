@@ -4,7 +4,7 @@ using LanberioRunTime;
 using System.Windows.Media.Imaging;
 using System.Windows;
 using System.Windows.Media;
-using DeviceBase;
+using BelteTor;
 
 namespace BelteTor
 {
@@ -242,7 +242,7 @@ namespace BelteTor
         /// The frame is filled only on the first call (timer 0). The timer then climbs to 41 and
         /// stops. It returns true at ticks 10, 20, 30 and 40, then false on every later call.
         /// </summary>
-        public override bool MultiLedEffectStatic(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
+        public override bool MultiLedEffectStatic(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
         {
             bool result = false;
             Color[] staticColor = new Color[region.MatrixX * region.MatrixY];

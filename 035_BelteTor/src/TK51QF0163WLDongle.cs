@@ -1,7 +1,7 @@
 using System;
 using LanberioRunTime;
 using System.Windows;
-using DeviceBase;
+using BelteTor;
 
 namespace BelteTor
 {

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using DeviceBase;
+using BelteTor;
 using TgTravelBase;
 using UsbHidDevice;
 
@@ -188,7 +188,7 @@ namespace BelteTor
 
         #region UIEffect
 
-        public override bool MultiLedEffectStatic(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
+        public override bool MultiLedEffectStatic(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
         {
             bool flag = false;
             Color[] color = new Color[region.MatrixX * region.MatrixY];
@@ -241,7 +241,7 @@ namespace BelteTor
             return flag;
         }
 
-        public override bool MultiLedEffectBreathing(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
+        public override bool MultiLedEffectBreathing(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
         {
             if (region.LedDynamic.BreathingParam.Stage == 0 && region.LedDynamic.LedTimer == 0)
             {
@@ -330,7 +330,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectStarlit(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
+        public override bool MultiLedEffectStarlit(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
         {
             ILedTg tgDevice = this as ILedTg;
             region.LedDynamic.LedTimer++;
@@ -424,7 +424,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectKeyboardRunningLight(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
+        public override bool MultiLedEffectKeyboardRunningLight(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
         {
             if (region.LedDynamic.LedTimer == 0)
             {
@@ -536,7 +536,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectKeyboardReactive(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
+        public override bool MultiLedEffectKeyboardReactive(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
         {
             Color color = new Color();
             if (region.LedDynamic.LedTimer == 0)
@@ -648,7 +648,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectRaindrop(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
+        public override bool MultiLedEffectRaindrop(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
         {
             ILedTg tgDevice = this as ILedTg;
             int cnt = 0;
@@ -697,7 +697,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectLightWave(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
+        public override bool MultiLedEffectLightWave(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
         {
             if (region.LedDynamic.LedTimer == 0)
             {
@@ -754,7 +754,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectRainbowW(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
+        public override bool MultiLedEffectRainbowW(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
         {
             if (region.LedDynamic.LedTimer == 0)
             {
@@ -807,7 +807,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectSteadyStream(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
+        public override bool MultiLedEffectSteadyStream(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
         {
             if (region.LedDynamic.LedTimer == 0)
             {
@@ -1057,7 +1057,7 @@ namespace BelteTor
             return result;
         }
 
-        public override bool CopyHardWare(DeviceBase.DeviceBase device)
+        public override bool CopyHardWare(DeviceBase device)
         {
             return GetHardWare();
         }

@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using DeviceBase;
+using BelteTor;
 
 namespace BelteTor
 {
@@ -190,7 +190,7 @@ namespace BelteTor
                 // A fresh buffer on each try keeps ids from an earlier read from carrying into the
                 // next one.
                 byte[] keyArray = new byte[256];
-                count = DeviceBase.HidDevice.GetKeyIdList(ref keyArray, 256);
+                count = HidDevice.GetKeyIdList(ref keyArray, 256);
                 this.KeyButtonIdList = keyArray;
                 tryCount++;
             } while (count < ProfileDefalut.ButtonsParam.Count && tryCount < 10);
@@ -342,7 +342,7 @@ namespace BelteTor
             return ret;
         }
 
-        public override bool MultiLedEffectStatic(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
+        public override bool MultiLedEffectStatic(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
         {
             bool ret = false;
             Color[] RowColor = new Color[region.MatrixX * region.MatrixY];
@@ -401,7 +401,7 @@ namespace BelteTor
             return ret;
         }
 
-        public override bool MultiLedEffectRainbowW(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
+        public override bool MultiLedEffectRainbowW(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
         {
             int intervalTmr;
             if (region.LedDynamic.LedTimer == 0)
@@ -456,7 +456,7 @@ namespace BelteTor
             return true;
         }
 
-        public override bool MultiLedEffectFluxay(DeviceBase.DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
+        public override bool MultiLedEffectFluxay(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval)
         {
             const int step = 140;
             // The phase wraps at GradientValue and DelayTmr moves 140 per call. A cycle takes
@@ -527,11 +527,11 @@ namespace BelteTor
 
         public bool EntryTravelCalibrationMode()
         {
-            return DeviceBase.HidDevice.SetTravelCalibration(true);
+            return HidDevice.SetTravelCalibration(true);
         }
         public bool ExitTravelCalibrationMode()
         {
-            return DeviceBase.HidDevice.SetTravelCalibration(false);
+            return HidDevice.SetTravelCalibration(false);
         }
 
         public override TgTravelInformation InitTgTravelInformationV2()
@@ -652,9 +652,9 @@ namespace BelteTor
         VirtualLedEffectFrame ILed.VirtualLedEffectFrameFunc { get => base.VirtualLedEffectFrameFunc; set => base.VirtualLedEffectFrameFunc = value; }
         
 
-        System.Collections.Generic.List<DeviceBase.TgLedRegion> ILed.RegionList { get => base.RegionList; set => base.RegionList = value; }
+        System.Collections.Generic.List<TgLedRegion> ILed.RegionList { get => base.RegionList; set => base.RegionList = value; }
 
-        DeviceBase.TgLedRegion ILed.MainRegion => base.MainRegion;
+        TgLedRegion ILed.MainRegion => base.MainRegion;
 
         BitmapImage ILed.ImgMask { get => base.ImgMask; set => base.ImgMask = value; }
         BitmapImage ILed.ImgLedOff { get => base.ImgLedOff; set => base.ImgLedOff = value; }

@@ -14,77 +14,77 @@ namespace BelteTor
         /// </summary>
         public static readonly ProfileKeyButtonParam[] s_keyMap = new ProfileKeyButtonParam[]
         {
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 1,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{1, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 2,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{2, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 3,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{3, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 4,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{4, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 5,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{5, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 10,
                 (byte)TMKeyFunction.KF_Fn,
                 new byte[]{1, 0x00, 0, 0x00, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 11,
                 (byte)TMKeyFunction.KF_Fn,
                 new byte[]{0xFF, 0x00, 0, 0x00, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 9,
                 (byte)TMKeyFunction.KF_WheelCombo,
                 new byte[]{0, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 8,
                 (byte)TMKeyFunction.KF_DpiFirst,
                 new byte[]{0, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 14,
                 (byte)TMKeyFunction.KF_LampBrightness,
                 new byte[]{1, 144, 1, 144, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 15,
                 (byte)TMKeyFunction.KF_DpiCombo,
                 new byte[]{0, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 16,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{5, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 17,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{4, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 18,
                 (byte)TMKeyFunction.KF_Media,
                 new byte[]{8, 8, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 19,
                 (byte)TMKeyFunction.KF_Media,
                 new byte[]{8, 7, 0, 0, 0})
@@ -93,77 +93,77 @@ namespace BelteTor
         // Fn 后
         public static readonly ProfileKeyButtonParam[] s_fnKeyMap = new ProfileKeyButtonParam[]
         {
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 1,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{1, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 2,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{2, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 3,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{3, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 4,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{4, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 5,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{5, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 10,
                 (byte)TMKeyFunction.KF_DpiLoop,
                 new byte[]{1, 0, 16, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 11,
                 (byte)TMKeyFunction.KF_DpiLoop,
                 new byte[]{0xFF, 0, 16, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 9,
                 (byte)TMKeyFunction.KF_WheelCombo,
                 new byte[]{0, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 8,
                 (byte)TMKeyFunction.KF_DpiFirst,
                 new byte[]{0, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 14,
                 (byte)TMKeyFunction.KF_LampBrightness,
                 new byte[]{1, 144, 1, 144, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 15,
                 (byte)TMKeyFunction.KF_DpiCombo,
                 new byte[]{0, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 16,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{5, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 17,
                 (byte)TMKeyFunction.KF_HotKey,
                 new byte[]{4, 0, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 18,
                 (byte)TMKeyFunction.KF_Media,
                 new byte[]{8, 8, 0, 0, 0}),
 
-            new ProfileKeyParam(
+            new ProfileKeyButtonParam(
                 19,
                 (byte)TMKeyFunction.KF_Media,
                 new byte[]{8, 7, 0, 0, 0})
@@ -211,35 +211,35 @@ namespace BelteTor
         /// </summary>
         public override void SetDefaultParam()
         {
-            buttonsParam.Clear();
+            ButtonsParam.Clear();
             for (int i = 0; i < KeyMap.Length; i++)
             {
-                buttonsParam.Add(new ProfileButtonParam(KeyMap[i].KeyId, KeyMap[i].FunctionId, KeyMap[i].Data));
+                ButtonsParam.Add(new ProfileKeyButtonParam(KeyMap[i].KeyId, KeyMap[i].FunctionId, KeyMap[i].Data));
             }
 
-            fnButtonsParam.Clear();
+            FnButtonsParam.Clear();
             for (int i = 0; i < FnKeyMap.Length; i++)
             {
-                fnButtonsParam.Add(new ProfileButtonParam(FnKeyMap[i].KeyId, FnKeyMap[i].FunctionId, FnKeyMap[i].Data));
+                FnButtonsParam.Add(new ProfileKeyButtonParam(FnKeyMap[i].KeyId, FnKeyMap[i].FunctionId, FnKeyMap[i].Data));
             }
 
             // Five stages, but dpiList holds two values per stage, ten in all: 400, 800, 1600,
             // 3200 and 6400, each entered twice. The list length stays at twice levelCount.
-            dpiParam.levelCount = 5;
-            dpiParam.activeStage = 3;
-            dpiParam.speed = 1;
-            dpiParam.rate = 8;
-            dpiParam.dpiList.Clear();
-            dpiParam.dpiList.Add(400);
-            dpiParam.dpiList.Add(400);
-            dpiParam.dpiList.Add(800);
-            dpiParam.dpiList.Add(800);
-            dpiParam.dpiList.Add(1600);
-            dpiParam.dpiList.Add(1600);
-            dpiParam.dpiList.Add(3200);
-            dpiParam.dpiList.Add(3200);
-            dpiParam.dpiList.Add(6400);
-            dpiParam.dpiList.Add(6400);
+            DpiParam.LevelCount = 5;
+            DpiParam.ActiveStage = 3;
+            DpiParam.Speed = 1;
+            DpiParam.Rate = 8;
+            DpiParam.DpiValueList.Clear();
+            DpiParam.DpiValueList.Add(400);
+            DpiParam.DpiValueList.Add(400);
+            DpiParam.DpiValueList.Add(800);
+            DpiParam.DpiValueList.Add(800);
+            DpiParam.DpiValueList.Add(1600);
+            DpiParam.DpiValueList.Add(1600);
+            DpiParam.DpiValueList.Add(3200);
+            DpiParam.DpiValueList.Add(3200);
+            DpiParam.DpiValueList.Add(6400);
+            DpiParam.DpiValueList.Add(6400);
 
 
             // One entry per LED region, all tagged DEFAULT_LED_REGION_ID, at full brightness with
@@ -256,7 +256,7 @@ namespace BelteTor
                 param.ColorList.Add(0xFF);
                 param.ColorList.Add(0x00);
                 param.ColorList.Add(0x00);
-                param.RegionId = DEFAULT_LED_REGION_ID;
+                param.RegionId = DEFAULT_LED_REGION_ID[i];
                 LedParams.Add(param);
             }
 
@@ -283,7 +283,7 @@ namespace BelteTor
                     // Key id and first data byte are both index + 1: index 2 gives key 3 with data
                     // {3, 0, 0, 0, 0}.
                     para[0] = (byte)(Id + 1);
-                    param = new ProfileButtonParam(Id + 1, (byte)TMKeyFunction.KF_HotKey, para);
+                    param = new ProfileKeyButtonParam(Id + 1, (byte)TMKeyFunction.KF_HotKey, para);
                     break;
                 case 5:
                     // Key id 10 on both layers; on the Fn layer it becomes KF_DpiLoop instead of
@@ -292,12 +292,12 @@ namespace BelteTor
                     {
                         para[0] = 0x01;
                         para[2] = 10;
-                        param = new ProfileButtonParam(10, (byte)TMKeyFunction.KF_DpiLoop, para);
+                        param = new ProfileKeyButtonParam(10, (byte)TMKeyFunction.KF_DpiLoop, para);
                     }
                     else
                     {
                         para[0] = 1;
-                        param = new ProfileButtonParam(10, (byte)TMKeyFunction.KF_Fn, para);
+                        param = new ProfileKeyButtonParam(10, (byte)TMKeyFunction.KF_Fn, para);
                     }
                     break;
                 case 6:
@@ -307,20 +307,20 @@ namespace BelteTor
                         // 0x01.
                         para[0] = 0xFF;
                         para[2] = 10;
-                        param = new ProfileButtonParam(11, (byte)TMKeyFunction.KF_DpiLoop, para);
+                        param = new ProfileKeyButtonParam(11, (byte)TMKeyFunction.KF_DpiLoop, para);
                     }
                     else
                     {
                         para[0] = 0xFF;
-                        param = new ProfileButtonParam(11, (byte)TMKeyFunction.KF_Fn, para);
+                        param = new ProfileKeyButtonParam(11, (byte)TMKeyFunction.KF_Fn, para);
                     }
                     break;
                 case 7:
-                    param = new ProfileButtonParam(9,
+                    param = new ProfileKeyButtonParam(9,
                         (byte)TMKeyFunction.KF_WheelCombo, para);
                     break;
                 case 8:
-                    param = new ProfileButtonParam(8,
+                    param = new ProfileKeyButtonParam(8,
                         (byte)TMKeyFunction.KF_DpiFirst, para);
                     break;
                 case 9:
@@ -330,13 +330,13 @@ namespace BelteTor
                         para[1] = 144;
                         para[2] = 1;
                         para[3] = 144;
-                        param = new ProfileButtonParam(14,
+                        param = new ProfileKeyButtonParam(14,
                             (byte)TMKeyFunction.KF_LampBrightness, para);
                         break;
                     }
 
                 case 10:
-                    param = new ProfileButtonParam(15,
+                    param = new ProfileKeyButtonParam(15,
                         (byte)TMKeyFunction.KF_DpiCombo, para);
                     break;
                 case 11:
@@ -344,14 +344,14 @@ namespace BelteTor
                         // Indices 11 and 12 reuse the hotkey data of keys 5 and 4 under key ids 16
                         // and 17.
                         para[0] = 5;
-                        param = new ProfileButtonParam(16,
+                        param = new ProfileKeyButtonParam(16,
                        (byte)TMKeyFunction.KF_HotKey, para);
                         break;
                     }
 
                 case 12:
                     para[0] = 4;
-                    param = new ProfileButtonParam(17,
+                    param = new ProfileKeyButtonParam(17,
                      (byte)TMKeyFunction.KF_HotKey, para);
                     break;
 
@@ -360,14 +360,14 @@ namespace BelteTor
                     // as in both tables.
                     para[0] = 8;
                     para[1] = 8;
-                    param = new ProfileButtonParam(18,
+                    param = new ProfileKeyButtonParam(18,
                      (byte)TMKeyFunction.KF_Media, para);
                     break;
 
                 case 14:
                     para[0] = 8;
                     para[1] = 7;
-                    param = new ProfileButtonParam(19,
+                    param = new ProfileKeyButtonParam(19,
                      (byte)TMKeyFunction.KF_Media, para);
                     break;
             }

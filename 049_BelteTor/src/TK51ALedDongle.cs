@@ -1,5 +1,3 @@
-using Device.Common;
-using HidLibrary;
 using System;
 using System.Reflection;
 

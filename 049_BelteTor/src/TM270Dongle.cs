@@ -1,5 +1,3 @@
-using Device.Common;
-using HidLibrary;
 using System;
 using System.Reflection;
 
@@ -128,6 +126,7 @@ namespace BelteTor
         public TM270V2Dongle(object deviceObject) : base(0x260D, 0x1131, deviceObject)
         { }
     }
+#if LEFT_OUT_DUPLICATE // built copies: 029_BelteTor/src/TM270V2LcdDongle.cs, TM270V2LcdEnDongle.cs
     /// <summary>
     /// Inherits the 0x1131 receiver IDs and the updater, and pairs with 0x1150. Its name is shared
     /// with TM270V2LcdEnDongle, so the paired product ID is what separates the two.
@@ -195,4 +194,5 @@ namespace BelteTor
         public TM270V2LcdEnDongle(object deviceObject) : base(deviceObject)
         { }
     }
+#endif
 }

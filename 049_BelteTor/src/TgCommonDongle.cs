@@ -1,5 +1,3 @@
-using Device.Common;
-using HidLibrary;
 using System;
 using System.Reflection;
 
@@ -70,6 +68,7 @@ namespace BelteTor
         { }
     }
 
+#if LEFT_OUT_DUPLICATE // built copy: 038_BelteTor/src (TK51UDongle : TgCommonDongle0037)
     /// <summary>
     /// Same receiver IDs as TgCommonDongle. It is told apart only by the paired product ID 0x39.
     /// </summary>
@@ -99,4 +98,5 @@ namespace BelteTor
         public TK51UDongle(object deviceObject) : base(deviceObject)
         { }
     }
+#endif
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Media.Imaging;
-using DeviceBase;
+using BelteTor;
 
 namespace BelteTor
 {

@@ -1,6 +1,6 @@
 using BelteTor;
 using ToolLibrary;
-using UiLib;
+using UiLibrary;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -23,7 +23,7 @@ using static CaldeLor.LanberioKeyboard;
 using static CaldeLor.Pages.PageCommon;
 using System.Windows.Interop;
 using U = System.Windows.Controls;
-using static UiLibrary.ThemeOperator;
+using UiLibrary;
 using static LangLibrary.Language;
 using LedController;
 using CaldeLor.Pages.PageHy;

@@ -1,5 +1,5 @@
 using BelteTor;
-using LanberioUi.ControlStandard;
+using UiLibrary;
 using ToolLibrary;
 
 using System.Collections.Generic;
@@ -7,9 +7,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using LanberioUi;
-using LanberioUi.Pages;
-using LanberioUi.Dialogs;
+using UiLibrary;
+using UiLibrary;
+using UiLibrary;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using BelteTor;

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using UiLib;
+using UiLibrary;
 using BelteTor;
 using ToolLibrary;
 

@@ -7,7 +7,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using CaldeLor.Dialogs;
 using UiLibrary;
-using UiLibrary.Common;
+using UiLibrary;
 using ToolLibrary;
 using System.Windows.Threading;
 using BelteTor;

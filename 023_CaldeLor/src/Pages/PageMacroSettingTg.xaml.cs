@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using BelteTor;
 using ToolLibrary;
 using LanberioDeviceDataLib;
-using UiLib;
+using UiLibrary;
 using LangLibrary;
 
 namespace CaldeLor.Pages

@@ -7,7 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using LangLibrary;
 using ToolLibrary;
-using UiLib;
+using UiLibrary;
 using Microsoft.Win32.SafeHandles;
 using System.Windows.Threading;
 using CaldeLor.AllKeyLib;

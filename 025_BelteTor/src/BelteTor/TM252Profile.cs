@@ -46,7 +46,7 @@ namespace BelteTor
             #region 标准模式按键
             // Clearing first lets this run again as a reset. Without it a second call would append
             // another 11 entries.
-            buttonsParam.Clear();
+            ButtonsParam.Clear();
             //预留配置：实际配置项至少11个.
             for (int i = 0; i < this.KeyButtonCount; i++)
             {
@@ -61,51 +61,51 @@ namespace BelteTor
                     case 1:
                     case 2:
                         btnValue[0] = (byte)(i + 1);
-                        this.buttonsParam.Add(new ProfileButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     //浏览器回退
                     case 3:
                         btnValue[0] = 0x01;
                         // Back and forward share one function type and differ only in btnValue[0]:
                         // 0x01 here, 0xFF below.
-                        this.buttonsParam.Add(new ProfileButtonParam(10, (byte)ButtonFunctype.BtnBackward , btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(10, (byte)ButtonFunctype.BtnBackward , btnValue));
                         break;
                     //浏览器前进
                     case 4:
                         btnValue[0] = 0xFF;
-                        this.buttonsParam.Add(new ProfileButtonParam(11, (byte)ButtonFunctype.BtnBackward , btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(11, (byte)ButtonFunctype.BtnBackward , btnValue));
                         break;
                     //双击.
                     case 5:
                         btnValue[0] = 0x4d;
-                        this.buttonsParam.Add(new ProfileButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick , btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick , btnValue));
                         break;
                     //文字：寿司.
                     case 6:
                         // btnValue is left all zero for this entry.
-                        this.buttonsParam.Add(new ProfileButtonParam(32, (byte)ButtonFunctype.BtnWord , btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnWord , btnValue));
                         break;
                     case 7:
                         btnValue[0] = 0x04;
                         // Standard layer: position 7 gets 0x04 and position 8 gets 0x05. The FN
                         // layer below swaps the two.
-                        this.buttonsParam.Add(new ProfileButtonParam(16, (byte)ButtonFunctype.BtnMouse , btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(16, (byte)ButtonFunctype.BtnMouse , btnValue));
                         break;
                     case 8:
                         btnValue[0] = 0x05;
-                        this.buttonsParam.Add(new ProfileButtonParam(17, (byte)ButtonFunctype.BtnMouse , btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(17, (byte)ButtonFunctype.BtnMouse , btnValue));
                         break;
                     //左Ctrl+F4.
                     case 9:
                         btnValue[0] = 0x01;
                         btnValue[1] = 0x94;
-                        this.buttonsParam.Add(new ProfileButtonParam(18, (byte)ButtonFunctype.BtnHotkey, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(18, (byte)ButtonFunctype.BtnHotkey, btnValue));
                         break;
                     //锁定
                     case 10:
                         btnValue[0] = 0x08;
                         btnValue[1] = 0x07;
-                        this.buttonsParam.Add(new ProfileButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl , btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl , btnValue));
                         break;
                     // Never reached while KeyButtonCount is 11. Raising the count without adding
                     // cases leaves the list at 11 entries.
@@ -117,8 +117,8 @@ namespace BelteTor
             #endregion
 
             #region FN按键
-            // Same reset rule as buttonsParam: cleared so repeated calls do not stack entries.
-            fnButtonsParam.Clear();
+            // Same reset rule as ButtonsParam: cleared so repeated calls do not stack entries.
+            FnButtonsParam.Clear();
             //预留配置：实际配置项至少11个.
             for (int i = 0; i < this.KeyButtonCount; i++)
             {
@@ -130,7 +130,7 @@ namespace BelteTor
                     case 1:
                     case 2:
                         btnValue[0] = (byte)(i + 1);
-                        this.fnButtonsParam.Add(new ProfileButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     //浏览器回退
                     case 3:
@@ -138,45 +138,45 @@ namespace BelteTor
                         // FN back and forward use BtnFnMouse and also set btnValue[2]. The
                         // standard layer leaves btnValue[2] at zero.
                         btnValue[2] = 0x10;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(10, (byte)ButtonFunctype.BtnFnMouse , btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(10, (byte)ButtonFunctype.BtnFnMouse , btnValue));
                         break;
                     //浏览器前进
                     case 4:
                         btnValue[0] = 0xFF;
                         btnValue[2] = 0x10;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(11, (byte)ButtonFunctype.BtnFnMouse , btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(11, (byte)ButtonFunctype.BtnFnMouse , btnValue));
                         break;
                     //双击.
                     case 5:
                         btnValue[0] = 0x4d;
-                        fnButtonsParam.Add(new ProfileButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick , btnValue));
+                        FnButtonsParam.Add(new ProfileKeyButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick , btnValue));
                         break;
                     case 6:
                         // In the FN layer position 6 is BtnNone, where the standard layer puts
                         // BtnWord.
-                        fnButtonsParam.Add(new ProfileButtonParam(32, (byte)ButtonFunctype.BtnNone , btnValue));
+                        FnButtonsParam.Add(new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnNone , btnValue));
                         break;
                     case 7:
                         // Reversed from the standard layer: 0x05 for position 7, 0x04 for position
                         // 8.
                         btnValue[0] = 0x05;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(16, (byte)ButtonFunctype.BtnMouse , btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(16, (byte)ButtonFunctype.BtnMouse , btnValue));
                         break;
                     case 8:
                         btnValue[0] = 0x04;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(17, (byte)ButtonFunctype.BtnMouse , btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(17, (byte)ButtonFunctype.BtnMouse , btnValue));
                         break;
                     //左Ctrl+F4.
                     case 9:
                         btnValue[0] = 0x01;
                         btnValue[1] = 0x94;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(18, (byte)ButtonFunctype.BtnHotkey , btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(18, (byte)ButtonFunctype.BtnHotkey , btnValue));
                         break;
                     //锁定
                     case 10:
                         btnValue[0] = 0x08;
                         btnValue[1] = 0x07;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl , btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl , btnValue));
                         break;
                     default:
                         break;
@@ -190,22 +190,22 @@ namespace BelteTor
 
             // Three levels with six dpiList entries. Each level takes two consecutive equal
             // entries: 600/600, 1200/1200, 2400/2400.
-            dpiParam.levelCount = 3;
+            DpiParam.LevelCount = 3;
 
-            dpiParam.activeStage = 2;
+            DpiParam.ActiveStage = 2;
 
-            dpiParam.speed = 0;
+            DpiParam.Speed = 0;
 
-            dpiParam.rate = 8;
+            DpiParam.Rate = 8;
 
             // Cleared before adding, or a second call would grow the list past six entries.
-            dpiParam.dpiList.Clear();
-            dpiParam.dpiList.Add(600);
-            dpiParam.dpiList.Add(600);
-            dpiParam.dpiList.Add(1200);
-            dpiParam.dpiList.Add(1200);
-            dpiParam.dpiList.Add(2400);
-            dpiParam.dpiList.Add(2400);
+            DpiParam.DpiValueList.Clear();
+            DpiParam.DpiValueList.Add(600);
+            DpiParam.DpiValueList.Add(600);
+            DpiParam.DpiValueList.Add(1200);
+            DpiParam.DpiValueList.Add(1200);
+            DpiParam.DpiValueList.Add(2400);
+            DpiParam.DpiValueList.Add(2400);
 
             #endregion
         }
@@ -219,7 +219,7 @@ namespace BelteTor
         public override ProfileKeyButtonParam GetDefaultKeyButtonParam(int Id, bool fnLayer)
         {
             // A new object and array on every call, so the caller may change the result without
-            // touching buttonsParam or fnButtonsParam.
+            // touching ButtonsParam or FnButtonsParam.
             ProfileKeyButtonParam keyParam = null; byte[] btnValue = new byte[5];
 
             // Only Ids 3, 4 and 6 depend on fnLayer; every other Id returns the same entry for
@@ -232,7 +232,7 @@ namespace BelteTor
                 case 1:
                 case 2:
                     btnValue[0] = (byte)(Id + 1);
-                    keyParam = new ProfileButtonParam(Id + 1, (byte)ButtonFunctype.BtnMouse, btnValue);
+                    keyParam = new ProfileKeyButtonParam(Id + 1, (byte)ButtonFunctype.BtnMouse, btnValue);
                     break;
                 //浏览器回退
                 case 3:
@@ -242,13 +242,13 @@ namespace BelteTor
                     {
                         btnValue[0] = 0x01;
                         btnValue[2] = 0x10;
-                        keyParam = new ProfileButtonParam(10, (byte)ButtonFunctype.BtnFnMouse , btnValue);
+                        keyParam = new ProfileKeyButtonParam(10, (byte)ButtonFunctype.BtnFnMouse , btnValue);
 
                     }
                     else
                     {
                         btnValue[0] = 0x01;
-                        keyParam = new ProfileButtonParam(10, (byte)ButtonFunctype.BtnBackward , btnValue);
+                        keyParam = new ProfileKeyButtonParam(10, (byte)ButtonFunctype.BtnBackward , btnValue);
 
                     }
 
@@ -259,12 +259,12 @@ namespace BelteTor
                     {
                         btnValue[0] = 0xFF;
                         btnValue[2] = 0x10;
-                        keyParam = new ProfileButtonParam(11, (byte)ButtonFunctype.BtnFnMouse ,btnValue);
+                        keyParam = new ProfileKeyButtonParam(11, (byte)ButtonFunctype.BtnFnMouse ,btnValue);
                     }
                     else
                     {
                         btnValue[0] = 0xFF;
-                        keyParam = new ProfileButtonParam(11, (byte)ButtonFunctype.BtnBackward , btnValue);
+                        keyParam = new ProfileKeyButtonParam(11, (byte)ButtonFunctype.BtnBackward , btnValue);
 
                     }
                     break;
@@ -272,7 +272,7 @@ namespace BelteTor
                 //双击
                 case 5:
                     btnValue[0] = 0x4d;
-                    keyParam = new ProfileButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick , btnValue);
+                    keyParam = new ProfileKeyButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick , btnValue);
 
                     break;
                 //文字：寿司.
@@ -281,37 +281,37 @@ namespace BelteTor
                     // all zero either way.
                     if (fnLayer)
                     {
-                        keyParam = new ProfileButtonParam(32, (byte)ButtonFunctype.BtnWord , btnValue);
+                        keyParam = new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnWord , btnValue);
 
                     }
                     else
                     {
-                        keyParam = new ProfileButtonParam(32, (byte)ButtonFunctype.BtnNone , btnValue);
+                        keyParam = new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnNone , btnValue);
 
                     }
                     break;
                 case 7:
                     btnValue[0] = 0x05;
-                    keyParam = new ProfileButtonParam(16, (byte)ButtonFunctype.BtnMouse , btnValue);
+                    keyParam = new ProfileKeyButtonParam(16, (byte)ButtonFunctype.BtnMouse , btnValue);
 
                     break;
                 case 8:
                     btnValue[0] = 0x04;
-                    keyParam = new ProfileButtonParam(17, (byte)ButtonFunctype.BtnMouse , btnValue);
+                    keyParam = new ProfileKeyButtonParam(17, (byte)ButtonFunctype.BtnMouse , btnValue);
 
                     break;
                 //左Ctrl+F4.
                 case 9:
                     btnValue[0] = 0x01;
                     btnValue[1] = 0x94;
-                    keyParam = new ProfileButtonParam(18, (byte)ButtonFunctype.BtnHotkey , btnValue);
+                    keyParam = new ProfileKeyButtonParam(18, (byte)ButtonFunctype.BtnHotkey , btnValue);
 
                     break;
                 //锁定
                 case 10:
                     btnValue[0] = 0x08;
                     btnValue[1] = 0x07;
-                    keyParam = new ProfileButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl , btnValue);
+                    keyParam = new ProfileKeyButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl , btnValue);
 
                     break;
                 default:

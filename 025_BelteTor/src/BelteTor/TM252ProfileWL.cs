@@ -48,7 +48,7 @@ namespace BelteTor
             #region 标准模式按键
             // Cleared first so a repeated call, as a reset, does not append a second set of 11
             // entries.
-            buttonsParam.Clear();
+            ButtonsParam.Clear();
             //预留配置：实际配置项至少11个.
             for (int i = 0; i < this.KeyButtonCount; i++)
             {
@@ -61,46 +61,46 @@ namespace BelteTor
                     case 1:
                     case 2:
                         btnValue[0] = (byte)(i + 1);
-                        this.buttonsParam.Add(new ProfileButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     //浏览器回退
                     case 3:
                         btnValue[0] = 0x01;
-                        this.buttonsParam.Add(new ProfileButtonParam(10, (byte)ButtonFunctype.BtnBackward, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(10, (byte)ButtonFunctype.BtnBackward, btnValue));
                         break;
                     //浏览器前进
                     case 4:
                         btnValue[0] = 0xFF;
-                        this.buttonsParam.Add(new ProfileButtonParam(11, (byte)ButtonFunctype.BtnBackward, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(11, (byte)ButtonFunctype.BtnBackward, btnValue));
                         break;
                     //双击.
                     case 5:
                         btnValue[0] = 0x4d;
-                        this.buttonsParam.Add(new ProfileButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick, btnValue));
                         break;
                     //文字：寿司.
                     case 6:
-                        this.buttonsParam.Add(new ProfileButtonParam(32, (byte)ButtonFunctype.BtnWord, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnWord, btnValue));
                         break;
                     case 7:
                         btnValue[0] = 0x05;
-                        this.buttonsParam.Add(new ProfileButtonParam(16, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(16, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     case 8:
                         btnValue[0] = 0x04;
-                        this.buttonsParam.Add(new ProfileButtonParam(17, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(17, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     //左Ctrl+F4.
                     case 9:
                         btnValue[0] = 0x01;
                         btnValue[1] = 0x94;
-                        this.buttonsParam.Add(new ProfileButtonParam(18, (byte)ButtonFunctype.BtnHotkey, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(18, (byte)ButtonFunctype.BtnHotkey, btnValue));
                         break;
                     //锁定
                     case 10:
                         btnValue[0] = 0x08;
                         btnValue[1] = 0x07;
-                        this.buttonsParam.Add(new ProfileButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl, btnValue));
+                        this.ButtonsParam.Add(new ProfileKeyButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl, btnValue));
                         break;
                     // Unreached while KeyButtonCount is 11. A larger count with no new cases still
                     // yields 11 entries.
@@ -112,8 +112,8 @@ namespace BelteTor
             #endregion
 
             #region FN按键
-            // Same reset rule as buttonsParam above.
-            fnButtonsParam.Clear();
+            // Same reset rule as ButtonsParam above.
+            FnButtonsParam.Clear();
             //预留配置：实际配置项至少11个.
             for (int i = 0; i < this.KeyButtonCount; i++)
             {
@@ -125,50 +125,50 @@ namespace BelteTor
                     case 1:
                     case 2:
                         btnValue[0] = (byte)(i + 1);
-                        this.fnButtonsParam.Add(new ProfileButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(i + 1, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     //浏览器回退
                     case 3:
                         btnValue[0] = 0x01;
                         btnValue[2] = 0x10;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(10, (byte)ButtonFunctype.BtnFnMouse, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(10, (byte)ButtonFunctype.BtnFnMouse, btnValue));
                         break;
                     //浏览器前进
                     case 4:
                         btnValue[0] = 0xFF;
                         btnValue[2] = 0x10;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(11, (byte)ButtonFunctype.BtnFnMouse, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(11, (byte)ButtonFunctype.BtnFnMouse, btnValue));
                         break;
                     //双击.
                     case 5:
                         btnValue[0] = 0x4d;
-                        fnButtonsParam.Add(new ProfileButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick, btnValue));
+                        FnButtonsParam.Add(new ProfileKeyButtonParam(14, (byte)ButtonFunctype.BtnDoubleClick, btnValue));
                         break;
                     // FN layer position 6 is BtnNone; the standard layer above uses BtnWord.
                     case 6:
-                        fnButtonsParam.Add(new ProfileButtonParam(32, (byte)ButtonFunctype.BtnNone, btnValue));
+                        FnButtonsParam.Add(new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnNone, btnValue));
                         break;
                     case 7:
                         // Swapped from the standard layer: 0x05 for position 7, 0x04 for position
                         // 8.
                         btnValue[0] = 0x05;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(16, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(16, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     case 8:
                         btnValue[0] = 0x04;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(17, (byte)ButtonFunctype.BtnMouse, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(17, (byte)ButtonFunctype.BtnMouse, btnValue));
                         break;
                     //左Ctrl+F4.
                     case 9:
                         btnValue[0] = 0x01;
                         btnValue[1] = 0x94;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(18, (byte)ButtonFunctype.BtnHotkey, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(18, (byte)ButtonFunctype.BtnHotkey, btnValue));
                         break;
                     //锁定
                     case 10:
                         btnValue[0] = 0x08;
                         btnValue[1] = 0x07;
-                        this.fnButtonsParam.Add(new ProfileButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl, btnValue));
+                        this.FnButtonsParam.Add(new ProfileKeyButtonParam(19, (byte)ButtonFunctype.BtnSystemCtrl, btnValue));
                         break;
                     default:
                         break;
@@ -181,22 +181,22 @@ namespace BelteTor
             #region DPI参数.
 
             // Three levels, two equal dpiList entries each, six in all.
-            dpiParam.levelCount = 3;
+            DpiParam.LevelCount = 3;
 
-            dpiParam.activeStage = 2;
+            DpiParam.ActiveStage = 2;
 
-            dpiParam.speed = 0;
+            DpiParam.Speed = 0;
 
-            dpiParam.rate = 8;
+            DpiParam.Rate = 8;
 
             // Cleared so a repeated call keeps exactly six entries.
-            dpiParam.dpiList.Clear();
-            dpiParam.dpiList.Add(600);
-            dpiParam.dpiList.Add(600);
-            dpiParam.dpiList.Add(1200);
-            dpiParam.dpiList.Add(1200);
-            dpiParam.dpiList.Add(2400);
-            dpiParam.dpiList.Add(2400);
+            DpiParam.DpiValueList.Clear();
+            DpiParam.DpiValueList.Add(600);
+            DpiParam.DpiValueList.Add(600);
+            DpiParam.DpiValueList.Add(1200);
+            DpiParam.DpiValueList.Add(1200);
+            DpiParam.DpiValueList.Add(2400);
+            DpiParam.DpiValueList.Add(2400);
 
             #endregion
         }

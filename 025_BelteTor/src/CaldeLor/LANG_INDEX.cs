@@ -461,6 +461,38 @@ namespace CaldeLor
         /// value unchanged.
         /// </summary>
         SleepTime,                                          //休眠时间  
+        // Keys that the older CaldeLor pages use, appended after SleepTime so that no value above moves.
+        B_CANCEL,
+        B_OK,
+        HelpChannelReset,
+        L_EMOJI_FORMAT,
+        L_EMOJI_QQ_FORMAT,
+        L_EMOJI_QQ_TIP,
+        L_EMOJI_TIP,
+        L_EMOJI_WEIBO_FORMAT,
+        L_EMOJI_WEIBO_TIP,
+        MACRO_11,
+        STR_ABOUT,
+        STR_SETTINGS,
+        STR_SETTINGS_GENERAL,
+        STR_SETTINGS_UPDATE,
+        STR_TOOLTIP_BUTTON_CLOSE,
+        Turbo,
+        XY指标,
+        _30_OK,
+        _64_Countdown_Title,
+        _66_Countdown_Stop,
+        低,
+        回报率,
+        打开,
+        抬升,
+        级别数,
+        自定义,
+        配置选择,
+        阶段,
+        高,
+        默认,
+        鼠标属性面板,
 
     }
 }

@@ -1,12 +1,10 @@
-using HID;
-using HyOHIDMonitor;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Reflection;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using DeviceBase.Serialization;
+using BelteTor;
 using System.Collections.ObjectModel;
 
 namespace BelteTor

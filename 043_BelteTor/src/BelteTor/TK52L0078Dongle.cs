@@ -1,8 +1,5 @@
 using System;
 using System.Reflection;
-using DeviceObjectLibrary;
-using DongleDevice;
-using LogLibrary;
 
 namespace BelteTor {
   /// <summary>

@@ -1,4 +1,4 @@
-using DongleDevice;
+using BelteTor;
 
 namespace BelteTor {
   /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using DeviceBase.Serialization;
+using BelteTor;
 
 namespace BelteTor
 {

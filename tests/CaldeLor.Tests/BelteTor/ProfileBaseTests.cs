@@ -116,6 +116,20 @@ namespace CaldeLor.Tests
         }
 
         [Fact]
+        public void GetDefaultKeyButtonParam_TakesTheLayersEntry_AsACopy()
+        {
+            var defaults = new TestProfile();
+            var fn = defaults.GetDefaultKeyButtonParam(0, true);
+            Assert.Equal(8, fn.FunctionId);
+            var key = defaults.GetDefaultKeyButtonParam(1);
+            Assert.Equal(2, key.KeyId);
+            key.Data[1] = 0;
+            Assert.Equal(0x05, defaults.ButtonsParam[1].Data[1]);
+            Assert.Null(defaults.GetDefaultKeyButtonParam(1, true));
+            Assert.Null(defaults.GetDefaultKeyButtonParam(-1));
+        }
+
+        [Fact]
         public void Standardization_GivesAPlainProfileWithTheSameParams()
         {
             var p = new TestProfile(2, 3, "X", true);
@@ -123,6 +137,21 @@ namespace CaldeLor.Tests
             Assert.Equal(typeof(ProfileBase), plain.GetType());
             Assert.Equal("X", plain.Name);
             Assert.True(plain.CompareProfileParam(p));
+        }
+
+        [Fact]
+        public void SetIcon_EndsTheMenuHighlight_InTheThemesColours()
+        {
+            var p = new TestProfile { HoverColorString = "#FF0000", BorderColorString = "#FF0000" };
+            var changed = new List<string>();
+            p.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            p.SetIcon(UiLibrary.ThemeColorIndex.Dark);
+            Assert.NotEqual("#FF0000", p.HoverColorString);
+            Assert.NotEqual("#FF0000", p.BorderColorString);
+            Assert.Contains("HoverColorString", changed);
+            string dark = p.HoverColorString;
+            p.SetIcon(UiLibrary.ThemeColorIndex.Light);
+            Assert.NotEqual(dark, p.HoverColorString);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace CaldeLor.Tests
             {
                 Assert.True(Language.SetLanguage(lang));
                 Assert.Equal(lang, Language.LangId);
-                Assert.Equal(lang == LanguageIndex.Chinese ? "确定" : "OK", Language.GetText(LangKey.OK));
+                Assert.Equal(lang == LanguageIndex.Chinese ? "确认" : "OK", Language.GetText(LangKey.OK));
             }
         }
 
@@ -25,7 +25,7 @@ namespace CaldeLor.Tests
         public void MissingText_FallsBackToEnglish_UnknownLanguageIsRefused()
         {
             Assert.True(Language.SetLanguage(LanguageIndex.Chinese));
-            Assert.Equal("Stop recording", Language.GetText(LangKey.StopRecording));
+            Assert.Equal("Release stroke", Language.GetText(LangKey.ReleaseStroke));
             Assert.False(Language.SetLanguage(LanguageIndex.German));
             Assert.Equal(LanguageIndex.Chinese, Language.LangId);
             Assert.True(Language.SetLanguage(LanguageIndex.English));

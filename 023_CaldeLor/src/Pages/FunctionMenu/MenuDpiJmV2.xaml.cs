@@ -10,7 +10,7 @@ using BelteTor;
 using UiLibrary;
 using static CaldeLor.FormPageHook;
 using LangLibrary;
-using static UiLibrary.Btn;
+using UiLibrary;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 

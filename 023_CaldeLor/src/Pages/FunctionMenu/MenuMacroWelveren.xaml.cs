@@ -22,7 +22,7 @@ using System.Text.RegularExpressions;
 
 using UiLibrary;
 using BelteTor;
-using UiLib;
+using UiLibrary;
 using LangLibrary;
 
 namespace CaldeLor.Pages.FunctionMenu

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace UiLibrary
+{
+    /// <summary>
+    /// A label that shows Prefix before its content (e.g. "Pen" before the pen size).
+    /// </summary>
+    public class LabelEx : Label
+    {
+        public static readonly DependencyProperty PrefixProperty =
+            DependencyProperty.Register("Prefix", typeof(string), typeof(LabelEx));
+
+        static LabelEx()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(LabelEx), new FrameworkPropertyMetadata(typeof(LabelEx)));
+        }
+
+        public string Prefix
+        {
+            get { return (string)GetValue(PrefixProperty); }
+            set { SetValue(PrefixProperty, value); }
+        }
+    }
+}

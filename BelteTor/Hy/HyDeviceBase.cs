@@ -1,0 +1,366 @@
+using System;
+using System.Collections.Generic;
+using UsbHidDevice;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Common layer of the Hy keyboards (HyDevice and HyOHIDDevice): the Hy transport in HidDevice,
+    /// the key travel functions read from the layout (HyKeyParams), the key sensitivity, the macro
+    /// memory, the LED regions (ILed) and the key and LED tables each product overrides.
+    /// LED settings are kept in the current profile's LedParams and sent with CMD_PRGB.
+    /// </summary>
+    public abstract class HyDeviceBase : DeviceBase
+    {
+        #region 定数
+        /// <summary> マクロ領域の先頭アドレス </summary>
+        public const short MACRO_START_ADDRESS = 0;
+
+        /// <summary> 一つのマクロの大きさ（バイト） </summary>
+        public const short MACRO_SIZE = 0x100;
+
+        /// <summary> レイアウトの行数 / 1行のキー数 </summary>
+        protected const int LAYOUT_ROWS = 6;
+        protected const int LAYOUT_ROW_SIZE = 21;
+        #endregion
+
+        #region メンバ変数
+        /// <summary> キーの移動量機能（ReadLayoutInfoが読む） </summary>
+        public List<HyKeyParam> HyKeyParams = new List<HyKeyParam>();
+
+        /// <summary> 移動量の設定（ゲームの種類、感度） </summary>
+        public HyOHIDTravelProfile HyTravelProfileParam = new HyOHIDTravelProfile();
+
+        private readonly HyUsbHidDevice _hidDevice;
+        private List<TgLedRegion> _regionList = new List<TgLedRegion>();
+        #endregion
+
+        #region コンストラクタ
+        protected HyDeviceBase() : this(new HyUsbHidDevice(), null)
+        {
+        }
+
+        protected HyDeviceBase(object deviceObject) : this(new HyUsbHidDevice(), deviceObject)
+        {
+        }
+
+        /// <summary>
+        /// hidDevice is the family's transport; when deviceObject is the device path, it is opened on it.
+        /// </summary>
+        protected HyDeviceBase(HyUsbHidDevice hidDevice, object deviceObject) : base(0, 0, deviceObject)
+        {
+            DevType = DeviceType.Keyboard;
+            _hidDevice = hidDevice;
+            base.HidDevice = hidDevice;
+            string path = deviceObject as string;
+            if (path != null)
+            {
+                Open(path);
+            }
+        }
+        #endregion
+
+        #region 通信
+        /// <summary> Hyの通信。DeviceBase.HidDeviceと同じもの </summary>
+        public new HyUsbHidDevice HidDevice
+        {
+            get { return _hidDevice; }
+        }
+
+        /// <summary> デバイスのパスを開く </summary>
+        public bool Open(string devicePath)
+        {
+            DevicePath = devicePath;
+            IsActive = _hidDevice.OpenDevice(devicePath, (ushort)HyUsbHidDevice.REPORT_SIZE);
+            return IsActive;
+        }
+
+        /// <summary> 通信を閉じる </summary>
+        public override void Free()
+        {
+            base.Free();
+            IsActive = false;
+        }
+        #endregion
+
+        #region 対応フラグ
+        /// <summary> Winキーロック対応 </summary>
+        public virtual bool IsSuportWinLock { get { return false; } }
+        #endregion
+
+        #region キー・LEDの表（商品が実装）
+        public virtual KeyUnit[] KeyUnitArray { get { return null; } }
+        public virtual HidKeyParameter[] HidKeyMap { get { return null; } }
+        public virtual byte[] RegionIds { get { return null; } }
+        public virtual List<byte> LedRegionType { get; set; }
+        public virtual int[] MatrixIds { get { return null; } }
+        public virtual LedEffectIndex[] AvsEffect { get { return null; } }
+        public virtual byte[] BrightnessLevel { get { return null; } }
+        public virtual List<string[,]> LedPathData { get { return null; } }
+        public virtual List<byte[]> WaveLevelList { get { return null; } }
+        public virtual List<byte[]> WaterfalllList { get { return null; } }
+        public virtual int[] LapMatrix { get { return null; } }
+        public virtual byte[][] LedEffects { get { return null; } }
+        public virtual int[] RegionNameLangId { get { return null; } }
+        #endregion
+
+        #region 移動量
+        /// <summary> キー感度（GetDeviceSensitivityが読む） </summary>
+        public HyKeySensitivity KeySensitivities { get; set; } = new HyKeySensitivity();
+
+        /// <summary> 移動量の刻み（mm） </summary>
+        public virtual double TravelStep { get { return 0.1; } }
+
+        /// <summary> 移動量の範囲 [min, max]（mm） </summary>
+        public virtual double[] TravelArray { get { return null; } }
+        public virtual double[] PressTravel { get { return null; } }
+        public virtual double[] ReleaseTravel { get { return null; } }
+
+        /// <summary> キー感度をデバイスから読む </summary>
+        public bool GetDeviceSensitivity()
+        {
+            short ticks = 0;
+            byte dBi = 0, dt_dB = 0, dt_RdB = 0, db1 = 0, db2 = 0, db3 = 0;
+            bool ret = _hidDevice.GetDbFunction(ref ticks, ref dBi, ref dt_dB, ref dt_RdB, ref db1, ref db2, ref db3);
+            if (ret)
+            {
+                KeySensitivities = new HyKeySensitivity
+                {
+                    Ticks = ticks, Dbi = dBi, Dt_dB = dt_dB, Dt_RdB = dt_RdB, Db1 = db1, Db2 = db2, Db3 = db3
+                };
+            }
+            return ret;
+        }
+
+        /// <summary> キー感度をデバイスに書く </summary>
+        public bool SetDeviceSensitivity()
+        {
+            HyKeySensitivity s = KeySensitivities;
+            return _hidDevice.SetDbFunction(s.Ticks, s.Dbi, s.Dt_dB, s.Dt_RdB, s.Db1, s.Db2, s.Db3);
+        }
+
+        /// <summary>
+        /// Reads the travel function of every key from the layout LAYOUT_MODE, two rows per command,
+        /// into keyParams (one entry per key position). On a failed read keyParams stays as it was.
+        /// </summary>
+        public bool ReadLayoutInfo(ref List<HyKeyParam> keyParams)
+        {
+            List<HyKeyParam> list = new List<HyKeyParam>();
+            byte mode = (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MODE;
+            for (int row = 0; row < LAYOUT_ROWS; row += 2)
+            {
+                byte[] data1 = new byte[LAYOUT_ROW_SIZE];
+                byte[] data2 = new byte[LAYOUT_ROW_SIZE];
+                if (!_hidDevice.GetLayout(mode, (byte)row, ref data1, mode, (byte)(row + 1), ref data2))
+                {
+                    return false;
+                }
+                AddLayoutRow(list, row, data1);
+                AddLayoutRow(list, row + 1, data2);
+            }
+            keyParams = list;
+            return true;
+        }
+
+        /// <summary> キーの機能（2バイト）をデバイスに書く </summary>
+        public bool SetKeyFunction(byte key, byte[] paramData)
+        {
+            return _hidDevice.SetKeyFunction(key, paramData);
+        }
+
+        public bool GetTdksFunction(byte key, out byte[] paramData)
+        {
+            return _hidDevice.GetTdksFunction(key, out paramData);
+        }
+
+        public bool SetTdksFunction(byte key, byte[] paramData)
+        {
+            return _hidDevice.SetTdksFunction(key, paramData);
+        }
+
+        public bool GetMtFunction(byte key, out byte[] paramData)
+        {
+            return _hidDevice.GetMtFunction(key, out paramData);
+        }
+
+        public bool SetMtFunction(byte key, byte[] paramData)
+        {
+            return _hidDevice.SetMtFunction(key, paramData);
+        }
+
+        public bool GetTglFunction(byte key, out byte[] paramData)
+        {
+            return _hidDevice.GetTglFunction(key, out paramData);
+        }
+
+        public bool SetTglFunction(byte key, byte[] paramData)
+        {
+            return _hidDevice.SetTglFunction(key, paramData);
+        }
+
+        private static void AddLayoutRow(List<HyKeyParam> list, int row, byte[] data)
+        {
+            for (int i = 0; i < data.Length; i++)
+            {
+                list.Add(new HyKeyParam { KeyId = row * LAYOUT_ROW_SIZE + i, FunctionId = (HyKeyTravelFunctionIndex)data[i] });
+            }
+        }
+        #endregion
+
+        #region マクロ
+        /// <summary> マクロのアドレスからマクロ番号 </summary>
+        public int MacroAdreesToIndex(short address)
+        {
+            return (address - MACRO_START_ADDRESS) / MACRO_SIZE;
+        }
+
+        /// <summary> マクロ番号からアドレス </summary>
+        public short MacroIndexToAddress(int index)
+        {
+            return (short)(MACRO_START_ADDRESS + index * MACRO_SIZE);
+        }
+
+        /// <summary> マクロのアドレスからマクロ名（ObscMacroInfoのTheIdで引く、なければ空） </summary>
+        public string MacroAdreesToName(short address)
+        {
+            int theId = MacroAdreesToIndex(address);
+            foreach (MacroInfo info in ObscMacroInfo)
+            {
+                if (info.TheId == theId)
+                {
+                    return info.Name;
+                }
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Saves the device's settings, macros included, to its memory (ORDER_SAVE_USER), so a
+        /// following reload does not drop them.
+        /// </summary>
+        public bool SaveMacros()
+        {
+            return _hidDevice.SaveMemorryConfig();
+        }
+        #endregion
+
+        #region LED
+        /// <summary> LEDの領域 </summary>
+        public List<TgLedRegion> RegionList
+        {
+            get { return _regionList; }
+            set { _regionList = value; }
+        }
+
+        /// <summary> 主な領域（先頭、領域がなければnull） </summary>
+        public TgLedRegion MainRegion
+        {
+            get { return _regionList.Count > 0 ? _regionList[0] : null; }
+        }
+
+        /// <summary> ソフトウェア効果のフレームを受け取る </summary>
+        public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
+
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
+        {
+            return SetLedEffect(regionId, effectId, flag, speed, colorList, false, setCmd);
+        }
+
+        /// <summary>
+        /// Stores the effect in the current profile's LED region regionId and, with setCmd, sends
+        /// the region to the device.
+        /// </summary>
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
+        {
+            ProfileLedParam param = FindLedParam(CurrentProfile, regionId);
+            if (param == null)
+            {
+                return false;
+            }
+            param.ActiveEffect = effectId;
+            param.Flag = flag;
+            param.Speed = speed;
+            param.IsRandom = isRandow;
+            if (colorList != null)
+            {
+                param.ColorList = new List<byte>(colorList);
+            }
+            return !setCmd || SendLedParam(CurrentProfile.ProfileId, param);
+        }
+
+        /// <summary> 選択中のプロファイルのLED領域 selectedId をデバイスに送る </summary>
+        public bool SetLedEffectByProfile(int selectedId)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null || selectedId < 0 || selectedId >= profile.LedParams.Count)
+            {
+                return false;
+            }
+            return SendLedParam(profile.ProfileId, profile.LedParams[selectedId]);
+        }
+
+        /// <summary> 明るさを設定してデバイスに送る </summary>
+        public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
+        {
+            return SaveBrightnessParam(profileId, ledId, level) && SendLedParam(profileId, FindLedParam(CurrentProfile, ledId));
+        }
+
+        /// <summary> 明るさを選択中のプロファイルに保存する </summary>
+        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
+        {
+            ProfileLedParam param = FindLedParam(CurrentProfile, regionId);
+            if (param == null)
+            {
+                return false;
+            }
+            param.Brightness = level;
+            return true;
+        }
+
+        /// <summary> 領域IDから選択番号（プロファイルのLedParamsの順） </summary>
+        public int RegionIdToSelectedId(byte regionId)
+        {
+            ProfileBase profile = CurrentProfile;
+            return profile == null ? -1 : profile.LedParams.FindIndex(p => p.RegionId == regionId);
+        }
+
+        /// <summary> 選択番号から領域ID </summary>
+        public byte SelectedIdToRegionId(int selectedId)
+        {
+            return CurrentProfile.LedParams[selectedId].RegionId;
+        }
+
+        /// <summary> LED領域の設定を CMD_PRGB で送る </summary>
+        protected bool SendLedParam(byte profileId, ProfileLedParam param)
+        {
+            HyLedParam led = param.HyLed;
+            return _hidDevice.SetLedEffect(profileId, param.RegionId, param.ActiveEffect, led.ControlByte, param.Brightness, param.Speed, led.SleepTime, led.BackColor, led.Colors);
+        }
+
+        /// <summary> LED領域の設定をデバイスから読む </summary>
+        protected bool ReadLedParam(byte profileId, ProfileLedParam param)
+        {
+            byte efxId = 0, control = 0, brightness = 0, speed = 0, sleepTime = 0;
+            byte[] backColor = new byte[4];
+            byte[] colors = new byte[32];
+            bool ret = _hidDevice.GetLedEffect(profileId, param.RegionId, ref efxId, ref control, ref brightness, ref speed, ref sleepTime, ref backColor, ref colors);
+            if (ret)
+            {
+                param.ActiveEffect = efxId;
+                param.Brightness = brightness;
+                param.Speed = speed;
+                param.HyLed.ControlByte = control;
+                param.HyLed.SleepTime = sleepTime;
+                param.HyLed.BackColor = backColor;
+                param.HyLed.Colors = colors;
+            }
+            return ret;
+        }
+
+        private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
+        {
+            return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
+        }
+        #endregion
+    }
+}

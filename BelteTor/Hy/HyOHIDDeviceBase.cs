@@ -1,0 +1,130 @@
+using System;
+using UsbHidDevice;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Common layer of the HyOHID keyboards: the HyOHID transport in HidDevice, the device mode
+    /// and serial number read from the device information (QueryOHIDDeviceMode), and the key
+    /// codes (HID_*) that the products' KeyDataToKeyCode gives for the non-keyboard functions.
+    /// Plain keys keep their HID usage (0x00-0xE7), media keys are 0x11xx and consumer keys 0xC0xx;
+    /// the codes below sit in the ranges these leave free.
+    /// </summary>
+    public abstract class HyOHIDDeviceBase : HyDeviceBase
+    {
+        #region 定数
+        /// <summary> デバイスのモード </summary>
+        public enum OHIDDeviceMode
+        {
+            Normal,
+            Boot,
+            Upgrade,
+            Japan,
+            MacSystemLayout,
+            NinthSystemLayout,
+        }
+
+        public const short HID_INVALID = 0x0000;
+
+        public const short HID_MOUSE_BT_LEFT = 0x00F0;
+        public const short HID_MOUSE_BT_RIGHT = 0x00F1;
+        public const short HID_MOUSE_BT_MIDDLE = 0x00F2;
+        public const short HID_MOUSE_BT_BACK = 0x00F3;
+        public const short HID_MOUSE_BT_FORWARD = 0x00F4;
+        public const short HID_MOUSE_BT_ZVL = 0x00F5;
+        public const short HID_MOUSE_BT_ZVR = 0x00F6;
+        public const short HID_MOUSE_BT_ZHL = 0x00F7;
+        public const short HID_MOUSE_BT_ZHR = 0x00F8;
+
+        public const short HID_FK_FN1 = 0x1001;
+        public const short HID_FK_RGB = 0x1010;
+        public const short HID_FK_RGB_SPEEDH = 0x1011;
+        public const short HID_FK_RGB_SPEEDL = 0x1012;
+        public const short HID_FK_RGB_LIGHT = 0x1013;
+        public const short HID_FK_RGB_LIGHTH = 0x1014;
+        public const short HID_FK_RGB_LIGHTL = 0x1015;
+        public const short HID_FK_RGB_SIDE_LIGHTH = 0x1016;
+        public const short HID_FK_RGB_SIDE_LIGHTL = 0x1017;
+        public const short HID_FK_RGB_ALL_WRITE = 0x1018;
+        public const short HID_FK_RGB_COLOR = 0x1019;
+        public const short HID_FK_RGB_SIDE_COLOR = 0x101A;
+        public const short HID_FK_RGB_STRIP_MODE = 0x101B;
+        public const short HID_FK_MODE_USB = 0x1020;
+        public const short HID_FK_MODE_PAIR_RF = 0x1021;
+        public const short HID_FK_MODE_PAIR_BLE1 = 0x1022;
+        public const short HID_FK_MODE_PAIR_BLE2 = 0x1023;
+        public const short HID_FK_MODE_PAIR_BLE3 = 0x1024;
+        public const short HID_FK_RATE_CHANGE = 0x1030;
+        public const short HID_FK_PARAM_1 = 0x1031;
+        public const short HID_FK_PARAM_2 = 0x1032;
+        public const short HID_FK_PARAM_3 = 0x1033;
+        public const short HID_FK_PARAM_4 = 0x1034;
+        public const short HID_FK_RF_TEST = 0x1035;
+        public const short HID_FK_QUICK_SCAN = 0x1036;
+        #endregion
+
+        #region メンバ変数
+        private readonly HyOHIDUsbHidDevice _hidDevice;
+        #endregion
+
+        #region コンストラクタ
+        protected HyOHIDDeviceBase() : this(new HyOHIDUsbHidDevice(), null)
+        {
+        }
+
+        protected HyOHIDDeviceBase(object deviceObject) : this(new HyOHIDUsbHidDevice(), deviceObject)
+        {
+        }
+
+        private HyOHIDDeviceBase(HyOHIDUsbHidDevice hidDevice, object deviceObject) : base(hidDevice, deviceObject)
+        {
+            _hidDevice = hidDevice;
+        }
+        #endregion
+
+        #region プロパティ
+        /// <summary> HyOHIDの通信。DeviceBase.HidDeviceと同じもの </summary>
+        public new HyOHIDUsbHidDevice HidDevice
+        {
+            get { return _hidDevice; }
+        }
+
+        /// <summary> デバイスのモード（QueryOHIDDeviceModeが読む） </summary>
+        public OHIDDeviceMode DeviceMode { get; set; }
+
+        /// <summary> ライトバーのLED </summary>
+        public virtual bool IsStripLed { get { return false; } }
+        #endregion
+
+        #region パブリック メソッド
+        /// <summary>
+        /// Reads the device information: run mode 0 is the application (Normal), 1 the keyboard's
+        /// boot loader (Boot), any other an upgrade through the receiver (Upgrade). Also takes the
+        /// serial number and the firmware version (major &lt;&lt; 16 | minor &lt;&lt; 8 | patch).
+        /// A failed read gives Boot.
+        /// </summary>
+        public OHIDDeviceMode QueryOHIDDeviceMode()
+        {
+            byte[] data;
+            if (!_hidDevice.GetDeviceInformation(out data))
+            {
+                return OHIDDeviceMode.Boot;
+            }
+            uint bootId;
+            byte[] fwVer, sn;
+            byte mode;
+            _hidDevice.AnalyzeInformationData(data, out bootId, out fwVer, out sn, out mode);
+            SerialNumber = BitConverter.ToString(sn).Replace("-", string.Empty);
+            FwVersion = (fwVer[0] << 16) | (fwVer[1] << 8) | fwVer[2];
+            return mode == 0 ? OHIDDeviceMode.Normal : mode == 1 ? OHIDDeviceMode.Boot : OHIDDeviceMode.Upgrade;
+        }
+
+        /// <summary> デバイスの情報を読む </summary>
+        public override bool GetHardWare()
+        {
+            DeviceMode = QueryOHIDDeviceMode();
+            return DeviceMode == OHIDDeviceMode.Normal;
+        }
+        #endregion
+    }
+}

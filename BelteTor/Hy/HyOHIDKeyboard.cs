@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using UsbHidDevice;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Base of the HyOHID products (HyOHIDKeyboard).
+    /// </summary>
+    public abstract class HyOHIDDevice : HyOHIDDeviceBase
+    {
+        #region コンストラクタ
+        protected HyOHIDDevice()
+        {
+        }
+
+        protected HyOHIDDevice(object deviceObject) : base(deviceObject)
+        {
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Base of the HyOHID keyboards: RT travel, report rate, profiles kept on the device, SOCD and
+    /// battery. A profile goes to the device key by key (the product's KeyDataToKeyCode gives the
+    /// device key code of a function) and region by region for the LEDs, then is saved to the
+    /// device memory.
+    /// </summary>
+    public abstract class HyOHIDKeyboard : HyOHIDDevice
+    {
+        #region コンストラクタ
+        protected HyOHIDKeyboard()
+        {
+        }
+
+        protected HyOHIDKeyboard(object deviceObject) : base(deviceObject)
+        {
+        }
+        #endregion
+
+        #region 対応フラグ
+        public virtual Dictionary<int, int> DictHighSpeed { get { return null; } }
+        public virtual bool IsSupportReport { get { return false; } }
+        public virtual bool IsSupportMultiProfiles { get { return false; } }
+        public virtual bool IsSupportQueryMode { get { return false; } }
+        public virtual bool IsSupportFBtnEnabled { get { return true; } }
+        public virtual bool IsSupportSwitchGameMode { get { return false; } }
+        public virtual bool IsCompetitiveMode { get { return false; } }
+        public virtual bool IsSupportLedSleep { get { return true; } }
+        public virtual bool IsRTTriggerV2 { get { return false; } }
+        #endregion
+
+        #region 移動量
+        /// <summary> RTの移動量の範囲 [min, max] と刻み（mm） </summary>
+        public virtual double[] RTTravel { get { return null; } }
+        public virtual double RTTravelStep { get { return TravelStep; } }
+
+        /// <summary> デバイスのキーの並び（キーコード） </summary>
+        public virtual short[] KeyboardLayout { get { return null; } }
+
+        /// <summary> SOCDに設定したキー </summary>
+        public List<int> SettingSOCDNums { get; set; } = new List<int>();
+
+        /// <summary> 移動量の設定とキー感度をデバイスから読む </summary>
+        public bool GetTravelProfile(out HyOHIDTravelProfile travelProfile)
+        {
+            travelProfile = new HyOHIDTravelProfile();
+            bool ret = GetDeviceSensitivity();
+            travelProfile.Sensitivity = KeySensitivities;
+            return ret;
+        }
+
+        /// <summary> 移動量の校正（1: 開始, 0: 終了） </summary>
+        public bool SetTravelCalibrationMode(byte mode)
+        {
+            return HidDevice.SetTravelCalibration(mode != 0);
+        }
+        #endregion
+
+        #region 電池（無線の製品）
+        public byte BatteryLevel { get; set; }
+        public byte BatteryStatus { get; set; }
+        public virtual byte LowLevel { get { return 20; } }
+
+        public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
+        {
+            level = BatteryLevel;
+            status = BatteryStatus;
+            return IsActive;
+        }
+        #endregion
+
+        #region プロファイル
+        /// <summary>
+        /// Reads profile selId from the device: the product's default profile with the LED regions
+        /// as the device holds them.
+        /// </summary>
+        public override bool GetMemorryProfile(int selId, out ProfileBase profile)
+        {
+            profile = CreateProfile(selId, (byte)selId, string.Format("Profile {0}", selId), true);
+            bool ret = true;
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                ret = ret && ReadLedParam(profile.ProfileId, param);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Writes a profile to the device: every key of both layers (LAYOUT_FN0 / LAYOUT_FN1), every
+        /// LED region, then saves the device memory. Stops at the first failed command.
+        /// </summary>
+        public bool SetAllConfigByProfile(ProfileBase profile)
+        {
+            bool ret = SetKeys(profile, profile.ButtonsParam, HyUsbHidDevice.LayoutIndex.LAYOUT_FN0)
+                && SetKeys(profile, profile.FnButtonsParam, HyUsbHidDevice.LayoutIndex.LAYOUT_FN1);
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                ret = ret && SendLedParam(profile.ProfileId, param);
+            }
+            return ret && HidDevice.SaveMemorryConfig();
+        }
+        #endregion
+
+        #region プロテクト メソッド
+        /// <summary>
+        /// Device key code of a key function: function 6 is a key (data[0] 0: the HID usage in
+        /// data[1]; else one modifier bit: 0xE0-0xE7). Products add the other functions.
+        /// </summary>
+        protected virtual short KeyDataToKeyCode(byte functionId, byte[] data)
+        {
+            if (functionId != 6)
+            {
+                return HID_INVALID;
+            }
+            if (data[0] == 0)
+            {
+                return (short)(data[1] & 0xFF);
+            }
+            for (int bit = 0; bit < 8; bit++)
+            {
+                if (data[0] == (1 << bit))
+                {
+                    return (short)(0xE0 + bit);
+                }
+            }
+            return HID_INVALID;
+        }
+
+        private bool SetKeys(ProfileBase profile, List<ProfileKeyButtonParam> keys, HyUsbHidDevice.LayoutIndex layout)
+        {
+            foreach (ProfileKeyButtonParam key in keys)
+            {
+                if (!HidDevice.SetKeyAssign(profile.ProfileId, (byte)key.KeyId, (byte)layout, KeyDataToKeyCode(key.FunctionId, key.Data)))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+        #endregion
+    }
+}

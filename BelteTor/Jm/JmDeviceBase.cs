@@ -1,0 +1,88 @@
+using UsbHidDevice;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Common layer of every Jm device (mice, keyboards, receivers): the Jm transport in HidDevice,
+    /// which leads every command with the product's class id (Cid) and mode id (Mid), and the flags
+    /// the program's pages read through a JmDeviceBase reference. JmDevice derives from it.
+    /// </summary>
+    public abstract class JmDeviceBase : DeviceBase
+    {
+        #region コンストラクタ
+        protected JmDeviceBase()
+        {
+            InitHidDevice();
+        }
+
+        /// <summary>
+        /// deviceObject is the found device; when it is the device path, the transport is opened on it.
+        /// </summary>
+        protected JmDeviceBase(object deviceObject) : base(0, 0, deviceObject)
+        {
+            InitHidDevice();
+        }
+
+        protected JmDeviceBase(ushort vid, ushort pid) : base(vid, pid)
+        {
+            InitHidDevice();
+        }
+
+        protected JmDeviceBase(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
+        {
+            InitHidDevice();
+        }
+        #endregion
+
+        #region 通信
+        private readonly JmUsbHidDevice _hidDevice = new JmUsbHidDevice();
+
+        /// <summary> Jmの通信（CidとMidを先頭に付ける）。DeviceBase.HidDeviceと同じもの </summary>
+        public new JmUsbHidDevice HidDevice
+        {
+            get { return _hidDevice; }
+        }
+
+        /// <summary> Jmの命令のクラスID </summary>
+        public virtual byte Cid { get { return 0; } }
+
+        /// <summary> Jmの命令のモードID </summary>
+        public virtual byte Mid { get { return 0; } }
+
+        /// <summary> 接続の種類（有線/無線/受信機、商品ごとの値） </summary>
+        public virtual byte JmDevType { get { return 0; } }
+
+        /// <summary> デバイスのパスを開く </summary>
+        public bool Open(string devicePath)
+        {
+            DevicePath = devicePath;
+            IsActive = _hidDevice.Open(devicePath, 0, 30, 1, false);
+            return IsActive;
+        }
+
+        /// <summary> 通信を閉じる </summary>
+        public override void Free()
+        {
+            base.Free();
+            IsActive = false;
+        }
+
+        private void InitHidDevice()
+        {
+            base.HidDevice = _hidDevice;
+            _hidDevice.Cid = Cid;
+            _hidDevice.Mid = Mid;
+            string path = DeviceObject as string;
+            if (path != null)
+            {
+                Open(path);
+            }
+        }
+        #endregion
+
+        #region 対応フラグ
+        /// <summary> スリープ時間を設定できる（できないマウスはPageEnergyJmV2を使う） </summary>
+        public virtual bool IsSupportSetSleep { get { return true; } }
+        #endregion
+    }
+}

@@ -1,0 +1,40 @@
+namespace BelteTor
+{
+    /// <summary>
+    /// A Jm 2.4G receiver. It passes each command on to the paired product its Cid and Mid name;
+    /// ConnectablePid lists the product ids it pairs with and ConnectParam holds their state.
+    /// </summary>
+    public class JmDongle : JmDevice
+    {
+        private ConnectParameter[] _connectParam;
+
+        public JmDongle(ushort vid, ushort pid) : base(vid, pid)
+        {
+            DevType = DeviceType.Dongle;
+        }
+
+        public JmDongle(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
+        {
+            DevType = DeviceType.Dongle;
+        }
+
+        /// <summary> 接続できる製品のPID </summary>
+        public virtual ushort[] ConnectablePid
+        {
+            get { return new ushort[0]; }
+        }
+
+        /// <summary> 接続できる製品の状態（ConnectablePidの順） </summary>
+        public ConnectParameter[] ConnectParam
+        {
+            get
+            {
+                if (_connectParam == null)
+                {
+                    _connectParam = TgDongle.NewConnectParam(Vid, ConnectablePid);
+                }
+                return _connectParam;
+            }
+        }
+    }
+}

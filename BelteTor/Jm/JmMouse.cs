@@ -1,0 +1,728 @@
+using System;
+using System.Collections.Generic;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Base of the Jm mice. Each product gives its Cid/Mid, DPI table (DpiDictionary: register code
+    /// to DPI), report-rate table (DictFullSpeed: rate code to Hz), button labels and the key ids its
+    /// firmware uses (CorrectKeyId); this class sends the profile's DPI stages, report rate, sensor
+    /// switches, LEDs and buttons to the mouse through the Jm transport and keeps them in the profile.
+    /// Buttons are converted between the profile's (Welveren) form, a function id and five data
+    /// bytes, and the mouse's form, four bytes [type, p1, p2, p3] plus the key data of keyboard keys.
+    /// </summary>
+    public abstract class JmMouse : JmDevice
+    {
+        #region 定数
+        /// <summary> 接続の種類（JmDevType）：有線2、無線と受信機1 </summary>
+        public enum DeviceType
+        {
+            WIRED = 2,
+            BT = 1,
+        }
+
+        /// <summary> センサーの機能（SetSensorFeatureのfeature） </summary>
+        protected const byte SENSOR_MOTION_SYNC = 0x01;
+        protected const byte SENSOR_RIPPLE_CONTROL = 0x02;
+        protected const byte SENSOR_ANGLE_SNAPPING = 0x03;
+        protected const byte SENSOR_LIFTED_DISTANCE = 0x04;
+
+        /// <summary> キーデータの種類（修飾キー、キー、マルチメディア） </summary>
+        private const byte KEY_DATA_MODIFIER = 0x80;
+        private const byte KEY_DATA_KEY = 0x81;
+        private const byte KEY_DATA_CONSUMER = 0x82;
+        #endregion
+
+        #region プライベートメンバ変数
+        private List<ButtonIdString> _keyStrings = new List<ButtonIdString>();
+        private List<TgLedRegion> _regionList = new List<TgLedRegion>();
+        #endregion
+
+        #region コンストラクタ
+        protected JmMouse()
+        {
+            InitMouse();
+        }
+
+        protected JmMouse(object deviceObject) : base(deviceObject)
+        {
+            InitMouse();
+        }
+
+        protected JmMouse(ushort vid, ushort pid) : base(vid, pid)
+        {
+            InitMouse();
+        }
+
+        protected JmMouse(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
+        {
+            InitMouse();
+        }
+        #endregion
+
+        #region プロパティ
+        /// <summary> ボタンのラベルの位置（InitButtonLabelPositionで作る） </summary>
+        public ButtonLablePosition[] LabelPositions { get; set; }
+
+        /// <summary> センサーの範囲と対応 </summary>
+        public SensorParameter SensorParam { get; set; } = new SensorParameter();
+
+        /// <summary> 一時DPIの状態 </summary>
+        public Queue<bool> IsTemporaryDpi { get; set; } = new Queue<bool>();
+
+        public byte BatteryLevel { get; set; }
+        public byte BatteryStatus { get; set; }
+
+        /// <summary> この値以下で電池残量が少ない </summary>
+        public byte LowLevel { get { return 10; } }
+
+        /// <summary> キー応答時間を設定できる（Initializeで設定） </summary>
+        public bool IsSupportResponseTime { get; set; }
+
+        /// <summary> スナイプボタン </summary>
+        public virtual bool IsSupportSnipe { get { return false; } }
+
+        /// <summary> 報告率コード→Hz </summary>
+        public virtual Dictionary<int, int> DictFullSpeed { get { return null; } }
+
+        /// <summary> DPIレジスタのコード→DPI </summary>
+        public virtual Dictionary<int, int> DpiDictionary { get { return null; } }
+
+        /// <summary> ボタンの一覧 </summary>
+        public virtual ButtonKeyIndex[] ButtonKeyIdArray { get { return null; } }
+        #endregion
+
+        #region DPI・報告率・センサー
+        /// <summary>
+        /// Sends dpiCount stages (an X and a Y value each) as register codes of DpiDictionary, with
+        /// activeStage active. isCustom also keeps them in the selected profile.
+        /// </summary>
+        public bool SetSensorDpi(byte profileId, byte activeStage, List<int> dpiLlist, int dpiCount, bool isCustom = true)
+        {
+            ushort[] codes = new ushort[Math.Min(dpiCount * 2, dpiLlist.Count)];
+            for (int i = 0; i < codes.Length; i++)
+            {
+                codes[i] = (ushort)SensorDPIStage.DpiToCode(DpiDictionary, dpiLlist[i]);
+            }
+            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, activeStage, codes);
+            if (result && isCustom)
+            {
+                result = SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
+            }
+            return result;
+        }
+
+        /// <summary> マウスのDPI段階をDPIで読む </summary>
+        public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
+        {
+            ushort[] codes = new ushort[0];
+            if (!HidDevice.GetSensorDpi(profileId, sensorId, ref activeStage, ref codes))
+            {
+                return false;
+            }
+            dpiList = new List<int>();
+            foreach (ushort code in codes)
+            {
+                dpiList.Add(SensorDPIStage.CodeToDpi(DpiDictionary, code));
+            }
+            return true;
+        }
+
+        /// <summary> 選択中のプロファイルにDPI段階を保存する </summary>
+        public bool SaveSensorDpiParam(byte activeStage, List<int> dpiList, int dpiCount)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            profile.DpiParam.ActiveStage = activeStage;
+            profile.DpiParam.LevelCount = dpiCount;
+            profile.DpiParam.DpiValueList = new List<int>(dpiList);
+            BackupHarddiskProfile(profile.ID, profile);
+            return true;
+        }
+
+        /// <summary> 選択中のプロファイルのDPI段階をactiveStageを有効にして送り直す </summary>
+        public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            return SetSensorDpi(profileId, activeStage, profile.DpiParam.DpiValueList, profile.DpiParam.LevelCount, isCustom);
+        }
+
+        public bool GetReportRate(byte profileId, ref byte speed, ref byte rate)
+        {
+            return HidDevice.GetReportRate(profileId, ref speed, ref rate);
+        }
+
+        /// <summary> 報告率（rateはDictFullSpeedのコード）を送る。isCustomならプロファイルにも保存する </summary>
+        public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
+        {
+            bool result = HidDevice.SetDevicePollingRate(profileId, usb_speed, rate);
+            if (result && isCustom)
+            {
+                result = SaveReportrateParam(usb_speed, rate);
+            }
+            return result;
+        }
+
+        public bool SaveReportrateParam(byte usb_speed, byte rate)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            profile.DpiParam.Speed = usb_speed;
+            profile.DpiParam.Rate = rate;
+            BackupHarddiskProfile(profile.ID, profile);
+            return true;
+        }
+
+        public bool SetSensorMotionSync(ProfileBase profile, byte sensorId, bool on)
+        {
+            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_MOTION_SYNC, (byte)(on ? 1 : 0));
+            if (result)
+            {
+                profile.DpiParam.SensorParam.IsMotionSyncOn = on;
+            }
+            return result;
+        }
+
+        public bool SetSensorRippleControl(ProfileBase profile, byte sensorId, bool on)
+        {
+            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_RIPPLE_CONTROL, (byte)(on ? 1 : 0));
+            if (result)
+            {
+                profile.DpiParam.SensorParam.IsRippleControlOn = on;
+            }
+            return result;
+        }
+
+        public bool SetSensorAngleSnapping(ProfileBase profile, byte sensorId, bool on)
+        {
+            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_ANGLE_SNAPPING, (byte)(on ? 1 : 0));
+            if (result)
+            {
+                profile.DpiParam.SensorParam.IsAngleSnappingOn = on;
+            }
+            return result;
+        }
+        #endregion
+
+        #region 電池
+        public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
+        {
+            bool result = HidDevice.GetBattery(ref level, ref status, ref reserved1, ref reserved2);
+            if (result)
+            {
+                BatteryLevel = level;
+                BatteryStatus = status;
+            }
+            return result;
+        }
+
+        /// <summary> スリープまでの時間（自分の命令を持つマウスが実装） </summary>
+        public virtual bool SetBatteryTimeToSleep(byte profileId, int time2sleep)
+        {
+            return false;
+        }
+        #endregion
+
+        #region LED
+        public List<TgLedRegion> RegionList
+        {
+            get { return _regionList; }
+            set { _regionList = value; }
+        }
+
+        public TgLedRegion MainRegion
+        {
+            get { return _regionList.Count > 0 ? _regionList[0] : null; }
+        }
+
+        public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
+
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
+        {
+            return SetLedEffect(regionId, effectId, flag, speed, colorList, false, setCmd);
+        }
+
+        /// <summary>
+        /// Keeps the effect in the selected profile's LED parameter of regionId; setCmd also sends it.
+        /// </summary>
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                if (param.RegionId == regionId)
+                {
+                    param.ActiveEffect = effectId;
+                    param.Flag = flag;
+                    param.Speed = speed;
+                    param.ColorList = new List<byte>(colorList);
+                    param.IsRandom = isRandow;
+                }
+            }
+            return !setCmd || HidDevice.SetLedEffect(profile.ProfileId, regionId, effectId, flag, speed, colorList);
+        }
+
+        /// <summary> プロファイルのLED設定をすべて送る </summary>
+        public bool SetLedEffectByProfile(int selectedId)
+        {
+            if (selectedId < 0 || selectedId >= ObscProfiles.Count)
+            {
+                return false;
+            }
+            ProfileBase profile = ObscProfiles[selectedId];
+            bool result = true;
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                result &= HidDevice.SetLedEffect(profile.ProfileId, param.RegionId, param.ActiveEffect, param.Flag, param.Speed, param.ColorList)
+                    && HidDevice.SetLedBrightness(profile.ProfileId, param.RegionId, param.Brightness);
+            }
+            return result;
+        }
+
+        public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
+        {
+            return HidDevice.SetLedBrightness(profileId, ledId, level) && SaveBrightnessParam(profileId, ledId, level);
+        }
+
+        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
+        {
+            bool result = false;
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                if (profile.ProfileId != profileId)
+                {
+                    continue;
+                }
+                foreach (ProfileLedParam param in profile.LedParams)
+                {
+                    if (param.RegionId == regionId)
+                    {
+                        param.Brightness = level;
+                        result = true;
+                    }
+                }
+            }
+            return result;
+        }
+
+        public int RegionIdToSelectedId(byte regionId)
+        {
+            return _regionList.FindIndex(region => region.LedId == regionId);
+        }
+
+        public byte SelectedIdToRegionId(int selectedId)
+        {
+            return selectedId >= 0 && selectedId < _regionList.Count ? _regionList[selectedId].LedId : (byte)0;
+        }
+        #endregion
+
+        #region ボタン
+        /// <summary>
+        /// Converts a profile button (function id and five data bytes, the Welveren form) to the
+        /// mouse's assignment [type, p1, p2, p3] and, for keyboard keys, the key data
+        /// [count, then (kind, code, code2) per key] sent with SetKeyButtonData. jmKeyId is the
+        /// firmware's key id (CorrectKeyId). False for a function the mouse does not hold.
+        /// </summary>
+        public bool WelverenButtonToJm(byte functionId, byte[] data, int keyId, out byte[] jmData, out byte[] tempBuffer, out int jmKeyId)
+        {
+            jmData = new byte[4];
+            tempBuffer = null;
+            jmKeyId = CorrectKeyId(keyId);
+            switch (functionId)
+            {
+                case 0x00:
+                    break;
+                case 0x01:
+                    jmData[0] = 0x01;
+                    jmData[1] = (byte)(1 << (data[0] - 1));
+                    break;
+                case 0x13:
+                case 0x10:
+                case 0x11:
+                    jmData[0] = 0x02;
+                    jmData[1] = (byte)(functionId == 0x13 ? 1 : functionId == 0x10 ? 2 : 3);
+                    break;
+                case 0x22:
+                    jmData[0] = 0x03;
+                    jmData[1] = (byte)(data[0] == 1 ? 2 : 1);
+                    break;
+                case 0x02:
+                    jmData[0] = 0x04;
+                    jmData[2] = 2;
+                    break;
+                case 0xE4:
+                    jmData[0] = 0x04;
+                    jmData[2] = 3;
+                    break;
+                case 0x03:
+                case 0x05:
+                    jmData[0] = 0x04;
+                    jmData[1] = data[2];
+                    jmData[2] = 1;
+                    break;
+                case 0x06:
+                    jmData[0] = 0x05;
+                    tempBuffer = KeysToKeyData(data);
+                    break;
+                case 0x08:
+                    jmData[0] = 0x05;
+                    tempBuffer = new byte[] { 0x02, KEY_DATA_CONSUMER, data[1], data[0] };
+                    break;
+                case 0x0C:
+                    jmData[0] = 0x06;
+                    jmData[2] = data[2];
+                    break;
+                case 0x0D:
+                    jmData[0] = 0x06;
+                    jmData[1] = 254;
+                    break;
+                case 0x0E:
+                    jmData[0] = 0x06;
+                    jmData[1] = 253;
+                    break;
+                case 0xD4:
+                    jmData[0] = 0x07;
+                    break;
+                case 0x1E:
+                    jmData[0] = 0x08;
+                    break;
+                case 0x1B:
+                    jmData[0] = 0x09;
+                    break;
+                case 0x16:
+                    jmData[0] = 0x0A;
+                    break;
+                case 0x04:
+                    jmData[0] = 0x0B;
+                    jmData[1] = (byte)(data[0] == 255 ? 2 : 1);
+                    break;
+                default:
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads the button of keyId from the mouse's memory: paramData holds four bytes a button
+        /// from offset 96, keyData 32 bytes a button. The reverse of WelverenButtonToJm.
+        /// </summary>
+        public virtual void JmButtonToWelveren(int keyId, byte[] paramData, byte[] keyData, byte[] macroData, out byte functionId, out byte[] param)
+        {
+            int start = 96 + (keyId - 1) * 4;
+            functionId = 0x00;
+            param = new byte[5];
+            switch (paramData[start])
+            {
+                case 0x01:
+                    functionId = 0x01;
+                    param[0] = (byte)(Math.Log(paramData[start + 1], 2) + 1);
+                    break;
+                case 0x02:
+                    functionId = (byte)(paramData[start + 1] == 1 ? 0x13 : paramData[start + 1] == 2 ? 0x10 : 0x11);
+                    break;
+                case 0x03:
+                    functionId = 0x22;
+                    param[0] = (paramData[start + 1] == 2) ? (byte)1 : (byte)0xFF;
+                    break;
+                case 0x04:
+                    param[0] = 1;
+                    functionId = (byte)(paramData[start + 2] == 2 ? 0x02 : paramData[start + 2] == 3 ? 0xE4 : 0x03);
+                    if (functionId == 0x03)
+                    {
+                        param[2] = paramData[start + 1];
+                    }
+                    break;
+                case 0x05:
+                    int macroStart = (keyId - 1) * 32;
+                    functionId = keyData[macroStart + 1] == KEY_DATA_CONSUMER ? (byte)0x08 : (byte)0x06;
+                    if (functionId == 0x08)
+                    {
+                        param[0] = keyData[macroStart + 3];
+                        param[1] = keyData[macroStart + 2];
+                        break;
+                    }
+                    for (int i = 0, k = 1; i < keyData[macroStart] / 2 && i < 4; i++)
+                    {
+                        if (keyData[macroStart + i * 3 + 1] == KEY_DATA_MODIFIER)
+                        {
+                            param[0] |= keyData[macroStart + i * 3 + 2];
+                        }
+                        else if (k < 5)
+                        {
+                            param[k++] = keyData[macroStart + i * 3 + 2];
+                        }
+                    }
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Writes the profile's buttons whose assignment differs from the mouse's, then the
+        /// product's special keys (SetKeyButtonDefaultSpecial).
+        /// </summary>
+        public bool SetKeyButtonDefault(ProfileBase profile)
+        {
+            bool result = true;
+            byte[] data;
+            byte[] tempBuffer;
+            byte[] oldData;
+            int keyId;
+            foreach (ProfileKeyButtonParam item in profile.ButtonsParam)
+            {
+                if (!WelverenButtonToJm(item.FunctionId, item.Data, item.KeyId, out data, out tempBuffer, out keyId))
+                {
+                    continue;
+                }
+                if (HidDevice.GetButtonAssign(profile.ProfileId, keyId, out oldData) && EqualsBytes(oldData, data) && tempBuffer == null)
+                {
+                    continue;
+                }
+                result = HidDevice.SetButtonAssign(profile.ProfileId, keyId, data);
+                if (result && tempBuffer != null)
+                {
+                    result = HidDevice.SetKeyButtonData(profile.ProfileId, keyId, tempBuffer);
+                }
+                if (!result)
+                {
+                    return false;
+                }
+            }
+            return SetKeyButtonDefaultSpecial(profile);
+        }
+
+        /// <summary> 商品ごとの特別なキー（あるものが実装） </summary>
+        public virtual bool SetKeyButtonDefaultSpecial(ProfileBase profile)
+        {
+            return true;
+        }
+
+        /// <summary> ボタンを一つ書く </summary>
+        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
+        {
+            byte[] data;
+            byte[] tempBuffer;
+            int keyId;
+            ProfileBase profile = CurrentProfile;
+            if (profile == null || !WelverenButtonToJm(param.FunctionId, param.Data, param.KeyId, out data, out tempBuffer, out keyId))
+            {
+                return false;
+            }
+            bool result = HidDevice.SetButtonAssign(profile.ProfileId, keyId, data);
+            if (result && tempBuffer != null)
+            {
+                result = HidDevice.SetKeyButtonData(profile.ProfileId, keyId, tempBuffer);
+            }
+            return result;
+        }
+
+        /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, 1: Fn）。なければnull </summary>
+        public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
+        {
+            foreach (ProfileKeyButtonParam item in layer == 0 ? ProfileDefalut.ButtonsParam : ProfileDefalut.FnButtonsParam)
+            {
+                if (item.KeyId == keyId)
+                {
+                    return new KeyButtonUnit(item.KeyId, item.FunctionId, item.Data);
+                }
+            }
+            return null;
+        }
+
+        /// <summary> キーの名前（SetKeyStringで決めた言語ID） </summary>
+        public void SetKeyString(int keyId, int langId)
+        {
+            _keyStrings.RemoveAll(item => item.KeyId == keyId);
+            _keyStrings.Add(new ButtonIdString(keyId, langId));
+        }
+
+        public override string GetKeyString(int keyId)
+        {
+            ButtonIdString item = _keyStrings.Find(s => s.KeyId == keyId);
+            return item == null ? base.GetKeyString(keyId) : GetLanguageString(item.LangId);
+        }
+
+        protected static bool EqualsBytes(byte[] a, byte[] b)
+        {
+            if (a == null || b == null || a.Length != b.Length)
+            {
+                return a == b;
+            }
+            for (int i = 0; i < a.Length; i++)
+            {
+                if (a[i] != b[i])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+        #endregion
+
+        #region プロファイル
+        /// <summary>
+        /// Sends everything of the profile but its buttons: DPI stages, report rate, sensor switches,
+        /// response time and LEDs.
+        /// </summary>
+        public bool SetParamWithoutKeyButton(ProfileBase profile)
+        {
+            ProfileDpiParam dpi = profile.DpiParam;
+            bool result = SetSensorDpi(profile.ProfileId, dpi.ActiveStage, dpi.DpiValueList, dpi.LevelCount, false)
+                && HidDevice.SetDevicePollingRate(profile.ProfileId, dpi.Speed, dpi.Rate);
+            if (SensorParam.IsSupportLifted)
+            {
+                result &= HidDevice.SetSensorFeature(profile.ProfileId, SensorParam.Id, SENSOR_LIFTED_DISTANCE, dpi.SensorParam.LiftedDistance);
+            }
+            if (SensorParam.IsSupportSensorAdjust)
+            {
+                result &= SetSensorMotionSync(profile, SensorParam.Id, dpi.SensorParam.IsMotionSyncOn)
+                    && SetSensorRippleControl(profile, SensorParam.Id, dpi.SensorParam.IsRippleControlOn)
+                    && SetSensorAngleSnapping(profile, SensorParam.Id, dpi.SensorParam.IsAngleSnappingOn);
+            }
+            if (IsSupportResponseTime)
+            {
+                result &= HidDevice.SetResponseTime(profile.ProfileId, profile.KeyResponseTime);
+            }
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                result &= HidDevice.SetLedEffect(profile.ProfileId, param.RegionId, param.ActiveEffect, param.Flag, param.Speed, param.ColorList);
+            }
+            return result;
+        }
+
+        /// <summary> 板載プロファイルをファイルに保存する </summary>
+        public void SaveMemorryProfileFunction(ProfileBase profile)
+        {
+            BackupHarddiskProfile(profile.ID, profile);
+        }
+
+        /// <summary> profileIdをマウスの有効なプロファイルにする（saveProfileIdは今のもの） </summary>
+        public bool SetProfileActive(byte profileId, byte saveProfileId)
+        {
+            return profileId == saveProfileId || HidDevice.SetProfileActive(profileId);
+        }
+
+        /// <summary>
+        /// Builds profile selId from the mouse's slot profileId: the defaults with the mouse's DPI
+        /// stages and report rate.
+        /// </summary>
+        public bool GetMemorryProfile(int selId, byte profileId, out ProfileBase profile)
+        {
+            profile = CreateProfile(selId, profileId, string.Format("Profile {0}", selId), true);
+            byte activeStage = 0;
+            List<int> dpiList = new List<int>();
+            byte speed = 0;
+            byte rate = 0;
+            if (!GetSensorDpi(profileId, SensorParam.Id, ref activeStage, ref dpiList) || !GetReportRate(profileId, ref speed, ref rate))
+            {
+                return false;
+            }
+            profile.DpiParam.ActiveStage = activeStage;
+            profile.DpiParam.LevelCount = dpiList.Count / 2;
+            profile.DpiParam.DpiValueList = dpiList;
+            profile.DpiParam.Speed = speed;
+            profile.DpiParam.Rate = rate;
+            return true;
+        }
+
+        /// <summary> DPIの色をデフォルトに戻す </summary>
+        public void ResetDPIColor(ProfileBase profile)
+        {
+            DpiLedParam led = ProfileDefalut.DpiParam.DpiLed;
+            profile.DpiParam.DpiLed = new DpiLedParam { Effect = led.Effect, Speed = led.Speed, Brightness = led.Brightness };
+        }
+
+        /// <summary> プロファイルを読む（板載メモリを持つマウスが実装、既定はファイル） </summary>
+        public virtual bool GetProfilesJm()
+        {
+            return base.GetProfiles();
+        }
+
+        public override bool GetProfiles()
+        {
+            return GetProfilesJm();
+        }
+
+        /// <summary> プロファイルをデフォルトに戻してマウスに書く </summary>
+        public override bool ResetProfile(byte profileId)
+        {
+            foreach (ProfileBase item in ObscProfiles)
+            {
+                if (item.ProfileId == profileId)
+                {
+                    return SetKeyButtonDefault(item) && SetParamWithoutKeyButton(item);
+                }
+            }
+            return false;
+        }
+        #endregion
+
+        #region プロテクト メソッド
+        /// <summary> ボタンのラベルの位置を作る（商品が実装） </summary>
+        protected virtual void InitButtonLabelPosition()
+        {
+        }
+
+        /// <summary> プロファイルのキーIDをファームウェアのキーIDにする </summary>
+        protected virtual int CorrectKeyId(int keyId)
+        {
+            return keyId;
+        }
+
+        /// <summary> リフト距離とセンサー機能の対応 </summary>
+        protected virtual void GetSensorAttribute(ref bool isSupportLifted, ref bool isSupportSensorFeature)
+        {
+        }
+
+        /// <summary> マウスの有効なプロファイルを切り替えてから選択を保存して知らせる </summary>
+        protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
+        {
+            HidDevice.SetProfileActive(profileId);
+            base.ProfileSelectedChangedFunc(profileId, selectedId, oldSelId);
+        }
+        #endregion
+
+        #region プライベート メソッド
+        private void InitMouse()
+        {
+            DevType = BelteTor.DeviceType.MOUSE;
+            InitButtonLabelPosition();
+            GetSensorAttribute(ref SensorParam.IsSupportLifted, ref SensorParam.IsSupportSensorAdjust);
+        }
+
+        /// <summary> data[0]の修飾キーとdata[1..4]のキーをキーデータにする </summary>
+        private static byte[] KeysToKeyData(byte[] data)
+        {
+            List<byte> list = new List<byte> { 0 };
+            if (data[0] != 0)
+            {
+                list.AddRange(new byte[] { KEY_DATA_MODIFIER, data[0], 0 });
+            }
+            for (int i = 1; i < data.Length; i++)
+            {
+                if (data[i] != 0)
+                {
+                    list.AddRange(new byte[] { KEY_DATA_KEY, data[i], 0 });
+                }
+            }
+            list[0] = (byte)((list.Count - 1) / 3 * 2);
+            return list.ToArray();
+        }
+        #endregion
+    }
+}

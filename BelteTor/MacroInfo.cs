@@ -1,0 +1,74 @@
+using System;
+using ToolLibrary;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// List entry of one macro in DeviceBase.ObscMacroInfo. A key runs the macro when its
+    /// function is 12 to 15 and its first data byte is TheId; Binding counts those keys.
+    /// </summary>
+    [Serializable]
+    public class MacroInfo : NotificationBase
+    {
+        private string _index;
+        private string _name;
+        private int _itemCount;
+        private int _binding;
+        private string _bindingKey;
+        private string _itemKey;
+
+        /// <summary> コンストラクタ（index: 表示番号（1から）, id: 一覧の位置（0から）, theId: マクロID） </summary>
+        public MacroInfo(string index, string name, int id, int theId)
+        {
+            _index = index;
+            _name = name;
+            ID = id;
+            TheId = theId;
+        }
+
+        /// <summary> 表示番号 </summary>
+        public string Index
+        {
+            get { return _index; }
+            set { SetValue(ref _index, value); }
+        }
+
+        public int ID { get; set; }
+        public int TheId { get; set; }
+        public int PlayTime { get; set; } = 1;
+
+        public string Name
+        {
+            get { return _name; }
+            set { SetValue(ref _name, value); }
+        }
+
+        /// <summary> 動作の数 </summary>
+        public int ItemCount
+        {
+            get { return _itemCount; }
+            set { SetValue(ref _itemCount, value); }
+        }
+
+        /// <summary> 割り当てられたキーの数 </summary>
+        public int Binding
+        {
+            get { return _binding; }
+            set { SetValue(ref _binding, value); }
+        }
+
+        /// <summary> 割り当て数の見出し（言語） </summary>
+        public string BindingKey
+        {
+            get { return _bindingKey; }
+            set { SetValue(ref _bindingKey, value); }
+        }
+
+        /// <summary> 動作数の見出し（言語） </summary>
+        public string ItemKey
+        {
+            get { return _itemKey; }
+            set { SetValue(ref _itemKey, value); }
+        }
+    }
+}

@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
+using ToolLibrary;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// One profile of a device: its identity (list position ID, on-device slot ProfileId, name)
+    /// and its function parameters (key/button layers, LED regions, DPI, response time).
+    /// Product profiles derive from it and fill the defaults in SetDefaultParam. Stored profiles
+    /// are written with BinaryFormatter through the product's binder, so the class and its
+    /// parameter classes stay [Serializable]; the profile export writes Standardization() as XML.
+    /// </summary>
+    [Serializable]
+    public class ProfileBase : NotificationBase
+    {
+        #region 定数
+        /// <summary> プロファイルファイルの拡張子 </summary>
+        public const string FILE_EXT = "prf";
+        #endregion
+
+        #region プライベートメンバ変数
+        private string _name = string.Empty;
+        private string _hoverColorString;
+        private string _borderColorString;
+        private string _toolTip;
+        #endregion
+
+        #region コンストラクタ
+        /// <summary> コンストラクタ </summary>
+        public ProfileBase()
+        {
+        }
+
+        /// <summary> コンストラクタ </summary>
+        public ProfileBase(int id, byte profileId, string name, bool isOnBoard)
+        {
+            ID = id;
+            ProfileId = profileId;
+            Name = name;
+            IsOnBoard = isOnBoard;
+        }
+
+        /// <summary> コンストラクタ（コピー用） </summary>
+        public ProfileBase(ProfileBase profile)
+        {
+            Copy(profile);
+        }
+        #endregion
+
+        #region プロパティ
+        /// <summary> リスト上の番号（ObscProfilesの添字） </summary>
+        public int ID { get; set; }
+
+        /// <summary> デバイス上のプロファイル番号 </summary>
+        public byte ProfileId { get; set; }
+
+        /// <summary> 名前 </summary>
+        public string Name
+        {
+            get { return _name; }
+            set { SetValue(ref _name, value); }
+        }
+
+        /// <summary> オンボードプロファイル </summary>
+        public bool IsOnBoard { get; set; }
+
+        /// <summary> リンクしたプログラムのパス </summary>
+        public string LinkPath { get; set; }
+
+        /// <summary> プログラムにリンクしている </summary>
+        public bool IsLink { get; set; }
+
+        /// <summary> キー応答時間 </summary>
+        public byte KeyResponseTime { get; set; }
+
+        /// <summary> Macモード </summary>
+        public bool IsMacMode { get; set; }
+
+        /// <summary> 一覧表示のホバー色 </summary>
+        public string HoverColorString
+        {
+            get { return _hoverColorString; }
+            set { SetValue(ref _hoverColorString, value); }
+        }
+
+        /// <summary> 一覧表示の枠色 </summary>
+        public string BorderColorString
+        {
+            get { return _borderColorString; }
+            set { SetValue(ref _borderColorString, value); }
+        }
+
+        /// <summary> 一覧表示のツールチップ </summary>
+        public string ToolTip
+        {
+            get { return _toolTip; }
+            set { SetValue(ref _toolTip, value); }
+        }
+
+        /// <summary> キー／ボタン（通常レイヤー） </summary>
+        public List<ProfileKeyButtonParam> ButtonsParam { get; set; } = new List<ProfileKeyButtonParam>();
+
+        /// <summary> キー／ボタン（Fnレイヤー） </summary>
+        public List<ProfileKeyButtonParam> FnButtonsParam { get; set; } = new List<ProfileKeyButtonParam>();
+
+        /// <summary> LED領域ごとのパラメータ </summary>
+        public List<ProfileLedParam> LedParams { get; set; } = new List<ProfileLedParam>();
+
+        /// <summary> DPIパラメータ </summary>
+        public ProfileDpiParam DpiParam { get; set; } = new ProfileDpiParam();
+        #endregion
+
+        #region パブリック メソッド
+        /// <summary>
+        /// Takes identity and function parameters from profile. The lists are copied, so later
+        /// edits of either profile leave the other alone.
+        /// </summary>
+        public virtual void Copy(ProfileBase profile)
+        {
+            ID = profile.ID;
+            ProfileId = profile.ProfileId;
+            Name = profile.Name;
+            IsOnBoard = profile.IsOnBoard;
+            LinkPath = profile.LinkPath;
+            IsLink = profile.IsLink;
+            CopyFunctionParam(profile);
+        }
+
+        /// <summary>
+        /// Takes only the function parameters (keys, LEDs, DPI, response time, Mac mode); the
+        /// identity (ID, ProfileId, name, link) stays.
+        /// </summary>
+        public virtual void CopyFunctionParam(ProfileBase profile)
+        {
+            ButtonsParam = CopyButtons(profile.ButtonsParam);
+            FnButtonsParam = CopyButtons(profile.FnButtonsParam);
+            LedParams = ObjectOperator.Clone(profile.LedParams);
+            DpiParam = ObjectOperator.Clone(profile.DpiParam);
+            KeyResponseTime = profile.KeyResponseTime;
+            IsMacMode = profile.IsMacMode;
+        }
+
+        /// <summary>
+        /// The Id-th key of the normal or Fn layer as a new param (null when out of range).
+        /// Called on the device's ProfileDefalut, it gives that key's default.
+        /// </summary>
+        public virtual ProfileKeyButtonParam GetDefaultKeyButtonParam(int Id, bool fnLayer = false)
+        {
+            List<ProfileKeyButtonParam> list = fnLayer ? FnButtonsParam : ButtonsParam;
+            return Id >= 0 && Id < list.Count ? new ProfileKeyButtonParam(list[Id]) : null;
+        }
+
+        /// <summary> キー設定（両レイヤー）が同じか。応答時間は比べない </summary>
+        public bool CompareKeyButtonParamWithoutResponseTime(ProfileBase profile)
+        {
+            return CompareButtons(ButtonsParam, profile.ButtonsParam) && CompareButtons(FnButtonsParam, profile.FnButtonsParam);
+        }
+
+        /// <summary> キー設定（両レイヤー）と応答時間が同じか </summary>
+        public bool CompareKeyButtonParam(ProfileBase profile)
+        {
+            return KeyResponseTime == profile.KeyResponseTime && CompareKeyButtonParamWithoutResponseTime(profile);
+        }
+
+        /// <summary> キー・LED・DPIの設定がすべて同じか（名前とIDは比べない） </summary>
+        public bool CompareProfileParam(ProfileBase profile)
+        {
+            return CompareKeyButtonParam(profile)
+                && IsMacMode == profile.IsMacMode
+                && SameContent(LedParams, profile.LedParams)
+                && SameContent(DpiParam, profile.DpiParam);
+        }
+
+        /// <summary> ツールチップ：名前、リンクしていればそのプログラム </summary>
+        public void SetToolTip()
+        {
+            ToolTip = IsLink ? string.Format("{0}\n{1}", Name, LinkPath) : Name;
+        }
+
+        /// <summary>
+        /// Back to the theme's list colours; this also ends the red highlight that the profile
+        /// list sets while its context menu is open.
+        /// </summary>
+        public void SetIcon(UiLibrary.ThemeColorIndex mode)
+        {
+            bool dark = mode == UiLibrary.ThemeColorIndex.Dark;
+            HoverColorString = dark ? "#313131" : "#F0F0F0";
+            BorderColorString = dark ? "#212121" : "#E0E0E0";
+        }
+
+        /// <summary>
+        /// A plain ProfileBase copy of this profile. The XML export writes this copy, because
+        /// XmlSerializer for ProfileBase refuses a product's derived profile type.
+        /// </summary>
+        public ProfileBase Standardization()
+        {
+            return new ProfileBase(this);
+        }
+        #endregion
+
+        #region プライベート メソッド
+        private static List<ProfileKeyButtonParam> CopyButtons(List<ProfileKeyButtonParam> source)
+        {
+            List<ProfileKeyButtonParam> list = new List<ProfileKeyButtonParam>();
+            foreach (ProfileKeyButtonParam param in source)
+            {
+                list.Add(new ProfileKeyButtonParam(param));
+            }
+            return list;
+        }
+
+        private static bool CompareButtons(List<ProfileKeyButtonParam> left, List<ProfileKeyButtonParam> right)
+        {
+            if (left.Count != right.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < left.Count; i++)
+            {
+                if (!left[i].Compare(right[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary> Equal when both write the same XML (same values, lists in the same order). </summary>
+        private static bool SameContent<T>(T left, T right)
+        {
+            if (left == null || right == null)
+            {
+                return left == null && right == null;
+            }
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            using (StringWriter l = new StringWriter())
+            using (StringWriter r = new StringWriter())
+            {
+                serializer.Serialize(l, left);
+                serializer.Serialize(r, right);
+                return l.ToString() == r.ToString();
+            }
+        }
+        #endregion
+    }
+}

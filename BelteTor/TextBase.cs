@@ -1,0 +1,72 @@
+using System;
+using ToolLibrary;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// One text of DeviceBase.ObscTexts. A key types it when its function is 210 and its first
+    /// data byte is ID; Binding counts those keys.
+    /// </summary>
+    [Serializable]
+    public class TextBase : NotificationBase
+    {
+        private string _name;
+        private string _text = string.Empty;
+        private int _binding;
+        private string _bindingKey;
+        private string _lengthKey;
+
+        /// <summary> コンストラクタ </summary>
+        public TextBase(int id, string name)
+        {
+            ID = id;
+            _name = name;
+        }
+
+        public int ID { get; set; }
+
+        /// <summary> キーのData[1]に書く送信フラグ </summary>
+        public bool SendText { get; set; }
+
+        public string Name
+        {
+            get { return _name; }
+            set { SetValue(ref _name, value); }
+        }
+
+        public string Text
+        {
+            get { return _text; }
+            set
+            {
+                SetValue(ref _text, value ?? string.Empty);
+                NotifyPropertyChanged(nameof(Length));
+            }
+        }
+
+        /// <summary> 文字数 </summary>
+        public int Length
+        {
+            get { return _text.Length; }
+        }
+
+        /// <summary> 割り当てられたキーの数 </summary>
+        public int Binding
+        {
+            get { return _binding; }
+            set { SetValue(ref _binding, value); }
+        }
+
+        public string BindingKey
+        {
+            get { return _bindingKey; }
+            set { SetValue(ref _bindingKey, value); }
+        }
+
+        public string LengthKey
+        {
+            get { return _lengthKey; }
+            set { SetValue(ref _lengthKey, value); }
+        }
+    }
+}

@@ -1,0 +1,63 @@
+namespace BelteTor
+{
+    /// <summary>
+    /// One product a receiver can pair with, and whether it is connected (Status 0: disconnected).
+    /// </summary>
+    public struct ConnectParameter
+    {
+        public ushort Vid;
+        public ushort Pid;
+        public byte Status;
+    }
+
+    /// <summary>
+    /// A Tg 2.4G receiver. ConnectablePid lists the product ids it pairs with; ConnectParam holds
+    /// one entry per paired product (vendor id of the receiver), which the program updates from
+    /// the receiver's connect/disconnect reports.
+    /// </summary>
+    public class TgDongle : TgDevice
+    {
+        private ConnectParameter[] _connectParam;
+
+        public TgDongle(ushort vid, ushort pid) : base(vid, pid)
+        {
+            DevType = DeviceType.Dongle;
+        }
+
+        public TgDongle(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
+        {
+            DevType = DeviceType.Dongle;
+        }
+
+        /// <summary> 接続できる製品のPID </summary>
+        public virtual ushort[] ConnectablePid
+        {
+            get { return new ushort[0]; }
+        }
+
+        /// <summary> 接続できる製品の状態（ConnectablePidの順） </summary>
+        public ConnectParameter[] ConnectParam
+        {
+            get
+            {
+                if (_connectParam == null)
+                {
+                    _connectParam = NewConnectParam(Vid, ConnectablePid);
+                }
+                return _connectParam;
+            }
+        }
+
+        /// <summary> 各PIDの状態（未接続）を作る </summary>
+        internal static ConnectParameter[] NewConnectParam(ushort vid, ushort[] pids)
+        {
+            ConnectParameter[] list = new ConnectParameter[pids.Length];
+            for (int i = 0; i < pids.Length; i++)
+            {
+                list[i].Vid = vid;
+                list[i].Pid = pids[i];
+            }
+            return list;
+        }
+    }
+}

@@ -1,0 +1,366 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Effects;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Base of the Tg keyboards: the key ids read from the device, the key and LED tables each
+    /// product fills (KeyUnitArray, HidKeyMap, LED region types, effect tables), the LED regions
+    /// and effects (sent through HidDevice; the software effects are drawn frame by frame by
+    /// 033's LedController through SetLedFrame and the MultiLedEffect* methods), travel / RT /
+    /// SOCD, battery and Win lock.
+    /// </summary>
+    public abstract partial class TgKeyboard : TgDevice
+    {
+        #region 列挙
+        /// <summary> LED領域の種類（TgLedRegion.LedType） </summary>
+        public enum DeviceDefineLedType : byte
+        {
+            DEVICE_LED_TYPE_SINGLE_LED = 1,
+            DEVICE_LED_TYPE_RGB_MATRIX_LED = 3,
+        }
+        #endregion
+
+        #region コンストラクタ
+        protected TgKeyboard()
+        {
+            DevType = DeviceType.Keyboard;
+        }
+
+        /// <summary> deviceObject: 見つかったデバイス（デバイスパスなら開く） </summary>
+        protected TgKeyboard(object deviceObject) : base(0, 0, deviceObject)
+        {
+            DevType = DeviceType.Keyboard;
+        }
+
+        protected TgKeyboard(ushort vid, ushort pid) : base(vid, pid)
+        {
+            DevType = DeviceType.Keyboard;
+        }
+
+        protected TgKeyboard(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
+        {
+            DevType = DeviceType.Keyboard;
+        }
+        #endregion
+
+        #region キー
+        /// <summary> デバイスから読んだキーID（0: 空き） </summary>
+        public byte[] KeyButtonIdList { get; set; } = new byte[256];
+
+        /// <summary> KeyButtonIdListのキーの数 </summary>
+        public int KeyButtonCount { get; set; }
+
+        /// <summary> 仮想キー（デバイスにないキー、AddVirtualKeyが立てる） </summary>
+        public bool[] IsVirtual { get; set; } = new bool[256];
+
+        /// <summary> キー配列（画面上の位置順） </summary>
+        public virtual KeyUnit[] KeyUnitArray { get { return null; } }
+
+        /// <summary> HIDレポートのキー </summary>
+        public virtual HidKeyParameter[] HidKeyMap { get { return null; } }
+
+        /// <summary> キーボードレポート（キーID→HIDコード） </summary>
+        public virtual Dictionary<int, int> KeyboardReport { get { return null; } }
+
+        /// <summary> キーボードレポートに対応 </summary>
+        public virtual bool IsSupportReport { get { return false; } }
+
+        /// <summary> WindowsLock対応 </summary>
+        public virtual bool IsSuportWinLock { get { return false; } }
+
+        /// <summary> 仮想キーを足す（デバイスにないキーを持つ商品が実装） </summary>
+        public virtual void AddVirtualKey()
+        {
+        }
+
+        /// <summary> 変更できないキー（商品が実装） </summary>
+        public virtual void SetUneditableKey(int keyId, KeyButtonParamBase keyButton)
+        {
+        }
+
+        /// <summary> キーのラベルを設定する </summary>
+        public virtual void SetKeyLabelParam(List<KeyButtonParamBase> listButtons, KeyLabelParam keyLabelParam, int id, int keyId)
+        {
+        }
+        #endregion
+
+        #region LED
+        /// <summary> LED領域の種類 </summary>
+        public virtual List<byte> LedRegionType { get; set; }
+
+        /// <summary> マトリクスID </summary>
+        public virtual int[] MatrixIds { get { return null; } }
+
+        /// <summary> 音声可視化の効果 </summary>
+        public virtual LedEffectIndex[] AvsEffect { get { return null; } }
+
+        /// <summary> 明るさの段階 </summary>
+        public virtual byte[] BrightnessLevel { get { return null; } }
+
+        /// <summary> LED拡張エフェクト　パス </summary>
+        public virtual List<string[,]> LedPathData { get { return null; } }
+
+        /// <summary> 拡張エフェクトの効果 </summary>
+        public virtual List<Effect> PathEffect { get { return null; } }
+
+        /// <summary> 波紋サイズリスト </summary>
+        public virtual List<byte[]> WaveLevelList { get { return null; } }
+
+        /// <summary> 滝リスト </summary>
+        public virtual List<byte[]> WaterfalllList { get { return null; } }
+
+        /// <summary> Lapマトリック </summary>
+        public virtual int[] LapMatrix { get { return null; } }
+
+        /// <summary> 領域名の言語ID </summary>
+        public virtual int[] RegionNameLangId { get { return new int[] { 0 }; } }
+
+        public virtual List<Color[]> WaveColorTabel { get { return null; } }
+        public virtual List<Color[]> RaindropColorTabel { get { return null; } }
+        public virtual List<Color[]> LedShowColor { get { return null; } }
+        public virtual List<Color> LedColor { get { return null; } }
+        public virtual uint[,] RainbowArray { get { return null; } }
+        public virtual uint[] LightWaveArray { get { return null; } }
+        public virtual AudiovisualDataParam AudioParam { get { return null; } }
+
+        /// <summary> 星の効果で同時に光る数 </summary>
+        public virtual int MaxStarlitCount { get { return 10; } }
+
+        /// <summary> LEDを持つ（領域を読む） </summary>
+        public bool IsLedDevice { get { return this is ILed; } }
+
+        /// <summary> 音声可視化の設定をプロファイルに入れる </summary>
+        public void SetAudiovisualizerParam(int profile_sel, int regionSelId, byte asvMode, bool avsSyncedBg)
+        {
+            ProfileLedParam param = ObscProfiles[profile_sel].LedParams[regionSelId];
+            param.AvsMode = asvMode;
+            param.IsAvsBgSynced = avsSyncedBg;
+        }
+
+        /// <summary>
+        /// Stores the effect of regionId in the current profile. setCmd asks for it to be sent to
+        /// the device too; the transport has no LED effect command yet, so that part fails.
+        /// </summary>
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd = true)
+        {
+            return SetLedEffect(regionId, effectId, flag, speed, colorList, false, setCmd);
+        }
+
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd = true)
+        {
+            ProfileLedParam param = FindLedParam(CurrentProfile, regionId);
+            if (param == null)
+            {
+                return false;
+            }
+            param.ActiveEffect = effectId;
+            param.Flag = flag;
+            param.Speed = speed;
+            param.IsRandom = isRandow;
+            param.ColorList = new List<byte>(colorList);
+            int selId = RegionIdToSelectedId(regionId);
+            if (selId >= 0)
+            {
+                RegionList[selId].InitLedDynamicParam();
+            }
+            return !setCmd;
+        }
+
+        /// <summary> プロファイル（selectedId番目）のLED設定を全領域に設定する </summary>
+        public bool SetLedEffectByProfile(int selectedId)
+        {
+            bool result = true;
+            foreach (ProfileLedParam param in ObscProfiles[selectedId].LedParams)
+            {
+                result &= SetLedBrigtness(ObscProfiles[selectedId].ProfileId, param.RegionId, param.Brightness);
+            }
+            return result;
+        }
+
+        /// <summary> 明るさを設定する（プロファイルに入れ、デバイスへ送る。送る命令は通信にまだない） </summary>
+        public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
+        {
+            SaveBrightnessParam(profileId, ledId, level);
+            return false;
+        }
+
+        /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>
+        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
+        {
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                if (profile.ProfileId == profileId)
+                {
+                    ProfileLedParam param = FindLedParam(profile, regionId);
+                    if (param != null)
+                    {
+                        param.Brightness = level;
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary> 領域ID→RegionListの番号（なければ-1） </summary>
+        public int RegionIdToSelectedId(byte regionId)
+        {
+            return RegionList.FindIndex(r => r.LedId == regionId);
+        }
+
+        /// <summary> RegionListの番号→領域ID </summary>
+        public byte SelectedIdToRegionId(int selectedId)
+        {
+            return RegionList[selectedId].LedId;
+        }
+
+        /// <summary> 全領域の効果の状態を初期化する </summary>
+        public void InitLedDynamicParam()
+        {
+            foreach (TgLedRegion region in RegionList)
+            {
+                region.InitLedDynamicParam();
+            }
+        }
+
+        /// <summary> 全領域のフレームを黒にする </summary>
+        public virtual bool TurnAllLedOff()
+        {
+            foreach (TgLedRegion region in RegionList)
+            {
+                for (int i = 0; i < region.LedFramMatrix.GetLength(0); i++)
+                {
+                    for (int j = 0; j < region.LedFramMatrix.GetLength(1); j++)
+                    {
+                        region.LedFramMatrix[i, j] = Colors.Black;
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary> 各領域の新しいフレームをVirtualLedEffectFrameFuncに渡す </summary>
+        public void SetVirtualLedEffectEventTriger(DeviceBase device)
+        {
+            if (VirtualLedEffectFrameFunc == null)
+            {
+                return;
+            }
+            foreach (TgLedRegion region in RegionList)
+            {
+                VirtualLedEffectFrameFunc(region.ID, region.LedFramMatrix);
+            }
+        }
+
+        /// <summary> 画面のLEDの絵にフレームを映す（商品が実装） </summary>
+        public virtual void SetVirtualLedEffectFrame(int regionId, object obj)
+        {
+        }
+
+        /// <summary>
+        /// Draws the next software frame of region regionSortId (called by LedController every
+        /// interval ms): single-LED regions and RGB matrices each through their own drawer.
+        /// </summary>
+        public virtual bool SetLedFrame(DeviceBase device, int regionSortId, int interval, object obj)
+        {
+            TgLedRegion region = RegionList[regionSortId];
+            if (region.LedType == (byte)DeviceDefineLedType.DEVICE_LED_TYPE_SINGLE_LED)
+            {
+                return SetSingleLedFrame(device, regionSortId, interval, obj);
+            }
+            if (region.LedType == (byte)DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED)
+            {
+                return SetMultiLedFrame(device, regionSortId, interval, obj);
+            }
+            return false;
+        }
+
+        /// <summary> 単色LEDのフレーム（明るさだけが変わる効果） </summary>
+        public bool SetSingleLedFrame(DeviceBase device, int regionSortId, int interval, object obj)
+        {
+            return SetMultiLedFrame(device, regionSortId, interval, obj);
+        }
+
+        /// <summary>
+        /// Draws the effect of the region's LedParams entry in the current profile with the
+        /// MultiLedEffect* method named like the effect (LedEffectIndex). Returns true when the
+        /// frame changed.
+        /// </summary>
+        public bool SetMultiLedFrame(DeviceBase device, int regionSortId, int interval, object obj)
+        {
+            TgLedRegion region = RegionList[regionSortId];
+            ProfileLedParam ledParam = FindLedParam(device.CurrentProfile, region.LedId);
+            if (ledParam == null)
+            {
+                return false;
+            }
+            switch ((LedEffectIndex)ledParam.ActiveEffect)
+            {
+                case LedEffectIndex.Static:
+                case LedEffectIndex.AlwaysOn:
+                    return MultiLedEffectStatic(device, region, ledParam);
+                case LedEffectIndex.Breath:
+                case LedEffectIndex.Breathing:
+                    return MultiLedEffectBreathing(device, region, ledParam, interval);
+                case LedEffectIndex.Wave:
+                    return MultiLedEffectLightWave(device, region, ledParam, interval);
+                case LedEffectIndex.Colorful:
+                    return MultiLedEffectRainbowW(device, region, ledParam, interval);
+                case LedEffectIndex.Raindrop:
+                    return MultiLedEffectRaindrop(device, region, ledParam);
+                case LedEffectIndex.ReactiveLight:
+                    return MultiLedEffectKeyboardReactive(device, region, ledParam);
+                case LedEffectIndex.ExRunningLight:
+                    return MultiLedEffectKeyboardRunningLight(device, region, ledParam, interval);
+                case LedEffectIndex.ExStarlit:
+                    return MultiLedEffectStarlit(device, region, ledParam);
+                case LedEffectIndex.SteadyScroller:
+                    return MultiLedEffectSteadyStream(device, region, ledParam, interval);
+                case LedEffectIndex.ColorShift:
+                    return MultiLedEffectFluxay(device, region, ledParam, interval);
+            }
+            return false;
+        }
+
+        /// <summary> 固定色：全LEDを1色目にする（最初のフレームだけ） </summary>
+        public virtual bool MultiLedEffectStatic(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
+        {
+            if (region.LedDynamic.LedTimer != 0 || ledParam.ColorList.Count < 3)
+            {
+                return false;
+            }
+            region.LedDynamic.LedTimer++;
+            Color colour = Color.FromRgb(ledParam.ColorList[0], ledParam.ColorList[1], ledParam.ColorList[2]);
+            for (int i = 0; i < region.MatrixX; i++)
+            {
+                for (int j = 0; j < region.MatrixY; j++)
+                {
+                    region.LedFramMatrix[i, j] = colour;
+                }
+            }
+            return true;
+        }
+
+        // ソフトウェア効果：描く商品が実装する（描かない効果はfalse）
+        public virtual bool MultiLedEffectBreathing(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
+        public virtual bool MultiLedEffectRainbowW(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
+        public virtual bool MultiLedEffectLightWave(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
+        public virtual bool MultiLedEffectKeyboardRunningLight(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
+        public virtual bool MultiLedEffectSteadyStream(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
+        public virtual bool MultiLedEffectFluxay(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
+        public virtual bool MultiLedEffectKeyboardReactive(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
+        public virtual bool MultiLedEffectRaindrop(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
+        public virtual bool MultiLedEffectStarlit(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
+
+        /// <summary> プロファイルの領域regionIdのLED設定（なければnull） </summary>
+        private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
+        {
+            return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
+        }
+        #endregion
+    }
+}
