@@ -35,7 +35,7 @@ namespace BelteTor
 
         public int ID { get; set; }
         public int TheId { get; set; }
-        public int PlayTime { get; set; } = 1;
+        public int PlayTime { get; set; }
 
         public string Name
         {

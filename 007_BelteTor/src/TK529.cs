@@ -5,7 +5,6 @@ using System.IO.Ports;
 
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using AdvancedHidDevice;
 
 namespace BelteTor
 {
@@ -27,6 +26,10 @@ namespace BelteTor
         public override int SwVersion { get { return s_swVersion; } }
 
         public override ProfileBase ProfileDefalut { get { return s_profileDefault; } set { s_profileDefault = value; } }
+
+        public TK529() { }
+
+        public TK529(object deviceObject) : base(deviceObject) { }
 
         public override bool IsSuportWinLock { get { return true; } }
 

@@ -39,6 +39,12 @@ namespace BelteTor
 
         public byte GlassFlag { get; set; }
 
+        /// <summary>
+        /// The mouse answers as 0x260D/0x1169 by cable and through its receiver, which lists 0x1169.
+        /// </summary>
+        public TM275FKR() : base(0x260D, 0x1169) { }
+        public TM275FKR(object deviceObject) : base(0x260D, 0x1169, deviceObject) { }
+
         protected override void Initialize()
         {
             // Images load from the TM275F assembly's resources, not from a path based on this

@@ -1,4 +1,3 @@
-using BelteTor.Helper;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,4 +1,3 @@
-using BelteTor.Helper;
 
 namespace BelteTor
 {

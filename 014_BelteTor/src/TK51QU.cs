@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Media;
-using UsbHidDevice.TgUsbHidDevice;
+using static UsbHidDevice.TgUsbHidDevice;
 
 namespace BelteTor
 {

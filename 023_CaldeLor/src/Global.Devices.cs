@@ -151,7 +151,7 @@ namespace CaldeLor
         /// Scans the HID devices: each product of the table that is attached goes into AllDevices,
         /// each receiver into WirelessDongles, and each product a receiver reports connected goes
         /// into AllDevices through that receiver. A device object that is still attached on the same
-        /// interface is kept, with its pages; the others are freed. Returns as SetCurrentDevice.
+        /// interface and still open is kept, with its pages; the others are freed. Returns as SetCurrentDevice.
         /// </summary>
         public static int CheckDevice()
         {
@@ -165,7 +165,7 @@ namespace CaldeLor
             {
                 uint vid = hid.Key >> 16, pid = hid.Key & 0xFFFF;
                 var paths = hid.Select(d => d.DevicePath).ToList();
-                var device = old.FirstOrDefault(d => !(d is IWireless) && VidPid(d.Vid, d.Pid) == hid.Key && paths.Contains(d.DevicePath))
+                var device = old.FirstOrDefault(d => d.IsActive && !(d is IWireless) && VidPid(d.Vid, d.Pid) == hid.Key && paths.Contains(d.DevicePath))
                     ?? CreateDevice(_products, vid, pid, paths);
                 old.Remove(device);
                 if (device == null)
@@ -180,7 +180,7 @@ namespace CaldeLor
                 {
                     if (param.Status == 0)
                         continue;
-                    var wireless = old.FirstOrDefault(d => d is IWireless && d.Vid == param.Vid && d.Pid == param.Pid && ((IWireless)d).DonglePath == device.DevicePath);
+                    var wireless = old.FirstOrDefault(d => d.IsActive && d is IWireless && d.Vid == param.Vid && d.Pid == param.Pid && ((IWireless)d).DonglePath == device.DevicePath);
                     if (wireless != null)
                     {
                         old.Remove(wireless);

@@ -174,23 +174,26 @@ namespace CaldeLor
 
         #region 固件升级
         /// <summary>
-        /// Starts the firmware updater for the device and waits for it to end: the device's own
-        /// FwUpdateTool when it names one, else TortaBex.exe beside the program, with the arguments
-        /// LANG DEVICE THEME AUTOUPDATE DEVPATH. The devices are freed while it runs and scanned
-        /// again after.
+        /// Starts the firmware updater TortaBex.exe beside the program for the device and waits
+        /// for it to end, with the arguments LANG DEVICE THEME AUTOUPDATE DEVPATH. DEVICE names the
+        /// updater's Files\DEVICE.dat: the name after "FirmwareUpdater_" of the tool the product
+        /// names in FwUpdateTool (…_FirmwareUpdater_EM915_KBS.exe gives EM915_KBS), else the
+        /// product's FwProductName with '_' for spaces. The devices are freed while it runs and
+        /// scanned again after.
         /// </summary>
         public static void CallFirmUpdateTool(DeviceBase device, Window main, Window parent, bool autoUpdate)
         {
-            string tool = (device as TgDeviceBase)?.FwUpdateTool;
-            string exe = Path.Combine(AppDirectory, string.IsNullOrEmpty(tool) ? "TortaBex.exe" : tool);
+            string exe = Path.Combine(AppDirectory, "TortaBex.exe");
             if (!File.Exists(exe))
             {
                 MessageBoxCustom(exe, Language.GetText(LangKey.FirmwareUpdate));
                 return;
             }
+            string tool = device.GetType().GetProperty("FwUpdateTool")?.GetValue(device) as string ?? "";
+            int nameAt = tool.IndexOf("FirmwareUpdater_");
+            string name = nameAt < 0 ? device.FwProductName.Replace(' ', '_') : Path.GetFileNameWithoutExtension(tool.Substring(nameAt + "FirmwareUpdater_".Length));
             // Theme 0 is the updater's LanbeRio colours, the ones of this program.
-            string args = string.Format("{0} {1} 0 {2} \"{3}\"", CurrentLang.LangKey, device.FwProductName.Replace(' ', '_'),
-                autoUpdate ? 1 : 0, device.DevicePath);
+            string args = string.Format("{0} {1} 0 {2} \"{3}\"", CurrentLang.LangKey, name, autoUpdate ? 1 : 0, device.DevicePath);
 
             var mainWindow = main as MainWindow;
             mainWindow?.SetUpdateStatus(true);

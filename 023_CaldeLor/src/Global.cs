@@ -208,6 +208,7 @@ namespace CaldeLor
                     theme.Mode = mode;
 
                 LoadTexts();
+                BelteTor.LedController.InitLedEffectBackgroundWorker();
                 return true;
             }
             catch (Exception ex)

@@ -1,4 +1,3 @@
-using ConfigData;
 using System.Collections.Generic;
 
 namespace BelteTor

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LanberioRunTime;
 using System.Windows.Media.Imaging;
 using System.Windows;
 using System.Windows.Media;
@@ -29,7 +28,7 @@ namespace BelteTor
         private System.Collections.Generic.List<byte> _ledRegionType;
         private int[] _matrixIds;
         private System.Collections.Generic.List<string[,]> _pathData;
-        private Markamp.LedEffectIndex[] _avsEffect;
+        private LedEffectIndex[] _avsEffect;
         private byte[] _brightnessLevel;
         const int VA1 = 20;
         const int VA2 = 150;
@@ -95,7 +94,7 @@ namespace BelteTor
         /// </summary>
         private AudiovisualDataParam _audioParam { get { return new AudiovisualDataParam(3, 21, 0.85f);  } }
         public override AudiovisualDataParam AudioParam { get { return _audioParam; } }
-        public override Markamp.LedEffectIndex[] AvsEffect { get { return _avsEffect; } }
+        public override LedEffectIndex[] AvsEffect { get { return _avsEffect; } }
         public override byte[] BrightnessLevel { get { return _brightnessLevel; } }
         public override System.Collections.Generic.List<Color[]> WaveColorTabel { get { return _waveColorTabel; } }
         public override UInt32[,] RainbowArray { get { return _rainbowArray; } }

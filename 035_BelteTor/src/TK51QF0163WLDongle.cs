@@ -1,5 +1,4 @@
 using System;
-using LanberioRunTime;
 using System.Windows;
 using BelteTor;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Device.Util;
 
 namespace BelteTor
 {

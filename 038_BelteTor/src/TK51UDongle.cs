@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using Device.Util;
 
 namespace BelteTor
 {

@@ -1,4 +1,3 @@
-using Device.Util;
 
 namespace BelteTor
 {

@@ -5,6 +5,13 @@ namespace BelteTor
     /// </summary>
     public abstract class JmDevice : JmDeviceBase
     {
+        /// <summary> 接続の種類（JmDevType）：有線2、無線と受信機1 </summary>
+        public enum DeviceType
+        {
+            WIRED = 2,
+            BT = 1,
+        }
+
         #region コンストラクタ
         protected JmDevice()
         {

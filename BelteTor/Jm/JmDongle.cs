@@ -10,12 +10,12 @@ namespace BelteTor
 
         public JmDongle(ushort vid, ushort pid) : base(vid, pid)
         {
-            DevType = DeviceType.Dongle;
+            DevType = BelteTor.DeviceType.Dongle;
         }
 
         public JmDongle(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
         {
-            DevType = DeviceType.Dongle;
+            DevType = BelteTor.DeviceType.Dongle;
         }
 
         /// <summary> 接続できる製品のPID </summary>

@@ -8,17 +8,17 @@ namespace BelteTor
         #region コンストラクタ
         protected JmKeyboard()
         {
-            DevType = DeviceType.KEYBOARD;
+            DevType = BelteTor.DeviceType.KEYBOARD;
         }
 
         protected JmKeyboard(ushort vid, ushort pid) : base(vid, pid)
         {
-            DevType = DeviceType.KEYBOARD;
+            DevType = BelteTor.DeviceType.KEYBOARD;
         }
 
         protected JmKeyboard(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
         {
-            DevType = DeviceType.KEYBOARD;
+            DevType = BelteTor.DeviceType.KEYBOARD;
         }
         #endregion
     }

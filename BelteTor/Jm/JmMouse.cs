@@ -14,13 +14,6 @@ namespace BelteTor
     public abstract class JmMouse : JmDevice
     {
         #region 定数
-        /// <summary> 接続の種類（JmDevType）：有線2、無線と受信機1 </summary>
-        public enum DeviceType
-        {
-            WIRED = 2,
-            BT = 1,
-        }
-
         /// <summary> センサーの機能（SetSensorFeatureのfeature） </summary>
         protected const byte SENSOR_MOTION_SYNC = 0x01;
         protected const byte SENSOR_RIPPLE_CONTROL = 0x02;

@@ -144,6 +144,51 @@ namespace BelteTor
     }
 
     /// <summary>
+    /// Default values the profiles name: key response time 8 ms (ResponseTimeIndex), USB speed 0 and rate code 2
+    /// (500 Hz, as USB_SPEED), lift-off 1 (the second of LiftedModels, 1 mm), LED speed 4, no kept
+    /// colour.
+    /// </summary>
+    public enum ButtonResponseTime
+    {
+        MS8 = 8,
+    }
+
+    public enum ResponseTimeIndex
+    {
+        ONE8MS = 8,
+    }
+
+    public enum UsbSpeedIndex
+    {
+        USB_125 = 0,
+    }
+
+    public enum ReportrateIndex
+    {
+        R_500Hz = 2,
+    }
+
+    public enum LiftedDistanceIndex
+    {
+        ONE_MM = 1,
+    }
+
+    public enum LiftedValue
+    {
+        LowLifted = 1,
+    }
+
+    public enum LedSpeedIndex
+    {
+        S4 = 4,
+    }
+
+    public enum KeepColorFlags
+    {
+        KEEP_NONE = 0,
+    }
+
+    /// <summary>
     /// JmDevType values: the wired mouse 2, the wireless mouse and its receiver 1.
     /// </summary>
     public enum JmDeviceType

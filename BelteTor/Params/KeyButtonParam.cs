@@ -66,6 +66,14 @@ namespace BelteTor
     [Serializable]
     public class ProfileKeyButtonParam : KeyButtonUnit
     {
+        /// <summary>
+        /// Function ids of the older mouse tables; TM278DProfile gives its buttons the codes that
+        /// TM00JProfile writes as KeyTypeIndex.Key, DpiSwitch and Reset.
+        /// </summary>
+        public const byte KeyDisable = 0x01;
+        public const byte KeyMouse = 0x04;
+        public const byte KeyNoneFunction = 0x13;
+
         public ProfileKeyButtonParam(int keyId, byte functionId, byte[] data)
             : base(keyId, functionId, data)
         {

@@ -208,5 +208,14 @@ namespace BelteTor
     public class KeyTravelLabelParam : LabelParamBase
     {
         public byte FunctionId { get; set; }
+
+        /// <summary>
+        /// Travel function bound to the key (Hy keyboards).
+        /// </summary>
+        public HyKeyTravelFunctionIndex BindingType { get; set; }
+
+        public HyKeyParam HyKeyTravelParam { get; set; }
+
+        public string BackColor { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
@@ -72,6 +73,13 @@ namespace BelteTor
         /// <summary> WindowsLock対応 </summary>
         public virtual bool IsSuportWinLock { get { return false; } }
 
+        /// <summary> キーの既定のHIDコード（既定プロファイルのキー、なければ0） </summary>
+        public int GetKeyValue(int keyId)
+        {
+            ProfileKeyButtonParam param = ProfileDefalut == null ? null : ProfileDefalut.ButtonsParam.Find(p => p.KeyId == keyId);
+            return param == null ? 0 : param.Data[1];
+        }
+
         /// <summary> 仮想キーを足す（デバイスにないキーを持つ商品が実装） </summary>
         public virtual void AddVirtualKey()
         {
@@ -82,9 +90,68 @@ namespace BelteTor
         {
         }
 
-        /// <summary> キーのラベルを設定する </summary>
+        /// <summary> キーのラベルを設定する（普通のキーの形で、キーの位置に） </summary>
         public virtual void SetKeyLabelParam(List<KeyButtonParamBase> listButtons, KeyLabelParam keyLabelParam, int id, int keyId)
         {
+            keyLabelParam.SetKeyLabelParam(id, listButtons[id], GetKeyString(keyId), this, 0, 3, GetKeyPosition(keyId));
+        }
+
+        /// <summary> キーの位置（KeyUnitArrayのキーの点を囲む矩形、なければ空） </summary>
+        public Rect GetKeyPosition(int keyId)
+        {
+            KeyUnit unit = FindKeyUnit(keyId);
+            if (unit == null || unit.PositionPoints.Count == 0)
+            {
+                return Rect.Empty;
+            }
+            Rect rect = new Rect(unit.PositionPoints[0], unit.PositionPoints[0]);
+            foreach (Point point in unit.PositionPoints)
+            {
+                rect.Union(point);
+            }
+            return rect;
+        }
+
+        /// <summary> キーの形（KeyUnitArrayのキーの点を結ぶパス、なければ空） </summary>
+        public string GetKeyShapesData(int keyId)
+        {
+            KeyUnit unit = FindKeyUnit(keyId);
+            if (unit == null || unit.PositionPoints.Count == 0)
+            {
+                return string.Empty;
+            }
+            List<string> points = unit.PositionPoints.ConvertAll(p => p.X.ToString(CultureInfo.InvariantCulture) + "," + p.Y.ToString(CultureInfo.InvariantCulture));
+            return "M" + string.Join(" L", points) + " Z";
+        }
+
+        private KeyUnit FindKeyUnit(int keyId)
+        {
+            return KeyUnitArray == null ? null : Array.Find(KeyUnitArray, u => u.Id == keyId);
+        }
+        #endregion
+
+        #region SOCD
+        /// <summary> SOCDの組ごとの設定済みキーの数 </summary>
+        public List<int> SettingSOCDNums { get; set; } = new List<int> { 0, 0, 0, 0 };
+        #endregion
+
+        #region バッテリー
+        public byte BatteryLevel { get; set; }
+        public byte BatteryStatus { get; set; }
+
+        /// <summary> これ以下で残量が少ない </summary>
+        public virtual byte LowLevel
+        {
+            get { return 20; }
+        }
+
+        /// <summary>
+        /// Reads the battery (Power Management / Battery Status). The transport has no command
+        /// for it yet, so this reads nothing and returns false.
+        /// </summary>
+        public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
+        {
+            return false;
         }
         #endregion
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 
@@ -9,7 +10,7 @@ namespace BelteTor
     /// through HidDevice), sensor features, battery, the button label positions the product
     /// fills in InitButtonLabelPosition, and the LED tables a product with LEDs overrides.
     /// </summary>
-    public abstract class TgMouse : TgDevice
+    public abstract class TgMouse : TgDevice, IMouse
     {
         #region 列挙
         /// <summary> ボタンの機能（Fn: data0 0x4D） </summary>
@@ -67,6 +68,91 @@ namespace BelteTor
         #endregion
 
         #region ボタン
+        /// <summary> 押されているボタン（ButtonsParamの添字） </summary>
+        public bool[] IsPressed { get; } = new bool[256];
+
+        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        public bool[] KeyFnState { get; } = new bool[256];
+
+        /// <summary>
+        /// Index in the current profile's ButtonsParam of the button whose input code is code:
+        /// the HidKeyMap key with that HID code, else the button whose KeyId is the code; -1 when
+        /// there is none.
+        /// </summary>
+        public int GetKeyIndex(int code)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return -1;
+            }
+            int keyId = code;
+            foreach (HidKeyParameter key in HidKeyMap)
+            {
+                if (key.HidCode == code)
+                {
+                    keyId = key.KeyId;
+                }
+            }
+            return profile.ButtonsParam.FindIndex(param => param.KeyId == keyId);
+        }
+
+        /// <summary>
+        /// Fills the editor's buttons (both layers) from the current profile, marking those that
+        /// differ from the default profile, and their labels; then lets the product adjust the
+        /// labels (CheckButtonLabelParams).
+        /// </summary>
+        public void GetFunctionParam()
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return;
+            }
+            ObscKeyButtons = NewButtons(profile.ButtonsParam, ProfileDefalut.ButtonsParam, false);
+            ObscFnKeyButtons = NewButtons(profile.FnButtonsParam, ProfileDefalut.FnButtonsParam, true);
+            ListLabelParams = new List<LabelParamBase>(ButtonParamToButtonLabelParam(new List<KeyButtonParamBase>(ObscKeyButtons)));
+            ListFnLabelParams = new List<LabelParamBase>(ButtonParamToButtonLabelParam(new List<KeyButtonParamBase>(ObscFnKeyButtons)));
+            CheckButtonLabelParams();
+        }
+
+        /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
+        public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
+        {
+            List<ButtonLabelParam> labels = new List<ButtonLabelParam>();
+            foreach (ButtonLablePosition position in LabelPositions)
+            {
+                KeyButtonParamBase param = position == null ? null : buttonParams.Find(p => p.KeyId == position.KeyId);
+                if (param == null)
+                {
+                    continue;
+                }
+                ButtonLabelParam label = new ButtonLabelParam();
+                label.SetKeyLabelParam(param.ID, param, param.Name, this);
+                label.TextAlign = position.Alignment;
+                label.Left = position.LabelRect.Left;
+                label.Top = position.LabelRect.Top;
+                label.Width = position.LabelRect.Width;
+                label.Height = position.LabelRect.Height;
+                labels.Add(label);
+            }
+            return labels;
+        }
+
+        private ObservableCollection<KeyButtonParamBase> NewButtons(List<ProfileKeyButtonParam> buttons, List<ProfileKeyButtonParam> defaults, bool fnLayer)
+        {
+            ObservableCollection<KeyButtonParamBase> list = new ObservableCollection<KeyButtonParamBase>();
+            for (int i = 0; i < buttons.Count; i++)
+            {
+                ProfileKeyButtonParam param = buttons[i];
+                bool isCustom = i >= defaults.Count || !param.Compare(defaults[i]);
+                ButtonParam button = NewButtonParam(i, param.KeyId, param.FunctionId, param.Data, this, isCustom, fnLayer);
+                button.Context = param.Context;
+                list.Add(button);
+            }
+            return list;
+        }
+
         /// <summary> ボタンのラベルの位置（InitButtonLabelPositionが作る） </summary>
         public ButtonLablePosition[] LabelPositions { get; protected set; } = new ButtonLablePosition[0];
 
@@ -97,6 +183,11 @@ namespace BelteTor
                 }
             }
             return null;
+        }
+
+        KeyButtonUnit IInputDevice.GetKeyDefaultFunction(int keyId, byte fnLayer)
+        {
+            return GetKeyDefaultFunction(keyId, fnLayer);
         }
 
         /// <summary> 編集用のボタンを作る（商品が自分の型を返す） </summary>
@@ -343,6 +434,130 @@ namespace BelteTor
                 TurnLedOff(region);
             }
             return true;
+        }
+
+        public virtual List<Color[]> RaindropColorTabel { get { return null; } }
+        public virtual uint[] LightWaveArray { get { return null; } }
+        public virtual uint[,] RainbowArray { get { return null; } }
+        public virtual int MaxStarlitCount { get { return 0; } }
+
+        /// <summary>
+        /// Stores the effect of regionId in the current profile and restarts the region's
+        /// software effect. setCmd asks for it to be sent too; the transport has no LED effect
+        /// command yet, so that part fails.
+        /// </summary>
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
+        {
+            return SetLedEffect(regionId, effectId, flag, speed, colorList, false, setCmd);
+        }
+
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
+        {
+            ProfileLedParam param = CurrentProfile == null ? null : CurrentProfile.LedParams.Find(p => p.RegionId == regionId);
+            if (param == null)
+            {
+                return false;
+            }
+            param.ActiveEffect = effectId;
+            param.Flag = flag;
+            param.Speed = speed;
+            param.IsRandom = isRandow;
+            param.ColorList = new List<byte>(colorList);
+            int selId = RegionIdToSelectedId(regionId);
+            if (selId >= 0)
+            {
+                TurnLedOff(RegionList[selId]);
+            }
+            return !setCmd;
+        }
+
+        /// <summary> プロファイル（selectedId番目）の明るさを全領域に設定する </summary>
+        public bool SetLedEffectByProfile(int selectedId)
+        {
+            bool result = true;
+            foreach (ProfileLedParam param in ObscProfiles[selectedId].LedParams)
+            {
+                result &= SetLedBrigtness(ObscProfiles[selectedId].ProfileId, param.RegionId, param.Brightness);
+            }
+            return result;
+        }
+
+        /// <summary> 明るさをプロファイルに入れて送る（送る命令は通信にまだない） </summary>
+        public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
+        {
+            SaveBrightnessParam(profileId, ledId, level);
+            return false;
+        }
+
+        /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>
+        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
+        {
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                ProfileLedParam param = profile.ProfileId == profileId ? profile.LedParams.Find(p => p.RegionId == regionId) : null;
+                if (param != null)
+                {
+                    param.Brightness = level;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary> 領域ID→RegionListの番号（なければ-1） </summary>
+        public int RegionIdToSelectedId(byte regionId)
+        {
+            return RegionList.FindIndex(r => r.LedId == regionId);
+        }
+
+        /// <summary> RegionListの番号→領域ID </summary>
+        public byte SelectedIdToRegionId(int selectedId)
+        {
+            return RegionList[selectedId].LedId;
+        }
+
+        /// <summary> 音声可視化の設定をプロファイルに入れる </summary>
+        public void SetAudiovisualizerParam(int profile_sel, int regionSelId, byte asvMode, bool avsSyncedBg)
+        {
+            ProfileLedParam param = ObscProfiles[profile_sel].LedParams[regionSelId];
+            param.AvsMode = asvMode;
+            param.IsAvsBgSynced = avsSyncedBg;
+        }
+
+        /// <summary> 全領域の効果の状態を初期化する </summary>
+        public void InitLedDynamicParam()
+        {
+            foreach (TgLedRegion region in RegionList)
+            {
+                region.InitLedDynamicParam();
+            }
+        }
+
+        /// <summary> 各領域のフレームをVirtualLedEffectFrameFuncに渡す </summary>
+        public void SetVirtualLedEffectEventTriger(DeviceBase device)
+        {
+            if (VirtualLedEffectFrameFunc == null)
+            {
+                return;
+            }
+            foreach (TgLedRegion region in RegionList)
+            {
+                VirtualLedEffectFrameFunc(region.ID, region.LedFramMatrix);
+            }
+        }
+
+        /// <summary>
+        /// LedController's frame: a mouse with a virtual LED sends the region's frame
+        /// (SetHidLedFrame); one without draws nothing.
+        /// </summary>
+        public bool SetLedFrame(DeviceBase device, int regionSortId, int interval, object obj)
+        {
+            if (!IsSupportMouseVirtualLed || regionSortId < 0 || regionSortId >= RegionList.Count)
+            {
+                return false;
+            }
+            TgLedRegion region = RegionList[regionSortId];
+            return SetHidLedFrame(region.LedId, region.LedFramMatrix, region.MatrixX, region.MatrixY);
         }
 
         /// <summary> 仮想LEDのフレームを送る（LEDを持つ商品が実装） </summary>

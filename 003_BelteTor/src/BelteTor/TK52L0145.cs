@@ -28,6 +28,21 @@ namespace BelteTor
         private static int s_swVersion = (s_version.Major << 24) | (s_version.Minor << 16) | (s_version.Build << 8) | s_version.Revision;
 
 
+        /// <summary>
+        /// 0x260D/0x0145: the PID is the number in the class name, as TK52L0078 answers 0x0078.
+        /// </summary>
+        public TK52L0145()
+        {
+            Vid = 0x260D;
+            Pid = 0x0145;
+        }
+
+        public TK52L0145(object deviceObject) : base(deviceObject)
+        {
+            Vid = 0x260D;
+            Pid = 0x0145;
+        }
+
         public override string ProductName => "A75 HE";
 
         public override string FwProductName => "A75 HE V4";
@@ -156,9 +171,9 @@ namespace BelteTor
             byte nCurId = 0;
             SaveMacros();
 
-            GetHardDiskProfile(ref _obscProfiles);
+            GetHardDiskProfile(out _obscProfiles);
             HyTravelProfileParam = new HyOHIDTravelProfile();
-            GetTravelProfile(ref HyTravelProfileParam);
+            GetTravelProfile(out HyTravelProfileParam);
 
             List<HyKeyParam> hyKeyParams = new List<HyKeyParam>();
             // ReadLayoutInfo fills HyKeyParams. The local keeps that list so it can be put back at
@@ -179,7 +194,7 @@ namespace BelteTor
                     ret = HidDevice.SetProfileId((byte)i);
                     ret = HidDevice.ReloadProfile();
 
-                    ret = GetMemorryProfile(i, ref profile);
+                    ret = GetMemorryProfile(i, out profile);
                     if (ret == false)
                         break;
                     bool exist = false;
@@ -226,7 +241,7 @@ namespace BelteTor
             else
             {
                 ProfileBase profile = null;
-                ret = GetMemorryProfile(0, ref profile);
+                ret = GetMemorryProfile(0, out profile);
                 if (ret == true)
                 {
                     // Without multi-profile support only slot 0 is used. An empty saved list is

@@ -25,7 +25,6 @@ using System.Windows.Interop;
 using U = System.Windows.Controls;
 using UiLibrary;
 using static LangLibrary.Language;
-using LedController;
 using CaldeLor.Pages.PageHy;
 using ToolLibrary;
 using static ToolLibrary.ObjectOperator;

@@ -26,7 +26,6 @@ using LangLibrary;
 using UiLibrary;
 using ToolLibrary;
 using BelteTor;
-using LedController;
 using CaldeLor.Models;
 using CaldeLor.Pages.FunctionMenu;
 using CaldeLor.Pages.Keyboard;

@@ -4,7 +4,6 @@ using CaldeLor.Windows;
 using BelteTor;
 using BelteTor.EK1308;
 using LangLibrary;
-using LedController;
 using PictureEditorLib;
 using PictureEditorLib.LedBar;
 using System.Windows;

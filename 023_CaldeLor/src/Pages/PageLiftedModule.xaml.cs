@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using BelteTor;
 using LangLibrary;
-using LedController;
 using UiLibrary;
 
 namespace CaldeLor.Pages

@@ -12,7 +12,6 @@ using System.Windows.Media;
 using CaldeLor.Dialogs;
 using BelteTor;
 using LangLibrary;
-using LedController;
 using Microsoft.Win32;
 using ToolLibrary;
 using UiLibrary;

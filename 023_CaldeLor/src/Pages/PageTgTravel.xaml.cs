@@ -21,7 +21,6 @@ using Microsoft.Win32;
 using System.Security.Policy;
 using CaldeLor;
 using System.ComponentModel.Design;
-using LedController;
 using System.Security.Cryptography;
 using LangLibrary;
 

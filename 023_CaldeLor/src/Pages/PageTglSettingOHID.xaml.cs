@@ -13,7 +13,6 @@ using System.Windows.Media.Animation;
 using ToolLibrary;
 using UiLibrary;
 using LangLibrary;
-using LedController;
 using DeviceController;
 using CaldeLor.Pages;
 using CaldeLor.Pages.PageMCU;

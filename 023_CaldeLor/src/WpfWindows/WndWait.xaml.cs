@@ -6,7 +6,7 @@ using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using UiLibrary;
 using LangLibrary;
-using LedController;
+using BelteTor;
 using System.Windows.Media;
 using ToolLibrary;
 

@@ -134,6 +134,24 @@ namespace BelteTor
 
         List<int> ISOCD.SettingSOCDNums { get => base.SettingSOCDNums; set => base.SettingSOCDNums = value; }
 
+		/// <summary>
+		/// 0x260D/0x0078, the PID its receiver TK52L0078Dongle lists; TK52L0078WL answers the same.
+		/// </summary>
+		public TK52L0078()
+		{
+			Vid = 0x260D;
+			Pid = 0x0078;
+		}
+
+		/// <summary>
+		/// deviceObject is the found device (its path opens the transport); TK52L0078WL passes it on.
+		/// </summary>
+		public TK52L0078(object deviceObject) : base(deviceObject)
+		{
+			Vid = 0x260D;
+			Pid = 0x0078;
+		}
+
         public override string ProductName
 		{
 			get
@@ -752,7 +770,7 @@ namespace BelteTor
                     // dispatched writes update it.
                     profileInfo.Add(info);
                 }
-                ReadLayoutInfo(out HyKeyParams);
+                ReadLayoutInfo(ref HyKeyParams);
                 byte id = 0;
                 // The active profile is read back from the device after the reset and not assumed;
                 // on a failed read the id stays 0.

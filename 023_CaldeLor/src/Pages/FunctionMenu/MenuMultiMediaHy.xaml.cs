@@ -1,5 +1,4 @@
 using BelteTor;
-using LedController;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,0 +1,17 @@
+namespace BelteTor
+{
+    /// <summary>
+    /// Base of the Alexsa products; the program gives them their own function, LED, macro and
+    /// travel pages (the travel page through ITravelAlexsa).
+    /// </summary>
+    public abstract class AlexsaDevice : DeviceBase
+    {
+        protected AlexsaDevice(ushort vid, ushort pid) : base(vid, pid)
+        {
+        }
+
+        protected AlexsaDevice(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
+        {
+        }
+    }
+}

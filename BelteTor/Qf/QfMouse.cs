@@ -1,0 +1,447 @@
+using System;
+using System.Collections.Generic;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Base of the Qf mice. Each product gives its DPI table (DpiDictionary: register code to DPI),
+    /// button labels, the buttons (ButtonKeyIdArray), the key ids its firmware uses (CorrectKeyId)
+    /// and the reading of the mouse's button records (QfButtonToWelveren); this class sends the
+    /// profile's DPI stages, report rate, sensor switches, LEDs and buttons to the mouse and keeps
+    /// them in the profile.
+    /// </summary>
+    public abstract class QfMouse : QfDevice
+    {
+        #region 定数
+        /// <summary> センサーの機能（SetSensorFeatureのfeature） </summary>
+        private const byte SENSOR_MOTION_SYNC = 0x01;
+        private const byte SENSOR_RIPPLE_CONTROL = 0x02;
+        private const byte SENSOR_ANGLE_SNAPPING = 0x03;
+
+        /// <summary> キーデータの種類（修飾キー、キー、マルチメディア） </summary>
+        private const byte KEY_DATA_MODIFIER = 0x80;
+        private const byte KEY_DATA_KEY = 0x81;
+        private const byte KEY_DATA_CONSUMER = 0x82;
+        #endregion
+
+        #region プライベートメンバ変数
+        private List<TgLedRegion> _regionList = new List<TgLedRegion>();
+        #endregion
+
+        #region コンストラクタ
+        protected QfMouse(ushort vid, ushort pid) : base(vid, pid)
+        {
+            DevType = DeviceType.Mouse;
+        }
+
+        protected QfMouse(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
+        {
+            DevType = DeviceType.Mouse;
+        }
+        #endregion
+
+        #region プロパティ
+        /// <summary> ボタンのラベルの位置（InitButtonLabelPositionで作る） </summary>
+        public ButtonLablePosition[] LabelPositions { get; set; }
+
+        /// <summary> センサーの範囲と対応 </summary>
+        public SensorParameter SensorParam { get; set; } = new SensorParameter();
+
+        /// <summary> 一時DPIの状態 </summary>
+        public Queue<bool> IsTemporaryDpi { get; set; } = new Queue<bool>();
+
+        /// <summary> DPIレジスタのコード→DPI </summary>
+        public virtual Dictionary<int, int> DpiDictionary { get { return null; } }
+
+        /// <summary> ボタンの一覧 </summary>
+        public virtual ButtonKeyIndex[] ButtonKeyIdArray { get { return null; } }
+
+        /// <summary> LEDのスリープ時間を設定できる </summary>
+        public virtual bool IsLedSleepSupport { get { return true; } }
+        #endregion
+
+        #region DPI・報告率・センサー
+        /// <summary>
+        /// Sends dpiCount stages (an X and a Y value each) as register codes of DpiDictionary, with
+        /// activeStage active. isCustom also keeps them in the selected profile.
+        /// </summary>
+        public bool SetSensorDpi(byte profileId, byte activeStage, List<int> dpiLlist, int dpiCount, bool isCustom = true)
+        {
+            ushort[] codes = new ushort[Math.Min(dpiCount * 2, dpiLlist.Count)];
+            for (int i = 0; i < codes.Length; i++)
+            {
+                codes[i] = (ushort)SensorDPIStage.DpiToCode(DpiDictionary, dpiLlist[i]);
+            }
+            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, activeStage, codes);
+            if (result && isCustom)
+            {
+                result = SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
+            }
+            return result;
+        }
+
+        /// <summary> マウスのDPI段階をDPIで読む </summary>
+        public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
+        {
+            ushort[] codes = new ushort[0];
+            if (!HidDevice.GetSensorDpi(profileId, sensorId, ref activeStage, ref codes))
+            {
+                return false;
+            }
+            dpiList = new List<int>();
+            foreach (ushort code in codes)
+            {
+                dpiList.Add(SensorDPIStage.CodeToDpi(DpiDictionary, code));
+            }
+            return true;
+        }
+
+        /// <summary> 選択中のプロファイルにDPI段階を保存する </summary>
+        public bool SaveSensorDpiParam(byte activeStage, List<int> dpiList, int dpiCount)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            profile.DpiParam.ActiveStage = activeStage;
+            profile.DpiParam.LevelCount = dpiCount;
+            profile.DpiParam.DpiValueList = new List<int>(dpiList);
+            BackupHarddiskProfile(profile.ID, profile);
+            return true;
+        }
+
+        /// <summary> 選択中のプロファイルのDPI段階をactiveStageを有効にして送り直す </summary>
+        public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            return SetDpiActive(profileId, activeStage, profile.DpiParam.DpiValueList, profile.DpiParam.LevelCount, isCustom);
+        }
+
+        /// <summary> DPI段階をactiveStageを有効にして送る </summary>
+        public bool SetDpiActive(byte profileId, byte activeStage, List<int> dpiList, int dpiCount, bool isCustom)
+        {
+            return SetSensorDpi(profileId, activeStage, dpiList, dpiCount, isCustom);
+        }
+
+        /// <summary>
+        /// Sets stage (1-based) of the selected profile to dpi, X and Y alike, and sends the stages.
+        /// </summary>
+        public bool SetStageDpiValue(byte profileId, byte stage, int dpi, bool isCustom)
+        {
+            ProfileBase profile = CurrentProfile;
+            int index = (stage - 1) * 2;
+            if (profile == null || index < 0 || index + 1 >= profile.DpiParam.DpiValueList.Count)
+            {
+                return false;
+            }
+            List<int> dpiList = new List<int>(profile.DpiParam.DpiValueList);
+            dpiList[index] = dpiList[index + 1] = dpi;
+            return SetSensorDpi(profileId, profile.DpiParam.ActiveStage, dpiList, profile.DpiParam.LevelCount, isCustom);
+        }
+
+        public bool GetReportRate(byte profileId, ref byte speed, ref byte rate)
+        {
+            return HidDevice.GetReportRate(profileId, ref speed, ref rate);
+        }
+
+        /// <summary> 報告率を送る。isCustomならプロファイルにも保存する </summary>
+        public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
+        {
+            bool result = HidDevice.SetDevicePollingRate(profileId, usb_speed, rate);
+            if (result && isCustom)
+            {
+                result = SaveReportrateParam(usb_speed, rate);
+            }
+            return result;
+        }
+
+        public bool SaveReportrateParam(byte usb_speed, byte rate)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            profile.DpiParam.Speed = usb_speed;
+            profile.DpiParam.Rate = rate;
+            BackupHarddiskProfile(profile.ID, profile);
+            return true;
+        }
+
+        public bool SetSensorMotionSync(ProfileBase profile, byte sensorId, bool on)
+        {
+            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_MOTION_SYNC, (byte)(on ? 1 : 0));
+            if (result)
+            {
+                profile.DpiParam.SensorParam.IsMotionSyncOn = on;
+            }
+            return result;
+        }
+
+        public bool SetSensorRippleControl(ProfileBase profile, byte sensorId, bool on)
+        {
+            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_RIPPLE_CONTROL, (byte)(on ? 1 : 0));
+            if (result)
+            {
+                profile.DpiParam.SensorParam.IsRippleControlOn = on;
+            }
+            return result;
+        }
+
+        public bool SetSensorAngleSnapping(ProfileBase profile, byte sensorId, bool on)
+        {
+            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_ANGLE_SNAPPING, (byte)(on ? 1 : 0));
+            if (result)
+            {
+                profile.DpiParam.SensorParam.IsAngleSnappingOn = on;
+            }
+            return result;
+        }
+        #endregion
+
+        #region LED
+        /// <summary> LEDの領域のID（GetHardWareが領域を作る） </summary>
+        public virtual byte[] RegionIds { get { return new byte[] { 0 }; } }
+        public virtual List<byte> LedRegionType { get; set; } = new List<byte> { 0 };
+        public virtual int[] RegionNameLangId { get { return new int[] { 0 }; } }
+
+        public List<TgLedRegion> RegionList
+        {
+            get { return _regionList; }
+            set { _regionList = value; }
+        }
+
+        public TgLedRegion MainRegion
+        {
+            get { return _regionList.Count > 0 ? _regionList[0] : null; }
+        }
+
+        public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
+
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
+        {
+            return SetLedEffect(regionId, effectId, flag, speed, colorList, false, setCmd);
+        }
+
+        /// <summary>
+        /// Keeps the effect in the selected profile's LED parameter of regionId; setCmd also sends it.
+        /// </summary>
+        public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                if (param.RegionId == regionId)
+                {
+                    param.ActiveEffect = effectId;
+                    param.Flag = flag;
+                    param.Speed = speed;
+                    param.ColorList = new List<byte>(colorList);
+                    param.IsRandom = isRandow;
+                }
+            }
+            return !setCmd || HidDevice.SetLedEffect(profile.ProfileId, regionId, effectId, flag, speed, colorList);
+        }
+
+        /// <summary> プロファイルのLED設定をすべて送る </summary>
+        public bool SetLedEffectByProfile(int selectedId)
+        {
+            if (selectedId < 0 || selectedId >= ObscProfiles.Count)
+            {
+                return false;
+            }
+            ProfileBase profile = ObscProfiles[selectedId];
+            bool result = true;
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                result &= HidDevice.SetLedEffect(profile.ProfileId, param.RegionId, param.ActiveEffect, param.Flag, param.Speed, param.ColorList)
+                    && HidDevice.SetLedBrightness(profile.ProfileId, param.RegionId, param.Brightness);
+            }
+            return result;
+        }
+
+        public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
+        {
+            return HidDevice.SetLedBrightness(profileId, ledId, level) && SaveBrightnessParam(profileId, ledId, level);
+        }
+
+        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
+        {
+            bool result = false;
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                if (profile.ProfileId != profileId)
+                {
+                    continue;
+                }
+                foreach (ProfileLedParam param in profile.LedParams)
+                {
+                    if (param.RegionId == regionId)
+                    {
+                        param.Brightness = level;
+                        result = true;
+                    }
+                }
+            }
+            return result;
+        }
+
+        public int RegionIdToSelectedId(byte regionId)
+        {
+            return _regionList.FindIndex(region => region.LedId == regionId);
+        }
+
+        public byte SelectedIdToRegionId(int selectedId)
+        {
+            return selectedId >= 0 && selectedId < _regionList.Count ? _regionList[selectedId].LedId : (byte)0;
+        }
+        #endregion
+
+        #region ボタン
+        /// <summary>
+        /// Converts a profile button (function id and five data bytes, the Welveren form) to the
+        /// mouse's record [type, p1, p2, p3] and, for keyboard keys, the key data [length, then
+        /// (tag, code, code2) per key]: the reverse of QfButtonToWelveren. False for a function the
+        /// mouse does not hold.
+        /// </summary>
+        public bool WelverenButtonToQf(byte functionId, byte[] data, out byte[] qfData, out byte[] keyData)
+        {
+            qfData = new byte[4];
+            keyData = null;
+            switch (functionId)
+            {
+                case 0x00:
+                    break;
+                case 0x01:
+                    qfData[0] = 0x01;
+                    qfData[1] = (byte)(1 << (data[0] - 1));
+                    break;
+                case 0x13:
+                case 0x10:
+                case 0x11:
+                    qfData[0] = 0x02;
+                    qfData[1] = (byte)(functionId == 0x13 ? 1 : functionId == 0x10 ? 2 : 3);
+                    break;
+                case 0x22:
+                    qfData[0] = 0x03;
+                    qfData[1] = (byte)(data[0] == 1 ? 2 : 1);
+                    break;
+                case 0x02:
+                    qfData[0] = 0x04;
+                    qfData[2] = 2;
+                    break;
+                case 0x03:
+                    qfData[0] = 0x04;
+                    qfData[1] = data[2];
+                    qfData[2] = 1;
+                    break;
+                case 0x06:
+                    qfData[0] = 0x05;
+                    List<byte> list = new List<byte> { 0 };
+                    if (data[0] != 0)
+                    {
+                        list.AddRange(new byte[] { KEY_DATA_MODIFIER, data[0], 0 });
+                    }
+                    for (int i = 1; i < data.Length; i++)
+                    {
+                        if (data[i] != 0)
+                        {
+                            list.AddRange(new byte[] { KEY_DATA_KEY, data[i], 0 });
+                        }
+                    }
+                    list[0] = (byte)((list.Count - 1) / 3 * 2);
+                    keyData = list.ToArray();
+                    break;
+                case 0x08:
+                    qfData[0] = 0x05;
+                    keyData = new byte[] { 0x02, KEY_DATA_CONSUMER, data[1], data[0] };
+                    break;
+                case 0x0C:
+                    qfData[0] = 0x06;
+                    qfData[2] = data[2];
+                    break;
+                case 0x0D:
+                    qfData[0] = 0x06;
+                    qfData[1] = 0xFE;
+                    break;
+                case 0x0E:
+                    qfData[0] = 0x06;
+                    qfData[1] = 0xFD;
+                    break;
+                case 0x1E:
+                    qfData[0] = 0x08;
+                    break;
+                case 0x1B:
+                    qfData[0] = 0x09;
+                    break;
+                case 0x04:
+                    qfData[0] = 0x0B;
+                    qfData[1] = (byte)(data[0] == 0xFF ? 2 : 1);
+                    break;
+                default:
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads one button from the mouse's memory records into the Welveren form (keyId from 1;
+        /// paramData holds four bytes a button from offset 96, keyData 32 bytes a button).
+        /// </summary>
+        public abstract void QfButtonToWelveren(int keyId, byte[] paramData, byte[] keyData, byte[] macroData, out byte functionId, out byte[] param);
+
+        /// <summary> ボタンを一つ選択中のプロファイルの板載スロットに書く </summary>
+        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
+        {
+            byte[] data;
+            byte[] keyData;
+            ProfileBase profile = CurrentProfile;
+            if (profile == null || !WelverenButtonToQf(param.FunctionId, param.Data, out data, out keyData))
+            {
+                return false;
+            }
+            int keyId = CorrectKeyId(param.KeyId);
+            bool result = HidDevice.SetButtonAssign(profile.ProfileId, keyId, data);
+            if (result && keyData != null)
+            {
+                result = HidDevice.SetKeyButtonData(profile.ProfileId, keyId, keyData);
+            }
+            return result;
+        }
+        #endregion
+
+        #region プロテクト メソッド
+        /// <summary> ボタンのラベルの位置を作る（商品が実装） </summary>
+        protected virtual void InitButtonLabelPosition()
+        {
+        }
+
+        /// <summary> プロファイルのキーIDをファームウェアのキーIDにする </summary>
+        protected virtual int CorrectKeyId(int keyId)
+        {
+            return keyId;
+        }
+
+        /// <summary> リフト距離とセンサー機能の対応 </summary>
+        protected virtual void GetSensorAttribute(ref bool isSupportLifted, ref bool isSupportSensorFeature)
+        {
+        }
+
+        /// <summary> マウスの有効なプロファイルを切り替えてから選択を保存して知らせる </summary>
+        protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
+        {
+            HidDevice.SetProfileActive(profileId);
+            base.ProfileSelectedChangedFunc(profileId, selectedId, oldSelId);
+        }
+        #endregion
+    }
+}
