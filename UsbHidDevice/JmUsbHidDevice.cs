@@ -145,7 +145,7 @@ namespace UsbHidDevice
         }
 
         /// <summary>
-        /// Reply: [0] stage count, [1] active stage, then X and Y codes as SetSensorDpi sends them.
+        /// Reply: laid out as SetSensorDpi's payload.
         /// </summary>
         public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref ushort[] codes)
         {
@@ -153,11 +153,11 @@ namespace UsbHidDevice
             if (reply == null)
                 return false;
 
-            int count = Math.Min(reply[0] * 2, (reply.Length - 2) / 2);
-            activeStage = reply[1];
+            int count = Math.Min(reply[1] * 2, (reply.Length - 3) / 2);
+            activeStage = reply[2];
             codes = new ushort[count];
             for (int i = 0; i < count; i++)
-                codes[i] = (ushort)(reply[2 + i * 2] | reply[3 + i * 2] << 8);
+                codes[i] = (ushort)(reply[3 + i * 2] | reply[4 + i * 2] << 8);
             return true;
         }
 
@@ -169,11 +169,14 @@ namespace UsbHidDevice
             return Command(CLASS_SENSOR, CMD_SENSOR_STATUS, profileId, sensorId, feature, value) != null;
         }
 
+        /// <summary>
+        /// Reply: laid out as SetSensorFeature's payload.
+        /// </summary>
         public bool GetSensorFeature(byte profileId, byte sensorId, byte feature, ref byte value)
         {
             byte[] reply = Command(CLASS_SENSOR, CMD_GET | CMD_SENSOR_STATUS, profileId, sensorId, feature);
             if (reply != null)
-                value = reply[0];
+                value = reply[2];
             return reply != null;
         }
 

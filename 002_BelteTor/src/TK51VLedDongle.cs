@@ -1,4 +1,3 @@
-using BelteTor.Base;
 using System;
 using System.Reflection;
 

@@ -1,5 +1,3 @@
-using BelteTor.Base;
-
 namespace BelteTor
 {
     /// <summary>

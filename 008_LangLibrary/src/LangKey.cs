@@ -1742,5 +1742,6 @@ namespace LangLibrary
         white_background,
         windows_lock_button,
         SensorSetting,
+        DpiMouse,
     }
 }

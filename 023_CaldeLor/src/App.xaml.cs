@@ -25,6 +25,7 @@ namespace CaldeLor
 
             SessionEnding += App_SessionEnding;
             Exit += App_Exit;
+            Microsoft.Win32.SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
         }
 
         private void SystemEvents_PowerModeChanged(object sender, Microsoft.Win32.PowerModeChangedEventArgs e)

@@ -47,6 +47,10 @@ namespace BelteTor
             set => s_profileDefault = value;
         }
 
+        public TK51U() { }
+
+        public TK51U(object deviceObject) : base(deviceObject) { }
+
         protected override void Initialize()
         {
             // Pack URIs load from the TK51U assembly's resources. The product image also serves as

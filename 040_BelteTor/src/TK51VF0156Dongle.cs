@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using TgDeviceBase;
 using System.Reflection;
 
 namespace BelteTor

@@ -337,6 +337,15 @@ namespace BelteTor
             return _hidDevice.SetLedEffect(profileId, param.RegionId, param.ActiveEffect, led.ControlByte, param.Brightness, param.Speed, led.SleepTime, led.BackColor, led.Colors);
         }
 
+        /// <summary> LED（サイドLEDなど ledId）の効果と明るさをデバイスから読む </summary>
+        public bool GetSideLedEffce(byte profileId, byte ledId, ref byte effectId, ref byte brightness)
+        {
+            byte control = 0, speed = 0, sleepTime = 0;
+            byte[] backColor = new byte[4];
+            byte[] colors = new byte[32];
+            return _hidDevice.GetLedEffect(profileId, ledId, ref effectId, ref control, ref brightness, ref speed, ref sleepTime, ref backColor, ref colors);
+        }
+
         /// <summary> LED領域の設定をデバイスから読む </summary>
         protected bool ReadLedParam(byte profileId, ProfileLedParam param)
         {

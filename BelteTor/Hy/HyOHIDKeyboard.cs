@@ -4,22 +4,6 @@ using UsbHidDevice;
 namespace BelteTor
 {
     /// <summary>
-    /// Base of the HyOHID products (HyOHIDKeyboard).
-    /// </summary>
-    public abstract class HyOHIDDevice : HyOHIDDeviceBase
-    {
-        #region コンストラクタ
-        protected HyOHIDDevice()
-        {
-        }
-
-        protected HyOHIDDevice(object deviceObject) : base(deviceObject)
-        {
-        }
-        #endregion
-    }
-
-    /// <summary>
     /// Base of the HyOHID keyboards: RT travel, report rate, profiles kept on the device, SOCD and
     /// battery. A profile goes to the device key by key (the product's KeyDataToKeyCode gives the
     /// device key code of a function) and region by region for the LEDs, then is saved to the

@@ -50,9 +50,13 @@ namespace BelteTor
         #endregion
 
         #region プロテクト メソッド
-        /// <summary> 選択の変更をDPIページにも知らせる </summary>
+        /// <summary> 板載プロファイルならデバイスでも切り替え、選択の変更をDPIページにも知らせる </summary>
         protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
         {
+            if (ObscProfiles[selectedId].IsOnBoard)
+            {
+                HidDevice.SetProfileActive(profileId);
+            }
             base.ProfileSelectedChangedFunc(profileId, selectedId, oldSelId);
             if (profileChangedDpiPage != null)
             {

@@ -73,6 +73,15 @@ namespace BelteTor
             return IsActive;
         }
 
+        /// <summary>
+        /// Sets the device's Fn key state (Key / Key Fn Lock); 0 releases it. The transport has no
+        /// command for it yet, so nothing is sent and the result is false.
+        /// </summary>
+        public bool SetKeyFnStatus(byte status)
+        {
+            return false;
+        }
+
         /// <summary> 通信を閉じる </summary>
         public override void Free()
         {

@@ -38,12 +38,26 @@ namespace BelteTor
         private SensorParameter _sensorParam = new SensorParameter();
         private Queue<bool> _isTemporaryDpi = new Queue<bool>();
         private readonly Dictionary<int, int> _keyStrings = new Dictionary<int, int>();
+        /// <summary>
+        /// A rate code divides the bus rate: code × Hz = 1000 at full speed, and 8000 at high
+        /// speed as in the products' own DictHighSpeed tables.
+        /// </summary>
         private readonly Dictionary<int, int> _dictFullSpeed = new Dictionary<int, int>
         {
             { 1, 1000 },
             { 2, 500 },
             { 4, 250 },
             { 8, 125 }
+        };
+        private readonly Dictionary<int, int> _dictHighSpeed = new Dictionary<int, int>
+        {
+            { 1, 8000 },
+            { 2, 4000 },
+            { 4, 2000 },
+            { 8, 1000 },
+            { 16, 500 },
+            { 32, 250 },
+            { 64, 125 }
         };
         #endregion
 
@@ -87,7 +101,7 @@ namespace BelteTor
                 return -1;
             }
             int keyId = code;
-            foreach (HidKeyParameter key in HidKeyMap)
+            foreach (HidKeyParameter key in HidKeyMap ?? new HidKeyParameter[0])
             {
                 if (key.HidCode == code)
                 {
@@ -185,6 +199,34 @@ namespace BelteTor
             return null;
         }
 
+        /// <summary>
+        /// Puts param into the current profile's layer (sel_fn_layer) at param.ID, stores the
+        /// profile, and for an on-board profile sends the assignment; one the device cannot store
+        /// is sent as the button's default.
+        /// </summary>
+        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            ProfileKeyButtonParam button = (sel_fn_layer == 0 ? profile.ButtonsParam : profile.FnButtonsParam)[param.ID];
+            button.FunctionId = param.FunctionId;
+            button.KeyId = param.KeyId;
+            button.Context = param.Context;
+            button.Name = param.Name;
+            button.CopyParam(param.Data);
+            ObscProfileBackup[sel_profile_id] = Clone(profile);
+            BackupHarddiskProfile(sel_profile_id, profile);
+            if (!profile.IsOnBoard)
+            {
+                return true;
+            }
+            KeyButtonUnit unit = IsUnstorability(param.ToKeyButtonParam(), profile) ? GetKeyDefaultFunction(param.KeyId, sel_fn_layer) : new KeyButtonUnit(param.KeyId, param.FunctionId, param.Data);
+            return unit != null && HidDevice.SetButtonAssign(sel_profile, unit.KeyId, sel_fn_layer, unit.FunctionId, unit.Data, unit.Data.Length);
+        }
+
         KeyButtonUnit IInputDevice.GetKeyDefaultFunction(int keyId, byte fnLayer)
         {
             return GetKeyDefaultFunction(keyId, fnLayer);
@@ -233,7 +275,7 @@ namespace BelteTor
         /// <summary> Speed 1のレポートレート（Rate → Hz） </summary>
         public virtual Dictionary<int, int> DictHighSpeed
         {
-            get { return _dictFullSpeed; }
+            get { return _dictHighSpeed; }
         }
 
         /// <summary> 高速の受信機を使う </summary>
@@ -243,12 +285,19 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// DPI stages of profileId as the current profile holds them: activeStage (1-based) and
-        /// the X/Y value pairs.
+        /// DPI stages of the profile in slot profileId as the driver keeps them: activeStage
+        /// (1-based) and the X/Y value pairs. The transport has no DPI Configure read yet.
         /// </summary>
         public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
         {
-            ProfileBase profile = CurrentProfile;
+            ProfileBase profile = null;
+            foreach (ProfileBase item in ObscProfiles)
+            {
+                if (item.ProfileId == profileId)
+                {
+                    profile = item;
+                }
+            }
             if (profile == null)
             {
                 return false;
@@ -331,12 +380,11 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Sets the sensor Fn mode (Sensor FN Mode) and keeps it in SensorParam. The transport has
-        /// no command for it yet, so only SensorParam changes.
+        /// Sets the sensor Fn mode (Sensor FN Mode), kept in SensorParam once the device takes
+        /// it. The transport has no command for it yet, so nothing is sent and the result is false.
         /// </summary>
         public bool SetSensorFnMode(byte mode)
         {
-            SensorParam.FnMode = mode;
             return false;
         }
 
