@@ -18,6 +18,7 @@ namespace UsbHidDevice
         private const byte CMD_SENSOR_STATUS = 0x01;
         private const byte CMD_DPI_CONFIGURE = 0x03;
         private const byte CMD_BATTERY_STATUS = 0x00;
+        private const byte CMD_TIME_TO_DIM = 0x01;
         private const byte CMD_LED_EFFECT = 0x02;
         private const byte CMD_LED_BRIGHTNESS = 0x03;
         private const byte CMD_BUTTON_DEBOUNCE = 0x02;
@@ -170,17 +171,6 @@ namespace UsbHidDevice
         }
 
         /// <summary>
-        /// Reply: laid out as SetSensorFeature's payload.
-        /// </summary>
-        public bool GetSensorFeature(byte profileId, byte sensorId, byte feature, ref byte value)
-        {
-            byte[] reply = Command(CLASS_SENSOR, CMD_GET | CMD_SENSOR_STATUS, profileId, sensorId, feature);
-            if (reply != null)
-                value = reply[2];
-            return reply != null;
-        }
-
-        /// <summary>
         /// Battery Status. Reply: [0] level, [1] status, [2..3] reserved.
         /// </summary>
         public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
@@ -226,6 +216,35 @@ namespace UsbHidDevice
         public bool SetResponseTime(byte profileId, byte time)
         {
             return Command(CLASS_BUTTON, CMD_BUTTON_DEBOUNCE, profileId, time) != null;
+        }
+
+        public bool SetLongDistanceMode(byte profileId, bool isOn)
+        {
+            return Command(CLASS_SENSOR, CMD_SENSOR_LIFTED_V2, profileId, (byte)(isOn ? 1 : 0)) != null;
+        }
+
+        /// <summary>
+        /// Time to Dim of one LED. Payload: [0] LED id, [1] time.
+        /// </summary>
+        public bool SetLedSleepTime(byte profileId, byte ledId, byte time)
+        {
+            return Command(CLASS_POWER, CMD_TIME_TO_DIM, profileId, ledId, time) != null;
+        }
+
+        public bool GetLedSleepTime(byte profileId, byte ledId, ref byte time)
+        {
+            byte[] reply = Command(CLASS_POWER, CMD_GET | CMD_TIME_TO_DIM, profileId, ledId);
+            if (reply != null)
+                time = reply[1];
+            return reply != null;
+        }
+
+        /// <summary>
+        /// Device Mode: [0] 1 while the driver runs, 0 when it leaves.
+        /// </summary>
+        public bool SetPcDriverState(bool isOn)
+        {
+            return Command(CLASS_DEVICE, CMD_DEVICE_MODE, 0, (byte)(isOn ? 1 : 0)) != null;
         }
 
         /// <summary>

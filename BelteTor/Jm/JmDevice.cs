@@ -29,5 +29,34 @@ namespace BelteTor
         {
         }
         #endregion
+
+        #region パブリック メソッド
+        public bool GetLongDistanceMode(byte profileId, ref bool isOn)
+        {
+            return HidDevice.GetLongDistanceMode(profileId, ref isOn);
+        }
+
+        public bool SetLongDistanceMode(byte profileId, bool isOn)
+        {
+            return HidDevice.SetLongDistanceMode(profileId, isOn);
+        }
+
+        /// <summary> LEDが消えるまでの時間 </summary>
+        public bool SetLedSleepTime(byte profileId, byte ledId, byte time)
+        {
+            return HidDevice.SetLedSleepTime(profileId, ledId, time);
+        }
+
+        public bool GetLedSleepTime(byte profileId, byte ledId, ref byte time)
+        {
+            return HidDevice.GetLedSleepTime(profileId, ledId, ref time);
+        }
+
+        public bool GetLedSleepTime(byte profileId, byte ledId, out byte time)
+        {
+            time = 0;
+            return GetLedSleepTime(profileId, ledId, ref time);
+        }
+        #endregion
     }
 }

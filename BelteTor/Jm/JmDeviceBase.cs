@@ -83,6 +83,18 @@ namespace BelteTor
         #region 対応フラグ
         /// <summary> スリープ時間を設定できる（できないマウスはPageEnergyJmV2を使う） </summary>
         public virtual bool IsSupportSetSleep { get { return true; } }
+
+        /// <summary> LEDの明るさの範囲 </summary>
+        public virtual int MinBrightness { get { return 0; } }
+        public virtual int MaxBrightness { get { return 255; } }
+        #endregion
+
+        #region パブリック メソッド
+        /// <summary> ドライバが動いている（true）か終わる（false）かをデバイスに知らせる </summary>
+        public bool SetPcDriverState(bool isOn)
+        {
+            return HidDevice.SetPcDriverState(isOn);
+        }
         #endregion
     }
 }

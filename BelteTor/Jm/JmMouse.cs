@@ -72,6 +72,9 @@ namespace BelteTor
         /// <summary> キー応答時間を設定できる（Initializeで設定） </summary>
         public bool IsSupportResponseTime { get; set; }
 
+        /// <summary> センサーの調整を表示する（隠すマウスが実装） </summary>
+        public virtual bool IsSensorAdjustVisible { get { return true; } }
+
         /// <summary> スナイプボタン </summary>
         public virtual bool IsSupportSnipe { get { return false; } }
 
@@ -88,7 +91,8 @@ namespace BelteTor
         #region DPI・報告率・センサー
         /// <summary>
         /// Sends dpiCount stages (an X and a Y value each) as register codes of DpiDictionary, with
-        /// activeStage active. isCustom also keeps them in the selected profile.
+        /// activeStage active (counted from 1; the mouse counts from 0). isCustom also keeps them in
+        /// the selected profile.
         /// </summary>
         public bool SetSensorDpi(byte profileId, byte activeStage, List<int> dpiLlist, int dpiCount, bool isCustom = true)
         {
@@ -97,7 +101,7 @@ namespace BelteTor
             {
                 codes[i] = (ushort)SensorDPIStage.DpiToCode(DpiDictionary, dpiLlist[i]);
             }
-            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, activeStage, codes);
+            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, (byte)(activeStage - 1), codes);
             if (result && isCustom)
             {
                 result = SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
@@ -113,6 +117,7 @@ namespace BelteTor
             {
                 return false;
             }
+            activeStage++;
             dpiList = new List<int>();
             foreach (ushort code in codes)
             {
@@ -145,6 +150,38 @@ namespace BelteTor
                 return false;
             }
             return SetSensorDpi(profileId, activeStage, profile.DpiParam.DpiValueList, profile.DpiParam.LevelCount, isCustom);
+        }
+
+        /// <summary> 段階stage（1から）のDPIを変えて送る </summary>
+        public bool SetStageDpiValue(byte profileId, byte stage, int dpiX, int dpiY, bool isCustom)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null || stage < 1 || stage * 2 > profile.DpiParam.DpiValueList.Count)
+            {
+                return false;
+            }
+            List<int> dpiList = new List<int>(profile.DpiParam.DpiValueList);
+            dpiList[(stage - 1) * 2] = dpiX;
+            dpiList[(stage - 1) * 2 + 1] = dpiY;
+            return SetSensorDpi(profileId, profile.DpiParam.ActiveStage, dpiList, profile.DpiParam.LevelCount, isCustom);
+        }
+
+        public bool SetStageDpiValue(byte profileId, byte stage, int dpi, bool isCustom)
+        {
+            return SetStageDpiValue(profileId, stage, dpi, dpi, isCustom);
+        }
+
+        /// <summary> マウスの有効な段階（0から） </summary>
+        public bool GetSensorDpiStage(byte profileId, ref byte stage)
+        {
+            byte activeStage = 0;
+            List<int> dpiList = new List<int>();
+            bool result = GetSensorDpi(profileId, SensorParam.Id, ref activeStage, ref dpiList);
+            if (result)
+            {
+                stage = (byte)(activeStage - 1);
+            }
+            return result;
         }
 
         public bool GetReportRate(byte profileId, ref byte speed, ref byte rate)
