@@ -47,15 +47,10 @@ namespace BelteTor
             return HidDevice.SetLedSleepTime(profileId, ledId, time);
         }
 
-        public bool GetLedSleepTime(byte profileId, byte ledId, ref byte time)
-        {
-            return HidDevice.GetLedSleepTime(profileId, ledId, ref time);
-        }
-
         public bool GetLedSleepTime(byte profileId, byte ledId, out byte time)
         {
             time = 0;
-            return GetLedSleepTime(profileId, ledId, ref time);
+            return HidDevice.GetLedSleepTime(profileId, ledId, ref time);
         }
         #endregion
     }

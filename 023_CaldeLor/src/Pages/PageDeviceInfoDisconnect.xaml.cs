@@ -5,9 +5,7 @@
  * resource keys. Four properties, each set through the base class's SetValue, expose battery
  * values for binding.
  */
-using CaldeLor.Op;
 using BelteTor;
-using LanberioType;
 using ToolLibrary;
 using System;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using System.Windows;
-using CaldeLor.Devices;
 using BelteTor;
 using System.Windows.Controls;
 using System.Windows.Media;
