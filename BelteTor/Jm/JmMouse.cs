@@ -69,9 +69,6 @@ namespace BelteTor
         /// <summary> この値以下で電池残量が少ない </summary>
         public byte LowLevel { get { return 10; } }
 
-        /// <summary> キー応答時間を設定できる（Initializeで設定） </summary>
-        public bool IsSupportResponseTime { get; set; }
-
         /// <summary> センサーの調整を表示する（隠すマウスが実装） </summary>
         public virtual bool IsSensorAdjustVisible { get { return true; } }
 
