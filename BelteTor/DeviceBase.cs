@@ -45,6 +45,9 @@ namespace BelteTor
         /// <summary> マクロ情報 </summary>
         public static ObservableCollection<MacroInfo> ObscMacroInfo = new ObservableCollection<MacroInfo>();
 
+        /// <summary> マクロ（情報と行）。ファイルはGlobal.MacroDirectoryに一つずつ </summary>
+        public static ObservableCollection<MacroPackage> ObscMacroPkg = new ObservableCollection<MacroPackage>();
+
         /// <summary> テキスト </summary>
         public static ObservableCollection<TextBase> ObscTexts = new ObservableCollection<TextBase>();
         #endregion

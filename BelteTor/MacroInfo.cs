@@ -23,7 +23,7 @@ namespace BelteTor
             _index = index;
             _name = name;
             ID = id;
-            TheId = theId;
+            TheId = (byte)theId;
         }
 
         /// <summary> 表示番号 </summary>
@@ -34,7 +34,7 @@ namespace BelteTor
         }
 
         public int ID { get; set; }
-        public int TheId { get; set; }
+        public byte TheId { get; set; }
         public int PlayTime { get; set; }
 
         public string Name

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UsbLibrary;
 using static UsbHidDevice.HidCommandID;
 
@@ -203,11 +204,35 @@ namespace UsbHidDevice
         }
 
         /// <summary>
+        /// Reply: laid out as SetLedEffect's payload.
+        /// </summary>
+        public bool GetLedEffect(byte profileId, byte ledId, ref byte effectId, ref byte flag, ref byte speed, ref List<byte> colorList)
+        {
+            byte[] reply = Command(CLASS_LED, CMD_GET | CMD_LED_EFFECT, profileId, ledId);
+            if (reply == null)
+                return false;
+
+            effectId = reply[1];
+            flag = reply[2];
+            speed = reply[3];
+            colorList = new List<byte>(reply.Skip(5).Take(Math.Min((int)reply[4], reply.Length - 5)));
+            return true;
+        }
+
+        /// <summary>
         /// LED Brightness. Payload: [0] LED id, [1] level.
         /// </summary>
         public bool SetLedBrightness(byte profileId, byte ledId, byte level)
         {
             return Command(CLASS_LED, CMD_LED_BRIGHTNESS, profileId, ledId, level) != null;
+        }
+
+        public bool GetLedBrightness(byte profileId, byte ledId, ref byte level)
+        {
+            byte[] reply = Command(CLASS_LED, CMD_GET | CMD_LED_BRIGHTNESS, profileId, ledId);
+            if (reply != null)
+                level = reply[1];
+            return reply != null;
         }
 
         /// <summary>

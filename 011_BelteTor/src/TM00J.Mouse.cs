@@ -11,9 +11,9 @@ namespace BelteTor
     /// </summary>
     public class TM00J : JmMouse, IDpi, IBattery, ILiftedJm, IDpiLed, IJmFPSEsport
     {
-        public TM00J() { }
+        public TM00J() : base(0x260D, 0x1260) { }
 
-        public TM00J(object obj) : base(obj) { }
+        public TM00J(object obj) : base(0x260D, 0x1260, obj) { }
 
         private ButtonKeyIndex[] _buttonKeyIdArray;
         /// <summary>

@@ -10,9 +10,9 @@ namespace BelteTor
     /// </summary>
     public class TM275D : JmMouse, IBattery, ILiftedThreeJm, ILiftedJm, IDpi
     {
-        public TM275D() { }
+        public TM275D() : base(0x260D, 0x1185) { }
 
-        public TM275D(object obj) : base(obj) { }
+        public TM275D(object obj) : base(0x260D, 0x1185, obj) { }
 
         /// <summary>
         /// Inside this class the field named Assembly hides the type, so the next initializer calls

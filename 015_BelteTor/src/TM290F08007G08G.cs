@@ -13,9 +13,9 @@ namespace BelteTor
     /// </summary>
     public class TM290F08007G08G : JmMouse, IDpi, IBattery, ILiftedJm, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
-        public TM290F08007G08G() { }
+        public TM290F08007G08G() : base(9741, 4708) { }
 
-        public TM290F08007G08G(object obj) : base(obj) { }
+        public TM290F08007G08G(object obj) : base(9741, 4708, obj) { }
 
         #region constant
         public static Assembly Assembly = Assembly.GetExecutingAssembly();

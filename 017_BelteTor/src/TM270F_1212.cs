@@ -9,9 +9,9 @@ namespace BelteTor
 {
     public partial class TM270F_1212 : JmMouse, IBattery, ILiftedJm, IDpiLed, IDpi
     {
-        public TM270F_1212() { }
+        public TM270F_1212() : base(0x260D, 0x1212) { }
 
-        public TM270F_1212(object obj) : base(obj) { }
+        public TM270F_1212(object obj) : base(0x260D, 0x1212, obj) { }
 
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         /// <summary>

@@ -21,9 +21,9 @@ namespace BelteTor
 
     public class TM290F_1233 : JmMouse, IDpi, IBattery, ILiftedJm, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
-        public TM290F_1233() { }
+        public TM290F_1233() : base(0x260D, 0x1233) { }
 
-        public TM290F_1233(object obj) : base(obj) { }
+        public TM290F_1233(object obj) : base(0x260D, 0x1233, obj) { }
 
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         static readonly Version s_version = Assembly.GetName().Version;

@@ -104,7 +104,7 @@ namespace CaldeLor
             }
         }
 
-        public void SetTheme(Theme theme)
+        public void SetTheme(Global.ThemeMode theme)
         {
             if (theme.Mode == ThemeColorIndex.Dark)
             {

@@ -383,8 +383,8 @@ namespace CaldeLor
         {
             if (_notifyIcon != null)
             {
-                _notifyIcon.BalloonTipText = Language.GetText(LangKey.NotifyString);
-                _notifyIcon.Text = String.Format("LANBERIO {0}",Language.GetText(LangKey.Tray));
+                _notifyIcon.BalloonTipText = LangLibrary.Language.GetText(LangKey.NotifyString);
+                _notifyIcon.Text = String.Format("LANBERIO {0}",LangLibrary.Language.GetText(LangKey.Tray));
             }
         }
 
@@ -441,22 +441,22 @@ namespace CaldeLor
             this.btnSetting.SetResourceReference(OneImageButtonEx.HoverColorProperty, "Theme.Color.SecondBackground");
             this.btnSetting.SetResourceReference(ImageButtonBase.TipBackColorProperty, "Theme.Color.ThirdBackground");
             this.btnSetting.SetResourceReference(ForegroundProperty, "Theme.Color.Foreground");
-            this.btnSetting.SetResourceReference(ImageButtonBase.TipStringProperty, Language.GetKeyString(LangKey.Setting));
+            this.btnSetting.SetResourceReference(ImageButtonBase.TipStringProperty, LangLibrary.Language.GetKeyString(LangKey.Setting));
 
             this.btnMin.SetResourceReference(OneImageButtonEx.HoverColorProperty, "Theme.Color.SecondBackground");
             this.btnMin.SetResourceReference(ImageButtonBase.TipBackColorProperty, "Theme.Color.ThirdBackground");
             this.btnMin.SetResourceReference(ForegroundProperty, "Theme.Color.Foreground");
-            this.btnMin.SetResourceReference(ImageButtonBase.TipStringProperty, Language.GetKeyString(LangKey.PanelMini));
+            this.btnMin.SetResourceReference(ImageButtonBase.TipStringProperty, LangLibrary.Language.GetKeyString(LangKey.PanelMini));
 
             this.btnMax.SetResourceReference(OneImageButtonEx.HoverColorProperty, "Theme.Color.SecondBackground");
             this.btnMax.SetResourceReference(ImageButtonBase.TipBackColorProperty, "Theme.Color.ThirdBackground");
             this.btnMax.SetResourceReference(ForegroundProperty, "Theme.Color.Foreground");
-            this.btnMax.SetResourceReference(ImageButtonBase.TipStringProperty, Language.GetKeyString(LangKey.PanelMax));
+            this.btnMax.SetResourceReference(ImageButtonBase.TipStringProperty, LangLibrary.Language.GetKeyString(LangKey.PanelMax));
 
             this.btnClose.SetResourceReference(OneImageButtonEx.HoverColorProperty, "Theme.Color.SecondBackground");
             this.btnClose.SetResourceReference(ImageButtonBase.TipBackColorProperty, "Theme.Color.ThirdBackground");
             this.btnClose.SetResourceReference(ForegroundProperty, "Theme.Color.Foreground");
-            this.btnClose.SetResourceReference(ImageButtonBase.TipStringProperty, Language.GetKeyString(LangKey.PanelClose));
+            this.btnClose.SetResourceReference(ImageButtonBase.TipStringProperty, LangLibrary.Language.GetKeyString(LangKey.PanelClose));
 
             this.btnRecord.Tag = "/Images/Stop_Record.png";
             this.btnRecord.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(this.BtnRecord_PreviewMouseLeftButtonDown);
@@ -500,7 +500,7 @@ namespace CaldeLor
                 btnRadio.Height = 56;
                 btnRadio.SetResourceReference(BackgroundProperty, "Theme.Color.ThirdBackground");
                 btnRadio.SetResourceReference(ForegroundProperty, "Theme.Color.Foreground");
-                btnRadio.SetResourceReference(ImageRadioButtonBase.TipStringProperty, Language.GetKeyString(NavigationPage.PageStringKey[i]));
+                btnRadio.SetResourceReference(ImageRadioButtonBase.TipStringProperty, LangLibrary.Language.GetKeyString(NavigationPage.PageStringKey[i]));
                 btnRadio.SetResourceReference(ImageRadioButton.NormalImageProperty, string.Format("Theme.Navigate.{0}", (PageIndex)i));
                 btnRadio.SetResourceReference(ImageRadioButton.HoverImageProperty, string.Format("Theme.Navigate.{0}", (PageIndex)i));
                 btnRadio.SetResourceReference(ImageRadioButton.CheckedImageProperty, string.Format("Theme.Navigate.{0}.Pressed", (PageIndex)i));
@@ -1325,6 +1325,51 @@ namespace CaldeLor
             }));
         }
 
+        /// <summary>
+        /// Carries out, on a key's press, the functions that need the program: 208 opens the
+        /// program and 209 the file named in Context, 210 types the text whose ID is the first
+        /// data byte, 211 opens the focus mask (any other key closes it, see the mouse and
+        /// keyboard procs).
+        /// </summary>
+        private unsafe void VirtualFunctionProc(IntPtr pParam)
+        {
+            var vParam = (VirtualFunctionParam*)pParam;
+            if (vParam == null || ((vParam->keyParam >> 8) & 0x01) != 0x01)
+            {
+                return;
+            }
+            string context = new string(vParam->context, 0, 260).Split('\0')[0];
+            switch (vParam->functionId)
+            {
+                case 208://open app
+                    if (context.Contains(".exe"))
+                    {
+                        StartProcess(context);
+                    }
+                    break;
+                case 209://open file
+                    Process.Start(new ProcessStartInfo() { FileName = context, UseShellExecute = true });
+                    break;
+                case 210://text
+                    foreach (TextBase text in DeviceBase.ObscTexts)
+                    {
+                        if (text.ID == vParam->param[0])
+                        {
+                            SendKeys.SendWait(System.Text.RegularExpressions.Regex.Replace(text.Text, @"[+^%~(){}\[\]]", "{$0}"));
+                            break;
+                        }
+                    }
+                    break;
+                case 211://focus mask
+                    if (_winFocusMask == null)
+                    {
+                        _winFocusMask = new FocusMaskDlg(Global.FocusOpcaticy, Global.FocusDiam);
+                        _winFocusMask.Show();
+                    }
+                    break;
+            }
+        }
+
         protected override void OnKeyDown(System.Windows.Input.KeyEventArgs e)
         {
             // Only plain Alt counts; with Shift or Ctrl also held, F4 goes on to the base handler.
@@ -1711,17 +1756,17 @@ namespace CaldeLor
             {
                 if (Global.CurrDevice.IsSupportDriverFunc == false)
                 {
-                    this.ShowNotification(Language.GetText(LangKey.UnsupportDriver), true, NotificationIndex.None);
+                    this.ShowNotification(LangLibrary.Language.GetText(LangKey.UnsupportDriver), true, NotificationIndex.None);
                 }
                 else if (!Global.CurrDevice.IsActive)
                 {
                     if (Global.CurrDevice is JmMouse)
                     {
-                        this.ShowNotification(Language.GetText(LangKey.MouseNotEnabledDevice), true, NotificationIndex.None);
+                        this.ShowNotification(LangLibrary.Language.GetText(LangKey.MouseNotEnabledDevice), true, NotificationIndex.None);
                     }
                     else if (Global.CurrDevice is JmKeyboard)
                     {
-                        this.ShowNotification(Language.GetText(LangKey.KbNotEnabledDevice), true, NotificationIndex.None);
+                        this.ShowNotification(LangLibrary.Language.GetText(LangKey.KbNotEnabledDevice), true, NotificationIndex.None);
                     }
                 }
             }
@@ -2056,8 +2101,8 @@ namespace CaldeLor
                 if (_notifyIcon == null)
                 {
                         _notifyIcon = new NotifyIcon();
-                        _notifyIcon.BalloonTipText = Language.GetText(LangKey.NotifyString);
-                        _notifyIcon.Text = String.Format("LANBERIO {0}", Language.GetText(LangKey.Tray));
+                        _notifyIcon.BalloonTipText = LangLibrary.Language.GetText(LangKey.NotifyString);
+                        _notifyIcon.Text = String.Format("LANBERIO {0}", LangLibrary.Language.GetText(LangKey.Tray));
 
                         System.ComponentModel.Component component = new System.ComponentModel.Component();
                         // 加载图标文件 
@@ -2107,7 +2152,7 @@ namespace CaldeLor
                     {
                         if (((System.Windows.Controls.MenuItem)x).Name == "MenuExit")
                         {
-                            ((System.Windows.Controls.MenuItem)x).Header = Language.GetText(LangKey.NotifyExit);
+                            ((System.Windows.Controls.MenuItem)x).Header = LangLibrary.Language.GetText(LangKey.NotifyExit);
                         }
                     }
                 }
@@ -2268,8 +2313,8 @@ namespace CaldeLor
                             this.Dispatcher.Invoke(new ThreadStart(() =>
                                 {
                                     {
-                                        var wnd_1 = new WndConfirm(Language.GetText(LangKey.SwUpdateMsgTitle), 
-                                        Language.GetText(LangKey.SwUpdateMsg), (int)MsgButton.YesNo);
+                                        var wnd_1 = new WndConfirm(LangLibrary.Language.GetText(LangKey.SwUpdateMsgTitle), 
+                                        LangLibrary.Language.GetText(LangKey.SwUpdateMsg), (int)MsgButton.YesNo);
                                         wnd_1.ShowInTaskbar = false;
                                         wnd_1.Owner = this;
                                         bool? wnd_result = wnd_1.ShowDialog();
@@ -3198,7 +3243,7 @@ namespace CaldeLor
                                         var windows = this.GetNotificationWindow();
                                         if (WndNotification.CheckNoticePage(_device, NotificationIndex.Sleep, windows))
                                         {
-                                            var page = new PageNoticeText(_device is IMouse ? Language.GetText(LangKey.PopupSleepMouse) : Language.GetText(LangKey.PopupSleepKb),
+                                            var page = new PageNoticeText(_device is IMouse ? LangLibrary.Language.GetText(LangKey.PopupSleepMouse) : LangLibrary.Language.GetText(LangKey.PopupSleepKb),
                                                 NotificationIndex.Sleep);
                                             // The Sleep notice gets duration -1 and is kept by
                                             // ClearNotification. A later connect for the same vid
@@ -3276,7 +3321,7 @@ namespace CaldeLor
                                         var windows = this.GetNotificationWindow();
                                         if (WndNotification.CheckNoticePage(_device, NotificationIndex.Sleep, windows))
                                         {
-                                            var page = new PageNoticeText(_device is IMouse ? Language.GetText(LangKey.PopupSleepMouse) : Language.GetText(LangKey.PopupSleepKb),
+                                            var page = new PageNoticeText(_device is IMouse ? LangLibrary.Language.GetText(LangKey.PopupSleepMouse) : LangLibrary.Language.GetText(LangKey.PopupSleepKb),
                                                 NotificationIndex.Sleep);
                                             var wnd = new WndNotification(this, windows, _device, page, -1);
                                             wnd.Show();
@@ -3387,16 +3432,16 @@ namespace CaldeLor
                     {
                         if (device.IsWinLock)
                         {
-                            ShowNotification(Language.GetText(LangKey.PopupWinLock), true, NotificationIndex.None);
+                            ShowNotification(LangLibrary.Language.GetText(LangKey.PopupWinLock), true, NotificationIndex.None);
                         }
                         else
                         {
-                            ShowNotification(Language.GetText(LangKey.PopupWinUnlock), true, NotificationIndex.None);
+                            ShowNotification(LangLibrary.Language.GetText(LangKey.PopupWinUnlock), true, NotificationIndex.None);
                         }
                     }
                     else if (isToast2)
                     {
-                        ShowNotification(Language.GetText(LangKey.MacOsChanged), true, NotificationIndex.None);
+                        ShowNotification(LangLibrary.Language.GetText(LangKey.MacOsChanged), true, NotificationIndex.None);
                     }
 
                     // The current device's open Function page is refreshed so its labels follow
@@ -3514,8 +3559,8 @@ namespace CaldeLor
                     // data[2] 0 shows the offline text and any other value the online text. An
                     // open PageLedWelveren is told to refresh.
                     dev.PerformaceStatus = data[2];
-                    var text = string.Format("{0} : {1}", Language.GetText(LangKey.GamingMode),
-                        (data[2] == 0) ? Language.GetText(LangKey.OffLine) : Language.GetText(LangKey.OnLine));
+                    var text = string.Format("{0} : {1}", LangLibrary.Language.GetText(LangKey.GamingMode),
+                        (data[2] == 0) ? LangLibrary.Language.GetText(LangKey.OffLine) : LangLibrary.Language.GetText(LangKey.OnLine));
                     ShowNotification(text, true, NotificationIndex.None);
                     var page = frameMain.Content as PageLedWelveren;
                     if (page != null)
@@ -3533,11 +3578,11 @@ namespace CaldeLor
         {
             if (data[2] == 0x01)//key optim
             {
-                ShowNotification(Language.GetText(LangKey.SocdOpen), true, NotificationIndex.None);
+                ShowNotification(LangLibrary.Language.GetText(LangKey.SocdOpen), true, NotificationIndex.None);
             }
             else 
             {
-                ShowNotification(Language.GetText(LangKey.SocdClose), true, NotificationIndex.None);
+                ShowNotification(LangLibrary.Language.GetText(LangKey.SocdClose), true, NotificationIndex.None);
             }
             var page = frameMain.Content as PageFunctionWelveren;
             if (page != null)
@@ -3832,7 +3877,7 @@ namespace CaldeLor
                                 var profile = keyboard.Clone(keyboard.CurrentProfile);
                                 keyboard.SetWinMacStatus(keyboard.IsWinLock,keyboard.IsMacMode, ref profile);
                                 keyboard.CurrentProfile.Copy(profile);
-                                ShowNotification(Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
+                                ShowNotification(LangLibrary.Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
 
                                 if (Global.CurrDevice == keyboard)
                                 {
@@ -3882,11 +3927,11 @@ namespace CaldeLor
                                 keyboard.IsWinLock = isLock;
                                 if (keyboard.IsWinLock)
                                 {
-                                    ShowNotification(Language.GetText(LangKey.PopupWinLock), true, NotificationIndex.None);
+                                    ShowNotification(LangLibrary.Language.GetText(LangKey.PopupWinLock), true, NotificationIndex.None);
                                 }
                                 else
                                 {
-                                    ShowNotification(Language.GetText(LangKey.PopupWinUnlock), true, NotificationIndex.None);
+                                    ShowNotification(LangLibrary.Language.GetText(LangKey.PopupWinUnlock), true, NotificationIndex.None);
                                 }
 
                                 if (Global.CurrDevice == keyboard)
@@ -3986,7 +4031,7 @@ namespace CaldeLor
                                 var profile = keyboard.Clone(keyboard.CurrentProfile);
                                 keyboard.SetWinMacStatus(keyboard.IsWinLock, keyboard.IsMacMode, ref profile);
                                 keyboard.CurrentProfile.Copy(profile);
-                                ShowNotification(Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
+                                ShowNotification(LangLibrary.Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
 
                                 if (Global.CurrDevice == keyboard)
                                 {
@@ -4031,11 +4076,11 @@ namespace CaldeLor
                                     hyHidOsdKeyboard.IsWinLock = isLock;
                                     if (hyHidOsdKeyboard.IsWinLock)
                                     {
-                                        ShowNotification(Language.GetText(LangKey.PopupWinLock), true, NotificationIndex.None);
+                                        ShowNotification(LangLibrary.Language.GetText(LangKey.PopupWinLock), true, NotificationIndex.None);
                                     }
                                     else
                                     {
-                                        ShowNotification(Language.GetText(LangKey.PopupWinUnlock), true, NotificationIndex.None);
+                                        ShowNotification(LangLibrary.Language.GetText(LangKey.PopupWinUnlock), true, NotificationIndex.None);
                                     }
 
                                     if (Global.CurrDevice == hyHidOsdKeyboard)
@@ -4101,7 +4146,7 @@ namespace CaldeLor
                                     var profile = keyboard.Clone(keyboard.CurrentProfile);
                                     keyboard.SetWinMacStatus(keyboard.IsWinLock, keyboard.IsMacMode, ref profile);
                                     keyboard.CurrentProfile.Copy(profile);
-                                    ShowNotification(Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
+                                    ShowNotification(LangLibrary.Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
                                     if (Global.CurrDevice == keyboard)
                                     {
                                         var framepage = frameMain.Content;
@@ -4126,9 +4171,9 @@ namespace CaldeLor
                                     byte keyId = (byte)(data[4] >> 5);
                                     if ((keyId < 3) && Global.CheckNotificationFlag(NotificationIndex.HighReportRate))
                                     {
-                                        var message = Language.GetText(LangKey.PopHighPollRate);
+                                        var message = LangLibrary.Language.GetText(LangKey.PopHighPollRate);
 
-                                        var wr = new WndNoticeMsgBox(Language.GetText(LangKey.Notice), message, NotificationIndex.HighReportRate);
+                                        var wr = new WndNoticeMsgBox(LangLibrary.Language.GetText(LangKey.Notice), message, NotificationIndex.HighReportRate);
                                         wr.Owner = this;
                                         // The notice is modal inside WndProc, so the listener call
                                         // and the 0x8000 layout bit wait until the user closes it.
@@ -4148,7 +4193,7 @@ namespace CaldeLor
                                     var profile = keyboard.Clone(keyboard.CurrentProfile);
                                     keyboard.SetWinMacStatus(keyboard.IsWinLock, keyboard.IsMacMode, ref profile);
                                     keyboard.CurrentProfile.Copy(profile);
-                                    ShowNotification(Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
+                                    ShowNotification(LangLibrary.Language.GetText(LangKey.PopupChangeProfile), true, NotificationIndex.None);
 
                                     if (Global.CurrDevice == keyboard)
                                     {
@@ -4876,13 +4921,13 @@ namespace CaldeLor
                     var windows = this.GetNotificationWindow();
                     if (WndNotification.CheckNoticePage(Global.CurrDevice , ntfId, windows))
                     {
-                        var page = new PageNoticeText(Language.GetText(LangKey.PopupSaveConfig), ntfId);
+                        var page = new PageNoticeText(LangLibrary.Language.GetText(LangKey.PopupSaveConfig), ntfId);
                         var wnd = new WndNotification(this, windows, Global.CurrDevice, page, 3000);
                         wnd.Show();
                     }
                     else
                     {
-                        WndNotification.SetJmFwNotice(Global.CurrDevice, windows, Language.GetText(LangKey.PopupSaveConfig));
+                        WndNotification.SetJmFwNotice(Global.CurrDevice, windows, LangLibrary.Language.GetText(LangKey.PopupSaveConfig));
                     }
                 }
             }
@@ -4953,7 +4998,7 @@ namespace CaldeLor
                         var windows = this.GetNotificationWindow();
                         if (WndNotification.CheckNoticePage(device, NotificationIndex.LowEnergy, windows))
                         {
-                            var page = new PageNoticeText(Language.GetText(LangKey.LowEnergy), NotificationIndex.LowEnergy);
+                            var page = new PageNoticeText(LangLibrary.Language.GetText(LangKey.LowEnergy), NotificationIndex.LowEnergy);
                             var wnd = new WndNotification(this, windows, device, page, -1);
                             wnd.Show();
                         }
@@ -5146,7 +5191,7 @@ namespace CaldeLor
             // that modal loop and closes the wait window. For any other current device no dialog
             // appears, and only Close runs.
             var device = param.Device as HyOHIDDevice;
-            var wnd = new WndWait(this, Language.GetText(LangKey.TipsReset), true);
+            var wnd = new WndWait(this, LangLibrary.Language.GetText(LangKey.TipsReset), true);
             {
                 if (param.ModeIndex == 0)
                 {

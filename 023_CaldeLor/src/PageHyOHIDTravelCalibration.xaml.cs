@@ -206,13 +206,13 @@ namespace CaldeLor
             if (!_isStartStatus)
             {
                 //停止
-                btnStart.Content = Language.GetText(LangKey.Start);
+                btnStart.Content = LangLibrary.Language.GetText(LangKey.Start);
                 StopGetTravelCalibrationTimer();
             }
             else
             {
                 //开始
-                btnStart.Content = Language.GetText(LangKey.Stop);
+                btnStart.Content = LangLibrary.Language.GetText(LangKey.Stop);
                 StartGetTravelCalibrationTimer();
 
                 // Highlights are cleared on start so results from a previous run do not show.
@@ -263,7 +263,7 @@ namespace CaldeLor
             }
             // Keeps the toggle state matching the Start text so the next click starts again.
             _isStartStatus = false;
-            btnStart.Content = Language.GetText(LangKey.Start);
+            btnStart.Content = LangLibrary.Language.GetText(LangKey.Start);
             btnStart.IsEnabled = true;
 
         }

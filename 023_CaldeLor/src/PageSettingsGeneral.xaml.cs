@@ -154,9 +154,9 @@ namespace CaldeLor
         private void InitPage()
         {
             List<string> allLanguageNames = new List<string>();
-            foreach (LanguageIndex idx in LangLibrary.Language.AllLanguages)
+            foreach (LanguageIndex lang in LangLibrary.Language.AllLanguages)
             {
-                allLanguageNames.Add(LangLibrary.Language.LanguageName(idx));
+                allLanguageNames.Add(LangLibrary.Language.LanguageName(lang));
             }
 
             cmmbLanguage.ItemsSource = allLanguageNames;

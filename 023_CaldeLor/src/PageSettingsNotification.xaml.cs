@@ -46,19 +46,19 @@ namespace CaldeLor
 				if (chkb.IsFocused)
 				{
 					if (chkb == chkbDpi)
-						Global.SetNotificationFlag(NotificationIndex.EnableDpiNotification, chkb.IsChecked == true);
+						Global.SetNotificationFlag(NotificationIndex.Dpi, chkb.IsChecked == true);
 					else if (chkb == chkbHighEnergy)
-						Global.SetNotificationFlag(NotificationIndex.EnableHighEnergyNotification, chkb.IsChecked == true);
+						Global.SetNotificationFlag(NotificationIndex.HighEnergy, chkb.IsChecked == true);
 					else if (chkb == chkbSleep)
-						Global.SetNotificationFlag(NotificationIndex.EnableSleepNotification, chkb.IsChecked == true);
+						Global.SetNotificationFlag(NotificationIndex.Sleep, chkb.IsChecked == true);
 					else if (chkb == chkbReprotRate)
-						Global.SetNotificationFlag(NotificationIndex.EnableReportRateNotification, chkb.IsChecked == true);
+						Global.SetNotificationFlag(NotificationIndex.HighReportRate, chkb.IsChecked == true);
 					else if (chkb == chkbLowEnergy)
-						Global.SetNotificationFlag(NotificationIndex.EnableLowEnergyNotification, chkb.IsChecked == true);
+						Global.SetNotificationFlag(NotificationIndex.LowEnergy, chkb.IsChecked == true);
 					else if (chkb == chkbLongDistanceMode)
-						Global.SetNotificationFlag(NotificationIndex.EnableLongDistanceModeNotification, chkb.IsChecked == true);
+						Global.SetNotificationFlag(NotificationIndex.LongDistanceMode, chkb.IsChecked == true);
 					else if (chkb == chkbUpdateNotice)
-						Global.SetNotificationFlag(NotificationIndex.EnableUpdateNotification, chkb.IsChecked == true);
+						Global.SetNotificationFlag(NotificationIndex.UpdateNotice, chkb.IsChecked == true);
 				}
 			}
 		}

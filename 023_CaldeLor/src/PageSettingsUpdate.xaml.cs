@@ -84,10 +84,10 @@ namespace CaldeLor
         {
             this.ShowFirmwareInfomation();
             // SwVersion packs four bytes, highest first: 0x01020304 shows as 1.2.3.4.
-            lbSwVer.Content = string.Format("{0} : {1:D}.{2:D}.{3:D}.{4:D}", Language.GetText(LangKey.SoftwareVersion),
+            lbSwVer.Content = string.Format("{0} : {1:D}.{2:D}.{3:D}.{4:D}", LangLibrary.Language.GetText(LangKey.SoftwareVersion),
                 (Global.SwVersion >> 24) & 0xFF, (Global.SwVersion >> 16) & 0xFF, (Global.SwVersion >> 8) & 0xFF, Global.SwVersion & 0xFF);
 
-            btnCheckUpdate.Content = Global.updateInfo.HasSwUpdate ? Language.GetText(LangKey.UpdateNow) : Language.GetText(LangKey.CheckUpdate);
+            btnCheckUpdate.Content = Global.updateInfo.HasSwUpdate ? LangLibrary.Language.GetText(LangKey.UpdateNow) : LangLibrary.Language.GetText(LangKey.CheckUpdate);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace CaldeLor
                 {
                     if(queryVersion)
                     {
-                        Global.MessageBoxCustom(Language.GetText(LangKey.SoftwareIsLatest),"");
+                        Global.MessageBoxCustom(LangLibrary.Language.GetText(LangKey.SoftwareIsLatest),"");
                     }
                     // Cleared after any answer, so each query shows at most one message.
                     queryVersion = false;
@@ -220,7 +220,7 @@ namespace CaldeLor
             {
                 if(queryVersion)
                 {
-                    Global.MessageBoxCustom(Language.GetText(LangKey.SoftwareQueryFailed),"");
+                    Global.MessageBoxCustom(LangLibrary.Language.GetText(LangKey.SoftwareQueryFailed),"");
                 }
                 queryVersion = false;
             }
@@ -240,7 +240,7 @@ namespace CaldeLor
             // The Tag holds the row position. The first rows follow Global.AllDevices in order,
             // which is why it indexes that list here.
             int index = Convert.ToInt32((sender as Button).Tag);
-            string idStr = string.Format("{0}", Language.GetText(LangKey.QueryResetDevice));
+            string idStr = string.Format("{0}", LangLibrary.Language.GetText(LangKey.QueryResetDevice));
             var findResult = new Dialogs.MsgBoxDlg(idStr,Global.AllDevices[index].ProductName, Global.MsgBoxType.ComfirmCancel)
             {
                 ShowInTaskbar = false,

@@ -1410,7 +1410,7 @@ namespace CaldeLor
             Win32.POINT pt = new Win32.POINT();
             // Reads the pointer in screen pixels and scales it to 96-DPI units. At 144 DPI a pixel
             // X of 300 becomes 200. Both axes use the horizontal DPI.
-            Win32.GetCursorPos(ref pt);
+            Win32.GetCursorPos(out pt);
             //得到放大率
             System.Windows.Point offsetPoint = new System.Windows.Point(pt.X + 1, pt.Y);
             float dpiX = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
@@ -1796,7 +1796,7 @@ namespace CaldeLor
 
             Window window = Window.GetWindow(this);
             Win32.POINT pt = new Win32.POINT();
-            Win32.GetCursorPos(ref pt);
+            Win32.GetCursorPos(out pt);
             //得到放大率
             System.Windows.Point offsetPoint = new System.Windows.Point(pt.X + 1, pt.Y);
             float dpiX = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;

@@ -13,9 +13,9 @@ namespace BelteTor
     /// </summary>
     public class TM287_1235 : JmMouse, IDpi, IBattery, ILiftedJm, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
-        public TM287_1235() { }
+        public TM287_1235() : base(0x260D, 0x1235) { }
 
-        public TM287_1235(object obj) : base(obj) { }
+        public TM287_1235(object obj) : base(0x260D, 0x1235, obj) { }
 
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         private static Version s_version = Assembly.GetName().Version;

@@ -10,9 +10,9 @@ namespace BelteTor
 {
     public partial class TM00P : JmMouse, IDpi, IBattery, ILiftedJm, IDpiLed, IJmFPSEsport, IAngleSnapping, IRippleControl
     {
-        public TM00P() { }
+        public TM00P() : base(0x260D, 0x1289) { }
 
-        public TM00P(object obj) : base(obj) { }
+        public TM00P(object obj) : base(0x260D, 0x1289, obj) { }
 
         #region fields
 

@@ -21,9 +21,9 @@ namespace BelteTor
     /// </summary>
     public class TM00A : JmMouse, IDpi, IBattery, ILiftedJm, IAngleSnapping, IRippleControl, IMutiAppShortCut
     {
-        public TM00A() { }
+        public TM00A() : base(0x260D, 0x1271) { }
 
-        public TM00A(object obj) : base(obj) { }
+        public TM00A(object obj) : base(0x260D, 0x1271, obj) { }
 
 
         private ButtonKeyIndex[] _buttonKeyIdArray;

@@ -1,4 +1,3 @@
-using HidLib;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -7,7 +6,6 @@ using System.Reflection;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using BelteTor;
-using TgTravelBase;
 using UsbHidDevice;
 
 namespace BelteTor

@@ -8,12 +8,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using GalbeRa.Lib;
 using System.Windows.Threading;
 
 using UsbHidDevice;
 
-using MsgDef;
 using Color = System.Windows.Media.Color;
 using System.Windows.Controls.Primitives;
 namespace BelteTor
@@ -82,6 +80,10 @@ namespace BelteTor
         {
             get { return true; }
         }
+
+        public TK53P() { }
+
+        public TK53P(object deviceObject) : base(deviceObject) { }
 
         public override int ReportId
         {

@@ -3,8 +3,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 
-using GalbeRa.Lib;
-using MsgDef;
 using UsbHidDevice;
 
 namespace BelteTor

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using GalbeRa.Lib;
-using MsgDef;
 using UsbHidDevice;
 
 namespace BelteTor

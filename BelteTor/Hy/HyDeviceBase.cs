@@ -116,6 +116,9 @@ namespace BelteTor
         public virtual double[] PressTravel { get { return null; } }
         public virtual double[] ReleaseTravel { get { return null; } }
 
+        /// <summary> 移動量の既定値（mm）: 移動量ページのリセットが使う </summary>
+        public virtual double[] DefaultSensitivities { get { return null; } }
+
         /// <summary> キー感度をデバイスから読む </summary>
         public bool GetDeviceSensitivity()
         {

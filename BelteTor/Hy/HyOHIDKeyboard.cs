@@ -53,6 +53,52 @@ namespace BelteTor
             return ret;
         }
 
+        /// <summary>
+        /// Writes the trigger travel of each key (steps of TravelStep, values[i] for keys[i]) to the
+        /// per-key layout LAYOUT_DB0; with reload the device then reads its settings again.
+        /// </summary>
+        public bool SaveSingleKeyTriggerParam(List<byte> keys, List<byte> values, bool reload)
+        {
+            List<byte> layouts = keys.ConvertAll(k => (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB0);
+            bool ret = SetKeyLayouts(keys, layouts, values.ConvertAll(v => (short)v));
+            return reload ? ret && HidDevice.ReloadProfile() : ret;
+        }
+
+        /// <summary> 選んだキーすべてに同じトリガー移動量（TravelStep の刻み）を書く </summary>
+        public bool SaveKeysSingleTrigger(List<byte> keys, short travel)
+        {
+            List<byte> layouts = keys.ConvertAll(k => (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB0);
+            return SetKeyLayouts(keys, layouts, keys.ConvertAll(k => travel));
+        }
+
+        /// <summary> 選んだキーすべてに同じRT移動量（SaveRTTrigger の詰め方）を書く </summary>
+        public bool SaveRTTrigger(List<byte> keys, int travel)
+        {
+            return SaveRTTrigger(keys, keys.ConvertAll(k => travel));
+        }
+
+        /// <summary>
+        /// Writes the RT travel of each key: vals[i] packs the trigger steps (bits 0-7), the press
+        /// steps (bits 8-15) and the release steps (bits 16-23) of keys[i], which go to the per-key
+        /// layouts LAYOUT_DB0, LAYOUT_DB1 and LAYOUT_DB2.
+        /// </summary>
+        public bool SaveRTTrigger(List<byte> keys, List<int> vals)
+        {
+            List<byte> keyList = new List<byte>();
+            List<byte> layouts = new List<byte>();
+            List<short> values = new List<short>();
+            for (int i = 0; i < keys.Count; i++)
+            {
+                for (int n = 0; n < 3; n++)
+                {
+                    keyList.Add(keys[i]);
+                    layouts.Add((byte)((byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB0 + n));
+                    values.Add((short)((vals[i] >> (8 * n)) & 0xFF));
+                }
+            }
+            return SetKeyLayouts(keyList, layouts, values);
+        }
+
         /// <summary> 移動量の校正（1: 開始, 0: 終了） </summary>
         public bool SetTravelCalibrationMode(byte mode)
         {
@@ -128,6 +174,24 @@ namespace BelteTor
                 }
             }
             return HID_INVALID;
+        }
+
+        /// <summary>
+        /// SetSingleKey in packets: 4 bytes a key (key, layout, value) after the read/write byte and
+        /// before the end mark, so DATA_SIZE holds (DATA_SIZE - 2) / 4 keys a command.
+        /// </summary>
+        private bool SetKeyLayouts(List<byte> keys, List<byte> layouts, List<short> values)
+        {
+            int count = (int)(HyUsbHidDevice.DATA_SIZE - 2) / 4;
+            for (int i = 0; i < keys.Count; i += count)
+            {
+                int n = System.Math.Min(count, keys.Count - i);
+                if (!HidDevice.SetSingleKey(keys.GetRange(i, n).ToArray(), layouts.GetRange(i, n).ToArray(), values.GetRange(i, n).ToArray()))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         private bool SetKeys(ProfileBase profile, List<ProfileKeyButtonParam> keys, HyUsbHidDevice.LayoutIndex layout)

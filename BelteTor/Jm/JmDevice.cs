@@ -17,10 +17,6 @@ namespace BelteTor
         {
         }
 
-        protected JmDevice(object deviceObject) : base(deviceObject)
-        {
-        }
-
         protected JmDevice(ushort vid, ushort pid) : base(vid, pid)
         {
         }

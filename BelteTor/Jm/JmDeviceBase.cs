@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UsbHidDevice;
 
 namespace BelteTor
@@ -15,19 +17,14 @@ namespace BelteTor
             InitHidDevice();
         }
 
-        /// <summary>
-        /// deviceObject is the found device; when it is the device path, the transport is opened on it.
-        /// </summary>
-        protected JmDeviceBase(object deviceObject) : base(0, 0, deviceObject)
-        {
-            InitHidDevice();
-        }
-
         protected JmDeviceBase(ushort vid, ushort pid) : base(vid, pid)
         {
             InitHidDevice();
         }
 
+        /// <summary>
+        /// deviceObject is the found device; when it is the device path, the transport is opened on it.
+        /// </summary>
         protected JmDeviceBase(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
         {
             InitHidDevice();
@@ -94,6 +91,12 @@ namespace BelteTor
         public bool SetPcDriverState(bool isOn)
         {
             return HidDevice.SetPcDriverState(isOn);
+        }
+
+        /// <summary> マクロの動作（遅延以外の行）の数。録画と挿入はこれがページの上限まで </summary>
+        public static int GetValidActionCount(IEnumerable<MacroData> macroDatas)
+        {
+            return macroDatas == null ? 0 : macroDatas.Count(md => md.EventId < 0x0A || md.EventId > 0x0E);
         }
         #endregion
     }

@@ -1,10 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+
 namespace BelteTor
 {
     /// <summary>
-    /// Base of the Jm keyboards (no product in this version; the program's pages call it).
+    /// Base of the Jm keyboards (no product in this version; the program's pages call it): the
+    /// report rate (DictHighSpeed: rate index to Hz, in the order the page lists it), the LED
+    /// effect read back from the keyboard, and the key table.
     /// </summary>
     public abstract class JmKeyboard : JmDevice
     {
+        #region イベント
+        /// <summary> キーのラベルを描き直す </summary>
+        public static event Action FreshLabel;
+        #endregion
+
         #region コンストラクタ
         protected JmKeyboard()
         {
@@ -19,6 +31,63 @@ namespace BelteTor
         protected JmKeyboard(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
         {
             DevType = BelteTor.DeviceType.KEYBOARD;
+        }
+        #endregion
+
+        #region プロパティ
+        public virtual bool IsSupportReportRate { get { return false; } }
+        public virtual bool IsSupportSOCD { get { return false; } }
+
+        /// <summary> キーの一覧（商品が実装） </summary>
+        public virtual KeyUnit[] KeyUnitArray { get { return null; } }
+
+        /// <summary> 報告率の番号→Hz </summary>
+        public virtual Dictionary<int, int> DictHighSpeed { get { return null; } }
+        #endregion
+
+        #region パブリック メソッド
+        /// <summary>
+        /// The keyboard keeps a macro with each key it is assigned to: after the macro page, the
+        /// keys of the current profile bound to a macro whose rows changed since backup (or that
+        /// is new) are written again.
+        /// </summary>
+        public void UpdateMacroKeyMemory(ObservableCollection<MacroPackage> backup, ObservableCollection<MacroPackage> current)
+        {
+            if (CurrentProfile == null)
+                return;
+            foreach (MacroPackage package in current.ToList())
+            {
+                MacroPackage old = backup.FirstOrDefault(p => p.macroInfo.TheId == package.macroInfo.TheId);
+                if (old != null && MacroPackage.MacroPackageToByte(old, FwType).SequenceEqual(MacroPackage.MacroPackageToByte(package, FwType)))
+                    continue;
+                foreach (ProfileKeyButtonParam button in CurrentProfile.ButtonsParam)
+                {
+                    if (button.FunctionId >= 12 && button.FunctionId <= 15 && button.Data[0] == package.macroInfo.TheId)
+                    {
+                        KeyButtonParamBase param = new KeyButtonParamBase(this) { KeyId = button.KeyId, FunctionId = button.FunctionId, Data = (byte[])button.Data.Clone() };
+                        SetKeyButtonFunction(param, true);
+                    }
+                }
+            }
+        }
+
+        /// <summary> 報告率の番号（DictHighSpeedの順） </summary>
+        public bool GetReportRate(ref byte index)
+        {
+            byte speed = 0;
+            return HidDevice.GetDevicePollingRate(sel_profile, ref speed, ref index);
+        }
+
+        public bool SetReportRate(byte index)
+        {
+            return HidDevice.SetDevicePollingRate(sel_profile, 0, index);
+        }
+
+        /// <summary> キーボードのLED領域regionIdの効果と明るさを読む </summary>
+        public bool GetLedEffect(byte profileId, byte regionId, ref byte effectId, ref byte brightness, ref byte flag, ref byte speed, ref List<byte> colorList)
+        {
+            return HidDevice.GetLedEffect(profileId, regionId, ref effectId, ref flag, ref speed, ref colorList)
+                && HidDevice.GetLedBrightness(profileId, regionId, ref brightness);
         }
         #endregion
     }

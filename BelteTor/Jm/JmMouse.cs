@@ -37,11 +37,6 @@ namespace BelteTor
             InitMouse();
         }
 
-        protected JmMouse(object deviceObject) : base(deviceObject)
-        {
-            InitMouse();
-        }
-
         protected JmMouse(ushort vid, ushort pid) : base(vid, pid)
         {
             InitMouse();

@@ -256,7 +256,7 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// The code of the table's nearest DPI (the table's first code when it is empty of better).
+        /// The code of the table's nearest DPI (0 for an empty table).
         /// </summary>
         public static int DpiToCode(Dictionary<int, int> dict, int dpi)
         {

@@ -80,6 +80,19 @@ namespace BelteTor
             return param == null ? 0 : param.Data[1];
         }
 
+        /// <summary> 最初の列・中央・最後の列のキー（ラベルの置き方を変えるキー、商品が設定） </summary>
+        public virtual List<int> FirstColumnKeys { get { return null; } }
+        public virtual List<int> MiddleKeyCode { get { return null; } }
+        public virtual List<int> LastColumnKeys { get { return null; } }
+
+        /// <summary> 行程ページの文字の大きさ </summary>
+        public virtual int TravelFontSize { get { return 12; } }
+
+        /// <summary> デバイス側のプロファイル切替を監視する（無線の商品が実装） </summary>
+        public virtual void InitProfileMonitor()
+        {
+        }
+
         /// <summary> 仮想キーを足す（デバイスにないキーを持つ商品が実装） </summary>
         public virtual void AddVirtualKey()
         {
@@ -130,7 +143,78 @@ namespace BelteTor
         }
         #endregion
 
+        #region Win/Mac・プロファイル
+        /// <summary> Winキーロック中 </summary>
+        public bool IsWinLock { get; set; }
+
+        /// <summary> Macモード </summary>
+        public bool IsMacMode { get; set; }
+
+        /// <summary>
+        /// Reads the Win lock and Mac mode (Key / Win Lock and Mac Status). The transport has no
+        /// command for it yet, so this reads nothing and returns false.
+        /// </summary>
+        public bool GetWinMacStatus(ref bool winLock, ref bool macMode)
+        {
+            return false;
+        }
+
+        /// <summary> Win lock と Mac モードを持ち、profileのMacモードを合わせる </summary>
+        public void SetWinMacStatus(bool winLock, bool macMode, ref ProfileBase profile)
+        {
+            IsWinLock = winLock;
+            IsMacMode = macMode;
+            profile.IsMacMode = macMode;
+        }
+
+        /// <summary>
+        /// Reads the profile slots on the device (Profile / Profile ID List). The transport has no
+        /// command for it yet, so this reads none and returns 0.
+        /// </summary>
+        public uint GetProfileIdList(out byte[] profileIds)
+        {
+            profileIds = new byte[0];
+            return 0;
+        }
+        #endregion
+
+        #region 行程
+        /// <summary> 行程の範囲と現在値（ReadTravelInformationが設定） </summary>
+        public TgTravelInformation TgTravelParam { get; set; } = new TgTravelInformation();
+
+        /// <summary> 行程の範囲（ITgTravelの商品が実装） </summary>
+        public virtual TgTravelInformation InitTgTravelInformation()
+        {
+            return new TgTravelInformation();
+        }
+
+        /// <summary> 行程の範囲（ITgTravelV2/V3の商品が実装） </summary>
+        public virtual TgTravelInformation InitTgTravelInformationV2()
+        {
+            return new TgTravelInformation();
+        }
+
+        /// <summary>
+        /// Takes the travel ranges of a magnetic-switch keyboard (ITgTravel from
+        /// InitTgTravelInformation, V2 and V3 from InitTgTravelInformationV2), with the global
+        /// trigger at its default. The device's own trigger height is not read: the transport has
+        /// no Global Key Trigger Height command yet.
+        /// </summary>
+        public bool ReadTravelInformation()
+        {
+            TgTravelInformation info = (this is ITgTravelV2 || this is ITgTravelV3) ? InitTgTravelInformationV2() : InitTgTravelInformation();
+            if (info.Single_Step > 0)
+            {
+                info.GlobalTravel = info.Short_GlobalTravel = (int)Math.Round(info.DefaultGlobalTravel / info.Single_Step);
+            }
+            TgTravelParam = info;
+            return true;
+        }
+        #endregion
+
         #region SOCD
+        /// <summary> SOCDが有効 </summary>
+        public bool IsSocdMode { get; set; }
         /// <summary> SOCDの組ごとの設定済みキーの数 </summary>
         public List<int> SettingSOCDNums { get; set; } = new List<int> { 0, 0, 0, 0 };
         #endregion
@@ -423,11 +507,59 @@ namespace BelteTor
         public virtual bool MultiLedEffectRaindrop(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
         public virtual bool MultiLedEffectStarlit(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
 
+        /// <summary>
+        /// Colour at value on a colour wheel of three gradientValue-long segments (red to green,
+        /// green to blue, blue to red); value wraps.
+        /// </summary>
+        protected static Color Calculate_rgb(int gradientValue, int value)
+        {
+            if (gradientValue <= 0)
+            {
+                return Colors.Black;
+            }
+            int total = gradientValue * 3;
+            value = ((value % total) + total) % total;
+            byte up = (byte)(255L * (value % gradientValue) / gradientValue);
+            byte down = (byte)(255 - up);
+            switch (value / gradientValue)
+            {
+                case 0:
+                    return Color.FromRgb(down, up, 0);
+                case 1:
+                    return Color.FromRgb(0, down, up);
+                default:
+                    return Color.FromRgb(up, 0, down);
+            }
+        }
+
         /// <summary> プロファイルの領域regionIdのLED設定（なければnull） </summary>
         private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
         {
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
         #endregion
+    }
+
+    /// <summary>
+    /// Travel ranges of a magnetic-switch keyboard in mm (min, max, step of the global, single-key
+    /// and rapid-trigger settings), the defaults, and the global trigger in steps of Single_Step
+    /// (GlobalTravel for ITgTravel, Short_GlobalTravel for V2 and V3).
+    /// </summary>
+    public class TgTravelInformation
+    {
+        public double Global_Min { get; set; }
+        public double Global_Max { get; set; }
+        public double Global_Step { get; set; }
+        public double Single_Min { get; set; }
+        public double Single_Max { get; set; }
+        public double Single_Step { get; set; }
+        public double RT_Min { get; set; }
+        public double RT_Max { get; set; }
+        public double RT_Step { get; set; }
+        public double DefaultRtTravel_Pressed { get; set; }
+        public double DefaultRtTravel_Release { get; set; }
+        public double DefaultGlobalTravel { get; set; }
+        public int GlobalTravel { get; set; }
+        public int Short_GlobalTravel { get; set; }
     }
 }

@@ -608,6 +608,36 @@ namespace BelteTor
             return SetHidLedFrame(region.LedId, region.LedFramMatrix, region.MatrixX, region.MatrixY);
         }
 
+        /// <summary>
+        /// Reads the LED regions of a mouse with LEDs (ILed) into RegionList: their ids, then each
+        /// one's type, frame rate, matrix and effects. A mouse without LEDs has nothing to read.
+        /// </summary>
+        public override bool GetHardWare()
+        {
+            if (!(this is ILed))
+            {
+                return true;
+            }
+            byte[] ids = new byte[256];
+            uint count = HidDevice.GetLedIdList(ref ids, ids.Length);
+            RegionList.Clear();
+            for (int i = 0; i < count; i++)
+            {
+                TgLedRegion region = new TgLedRegion();
+                region.ID = i;
+                region.LedId = ids[i];
+                List<byte> effects;
+                if (!HidDevice.GetLedAttribute(region.LedId, out region.LedType, out region.Fps, out region.MatrixX, out region.MatrixY, out effects))
+                {
+                    return false;
+                }
+                region.EffectList = effects;
+                region.InitLedDynamicParam();
+                RegionList.Add(region);
+            }
+            return count > 0;
+        }
+
         /// <summary> 仮想LEDのフレームを送る（LEDを持つ商品が実装） </summary>
         public virtual bool SetHidLedFrame(byte regionId, Color[,] matrix, byte mX, byte mY)
         {

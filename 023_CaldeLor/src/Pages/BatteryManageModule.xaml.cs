@@ -3,7 +3,7 @@ namespace CaldeLor.Pages
     /// <summary>
     /// Bindable texts for the slider: the end labels and the currently selected sleep time.
     /// </summary>
-    public class SleepTimeData : BelteTor.NotifyBase
+    public class SleepTimeData : ToolLibrary.NotificationBase
     {
         public SleepTimeData()
         {
@@ -22,7 +22,7 @@ namespace CaldeLor.Pages
             set
             {
                 _minValue = value;
-                OnPropertyChanged("MinValue");
+                NotifyPropertyChanged("MinValue");
             }
         }
 
@@ -36,7 +36,7 @@ namespace CaldeLor.Pages
             set
             {
                 _maxValue = value;
-                OnPropertyChanged("MaxValue");
+                NotifyPropertyChanged("MaxValue");
             }
         }
 
@@ -50,7 +50,7 @@ namespace CaldeLor.Pages
             set
             {
                 _selectedValue = value;
-                OnPropertyChanged("SelectedValue");
+                NotifyPropertyChanged("SelectedValue");
             }
         }
     }

@@ -222,7 +222,7 @@ namespace CaldeLor.Pages
                 foreach (LedEffectIndex effect in dpiLed.DpiLedEffect)
                 {
                     var type = TgLedRegion.EffectLanguageId((byte)effect);
-                    var content = Language.GetText(type);
+                    var content = LangLibrary.Language.GetText(type);
                     leds.Add(content);
                     i++;
                 }
@@ -256,7 +256,7 @@ namespace CaldeLor.Pages
             {
                 //Field TimeTrigger
                 {
-                    if (Language.LangId == LanguageIndex.English)
+                    if (LangLibrary.Language.LangId == LanguageIndex.English)
                     {
                         // The 0.5 case is labelled as 30 seconds, not as a fraction of a minute.
                         if (SleepTimeArray[0] == 0.5)
@@ -272,43 +272,43 @@ namespace CaldeLor.Pages
                     {
                         if (SleepTimeArray[0] == 0.5)
                         {
-                            sleepTimeData.MinValue = String.Format("30 {0}", Language.GetText(LangKey.秒));
+                            sleepTimeData.MinValue = String.Format("30 {0}", LangLibrary.Language.GetText(LangKey.Seconds));
                         }
                         else
                         {
-                            sleepTimeData.MinValue = String.Format("{0} {1}", SleepTimeArray[0], Language.GetText(LangKey.分钟));
+                            sleepTimeData.MinValue = String.Format("{0} {1}", SleepTimeArray[0], LangLibrary.Language.GetText(LangKey.Minutes));
                         }
                     }
                     // The right-hand label is "never" because the last array entry, 0, is the
                     // slider maximum.
-                    sleepTimeData.MaxValue = String.Format("{0}", Language.GetText(LangKey.永不));
+                    sleepTimeData.MaxValue = String.Format("{0}", LangLibrary.Language.GetText(LangKey.Never));
 
                     for (int i = 0; i < SleepTimeArray.Length; i++)
                     {
                         if (SleepTimeArray[i] == 0)
                         {
-                            SleepTimeString[i] = String.Format("{0}", Language.GetText(LangKey.永不));
+                            SleepTimeString[i] = String.Format("{0}", LangLibrary.Language.GetText(LangKey.Never));
                         }
                         else if (SleepTimeArray[i] == 0.5)
                         {
-                            if (Language.LangId == LanguageIndex.English)
+                            if (LangLibrary.Language.LangId == LanguageIndex.English)
                             {
                                 SleepTimeString[i] = String.Format("30 sec");
                             }
                             else
                             {
-                                SleepTimeString[i] = String.Format("30 {0}", Language.GetText(LangKey.秒));
+                                SleepTimeString[i] = String.Format("30 {0}", LangLibrary.Language.GetText(LangKey.Seconds));
                             }
                         }
                         else
                         {
-                            if (Language.LangId == LanguageIndex.English)
+                            if (LangLibrary.Language.LangId == LanguageIndex.English)
                             {
                                 SleepTimeString[i] = String.Format("{0} min", SleepTimeArray[i]);
                             }
                             else
                             {
-                                SleepTimeString[i] = String.Format("{0} {1}", SleepTimeArray[i], Language.GetText(LangKey.分钟));
+                                SleepTimeString[i] = String.Format("{0} {1}", SleepTimeArray[i], LangLibrary.Language.GetText(LangKey.Minutes));
                             }
                         }
                     }
@@ -376,7 +376,7 @@ namespace CaldeLor.Pages
                 {
                     // The speed slider value is sent as a byte without any scaling.
                     var result = DpiLedInterface.SetDpiLedSpeed(dpiLed, _currentDevice.CurrentProfile, (byte)(value));
-                    _mainWindow.ShowNotification(Language.GetText(LangKey.正在接收配置中), true, NotificationIndex.WaitForSave, 1000);
+                    _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.WaitForSaveNotice), true, NotificationIndex.WaitForSave, 1000);
                 }
             }
         }
@@ -413,9 +413,9 @@ namespace CaldeLor.Pages
                         // devices, and while its notification flag is still set.
                         if (value == slider.Maximum && _currentDevice is IWireless&&Global.CheckNotificationFlag(NotificationIndex.HighEnergy))
                         {
-                            new WndNoticeMsgBox(Language.GetText(LangKey.使用该功能会导致耗电更快别忘了行定期充电哦), Language.GetText(LangKey.这是善意提醒), NotificationIndex.HighEnergy) { Owner = _mainWindow }.ShowDialog();
+                            new WndNoticeMsgBox(LangLibrary.Language.GetText(LangKey.HighEnergyConsumptionNotice), LangLibrary.Language.GetText(LangKey.Warning), NotificationIndex.HighEnergy) { Owner = _mainWindow }.ShowDialog();
                         }
-                        _mainWindow.ShowNotification(Language.GetText(LangKey.正在接收配置中), true, NotificationIndex.WaitForSave, 1000);
+                        _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.WaitForSaveNotice), true, NotificationIndex.WaitForSave, 1000);
                     }
                 }
             }
@@ -481,7 +481,7 @@ namespace CaldeLor.Pages
                     var result = DpiLedInterface.SetDpiLedEffect(dpiLed, currentProfile, effect, currentProfile.DpiParam.DpiLed.Brightness, currentProfile.DpiParam.DpiLed.Speed);
                     if (result)
                     {
-                        _mainWindow.ShowNotification(Language.GetText(LangKey.正在接收配置中), true, NotificationIndex.WaitForSave, 1000);
+                        _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.WaitForSaveNotice), true, NotificationIndex.WaitForSave, 1000);
                     }
                 }
             }

@@ -159,7 +159,7 @@ namespace CaldeLor.Pages
                 }
                 if (BelteTor.LiftedInterface.SetSensorLiftedSetting(drvDevice, _currentDevice.CurrentProfile.DpiParam.SensorParam.LiftedDistance))
                 {
-                    _mainWindow.ShowNotification(Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
+                    _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
                 }
             }
         }

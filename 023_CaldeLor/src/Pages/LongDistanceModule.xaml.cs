@@ -56,7 +56,7 @@ namespace CaldeLor.Pages
         private void ShowStatus()
         {
             lbStatus.Content = (chkbLongDistance.IsChecked == true) ?
-                Language.GetText(LangKey.ON) : Language.GetText(LangKey.OFF);
+                LangLibrary.Language.GetText(LangKey.ON) : LangLibrary.Language.GetText(LangKey.OFF);
         }
 
         private void ChkbxLongDistance_CheckeChanged(object sender, RoutedEventArgs e)
@@ -78,15 +78,15 @@ namespace CaldeLor.Pages
                         // notification flag is still set; ShowDialog blocks until it closes.
                         if (isOn && show) // for notificaiton
                         {
-                            WndNoticeMsgBox mb = new WndNoticeMsgBox(Language.GetText(LangKey.Notice),
-                                Language.GetText(LangKey.LongDistanceMode_Tip), NotificationIndex.LongDistanceMode)
+                            WndNoticeMsgBox mb = new WndNoticeMsgBox(LangLibrary.Language.GetText(LangKey.Notice),
+                                LangLibrary.Language.GetText(LangKey.LongDistanceMode_Tip), NotificationIndex.LongDistanceMode)
                             {
                                 Owner = _mainWindow
                             };
                             mb.ShowDialog();
                         }
 
-                        _mainWindow.ShowNotification(Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
+                        _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
                         // The ON/OFF label is refreshed only after a successful write, so a failed
                         // write leaves the old text.
                         ShowStatus();

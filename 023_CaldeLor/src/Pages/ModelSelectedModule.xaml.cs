@@ -44,8 +44,8 @@ namespace CaldeLor.Pages
         private void LanguageChanged()
         {
             List<string> lstItem = new List<string>();
-            lstItem.Add(Language.GetText(LangKey.RegularMode));
-            lstItem.Add(Language.GetText(LangKey.LongEndurance));
+            lstItem.Add(LangLibrary.Language.GetText(LangKey.RegularMode));
+            lstItem.Add(LangLibrary.Language.GetText(LangKey.LongEndurance));
 
             cmbbMode.ItemsSource = lstItem;
 
@@ -84,7 +84,7 @@ namespace CaldeLor.Pages
                 // Index 0 sends true, matching the list order where item 0 means IsLpMode.
                 if (jmMouse.SetSensorMode(profile, jmMouse.SensorParam.Id ,sel == 0))
                 {
-                    _mainWindow.ShowNotification(Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
+                    _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
                 }
             }
         }

@@ -76,7 +76,7 @@ namespace CaldeLor.Pages
                         // only for JmMouse.
                         if (_currentDevice is JmMouse)
                         {
-                            _mainWindow.ShowNotification(Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
+                            _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
                         }
                         ShowStatus();
                     }

@@ -214,7 +214,7 @@ namespace CaldeLor.Pages
                 {
                     _currentDpi.ActiveStage = (byte)stage;
 
-                    jmDevice.SetDpiActive(_currentProfile.ProfileId, _currentDpi.ActiveStage, _currentDpi.DpiValueList, _currentDpi.LevelCount, true);
+                    jmDevice.SetDpiActive(_currentProfile.ProfileId, _currentDpi.ActiveStage, true);
 
                 }
 

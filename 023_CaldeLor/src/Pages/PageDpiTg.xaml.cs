@@ -1,6 +1,4 @@
 using BelteTor;
-using ProductManager;
-using ResourceLibrary;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

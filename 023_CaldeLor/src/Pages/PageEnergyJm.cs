@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using BelteTor;
-using BelteTor.KeyBootProp;
 
 namespace CaldeLor.Pages
 {

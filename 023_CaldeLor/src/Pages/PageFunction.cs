@@ -1,4 +1,3 @@
-using CaldeLor.Pages.PageModule;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;

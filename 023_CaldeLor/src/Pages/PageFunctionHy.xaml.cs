@@ -26,7 +26,6 @@ using LangLibrary;
 using UiLibrary;
 using ToolLibrary;
 using BelteTor;
-using CaldeLor.Models;
 using CaldeLor.Pages.FunctionMenu;
 using CaldeLor.Pages.Keyboard;
 
@@ -40,6 +39,14 @@ namespace CaldeLor.Pages
         /// event is routed to RaidoModeChanged while the page is loaded.
         /// </summary>
         private UserMode _fuctionMode = new UserMode();
+
+        /// <summary>
+        /// The function list in the order LanguageChanged builds it; the list is indexed by these values.
+        /// </summary>
+        private enum FunctionItem
+        {
+            Default, KeyboardFunction, Mouse, Dpi, KeyBinding, ChangeLed, ChangeConfig, MultiMedia, Shortcut, Disable, FnFunction, RunProgram, Text, Digitizer, Advance
+        }
 
         /// <summary>
         /// Each detail menu is built once in InitPage and reused. SetDetailMenu navigates
@@ -353,7 +360,7 @@ namespace CaldeLor.Pages
             // is both the first-time builder and the refresher.
             IInputDevice inputDev = fm as IInputDevice;
             // 相同语言无需重复刷新
-            if (_langIndex == Language.LangId)
+            if (_langIndex == LangLibrary.Language.LangId)
             {
                 // Same language, for example when the page is loaded again: re-read the key
                 // parameters, refresh the product labels and button info, clear the key selection,
@@ -370,17 +377,17 @@ namespace CaldeLor.Pages
             {
                 // Recorded before the rebuild; the next call with the same language takes the
                 // short path above.
-                _langIndex = Language.LangId;
+                _langIndex = LangLibrary.Language.LangId;
             }
 
             // The label and the filter texts depend on whether fm is a mouse or a keyboard.
             if (fm.DevType == DeviceType.Mouse)
             {
-                lbKeyConfig.Content = Language.GetText(LangKey.SettingMouseButtons);
+                lbKeyConfig.Content = LangLibrary.Language.GetText(LangKey.SettingMouseButtons);
             }
             else
             {
-                lbKeyConfig.Content = Language.GetText(LangKey.SettingKeyboardButtons);
+                lbKeyConfig.Content = LangLibrary.Language.GetText(LangKey.SettingKeyboardButtons);
             }
 
             // Keeps the current filter across languages. On the first call the combo box is empty
@@ -391,13 +398,13 @@ namespace CaldeLor.Pages
             List<string> lsts = new List<string>();
             if (fm.DevType == DeviceType.Mouse)
             {
-                lsts.Add(Language.GetText(LangKey.ShowAllButton));
-                lsts.Add(Language.GetText(LangKey.ShowChangedButton));
+                lsts.Add(LangLibrary.Language.GetText(LangKey.ShowAllButton));
+                lsts.Add(LangLibrary.Language.GetText(LangKey.ShowChangedButton));
             }
             else
             {
-                lsts.Add(Language.GetText(LangKey.ShowAllKeys));
-                lsts.Add(Language.GetText(LangKey.ShowChangedKeys));
+                lsts.Add(LangLibrary.Language.GetText(LangKey.ShowAllKeys));
+                lsts.Add(LangLibrary.Language.GetText(LangKey.ShowChangedKeys));
             }
 
             // Replacing ItemsSource drops the selection, so the saved index is put back. This
@@ -411,22 +418,22 @@ namespace CaldeLor.Pages
             // whole page relies on this: lvBtnFunction.SelectedIndex is cast straight to
             // FunctionItem, and fm.CurrentButton.IconID is used as an index into this list.
             List<MenuItemData> lstBtnFunc = new List<MenuItemData>();
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Default, Language.GetText(LangKey.Default), true));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.KeyboardFunction, Language.GetText(LangKey.FunctionKeyboard), true));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Mouse, Language.GetText(LangKey.FunctionMouse), true));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Default, LangLibrary.Language.GetText(LangKey.Default), true));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.KeyboardFunction, LangLibrary.Language.GetText(LangKey.FunctionKeyboard), true));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Mouse, LangLibrary.Language.GetText(LangKey.FunctionMouse), true));
             // The DPI and LED entries depend on the device reporting support through IsSupportDpi
             // and IsSupportLed; with fm null the flag is false.
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Dpi, Language.GetText(LangKey.FunctionDPI), fm != null && fm.IsSupportDpi));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.KeyBinding, Language.GetText(LangKey.FunctionMacro), false));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.ChangeLed, Language.GetText(LangKey.FunctionLed), fm != null && fm.IsSupportLed));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.ChangeConfig, Language.GetText(LangKey.FunctionChangeConfig), false));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.MultiMedia, Language.GetText(LangKey.FunctionMultimedia), true));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Shortcut, Language.GetText(LangKey.FunctionShortcuts), false));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Disable, Language.GetText(LangKey.FunctionDisable), true));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.FnFunction, Language.GetText(LangKey.FunctionFnKey), true));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.RunProgram, Language.GetText(LangKey.FunctionRunProgram), false));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Text, Language.GetText(LangKey.FunctionTextFunction), false));
-            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Digitizer, Language.GetText(LangKey.FunctionDigitizer), false));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Dpi, LangLibrary.Language.GetText(LangKey.FunctionDPI), fm != null && fm.IsSupportDpi));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.KeyBinding, LangLibrary.Language.GetText(LangKey.FunctionMacro), false));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.ChangeLed, LangLibrary.Language.GetText(LangKey.FunctionLed), fm != null && fm.IsSupportLed));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.ChangeConfig, LangLibrary.Language.GetText(LangKey.FunctionChangeConfig), false));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.MultiMedia, LangLibrary.Language.GetText(LangKey.FunctionMultimedia), true));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Shortcut, LangLibrary.Language.GetText(LangKey.FunctionShortcuts), false));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Disable, LangLibrary.Language.GetText(LangKey.FunctionDisable), true));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.FnFunction, LangLibrary.Language.GetText(LangKey.FunctionFnKey), true));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.RunProgram, LangLibrary.Language.GetText(LangKey.FunctionRunProgram), false));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Text, LangLibrary.Language.GetText(LangKey.FunctionTextFunction), false));
+            lstBtnFunc.Add(new MenuItemData((int)FunctionItem.Digitizer, LangLibrary.Language.GetText(LangKey.FunctionDigitizer), false));
 
             // Assigned through the property so that the change is announced to bindings.
             this.listBtnFuncData = lstBtnFunc;
@@ -1385,7 +1392,7 @@ namespace CaldeLor.Pages
             newParm.ID = fm.CurrentButton.ID;
             newParm.KeyId = fm.CurrentButton.KeyId;
             newParm.IsCustom = true;
-            newParm.Name = Language.GetText(LangKey.FunctionLed);
+            newParm.Name = LangLibrary.Language.GetText(LangKey.FunctionLed);
             newParm.Data = new byte[5];
             newParm.FunctionId = 30;
 
@@ -1438,7 +1445,7 @@ namespace CaldeLor.Pages
             newParm.ID = fm.CurrentButton.ID;
             newParm.KeyId = fm.CurrentButton.KeyId;
             newParm.IsCustom = true;
-            newParm.Name = Language.GetText(LangKey.FunctionFnKey);
+            newParm.Name = LangLibrary.Language.GetText(LangKey.FunctionFnKey);
             newParm.Data = new byte[5];
 
             if (fm.DevType == DeviceType.Mouse)

@@ -285,7 +285,7 @@ namespace CaldeLor.Pages
             // _langIndex starts at MAX, so the first call always builds the lists. Later calls for
             // the same language, such as from Loaded, only reload the mapping, clear the key
             // selection and close the panel.
-            if (_langIndex == Language.LangId)
+            if (_langIndex == LangLibrary.Language.LangId)
             {
                 selectedIndex = lvDistribution.SelectedIndex;
                 inputDevice.GetFunctionParam();
@@ -297,16 +297,16 @@ namespace CaldeLor.Pages
                 return;
             }
 
-            _langIndex = Language.LangId;
+            _langIndex = LangLibrary.Language.LangId;
 
             //更新说明的文字
             if (fm.DevType == DeviceType.Mouse)
             {
-                lbKeyConfig.Content = Language.GetText(LangKey.distribution_mouse);
+                lbKeyConfig.Content = LangLibrary.Language.GetText(LangKey.distribution_mouse);
             }
             else
             {
-                lbKeyConfig.Content = Language.GetText(LangKey.distribution_keyboard);
+                lbKeyConfig.Content = LangLibrary.Language.GetText(LangKey.distribution_keyboard);
             }
             selectedIndex = cmbbDistribution.SelectedIndex;
             if (selectedIndex < 0)
@@ -317,13 +317,13 @@ namespace CaldeLor.Pages
             List<string> listCmbbLabels = new List<string>();
             if (fm.DevType == DeviceType.Mouse)
             {
-                listCmbbLabels.Add(Language.GetText(LangKey.distribution_mouse));
-                listCmbbLabels.Add(Language.GetText(LangKey.distribution_mouse_detail));
+                listCmbbLabels.Add(LangLibrary.Language.GetText(LangKey.distribution_mouse));
+                listCmbbLabels.Add(LangLibrary.Language.GetText(LangKey.distribution_mouse_detail));
             }
             else
             {
-                listCmbbLabels.Add(Language.GetText(LangKey.distribution_keyboard));
-                listCmbbLabels.Add(Language.GetText(LangKey.distribution_keyboard_detail));
+                listCmbbLabels.Add(LangLibrary.Language.GetText(LangKey.distribution_keyboard));
+                listCmbbLabels.Add(LangLibrary.Language.GetText(LangKey.distribution_keyboard_detail));
             }
             cmbbDistribution.ItemsSource = listCmbbLabels;
             cmbbDistribution.SelectedIndex = selectedIndex;
@@ -334,21 +334,21 @@ namespace CaldeLor.Pages
             // Each entry's position is its FunctionItem value, as used by SetDetailMenu and by the
             // fixed indexes 4 and 10 elsewhere. Inserting or reordering entries breaks that
             // mapping.
-            listBtnName.Add(new MenuItemData((int)FunctionItem.ResetFun, Language.GetText(LangKey.default_function),true));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.KeyboardFun, Language.GetText(LangKey.keyboard_function),true));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.MouseFun, Language.GetText(LangKey.mouse_function), true));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.DpiFun, Language.GetText(LangKey.dpi_function), fm != null ? fm.IsSupportDpi : false));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.Macro, Language.GetText(LangKey.bind_keys), false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.ResetFun, LangLibrary.Language.GetText(LangKey.default_function),true));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.KeyboardFun, LangLibrary.Language.GetText(LangKey.keyboard_function),true));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.MouseFun, LangLibrary.Language.GetText(LangKey.mouse_function), true));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.DpiFun, LangLibrary.Language.GetText(LangKey.dpi_function), fm != null ? fm.IsSupportDpi : false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.Macro, LangLibrary.Language.GetText(LangKey.bind_keys), false));
             // 版本号9734版本不支持灯光, 库上传的是老的文件不支持，所以通过动态判断是否支持
-            listBtnName.Add(new MenuItemData((int)FunctionItem.SwitchLed, Language.GetText(LangKey.change_led), fm != null ? fm.IsSupportLed : false));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.SwitchConfig, Language.GetText(LangKey.change_configuration), false));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.Media, Language.GetText(LangKey.multi_media), true));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.WinLockKey, Language.GetText(LangKey.windows_lock_button),false));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.Disable, Language.GetText(LangKey.disable), true));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.FnFunction, Language.GetText(LangKey.fn_mode), false));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.RunProgram, Language.GetText(LangKey.application_allocated), false));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.TextAutoSend, Language.GetText(LangKey.text_switch), false));
-            listBtnName.Add(new MenuItemData((int)FunctionItem.Digitizer, Language.GetText(LangKey.digitizer_menu), false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.SwitchLed, LangLibrary.Language.GetText(LangKey.change_led), fm != null ? fm.IsSupportLed : false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.SwitchConfig, LangLibrary.Language.GetText(LangKey.change_configuration), false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.Media, LangLibrary.Language.GetText(LangKey.multi_media), true));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.WinLockKey, LangLibrary.Language.GetText(LangKey.windows_lock_button),false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.Disable, LangLibrary.Language.GetText(LangKey.disable), true));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.FnFunction, LangLibrary.Language.GetText(LangKey.fn_mode), false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.RunProgram, LangLibrary.Language.GetText(LangKey.application_allocated), false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.TextAutoSend, LangLibrary.Language.GetText(LangKey.text_switch), false));
+            listBtnName.Add(new MenuItemData((int)FunctionItem.Digitizer, LangLibrary.Language.GetText(LangKey.digitizer_menu), false));
             this.listBtnFuncData = listBtnName;
 
             // A new list replaces the bound one, so its images are set here. ThemeChanged only
@@ -1081,7 +1081,7 @@ namespace CaldeLor.Pages
             param.ID = fm.CurrentButton.ID;
             param.KeyId = fm.CurrentButton.KeyId;
             param.IsCustom = true;
-            param.Name = Language.GetText(LangKey.change_led);
+            param.Name = LangLibrary.Language.GetText(LangKey.change_led);
             // Fresh zeroed data, unlike SetButtonDisable, which keeps the old bytes.
             param.Data = new byte[5];
             param.FunctionId = (byte)KeysFunction.LightMode;
@@ -1128,7 +1128,7 @@ namespace CaldeLor.Pages
             param.ID = fm.CurrentButton.ID;
             param.KeyId = fm.CurrentButton.KeyId;
             param.IsCustom = true;
-            param.Name = Language.GetText(LangKey.fn_mode);
+            param.Name = LangLibrary.Language.GetText(LangKey.fn_mode);
             param.Data = new byte[5];
             // The first data byte depends on the device type; a device of neither type keeps all
             // zeros.
@@ -1368,8 +1368,8 @@ namespace CaldeLor.Pages
                         // notification flag is set.
                         if (selectIndex < 3 && Global.CheckNotificationFlag(NotificationIndex.HighReportRate))
                         {
-                            string message = Language.GetText(LangKey.Notice_High_Frequency_Drive);
-                            new WndNoticeMsgBox(Language.GetText(LangKey.Notice), message, NotificationIndex.HighReportRate)
+                            string message = LangLibrary.Language.GetText(LangKey.Notice_High_Frequency_Drive);
+                            new WndNoticeMsgBox(LangLibrary.Language.GetText(LangKey.Notice), message, NotificationIndex.HighReportRate)
                             {
                                 Owner = _mainWnd
                             }.ShowDialog();

@@ -220,7 +220,7 @@ namespace CaldeLor.Pages
         }
         /// <summary>
         /// Starts at a value cast from 0xFF, so the first call takes the full build path as long as
-        /// Language.LangId is not 0xFF.
+        /// LangLibrary.Language.LangId is not 0xFF.
         /// </summary>
         LanguageIndex _langIndex = (LanguageIndex)0xFF;
         public override void LanguageChanged()
@@ -229,7 +229,7 @@ namespace CaldeLor.Pages
             // With the same language, only the device data and the product labels are refreshed,
             // and the lists are kept. Loaded calls LanguageChanged every time, so reopening the
             // page takes this path. It clears the key selection and collapses the detail column.
-            if (_langIndex == Language.LangId)
+            if (_langIndex == LangLibrary.Language.LangId)
             {
                 int distriSel = lvDistribution.SelectedIndex;
                 inputDevice.GetFunctionParam();
@@ -241,15 +241,15 @@ namespace CaldeLor.Pages
             }
             else
             {
-                _langIndex = Language.LangId;
+                _langIndex = LangLibrary.Language.LangId;
             }
             if (fm.DevType == DeviceType.Mouse)
             {
-                lbKeyConfig.Content = (Language.GetText(LangKey.MouseProperty));
+                lbKeyConfig.Content = (LangLibrary.Language.GetText(LangKey.MouseProperty));
             }
             else
             {
-                lbKeyConfig.Content = (Language.GetText(LangKey.KeyboardProperty));
+                lbKeyConfig.Content = (LangLibrary.Language.GetText(LangKey.KeyboardProperty));
             }
             #region 语言与UI分割线
             //绑定列表的改变
@@ -261,13 +261,13 @@ namespace CaldeLor.Pages
             List<string> strlist = new List<string>();
             if (fm.DevType == DeviceType.Mouse)
             {
-                strlist.Add(Language.GetText(LangKey.MouseButton));
-                strlist.Add(Language.GetText(LangKey.IsCustom));
+                strlist.Add(LangLibrary.Language.GetText(LangKey.MouseButton));
+                strlist.Add(LangLibrary.Language.GetText(LangKey.IsCustom));
             }                
             else
             {
-                strlist.Add(Language.GetText(LangKey.KeyButton));
-                strlist.Add(Language.GetText(LangKey.IsCustomKey));
+                strlist.Add(LangLibrary.Language.GetText(LangKey.KeyButton));
+                strlist.Add(LangLibrary.Language.GetText(LangKey.IsCustomKey));
             }           
             cmbbDistribution.ItemsSource = strlist;
             // A new ItemsSource resets the selection, so the saved index is put back.
@@ -282,20 +282,20 @@ namespace CaldeLor.Pages
             // lacks that support.
             listBtnFuncData = new List<MenuItemData>
             {
-                new MenuItemData((int)FunctionItem.DEFAULT, Language.GetText(LangKey.DefaultFunction)),
-                new MenuItemData((int)FunctionItem.KB_FUNC, Language.GetText(LangKey.KbFunction)),
-                new MenuItemData((int)FunctionItem.MOUSE_BTN, Language.GetText(LangKey.MouseFunction)),
-                new MenuItemData((int)FunctionItem.DPI_FUNC, Language.GetText(LangKey.DPI), fm != null && fm.IsSupportDpi),
-                new MenuItemData((int)FunctionItem.MACRO, Language.GetText(LangKey.Macro)),
-                new MenuItemData((int)FunctionItem.SWITCH_LED, Language.GetText(LangKey.LED), fm != null && fm.IsSupportLed),
-                new MenuItemData((int)FunctionItem.PROFILE, Language.GetText(LangKey.ChangeProfile)),
-                new MenuItemData((int)FunctionItem.MULTIMEDIA, Language.GetText(LangKey.MultiMedia)),
-                new MenuItemData((int)FunctionItem.SHORTCUT, Language.GetText(LangKey.WindowsShortcut)),
-                new MenuItemData((int)FunctionItem.DISABLE, Language.GetText(LangKey.Disable)),
-                new MenuItemData((int)FunctionItem.FN_FUNC, Language.GetText(LangKey.FnFunction)),
-                new MenuItemData((int)FunctionItem.PROGRAM, Language.GetText(LangKey.RUNPROGRAM)),
-                new MenuItemData((int)FunctionItem.TEXT, Language.GetText(LangKey.MakeText)),
-                new MenuItemData((int)FunctionItem.DIGITIZER, Language.GetText(LangKey.Digitizer)),
+                new MenuItemData((int)FunctionItem.DEFAULT, LangLibrary.Language.GetText(LangKey.DefaultFunction)),
+                new MenuItemData((int)FunctionItem.KB_FUNC, LangLibrary.Language.GetText(LangKey.KbFunction)),
+                new MenuItemData((int)FunctionItem.MOUSE_BTN, LangLibrary.Language.GetText(LangKey.MouseFunction)),
+                new MenuItemData((int)FunctionItem.DPI_FUNC, LangLibrary.Language.GetText(LangKey.DPI), fm != null && fm.IsSupportDpi),
+                new MenuItemData((int)FunctionItem.MACRO, LangLibrary.Language.GetText(LangKey.Macro)),
+                new MenuItemData((int)FunctionItem.SWITCH_LED, LangLibrary.Language.GetText(LangKey.LED), fm != null && fm.IsSupportLed),
+                new MenuItemData((int)FunctionItem.PROFILE, LangLibrary.Language.GetText(LangKey.ChangeProfile)),
+                new MenuItemData((int)FunctionItem.MULTIMEDIA, LangLibrary.Language.GetText(LangKey.MultiMedia)),
+                new MenuItemData((int)FunctionItem.SHORTCUT, LangLibrary.Language.GetText(LangKey.WindowsShortcut)),
+                new MenuItemData((int)FunctionItem.DISABLE, LangLibrary.Language.GetText(LangKey.Disable)),
+                new MenuItemData((int)FunctionItem.FN_FUNC, LangLibrary.Language.GetText(LangKey.FnFunction)),
+                new MenuItemData((int)FunctionItem.PROGRAM, LangLibrary.Language.GetText(LangKey.RUNPROGRAM)),
+                new MenuItemData((int)FunctionItem.TEXT, LangLibrary.Language.GetText(LangKey.MakeText)),
+                new MenuItemData((int)FunctionItem.DIGITIZER, LangLibrary.Language.GetText(LangKey.Digitizer)),
             };
             // Only the normal icon differs between themes, and the hover icon is the same.
             if (Global.theme.Mode == ThemeColorIndex.Black)
@@ -1311,7 +1311,7 @@ namespace CaldeLor.Pages
             kbp.ID = fm.CurrentButton.ID;
             kbp.KeyId = fm.CurrentButton.KeyId;
             kbp.IsCustom = true;
-            kbp.Name = Language.GetText(LangKey.LED);
+            kbp.Name = LangLibrary.Language.GetText(LangKey.LED);
             kbp.Data = new byte[] { 0x0,
                                         0x0,
                                         0x0,
@@ -1368,7 +1368,7 @@ namespace CaldeLor.Pages
             kbp.ID = fm.CurrentButton.ID;
             kbp.KeyId = fm.CurrentButton.KeyId;
             kbp.IsCustom = true;
-            kbp.Name = Language.GetText(LangKey.FnFunction);
+            kbp.Name = LangLibrary.Language.GetText(LangKey.FnFunction);
             kbp.Data = new byte[] { 0x0,
                                             0x0,
                                             0x0,

@@ -261,7 +261,7 @@ namespace CaldeLor.Pages
         // 实现多语言切换
         private LanguageIndex _langIndex = (LanguageIndex)255;  // 初始化后等于255
         /// <summary>
-        /// _langIndex starts at 255, so the first call takes the full path unless Language.LangId
+        /// _langIndex starts at 255, so the first call takes the full path unless LangLibrary.Language.LangId
         /// is 255. Later calls with an unchanged language take the short path below.
         /// </summary>
         public override void LanguageChanged()
@@ -270,7 +270,7 @@ namespace CaldeLor.Pages
             // Short path, used for example when Loaded fires again with the same language. It
             // reloads button data and labels, drops the button selection and closes the side
             // column at once, without animation.
-            if (this._langIndex == Language.LangId)
+            if (this._langIndex == LangLibrary.Language.LangId)
             {
                 var index = this.lvDistribution.SelectedIndex;
                 devInput.GetFunctionParam();
@@ -280,16 +280,16 @@ namespace CaldeLor.Pages
                 this.gdSub.ColumnDefinitions[0].Width = new GridLength(0);
                 return;
             }
-            this._langIndex = Language.LangId;
+            this._langIndex = LangLibrary.Language.LangId;
             // Mouse and keyboard use different label keys, and anything that is not a mouse gets
             // the keyboard texts.
             if (this.fm.DevType == DeviceType.Mouse)
             {
-                this.lbKeyConfig.Content = Language.GetText(LangKey.MouseKeyConfig);
+                this.lbKeyConfig.Content = LangLibrary.Language.GetText(LangKey.MouseKeyConfig);
             }
             else
             {
-                this.lbKeyConfig.Content = Language.GetText(LangKey.KbdKeyConfig);
+                this.lbKeyConfig.Content = LangLibrary.Language.GetText(LangKey.KbdKeyConfig);
             }
 
             // The old mode selection is kept across the rebuild. With none yet (-1) it starts at
@@ -300,13 +300,13 @@ namespace CaldeLor.Pages
             var strUserModes = new List<string>();
             if (this.fm.DevType == DeviceType.Mouse)
             {
-                strUserModes.Add(Language.GetText(LangKey.MouseModeDefault));
-                strUserModes.Add(Language.GetText(LangKey.MouseModeCustom));
+                strUserModes.Add(LangLibrary.Language.GetText(LangKey.MouseModeDefault));
+                strUserModes.Add(LangLibrary.Language.GetText(LangKey.MouseModeCustom));
             }
             else
             {
-                strUserModes.Add(Language.GetText(LangKey.KbdModeDefault));
-                strUserModes.Add(Language.GetText(LangKey.KbdModeCustom));
+                strUserModes.Add(LangLibrary.Language.GetText(LangKey.KbdModeDefault));
+                strUserModes.Add(LangLibrary.Language.GetText(LangKey.KbdModeCustom));
             }
 
             // The new source leaves no selection, so the saved index is put back on the next line.
@@ -317,22 +317,22 @@ namespace CaldeLor.Pages
             // Captured before the list is replaced, and restored once the new list is bound.
             int btnFunSel = this.lvBtnFunction.SelectedIndex;
             var btnFuncData = new List<MenuItemData>();         // 左侧按键栏 功能描述
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Default, Language.GetText(LangKey.BtnFuncTextDefault), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Keyboard, Language.GetText(LangKey.BtnFuncTextKeyboard), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.MouseButton, Language.GetText(LangKey.BtnFuncTextMouseButton), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Default, LangLibrary.Language.GetText(LangKey.BtnFuncTextDefault), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Keyboard, LangLibrary.Language.GetText(LangKey.BtnFuncTextKeyboard), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.MouseButton, LangLibrary.Language.GetText(LangKey.BtnFuncTextMouseButton), true));
             // The DPI and LED entries are disabled when fm reports no support for them. They stay
             // in the list so that every later entry keeps its index.
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.DpiControl, Language.GetText(LangKey.BtnFuncTextDpiControl), this.fm != null && this.fm.IsSupportDpi));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Macro, Language.GetText(LangKey.BtnFuncTextMacro), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.LedEffect, Language.GetText(LangKey.BtnFuncTextLedEffect), this.fm != null && this.fm.IsSupportLed));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Config, Language.GetText(LangKey.BtnFuncTextConfig), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.MultiMedia, Language.GetText(LangKey.BtnFuncTextMultiMedia), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Shortcut, Language.GetText(LangKey.BtnFuncTextShortcut), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Disable, Language.GetText(LangKey.BtnFuncTextDisable), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Fn, Language.GetText(LangKey.BtnFuncTextFn), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.RunProgram, Language.GetText(LangKey.BtnFuncTextRunProgram), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.TextFunction, Language.GetText(LangKey.BtnFuncTextTextFunction), true));
-            btnFuncData.Add(new MenuItemData((int)FunctionItem.Digitizer, Language.GetText(LangKey.BtnFuncTextDigitizer), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.DpiControl, LangLibrary.Language.GetText(LangKey.BtnFuncTextDpiControl), this.fm != null && this.fm.IsSupportDpi));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Macro, LangLibrary.Language.GetText(LangKey.BtnFuncTextMacro), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.LedEffect, LangLibrary.Language.GetText(LangKey.BtnFuncTextLedEffect), this.fm != null && this.fm.IsSupportLed));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Config, LangLibrary.Language.GetText(LangKey.BtnFuncTextConfig), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.MultiMedia, LangLibrary.Language.GetText(LangKey.BtnFuncTextMultiMedia), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Shortcut, LangLibrary.Language.GetText(LangKey.BtnFuncTextShortcut), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Disable, LangLibrary.Language.GetText(LangKey.BtnFuncTextDisable), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Fn, LangLibrary.Language.GetText(LangKey.BtnFuncTextFn), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.RunProgram, LangLibrary.Language.GetText(LangKey.BtnFuncTextRunProgram), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.TextFunction, LangLibrary.Language.GetText(LangKey.BtnFuncTextTextFunction), true));
+            btnFuncData.Add(new MenuItemData((int)FunctionItem.Digitizer, LangLibrary.Language.GetText(LangKey.BtnFuncTextDigitizer), true));
             // Assigning through the property raises the change notification; the icons below are
             // then set on the new items.
             this.listBtnFuncData = btnFuncData;
@@ -389,12 +389,12 @@ namespace CaldeLor.Pages
             this.lvDistribution.SelectedIndex = distSel;
             this.pageProduct.InitButtonInfo(this.fm);
             var listTrigger = new List<string>();
-            listTrigger.Add(Language.GetText(LangKey.BtnFuncTextDefault));
-            listTrigger.Add(Language.GetText(LangKey.BtnFuncTriggerPress));
-            listTrigger.Add(Language.GetText(LangKey.BtnFuncTriggerPressUp));
-            listTrigger.Add(Language.GetText(LangKey.BtnFuncTriggerPressAndHold));
-            listTrigger.Add(Language.GetText(LangKey.BtnFuncTriggerRepeat));
-            listTrigger.Add(Language.GetText(LangKey.BtnFuncTriggerClick));
+            listTrigger.Add(LangLibrary.Language.GetText(LangKey.BtnFuncTextDefault));
+            listTrigger.Add(LangLibrary.Language.GetText(LangKey.BtnFuncTriggerPress));
+            listTrigger.Add(LangLibrary.Language.GetText(LangKey.BtnFuncTriggerPressUp));
+            listTrigger.Add(LangLibrary.Language.GetText(LangKey.BtnFuncTriggerPressAndHold));
+            listTrigger.Add(LangLibrary.Language.GetText(LangKey.BtnFuncTriggerRepeat));
+            listTrigger.Add(LangLibrary.Language.GetText(LangKey.BtnFuncTriggerClick));
         }
 
         /// <summary>
@@ -1038,7 +1038,7 @@ namespace CaldeLor.Pages
             priPar.ID = this.fm.CurrentButton.ID;
             priPar.KeyId = this.fm.CurrentButton.KeyId;
             priPar.IsCustom = true;
-            priPar.Name = Language.GetText(LangKey.BtnFuncTextLedEffect);
+            priPar.Name = LangLibrary.Language.GetText(LangKey.BtnFuncTextLedEffect);
             priPar.Data = new byte[5];
             priPar.FunctionId = (byte)KeyFunctionIndex.Led;
 
@@ -1085,7 +1085,7 @@ namespace CaldeLor.Pages
             kbp.ID = this.fm.CurrentButton.ID;
             kbp.KeyId = this.fm.CurrentButton.KeyId;
             kbp.IsCustom = true;
-            kbp.Name = Language.GetText(LangKey.BtnFuncTextFn);
+            kbp.Name = LangLibrary.Language.GetText(LangKey.BtnFuncTextFn);
             kbp.Data = new byte[5];
             if (this.fm.DevType == DeviceType.Mouse)
             {

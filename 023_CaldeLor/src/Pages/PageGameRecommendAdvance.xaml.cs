@@ -14,8 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using BelteTor;
-using BelteTor.Devices.Mouses;
-using BelteTor.Mouses;
 using LangLibrary;
 using ToolLibrary;
 using UiLibrary;

@@ -76,13 +76,13 @@ namespace CaldeLor.Pages
             }
 
             _basicGameProfiles = new List<GameRecommendParam>();
-            _basicGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend8KP, Language.GetText(LangKey.game_001), brush, brush));
-            _basicGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend1KP, Language.GetText(LangKey.game_002), brush, brush));
+            _basicGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend8KP, LangLibrary.Language.GetText(LangKey.game_001), brush, brush));
+            _basicGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend1KP, LangLibrary.Language.GetText(LangKey.game_002), brush, brush));
             _advancedGameProfiles = new List<GameRecommendParam>();
-            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend2K, Language.GetText(LangKey.game_001), brush, brush));
-            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend4K, Language.GetText(LangKey.game_002), brush, brush));
-            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend6KBothTrr, Language.GetText(LangKey.game_003), brush, brush));
-            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend8K, Language.GetText(LangKey.game_004), brush, brush));
+            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend2K, LangLibrary.Language.GetText(LangKey.game_001), brush, brush));
+            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend4K, LangLibrary.Language.GetText(LangKey.game_002), brush, brush));
+            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend6KBothTrr, LangLibrary.Language.GetText(LangKey.game_003), brush, brush));
+            _advancedGameProfiles.Add(new GameRecommendParam((int)ProfileType.GameRecommend8K, LangLibrary.Language.GetText(LangKey.game_004), brush, brush));
 
             // Rebuilt from scratch on every load, theme change and language change, so the
             // localized texts and brushes are fresh. The old checkboxes and their handlers are

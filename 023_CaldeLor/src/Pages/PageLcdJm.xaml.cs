@@ -946,7 +946,7 @@ namespace CaldeLor.Pages
             BelteTor.Win32.POINT
            pt = new BelteTor.Win32.POINT();
             Window wnd = Window.GetWindow(this);
-            BelteTor.Win32.GetCursorPos(ref pt);
+            BelteTor.Win32.GetCursorPos(out pt);
             // 转换鼠标坐标通过鼠标设置的dpi
             System.Windows.Point
                 pp = new System.Windows.Point(pt.X + 1, pt.Y);
@@ -1270,7 +1270,7 @@ namespace CaldeLor.Pages
                 Window wnd = Window.GetWindow(this);
                 BelteTor.Win32.POINT
             pt = new BelteTor.Win32.POINT();
-                BelteTor.Win32.GetCursorPos(ref pt);
+                BelteTor.Win32.GetCursorPos(out pt);
                 // 转换鼠标坐标通过鼠标设置的dpi
                 System.Windows.Point
                     pp = new System.Windows.Point(pt.X + 1, pt.Y);

@@ -1,13 +1,10 @@
-using CaldeLor.Helpers;
-using DeviceCommand.Mouse;
-using DriverHelper;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
-using static BelteTor.ProductKeyDefine;
+using UiLibrary;
 
 namespace CaldeLor.Pages
 {

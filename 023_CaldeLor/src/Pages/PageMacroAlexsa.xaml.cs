@@ -1868,7 +1868,7 @@ namespace CaldeLor.Pages
                 // device-independent units for the menu dialog. Example: at 144 DPI a cursor x of
                 // 301 becomes 301 × 96 / 144 ≈ 200.7. Both axes use the horizontal DPI, and x is
                 // offset by one pixel.
-                Win32.GetCursorPos(ref pt);
+                Win32.GetCursorPos(out pt);
                 Point point = new Point();
                 point.X = pt.X + 1;
                 point.Y = pt.Y;
@@ -1900,7 +1900,7 @@ namespace CaldeLor.Pages
             Window win = Window.GetWindow(this);
             Win32.POINT pt;
             pt.X = pt.Y = 0;
-            Win32.GetCursorPos(ref pt);
+            Win32.GetCursorPos(out pt);
             Point point = new Point();
             point.X = pt.X + 1;
             point.Y = pt.Y;

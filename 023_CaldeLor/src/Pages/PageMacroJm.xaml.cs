@@ -1688,7 +1688,7 @@ namespace CaldeLor.Pages
             {
                 Window w = Window.GetWindow(this);
                 Win32.POINT point = new Win32.POINT();
-                Win32.GetCursorPos(ref point);
+                Win32.GetCursorPos(out point);
                 System.Windows.Point tmpPoint = new System.Windows.Point();
                 // The menu opens one pixel to the right of the cursor.
                 tmpPoint.X = point.X + 1;
@@ -1726,7 +1726,7 @@ namespace CaldeLor.Pages
             lvMacro.SelectedIndex = no;
             Window w = Window.GetWindow(this);
             Win32.POINT point = new Win32.POINT();
-            Win32.GetCursorPos(ref point);
+            Win32.GetCursorPos(out point);
             System.Windows.Point tmpPoint = new System.Windows.Point();
             tmpPoint.X = point.X + 1;
             tmpPoint.Y = point.Y;
@@ -2058,7 +2058,7 @@ namespace CaldeLor.Pages
             // No delay is placed before the first row of the record list.
             if (0 != _obscMacroDataRecord.Count)
             {
-                if (DelayModeIndex.No != _delayMode.Mode)
+                if (DelayModeIndex.None != _delayMode.Mode)
                 {
                     if (DelayModeIndex.Realtime == _delayMode.Mode)  //实时延时下的数据获取
                     {
@@ -2126,10 +2126,10 @@ namespace CaldeLor.Pages
                         // bytes each, high byte first. The range 10 to 100 gives 0x0D 0x00 0x0A
                         // 0x00 0x64.
                         _recodingData.Add(0x0D);
-                        _recodingData.Add((byte)(_delayMode.RandomMinValue >> 8));
-                        _recodingData.Add((byte)(_delayMode.RandomMinValue & 0xFF));
-                        _recodingData.Add((byte)(_delayMode.RandomMaxValue >> 8));
-                        _recodingData.Add((byte)(_delayMode.RandomMaxValue & 0xFF));
+                        _recodingData.Add((byte)((int)_delayMode.RandomMinValue >> 8));
+                        _recodingData.Add((byte)((int)_delayMode.RandomMinValue & 0xFF));
+                        _recodingData.Add((byte)((int)_delayMode.RandomMaxValue >> 8));
+                        _recodingData.Add((byte)((int)_delayMode.RandomMaxValue & 0xFF));
                         mdDelay = new MacroData(Global.theme, 0x0D, String.Format("{0} - {1} 毫秒随机延时", _delayMode.RandomMinValue, _delayMode.RandomMaxValue));
                         mdDelay.listDelay.Add(new MacroData.DelayParam((uint)_delayMode.RandomMinValue, (uint)_delayMode.RandomMaxValue));
                     }
@@ -2324,7 +2324,7 @@ namespace CaldeLor.Pages
                     {
                         ToolLibrary.TimerEx.GetCurrentTime(out _timePre);
                     }
-                    else if (DelayModeIndex.No != _delayMode.Mode)
+                    else if (DelayModeIndex.None != _delayMode.Mode)
                     {
                         if (DelayModeIndex.Realtime == _delayMode.Mode)  //实时延时下的数据获取
                         {
@@ -2385,10 +2385,10 @@ namespace CaldeLor.Pages
                         else if (DelayModeIndex.Random == _delayMode.Mode)  //随机延时的数据制作
                         {
                             _recodingData.Add(0x0D);                    //ID
-                            _recodingData.Add((byte)(_delayMode.RandomMinValue >> 8));
-                            _recodingData.Add((byte)(_delayMode.RandomMinValue & 0xFF));
-                            _recodingData.Add((byte)(_delayMode.RandomMaxValue >> 8));
-                            _recodingData.Add((byte)(_delayMode.RandomMaxValue & 0xFF));
+                            _recodingData.Add((byte)((int)_delayMode.RandomMinValue >> 8));
+                            _recodingData.Add((byte)((int)_delayMode.RandomMinValue & 0xFF));
+                            _recodingData.Add((byte)((int)_delayMode.RandomMaxValue >> 8));
+                            _recodingData.Add((byte)((int)_delayMode.RandomMaxValue & 0xFF));
                             mdDelay = new MacroData(Global.theme, 0x0D, String.Format("{0} - {1} {2} {3}", _delayMode.RandomMinValue, _delayMode.RandomMaxValue, LangLibrary.Language.GetText(LangKey.Delay), LangLibrary.Language.GetText(LangKey.RandomDelay)));
                             mdDelay.listDelay.Add(new MacroData.DelayParam((uint)_delayMode.RandomMinValue, (uint)_delayMode.RandomMaxValue));
                         }

@@ -1721,7 +1721,7 @@ namespace CaldeLor.Pages
             {
                 Window wndHandle = Window.GetWindow(this);
                 Win32.POINT pt = new Win32.POINT();
-                Win32.GetCursorPos(ref pt);
+                Win32.GetCursorPos(out pt);
                 Point point = new Point { X = pt.X + 1, Y = pt.Y };
                 float dpix = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero).DpiX;
                 // The cursor position is in physical pixels and the dialog expects 96-DPI units,
@@ -1754,7 +1754,7 @@ namespace CaldeLor.Pages
             Window wndHandle = Window.GetWindow(this);
 
             Win32.POINT pt = new Win32.POINT();
-            Win32.GetCursorPos(ref pt);
+            Win32.GetCursorPos(out pt);
             Point point = new Point { X = pt.X + 1, Y = pt.Y };
             float dpix = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero).DpiX;
             point.X = point.X * 96 / dpix; point.Y = point.Y * 96 / dpix;

@@ -7,9 +7,7 @@
  * objects, so the bound controls follow without being rebuilt. After any theme or function change,
  * CheckMouseLeftButton runs so that a lone left-click button cannot be reassigned.
  */
-using CaldeLor.Start;
 using BelteTor;
-using Microsoft.VisualBasic.ApplicationServices;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -14,11 +14,7 @@ using System.Windows.Media;
 using LangLibrary;
 using ToolLibrary;
 using BelteTor;
-using BelteTor.Mouses;
-using BelteTor.Devices.Mouses;
 using static CaldeLor.Pages.PageTravelBase;
-using CaldeLor.Pages.PageAdvanceTravel.TravelFunctionOrMori;
-using CaldeLor.Pages.PageAdvanceTravel;
 
 namespace CaldeLor.Pages
 {

@@ -1,5 +1,3 @@
-using CaldeLor.ComponentHelper;
-using CaldeLor.UserCtr;
 using BelteTor;
 using LangLibrary;
 using System.Collections.Generic;

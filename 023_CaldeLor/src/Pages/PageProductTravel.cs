@@ -7,14 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
-using AutoClacLib;
-using CaldeLor.ComponentHelper;
-using CaldeLor.UserCtr;
-using CaldeLor.Windows;
 using BelteTor;
-using BelteTor.PM1911;
-using BelteTor.R1;
-using PictureColorLib;
 
 namespace CaldeLor.Pages
 {

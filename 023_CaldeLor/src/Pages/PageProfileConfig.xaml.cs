@@ -202,20 +202,20 @@ namespace CaldeLor.Pages
                     linkEnabled = ((TgDeviceBase)_currentDevice).IsSupportLink;
                 }
                 List<ContextMenuParam> parameters = new List<ContextMenuParam>();
-                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Import, Language.GetText(LangKey.import), id, importEnabled));
-                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Export, Language.GetText(LangKey.export), id, exportEnabled));
-                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Copy, Language.GetText(LangKey.copy), id, copyEnabled));
-                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Rename, Language.GetText(LangKey.rename), id, renameEnabled));
-                parameters.Add(new ContextMenuParam((byte)ProfileOperation.LinkGame, Language.GetText(LangKey.linkGame), id, linkEnabled));
-                parameters.Add(new ContextMenuParam((byte)ProfileOperation.DeleteLink, Language.GetText(LangKey.deleteLink), id, deleteLinkEnabled));
-                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Delete, Language.GetText(LangKey.delete), id, deleteEnabled));
+                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Import, LangLibrary.Language.GetText(LangKey.import), id, importEnabled));
+                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Export, LangLibrary.Language.GetText(LangKey.export), id, exportEnabled));
+                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Copy, LangLibrary.Language.GetText(LangKey.copy), id, copyEnabled));
+                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Rename, LangLibrary.Language.GetText(LangKey.rename), id, renameEnabled));
+                parameters.Add(new ContextMenuParam((byte)ProfileOperation.LinkGame, LangLibrary.Language.GetText(LangKey.linkGame), id, linkEnabled));
+                parameters.Add(new ContextMenuParam((byte)ProfileOperation.DeleteLink, LangLibrary.Language.GetText(LangKey.deleteLink), id, deleteLinkEnabled));
+                parameters.Add(new ContextMenuParam((byte)ProfileOperation.Delete, LangLibrary.Language.GetText(LangKey.delete), id, deleteEnabled));
                 if(_currentDevice is TgDevice)
                 {
                     if(profile.IsOnBoard)
                     {
                         // The entry at list index 0 cannot be taken off the device.
                         onboardEnabled=id!=0;
-                        parameters.Add(new ContextMenuParam((byte)ProfileOperation.UnOnboard, Language.GetText(LangKey.unonboard), id, onboardEnabled));
+                        parameters.Add(new ContextMenuParam((byte)ProfileOperation.UnOnboard, LangLibrary.Language.GetText(LangKey.unonboard), id, onboardEnabled));
                     }
                     else
                     {
@@ -228,7 +228,7 @@ namespace CaldeLor.Pages
                         // A profile can be put on the device only while fewer than six are onboard
                         // and the device reports IsWelverenDevice.
                         onboardEnabled=tmpCntOnBoard<6&&_currentDevice.IsWelverenDevice;
-                        parameters.Add(new ContextMenuParam((byte)ProfileOperation.Onboard, Language.GetText(LangKey.onboard), id, onboardEnabled));
+                        parameters.Add(new ContextMenuParam((byte)ProfileOperation.Onboard, LangLibrary.Language.GetText(LangKey.onboard), id, onboardEnabled));
                     }
                 }
                 // The item is highlighted while the menu is open. ContextMenu_Closed calls SetIcon
@@ -360,7 +360,7 @@ namespace CaldeLor.Pages
             if (flag.GetValueOrDefault() == true)
             {
                 XmlHelper.SaveObjectAsXml<ProfileBase>(profile.Standardization(), saveFileDialog.FileName);
-                Global.MessageBoxCustom(string.Format("{0} \"{1}\" {2}", Language.GetText(LangKey.scene), profile.Name, Language.GetText(LangKey.exportDone)), "");
+                Global.MessageBoxCustom(string.Format("{0} \"{1}\" {2}", LangLibrary.Language.GetText(LangKey.scene), profile.Name, LangLibrary.Language.GetText(LangKey.exportDone)), "");
             }
         }
 
@@ -376,7 +376,7 @@ namespace CaldeLor.Pages
             // profiles the copy gets ID 4.
             int copySerialNumber = device.ObscProfiles.Count;
             string copyName = string.Format("{0} - {1}", device.ObscProfiles[id].Name
-                , Language.GetText(LangKey.copyProfile));
+                , LangLibrary.Language.GetText(LangKey.copyProfile));
             ProfileBase profile = device.CreateProfile(copySerialNumber, profileId, copyName, false);
             profile.CopyFunctionParam(device.ObscProfiles[id]);
             profile.LinkPath = device.ObscProfiles[id].LinkPath;
@@ -403,7 +403,7 @@ namespace CaldeLor.Pages
         private void ProfileOperationRename(DeviceBase device, int id)
         {
             string strOldName = device.ObscProfiles[id].Name;
-            NewMacroDlg macroDlg = new NewMacroDlg(strOldName, Language.GetText(LangKey.inputMouseConfigName));
+            NewMacroDlg macroDlg = new NewMacroDlg(strOldName, LangLibrary.Language.GetText(LangKey.inputMouseConfigName));
             macroDlg.ShowInTaskbar = false;
             macroDlg.Owner = _mainwindow;
             bool? dlgRlt = macroDlg.ShowDialog();
@@ -510,7 +510,7 @@ namespace CaldeLor.Pages
             // profile is never deleted.
             if (0 >= profileQuantity)
             {
-                Global.MessageBoxCustom(Language.GetText(LangKey.sceneErrorDelete), "");
+                Global.MessageBoxCustom(LangLibrary.Language.GetText(LangKey.sceneErrorDelete), "");
             }
             else if (1 != profileQuantity)
             {
@@ -727,11 +727,11 @@ namespace CaldeLor.Pages
                 if (param != null)
                 {
                     ProfileOperation kind = (ProfileOperation)param.ID;
-                    id = param.Context;
+                    id = (int)param.Tag;
                     // Read before the operation runs. After Delete, Onboard or UnOnboard it may
                     // belong to a different position than id.
                     byte profileId = _currentDevice.ObscProfiles[id].ProfileId;
-                    ListViewItem lvi = param.ParamObject as ListViewItem;
+                    ListViewItem lvi = param.Obj as ListViewItem;
                     if (_currentDevice.sel_profile_id != id)
                     {
                         ProfileBase profile = _currentDevice.ObscProfiles[id];
@@ -796,7 +796,7 @@ namespace CaldeLor.Pages
             byte profileId = 0;
             int copySerialNumber = _currentDevice.ObscProfiles.Count;
             // Example: with 5 profiles the name is the scene text followed by " 5".
-            string copyName = string.Format("{0} {1}", Language.GetText(LangKey.scene), copySerialNumber);
+            string copyName = string.Format("{0} {1}", LangLibrary.Language.GetText(LangKey.scene), copySerialNumber);
             ProfileBase profile = _currentDevice.CreateProfile(copySerialNumber, profileId, copyName, false);
             profile.SetToolTip();
             profile.SetIcon(Global.theme.Mode);
@@ -827,7 +827,7 @@ namespace CaldeLor.Pages
         public void SwitchProfileChanged()
         {
             //弹出消息框
-            WndWait dlg = new WndWait(_mainwindow, Language.GetText(LangKey.waitting), true);
+            WndWait dlg = new WndWait(_mainwindow, LangLibrary.Language.GetText(LangKey.waitting), true);
             Thread tick = new Thread(delegate ()
             {
                 //判断是否读取完毕
@@ -879,8 +879,8 @@ namespace CaldeLor.Pages
             {
                 return;
             }
-            bool? rlt = new MsgBoxDlg(string.Format("{0}\"{1}\" {2}\"{3}\"", Language.GetText(LangKey.scene)
-                , _currentDevice.ObscProfiles[srcIndex].Name, Language.GetText(LangKey.profileReplaceCheck)
+            bool? rlt = new MsgBoxDlg(string.Format("{0}\"{1}\" {2}\"{3}\"", LangLibrary.Language.GetText(LangKey.scene)
+                , _currentDevice.ObscProfiles[srcIndex].Name, LangLibrary.Language.GetText(LangKey.profileReplaceCheck)
                 , _currentDevice.ObscProfiles[tarIndex].Name), "", 1)
             {
                 ShowInTaskbar = false,

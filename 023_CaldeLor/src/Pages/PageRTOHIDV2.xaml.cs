@@ -7,7 +7,6 @@
  * reset buttons push the keyboard defaults. OK packs the three step counts into one int per
  * selected key, writes them to the keyboard and reloads the owner page.
  */
-using MessageBoxLib;
 using LangLibrary;
 using BelteTor;
 using System;
@@ -107,7 +106,7 @@ namespace CaldeLor.Pages
                 // (int)(34.2 - 30) = 4, giving a left margin of -75 + 36 = -39.
                 gridTravelTips.Visibility = Visibility.Visible;
                 int left = (int)(sldInitTrigger.Value * 9 - 30);
-                tbkTravelTips.Text = $"{(double)(_keyboard.TravelArray[1] - 0.5):f2}~{_keyboard.TravelArray[1]:f2}mm{Language.GetText(LangKey.hy_polling_travel_transition)}";
+                tbkTravelTips.Text = $"{(double)(_keyboard.TravelArray[1] - 0.5):f2}~{_keyboard.TravelArray[1]:f2}mm{LangLibrary.Language.GetText(LangKey.hy_polling_travel_transition)}";
                 gridTravelTips.Margin = new Thickness(-75 + left * 9, -100, 0, 0);
             }
             else if (sldInitTrigger.Value >= _keyboard.TravelArray[0] && sldInitTrigger.Value <= (_keyboard.TravelArray[0] + 0.4))
@@ -117,7 +116,7 @@ namespace CaldeLor.Pages
                 // margin of -75 - 81 = -156.
                 gridTravelTips.Visibility = Visibility.Visible;
                 int left = (int)(sldInitTrigger.Value - 10);
-                tbkTravelTips.Text = Language.GetText(LangKey.hy_polling_travel_min_too_small);
+                tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.hy_polling_travel_min_too_small);
                 gridTravelTips.Margin = new Thickness(-75 + left * 9, -100, 0, 0);
             }
             else
@@ -145,14 +144,14 @@ namespace CaldeLor.Pages
                 // Example with a maximum of 2.0 and a value of 1.8: left = (int)(21.6 - 30) = -8,
                 // giving a left margin of -75 - 80 = -155.
                 int left = (int)(sldPressStroke.Value * 12 - 30);
-                tbkTravelTips.Text = $"{(double)(_keyboard.RTTravel[1] - 0.5):f2}~{_keyboard.RTTravel[1]:f2}mm{Language.GetText(LangKey.hy_polling_travel_transition)}";
+                tbkTravelTips.Text = $"{(double)(_keyboard.RTTravel[1] - 0.5):f2}~{_keyboard.RTTravel[1]:f2}mm{LangLibrary.Language.GetText(LangKey.hy_polling_travel_transition)}";
                 gridTravelTips.Margin = new Thickness(-75 + left * 10, 25, 0, 0);
             }
             else if (sldPressStroke.Value >= _keyboard.RTTravel[0] && sldPressStroke.Value <= (_keyboard.RTTravel[0] + 0.49))
             {
                 gridTravelTips.Visibility = Visibility.Visible;
                 int left = (int)(sldPressStroke.Value - 10);
-                tbkTravelTips.Text = Language.GetText(LangKey.hy_polling_travel_min_too_small);
+                tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.hy_polling_travel_min_too_small);
                 gridTravelTips.Margin = new Thickness(-75 + left * 10, 25, 0, 0);
             }
             else
@@ -165,7 +164,7 @@ namespace CaldeLor.Pages
             if (_releaseRTTravel > _pressRTTravel)
             {
                 var temp = _pageStroke as PageStrokeHyOHIDV2;
-                temp?._mainWindow.ShowNotification(Language.GetText(LangKey.OHIDRTSuggestionTips), true, NotificationIndex.None);
+                temp?._mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.OHIDRTSuggestionTips), true, NotificationIndex.None);
             }
         }
 
@@ -187,14 +186,14 @@ namespace CaldeLor.Pages
             {
                 gridTravelTips.Visibility = Visibility.Visible;
                 int left = (int)(sldReleaseStroke.Value * 12 - 30);
-                tbkTravelTips.Text = $"{(double)(_keyboard.RTTravel[1] - 0.5):f2}~{_keyboard.RTTravel[1]:f2}mm{Language.GetText(LangKey.hy_polling_travel_transition)}";
+                tbkTravelTips.Text = $"{(double)(_keyboard.RTTravel[1] - 0.5):f2}~{_keyboard.RTTravel[1]:f2}mm{LangLibrary.Language.GetText(LangKey.hy_polling_travel_transition)}";
                 gridTravelTips.Margin = new Thickness(-75 + left * 10, 145, 0, 0);
             }
             else if (sldReleaseStroke.Value >= _keyboard.RTTravel[0] && sldReleaseStroke.Value <= (_keyboard.RTTravel[0] + 0.49))
             {
                 gridTravelTips.Visibility = Visibility.Visible;
                 int left = (int)(sldReleaseStroke.Value - 10);
-                tbkTravelTips.Text = Language.GetText(LangKey.hy_polling_travel_min_too_small);
+                tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.hy_polling_travel_min_too_small);
                 gridTravelTips.Margin = new Thickness(-75 + left * 10, 145, 0, 0);
             }
             else
@@ -204,7 +203,7 @@ namespace CaldeLor.Pages
             if (_releaseRTTravel > _pressRTTravel)
             {
                 var temp = _pageStroke as PageStrokeHyOHIDV2;
-                temp?._mainWindow.ShowNotification(Language.GetText(LangKey.OHIDRTSuggestionTips), true, NotificationIndex.None);
+                temp?._mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.OHIDRTSuggestionTips), true, NotificationIndex.None);
             }
         }
 

@@ -104,14 +104,14 @@ namespace CaldeLor.Pages
                     "{0:f2}~{1:f2}mm{2}",
                     this._keyboard.TgTravelParam.RT_Max - 0.8,
                     this._keyboard.TgTravelParam.RT_Max,
-                    Language.GetText(LangKey.seting_xingcheng_hinttext2));
+                    LangLibrary.Language.GetText(LangKey.seting_xingcheng_hinttext2));
                 gridTravelTips.Margin = new Thickness(-75 + offset * 9, -100, 0, 0);
             }
             else if (sldInitTrigger.Value <= 0.5 && this._isManual)
             {
                 gridTravelTips.Visibility = Visibility.Visible;
                 int offset = (int)(sldInitTrigger.Value * 2 - 30);
-                tbkTravelTips.Text = tbkTravelTips.Text = Language.GetText(LangKey.seting_xingcheng_hinttext4);
+                tbkTravelTips.Text = tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.seting_xingcheng_hinttext4);
                 gridTravelTips.Margin = new Thickness(-75 + offset * 2, -100, 0, 0);
             }
             else
@@ -136,7 +136,7 @@ namespace CaldeLor.Pages
                    "{0:f2}~{1:f2}mm{2}",
                    this._keyboard.TgTravelParam.RT_Max - 0.8,
                    this._keyboard.TgTravelParam.RT_Max,
-                   Language.GetText(LangKey.seting_xingcheng_hinttext2));
+                   LangLibrary.Language.GetText(LangKey.seting_xingcheng_hinttext2));
                 // The vertical margin (-100, 25, 145) places the tip beside its own slider row.
                 gridTravelTips.Margin = new Thickness(-75 + offset * 10, 25, 0, 0);
             }
@@ -144,7 +144,7 @@ namespace CaldeLor.Pages
             {
                 gridTravelTips.Visibility = Visibility.Visible;
                 int offset = (int)(sldPressStroke.Value * 2 - 30);
-                tbkTravelTips.Text = tbkTravelTips.Text = Language.GetText(LangKey.seting_xingcheng_hinttext4);
+                tbkTravelTips.Text = tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.seting_xingcheng_hinttext4);
                 gridTravelTips.Margin = new Thickness(-75 + offset * 2, 25, 0, 0);
             }
             else
@@ -170,7 +170,7 @@ namespace CaldeLor.Pages
                    "{0:f2}~{1:f2}mm{2}",
                    this._keyboard.TgTravelParam.RT_Max - 0.8,
                    this._keyboard.TgTravelParam.RT_Max,
-                   Language.GetText(LangKey.seting_xingcheng_hinttext2));
+                   LangLibrary.Language.GetText(LangKey.seting_xingcheng_hinttext2));
 
                 gridTravelTips.Margin = new Thickness(-75 + offset * 10, 145, 0, 0);
             }
@@ -178,7 +178,7 @@ namespace CaldeLor.Pages
             {
                 gridTravelTips.Visibility = Visibility.Visible;
                 int offset = (int)(sldReleaseStroke.Value * 2 - 30);
-                tbkTravelTips.Text = tbkTravelTips.Text = Language.GetText(LangKey.seting_xingcheng_hinttext4);
+                tbkTravelTips.Text = tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.seting_xingcheng_hinttext4);
                 gridTravelTips.Margin = new Thickness(-75 + offset * 2, 145, 0, 0);
             }
             else

@@ -353,7 +353,7 @@ namespace CaldeLor.Pages
                 Window mainWindow = Window.GetWindow(this);
 
                 Win32.POINT point = new Win32.POINT();
-                Win32.GetCursorPos(ref point);
+                Win32.GetCursorPos(out point);
                 // Offset by one pixel so the menu opens just beside the cursor, not under it.
                 System.Windows.Point pos = new System.Windows.Point(point.X + 1, point.Y);
 
@@ -386,7 +386,7 @@ namespace CaldeLor.Pages
                 Window mainWindow = Window.GetWindow(this);
 
                 Win32.POINT point = new Win32.POINT();
-                Win32.GetCursorPos(ref point);
+                Win32.GetCursorPos(out point);
                 System.Windows.Point pos = new System.Windows.Point(point.X + 1, point.Y);
 
                 float dpiX = (float)Graphics.FromHwnd(IntPtr.Zero).DpiX;

@@ -21,7 +21,7 @@ namespace CaldeLor.Pages
     /// <summary>
     /// PageSensorCalibrationV2.xaml 的交互逻辑
     /// </summary>
-    public partial class PageSensorCalibrationV2 : NavigationPage
+    public partial class PageSensorCalibrationV2 : CaldeLor.NavigationPage
     {
         // 当前用户选中的自定义的校准参数索引
         private int _customeSelectedId;
@@ -550,7 +550,7 @@ namespace CaldeLor.Pages
                 _customeSelectedId = Convert.ToInt32(rb.Tag) - 5;
                 Window win = Window.GetWindow(this);
                 POINT point = new POINT();
-                Win32.GetCursorPos(ref point);
+                Win32.GetCursorPos(out point);
 
                 System.Windows.Point p = new System.Windows.Point
                 {
@@ -596,7 +596,7 @@ namespace CaldeLor.Pages
                 _customeSelectedId = Convert.ToInt32(btn.Tag) - _defaultCaliCount;
                 Window win = Window.GetWindow(this);
                 POINT point = new POINT();
-                Win32.GetCursorPos(ref point);
+                Win32.GetCursorPos(out point);
 
                 System.Windows.Point p = new System.Windows.Point
                 {
@@ -756,7 +756,7 @@ namespace CaldeLor.Pages
             public string Setting
             {
                 get { return _setting; }
-                set { SetValue(ref _setting, value, n: nameof(Setting)); }
+                set { SetValue(ref _setting, value, propertyName: nameof(Setting)); }
             }
         }
     }

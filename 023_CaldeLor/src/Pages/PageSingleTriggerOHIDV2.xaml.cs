@@ -163,11 +163,11 @@ namespace CaldeLor.Pages
                 tbkTravelTips.Text = string.Format("{0:f2}~{1:f2}mm{2}",
                     _keyboard.TravelArray[1] - 0.5,
                     _keyboard.TravelArray[1],
-                    Language.GetText(LangKey.PagesingleModetravelTips));
+                    LangLibrary.Language.GetText(LangKey.PagesingleModetravelTips));
             }
             else if (sldStroke.Value >= 0.1 && sldStroke.Value <= 0.5)
             {
-                tbkTravelTips.Text = Language.GetText(LangKey.MagneticMode_Warning_MinTravel);
+                tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.MagneticMode_Warning_MinTravel);
                 gridTravelTips.Visibility = Visibility.Visible;
             }
             else

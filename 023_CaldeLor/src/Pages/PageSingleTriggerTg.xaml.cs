@@ -10,7 +10,6 @@ using ToolLibrary;
 using UiLibrary;
 using Microsoft.Win32.SafeHandles;
 using System.Windows.Threading;
-using CaldeLor.AllKeyLib;
 using BelteTor;
 using CaldeLor;
 
@@ -54,7 +53,7 @@ namespace CaldeLor.Pages
             _isManual = true;
             // The tip text is prepared here, but its grid stays collapsed until the slider value
             // calls for it.
-            tbkTravelTips.Text = string.Format("{0:f2}~{1:f2}mm", _tgDevice.TgTravelParam.Single_Max - 1.0, _tgDevice.TgTravelParam.Single_Max) + Language.GetText(LangKey.atLowerSen);
+            tbkTravelTips.Text = string.Format("{0:f2}~{1:f2}mm", _tgDevice.TgTravelParam.Single_Max - 1.0, _tgDevice.TgTravelParam.Single_Max) + LangLibrary.Language.GetText(LangKey.atLowerSen);
         }
 
         /// <summary>
@@ -168,12 +167,12 @@ namespace CaldeLor.Pages
             // InitPage sets bounds and the default value never raise it.
             if (sldStroke.Value >= _tgDevice.TgTravelParam.Single_Max - 1.0 && _isManual)
             {
-                tbkTravelTips.Text = string.Format("{0:f2}~{1:f2}mm", _tgDevice.TgTravelParam.Single_Max - 0.8, _tgDevice.TgTravelParam.Single_Max) + Language.GetText(LangKey.atLowerSen);
+                tbkTravelTips.Text = string.Format("{0:f2}~{1:f2}mm", _tgDevice.TgTravelParam.Single_Max - 0.8, _tgDevice.TgTravelParam.Single_Max) + LangLibrary.Language.GetText(LangKey.atLowerSen);
                 gridTravelTips.Visibility = Visibility.Visible;
             }
             else if (sldStroke.Value >= 0.1 && sldStroke.Value <= 0.5)
             {
-                tbkTravelTips.Text = Language.GetText(LangKey.smallTravel);
+                tbkTravelTips.Text = LangLibrary.Language.GetText(LangKey.smallTravel);
                 gridTravelTips.Visibility = Visibility.Visible;
             }
             else

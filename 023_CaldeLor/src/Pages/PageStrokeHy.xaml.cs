@@ -1,7 +1,6 @@
 using BelteTor;
 using CaldeLor.Pages.PageHy;
 using CaldeLor.WpfWindows;
-using BelteTor.Product;
 using LangLibrary;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Navigation;
 using UiLibrary;
-using static CaldeLor.Pages.PageHy.SetQuickTriggerStrokeDlg;
 using System.Windows.Media.Animation;
 using CaldeLor.WpfWindows;
 using LangLibrary;

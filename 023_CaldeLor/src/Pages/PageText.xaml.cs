@@ -481,7 +481,7 @@ namespace CaldeLor.Pages
 
 
             Win32.POINT point = new Win32.POINT();
-            Win32.GetCursorPos(ref point);
+            Win32.GetCursorPos(out point);
 
             Point pt = new Point();
             pt.X = point.X + 1;
@@ -522,7 +522,7 @@ namespace CaldeLor.Pages
 
 
                 Win32.POINT point = new Win32.POINT();
-                Win32.GetCursorPos(ref point);
+                Win32.GetCursorPos(out point);
 
                 Point pt = new Point();
                 pt.X = point.X + 1;

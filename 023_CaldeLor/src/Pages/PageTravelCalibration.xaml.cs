@@ -1,4 +1,3 @@
-using CaldeLor.MyControl;
 using BelteTor;
 using LangLibrary;
 using System;
@@ -56,18 +55,18 @@ namespace CaldeLor.Pages
             // mid-calibration would skip ExitTravelCalibrationMode and the success notice.
             StopGetTravelCalibrationTimer();
             _isStartCalibration = false;
-            btnStart.Content = Language.GetText(LangKey.Start);
+            btnStart.Content = LangLibrary.Language.GetText(LangKey.Start);
         }
 
         public void LanguageChanged()
         {
             if (_isStartCalibration)
             {
-                btnStart.Content = Language.GetText(LangKey.Stop);
+                btnStart.Content = LangLibrary.Language.GetText(LangKey.Stop);
             }
             else
             {
-                btnStart.Content = Language.GetText(LangKey.Start);
+                btnStart.Content = LangLibrary.Language.GetText(LangKey.Start);
             }
 
             if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
@@ -99,7 +98,7 @@ namespace CaldeLor.Pages
         {
             if (_isStartCalibration)
             {
-                btnStart.Content = Language.GetText(LangKey.Start);
+                btnStart.Content = LangLibrary.Language.GetText(LangKey.Start);
                 StopGetTravelCalibrationTimer();
             }
             else
@@ -112,7 +111,7 @@ namespace CaldeLor.Pages
                 }
 
                 _isFirstIn = false;
-                btnStart.Content = Language.GetText(LangKey.Stop);
+                btnStart.Content = LangLibrary.Language.GetText(LangKey.Stop);
                 StartGetTravelCalibrationTimer();
             }
 
@@ -166,7 +165,7 @@ namespace CaldeLor.Pages
                         {
                             // Success is shown only when the device reports a successful exit. The
                             // notice lasts 500 ms.
-                            ShowNotification(Language.GetText(LangKey.TrvaleCalibrationSuccess), true, NotificationIndex.None, 500);
+                            ShowNotification(LangLibrary.Language.GetText(LangKey.TrvaleCalibrationSuccess), true, NotificationIndex.None, 500);
                         }
                     }
                 }

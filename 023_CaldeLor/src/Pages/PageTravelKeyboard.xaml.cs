@@ -1394,7 +1394,7 @@ namespace CaldeLor.Pages
                             SelectAxisKeys = new List<byte>();
                             if (res)
                             {
-                                ShowNotification(Language.GetText(LangKey.Current_Tube_Updated), true, NotificationIndex.None, 500);
+                                ShowNotification(LangLibrary.Language.GetText(LangKey.Current_Tube_Updated), true, NotificationIndex.None, 500);
                             }
                         }
                     }
@@ -1414,7 +1414,7 @@ namespace CaldeLor.Pages
             {
                 case 0:
                     //普通抛光轴T1
-                    axisParam.AxisName = Language.GetText(LangKey.Ordinary_Polished_Shaft_T1);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Ordinary_Polished_Shaft_T1);
                     axisParam.AxisShortName = "T1";
                     axisParam.AxisColor = Color.FromArgb(204, 217, 207, 197);
                     axisParam.AxisForeColor = Colors.Red;
@@ -1422,7 +1422,7 @@ namespace CaldeLor.Pages
                     break;
                 case 1:
                     //静音轴
-                    axisParam.AxisName = Language.GetText(LangKey.Staic_Shaft_J1);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Staic_Shaft_J1);
                     axisParam.AxisShortName = "J1";
                     axisParam.Type = MagneticAxisType.J1;
                     axisParam.AxisColor = Color.FromArgb(204, 210, 181, 165);
@@ -1430,7 +1430,7 @@ namespace CaldeLor.Pages
                     break;
                 case 2:
                     //光轴
-                    axisParam.AxisName = Language.GetText(LangKey.Optical_Shaft_G1);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Optical_Shaft_G1);
                     axisParam.AxisShortName = "G1";
                     axisParam.Type = MagneticAxisType.G1;
                     axisParam.AxisColor = Color.FromArgb(204, 203, 220, 225);
@@ -1438,7 +1438,7 @@ namespace CaldeLor.Pages
                     break;
                 case 3:
                     //灰轴
-                    axisParam.AxisName = Language.GetText(LangKey.Grey_Shaft_T2);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Grey_Shaft_T2);
                     axisParam.AxisShortName = "T2";
                     axisParam.Type = MagneticAxisType.T2;
                     axisParam.AxisColor = Color.FromArgb(204, 217, 207, 197);
@@ -1446,7 +1446,7 @@ namespace CaldeLor.Pages
                     break;
                 case 4:
                     //黑轴
-                    axisParam.AxisName = Language.GetText(LangKey.Black_Shaft);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Black_Shaft);
                     axisParam.AxisShortName = "T3";
                     axisParam.Type = MagneticAxisType.T3;
                     axisParam.AxisColor = Color.FromArgb(204, 217, 207, 197);
@@ -1454,7 +1454,7 @@ namespace CaldeLor.Pages
                     break;
                 case 5:
                     //哑光静音轴
-                    axisParam.AxisName = Language.GetText(LangKey.Matte_Silent_Shaft);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Matte_Silent_Shaft);
                     axisParam.AxisShortName = "J2";
                     axisParam.Type = MagneticAxisType.J2;
                     axisParam.AxisColor = Color.FromArgb(204, 210, 181, 165);
@@ -1462,7 +1462,7 @@ namespace CaldeLor.Pages
                     break;
                 case 6:
                     //茶轴
-                    axisParam.AxisName = Language.GetText(LangKey.Tea_Shaft);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Tea_Shaft);
                     axisParam.AxisShortName = "J3";
                     axisParam.Type = MagneticAxisType.J3;
                     axisParam.AxisColor = Color.FromArgb(204, 210, 181, 165);
@@ -1470,7 +1470,7 @@ namespace CaldeLor.Pages
                     break;
                 case 7:
                     //玉轴
-                    axisParam.AxisName = Language.GetText(LangKey.Jade_Shaft);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Jade_Shaft);
                     axisParam.AxisShortName = "G2";
                     axisParam.Type = MagneticAxisType.G2;
                     axisParam.AxisColor = Color.FromArgb(204, 203, 220, 225);
@@ -1478,7 +1478,7 @@ namespace CaldeLor.Pages
                     break;
                 case 8:
                     //紫轴
-                    axisParam.AxisName = Language.GetText(LangKey.Purple_Shaft);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Purple_Shaft);
                     axisParam.AxisShortName = "Z1";
                     axisParam.Type = MagneticAxisType.Z1;
                     axisParam.AxisColor = Color.FromArgb(204, 90, 80, 90);
@@ -1486,7 +1486,7 @@ namespace CaldeLor.Pages
                     break;
                 case 9:
                     //紫轴2
-                    axisParam.AxisName = Language.GetText(LangKey.Purple_Shaft2);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Purple_Shaft2);
                     axisParam.AxisShortName = "Z2";
                     axisParam.Type = MagneticAxisType.Z2;
                     axisParam.AxisColor = Color.FromArgb(204, 90, 80, 90);
@@ -1494,7 +1494,7 @@ namespace CaldeLor.Pages
                     break;
                 case 10:
                     //电轴
-                    axisParam.AxisName = Language.GetText(LangKey.Electric_Shaft);
+                    axisParam.AxisName = LangLibrary.Language.GetText(LangKey.Electric_Shaft);
                     axisParam.AxisShortName = "E1";
                     axisParam.Type = MagneticAxisType.E1;
                     axisParam.AxisColor = Color.FromArgb(0xff, 0x88, 0x88, 0x88);
@@ -1532,7 +1532,7 @@ namespace CaldeLor.Pages
         private void btnResetAll_Click(object sender, RoutedEventArgs e)
         {
 
-            MsgBoxDlg dlg = new MsgBoxDlg(string.Format("{0}", Language.GetText(LangKey.Reset_To_Default_Setting))
+            MsgBoxDlg dlg = new MsgBoxDlg(string.Format("{0}", LangLibrary.Language.GetText(LangKey.Reset_To_Default_Setting))
                 , Device.ProductName, MsgBoxType.YesNo);
             // Owning the dialog by the main window keeps it in front of that window while
             // ShowDialog blocks.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using LangLibrary;
 
 namespace CaldeLor.Pages
 {
@@ -20,6 +21,48 @@ namespace CaldeLor.Pages
         {
             InitializeComponent();
             InitControl(mainWindow, device);
+            SetByProfile();
+        }
+
+        /// <summary>
+        /// The rate table of the profile's USB speed (Tg: full or high speed; Jm: full speed).
+        /// </summary>
+        Dictionary<int, int> GetRateTable()
+        {
+            TgMouse tgMouse = _currentDevice as TgMouse;
+            if (tgMouse != null)
+            {
+                return _currentDevice.CurrentProfile.DpiParam.Speed == 0 ? tgMouse.DictFullSpeed : tgMouse.DictHighSpeed;
+            }
+            JmMouse jmMouse = _currentDevice as JmMouse;
+            return jmMouse != null ? jmMouse.DictFullSpeed : null;
+        }
+
+        public override void SetByProfile()
+        {
+            Dictionary<int, int> dict = GetRateTable();
+            if (dict != null)
+            {
+                InitRateCheckBoxs(_currentDevice.CurrentProfile.DpiParam.Rate, dict, RateButton_Click);
+            }
+        }
+
+        /// <summary>
+        /// Sends the clicked rate code and tells the sensor modules the new rate in Hz.
+        /// </summary>
+        private void RateButton_Click(object sender, RoutedEventArgs e)
+        {
+            IDpi dpiDevice = _currentDevice as IDpi;
+            ProfileBase profile = _currentDevice.CurrentProfile;
+            byte rate = Convert.ToByte((sender as RadioButton).Tag);
+            if (dpiDevice != null && dpiDevice.SetReportrate(profile.ProfileId, profile.DpiParam.Speed, rate, true))
+            {
+                if (PageDpiModule.ReportRateChanged != null)
+                {
+                    PageDpiModule.ReportRateChanged(GetRateTable()[rate], false);
+                }
+                _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
+            }
         }
 
         /// <summary>

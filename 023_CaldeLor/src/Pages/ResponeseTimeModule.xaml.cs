@@ -115,7 +115,7 @@ namespace CaldeLor.Pages
             {
                 if (_currentDevice.SetKeyResponseTime(profile, responseTime))
                 {
-                    _mainWindow.ShowNotification(Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
+                    _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.ModifyProfileSuccessTip), true, NotificationIndex.WaitForSave, 1000);
                 }
             }
         }

@@ -74,7 +74,7 @@ namespace CaldeLor.Pages
         //Language
         private void LanguageChanged()
         {
-            if (Language.LangId == LanguageIndex.English)
+            if (LangLibrary.Language.LangId == LanguageIndex.English)
             {
                 if (SleepTimeArray[0] == 0.5)
                 {
@@ -89,41 +89,41 @@ namespace CaldeLor.Pages
             {
                 if (SleepTimeArray[0] == 0.5)
                 {
-                    sleepTimeData.MinValue = String.Format("30 {0}", Language.GetText(LangKey.秒));
+                    sleepTimeData.MinValue = String.Format("30 {0}", LangLibrary.Language.GetText(LangKey.Seconds));
                 }
                 else
                 {
-                    sleepTimeData.MinValue = String.Format("{0} {1}", SleepTimeArray[0], Language.GetText(LangKey.分钟));
+                    sleepTimeData.MinValue = String.Format("{0} {1}", SleepTimeArray[0], LangLibrary.Language.GetText(LangKey.Minutes));
                 }
             }
-            sleepTimeData.MaxValue = String.Format("{0}", Language.GetText(LangKey.永不));
+            sleepTimeData.MaxValue = String.Format("{0}", LangLibrary.Language.GetText(LangKey.Never));
 
             for (int i = 0; i < SleepTimeArray.Length; i++)
             {
                 if (SleepTimeArray[i] == 0)
                 {
-                    SleepTimeString[i] = String.Format("{0}", Language.GetText(LangKey.永不));
+                    SleepTimeString[i] = String.Format("{0}", LangLibrary.Language.GetText(LangKey.Never));
                 }
                 else if (SleepTimeArray[i] == 0.5)
                 {
-                    if (Language.LangId == LanguageIndex.English)
+                    if (LangLibrary.Language.LangId == LanguageIndex.English)
                     {
                         SleepTimeString[i] = String.Format("30 sec");
                     }
                     else
                     {
-                        SleepTimeString[i] = String.Format("30 {0}", Language.GetText(LangKey.秒));
+                        SleepTimeString[i] = String.Format("30 {0}", LangLibrary.Language.GetText(LangKey.Seconds));
                     }
                 }
                 else
                 {
-                    if (Language.LangId == LanguageIndex.English)
+                    if (LangLibrary.Language.LangId == LanguageIndex.English)
                     {
                         SleepTimeString[i] = String.Format("{0} min", SleepTimeArray[i]);
                     }
                     else
                     {
-                        SleepTimeString[i] = String.Format("{0} {1}", SleepTimeArray[i], Language.GetText(LangKey.分钟));
+                        SleepTimeString[i] = String.Format("{0} {1}", SleepTimeArray[i], LangLibrary.Language.GetText(LangKey.Minutes));
                     }
                 }
             }
@@ -161,7 +161,7 @@ namespace CaldeLor.Pages
                     // sent to any battery device.
                     if (result && (_currentDevice is JmDevice))
                     {
-                        _mainWindow.ShowNotification(Language.GetText(LangKey.正在接收配置中), true, NotificationIndex.WaitForSave, 1000);
+                        _mainWindow.ShowNotification(LangLibrary.Language.GetText(LangKey.WaitForSaveNotice), true, NotificationIndex.WaitForSave, 1000);
                     }
                 }
             }
@@ -191,7 +191,7 @@ namespace CaldeLor.Pages
                 int sleepTime = 0;
                 // The device reports seconds, which are matched against the minute table. For
                 // example, 1800 becomes 30, which is position 6.
-                var result = BatteryInterface.GetBatteryTime2Sleep(batDevice, Global.CurrDevice.CurrentProfile.ProfileId, out sleepTime);
+                var result = BatteryInterface.GetBatteryTime2Sleep(batDevice, Global.CurrDevice.CurrentProfile.ProfileId, ref sleepTime);
                 if (result)
                 {
                     int i = 0;

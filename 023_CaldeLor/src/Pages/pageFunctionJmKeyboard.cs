@@ -355,7 +355,7 @@ namespace CaldeLor.Pages
             data.Add(new MenuItemData((int)FunctionItem.TEXT, LangLibrary.Language.GetText(LangKey.Txt_Text), false));
             data.Add(new MenuItemData((int)FunctionItem.DIGITIZER, LangLibrary.Language.GetText(LangKey.Txt_digitizer), false));
             data.Add(new MenuItemData((int)FunctionItem.ADVANCE, LangLibrary.Language.GetText(LangKey.Txt_Advance), false));
-            data.Add(new MenuItemData((int)FunctionItem.SOCD, Language.GetText(LangKey.Txt_SOCD), fm is JmKeyboard && ((JmKeyboard)fm).IsSupportSOCD));
+            data.Add(new MenuItemData((int)FunctionItem.SOCD, LangLibrary.Language.GetText(LangKey.Txt_SOCD), fm is JmKeyboard && ((JmKeyboard)fm).IsSupportSOCD));
 
             // The setter raises NotifyPropertyChanged for listBtnFuncData.
             listBtnFuncData = data;
@@ -1295,7 +1295,7 @@ namespace CaldeLor.Pages
             param.ID = fm.CurrentButton.ID;
             param.KeyId = fm.CurrentButton.KeyId;
             param.IsCustom = true;
-            param.Name = Language.GetText(LangKey.Txt_SwitchLed);
+            param.Name = LangLibrary.Language.GetText(LangKey.Txt_SwitchLed);
             // Five zero bytes. The LED toggle is identified by FunctionId alone.
             param.Data = new byte[5];
             //开关灯特有！
@@ -1610,8 +1610,8 @@ namespace CaldeLor.Pages
                         if (idx < 3 
                             && Global.CheckNotificationFlag(NotificationIndex.HighReportRate))
                         {
-                            string msg1 = Language.GetText(LangKey.Txt_Msg_HighReportRate);
-                            WndNoticeMsgBox win = new WndNoticeMsgBox(Language.GetText(LangKey.Txt_Title_Notice), msg1, NotificationIndex.HighReportRate);
+                            string msg1 = LangLibrary.Language.GetText(LangKey.Txt_Msg_HighReportRate);
+                            WndNoticeMsgBox win = new WndNoticeMsgBox(LangLibrary.Language.GetText(LangKey.Txt_Title_Notice), msg1, NotificationIndex.HighReportRate);
                             win.Owner = _mainWnd;
                             win.ShowDialog();
                         }

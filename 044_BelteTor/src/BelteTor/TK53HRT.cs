@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Imaging;
-using DevicesCommLib.HidDevices;
 
 namespace BelteTor
 {

@@ -8,8 +8,6 @@ using System.Windows.Input;
 using BelteTor;
 using LangLibrary;
 using UiLibrary;
-using DashboardWPF;
-using CaldeLor.Pages.PageControls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using CaldeLor.Properties;
@@ -235,7 +233,7 @@ public partial class MenuButtonV1 : MenuButton
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
-			tmpParam.Name = Language.GetText(LangKey.MB_CURSORUP);
+			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORUP);
 			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
 			break;
 		case BUTTON_ITEM.cursorDown:
@@ -245,7 +243,7 @@ public partial class MenuButtonV1 : MenuButton
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
-			tmpParam.Name = Language.GetText(LangKey.MB_CURSORDOWN);
+			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORDOWN);
 			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
 			break;
 		case BUTTON_ITEM.cursorLeft:
@@ -255,7 +253,7 @@ public partial class MenuButtonV1 : MenuButton
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
-			tmpParam.Name = Language.GetText(LangKey.MB_CURSORLEFT);
+			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORLEFT);
 			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
 			break;
 		case BUTTON_ITEM.cursorRight:
@@ -265,7 +263,7 @@ public partial class MenuButtonV1 : MenuButton
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
-			tmpParam.Name = Language.GetText(LangKey.MB_CURSORRIGHT);
+			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORRIGHT);
 			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
 			break;
 		}
@@ -287,7 +285,7 @@ public partial class MenuButtonV1 : MenuButton
 	private void LanguageChanged()
 	{
 		bool isLargeLang = false;
-		if (Language.LangId == LanguageIndex.Japanese || Language.LangId == LanguageIndex.Korean)
+		if (LangLibrary.Language.LangId == LanguageIndex.Japanese || LangLibrary.Language.LangId == LanguageIndex.Korean)
 		{
 			isLargeLang = true;
 		}
@@ -296,35 +294,35 @@ public partial class MenuButtonV1 : MenuButton
 			isLargeLang = false;
 		}
 		List<MenuItemDataEx> list = new List<MenuItemDataEx>();
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_LEFT_BUTTON), 0, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_RIGHT_BUTTON), 1, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_MIDDLE_BUTTON), 2, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_FORWARD_BUTTON), 3, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_BACKWARD_BUTTON), 4, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_DOUBLE_CLICK), 5, false, enable: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_LEFT_BUTTON), 0, false, enable: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_RIGHT_BUTTON), 1, false, enable: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_MIDDLE_BUTTON), 2, false, enable: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_FORWARD_BUTTON), 3, false, enable: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_BACKWARD_BUTTON), 4, false, enable: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_DOUBLE_CLICK), 5, false, enable: true, isLargeLang));
 		if (_currentDevice is QfDevice)
 		{
 			QfDevice qfDevice = _currentDevice as QfDevice;
 			if (qfDevice.IsSupportWheel)
 			{
-				list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLUP), 6, false, qfDevice.IsSupportWheel, isLargeLang));
-				list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLDOWN), 7, false, qfDevice.IsSupportWheel, isLargeLang));
-				list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLLEFT), 8, false, qfDevice.IsSupportWheel, isLargeLang));
-				list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLRIGHT), 9, false, qfDevice.IsSupportWheel, isLargeLang));
+				list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLUP), 6, false, qfDevice.IsSupportWheel, isLargeLang));
+				list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLDOWN), 7, false, qfDevice.IsSupportWheel, isLargeLang));
+				list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLLEFT), 8, false, qfDevice.IsSupportWheel, isLargeLang));
+				list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLRIGHT), 9, false, qfDevice.IsSupportWheel, isLargeLang));
 			}
 		}
 		else
 		{
-			list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLUP), 6, false, enable: true, isLargeLang));
-			list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLDOWN), 7, false, enable: true, isLargeLang));
-			list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLLEFT), 8, false, enable: true, isLargeLang));
-			list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_SCROLLRIGHT), 9, false, enable: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLUP), 6, false, enable: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLDOWN), 7, false, enable: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLLEFT), 8, false, enable: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLRIGHT), 9, false, enable: true, isLargeLang));
 		}
 		// Cursor items are disabled for gesture keys.
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_CURSORUP), 10, false, !isGustureKey, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_CURSORDOWN), 11, false, !isGustureKey, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_CURSORLEFT), 12, false, !isGustureKey, isLargeLang));
-		list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MB_CURSORRIGHT), 13, false, !isGustureKey, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_CURSORUP), 10, false, !isGustureKey, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_CURSORDOWN), 11, false, !isGustureKey, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_CURSORLEFT), 12, false, !isGustureKey, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_CURSORRIGHT), 13, false, !isGustureKey, isLargeLang));
 		listDetail = list;
 		// Replacing ItemsSource drops the selection, so it is reapplied from selectedId.
 		lvFunctionDetail.ItemsSource = listDetail;

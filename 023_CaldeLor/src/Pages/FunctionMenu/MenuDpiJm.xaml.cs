@@ -7,7 +7,6 @@
  * backup for Cancel. The level list is rebuilt on every language change, which also reads from the
  * device's ini whether levels carry separate X and Y values.
  */
-using CaldeLor.Dialogs;
 using BelteTor;
 using LangLibrary;
 using System.Collections.Generic;

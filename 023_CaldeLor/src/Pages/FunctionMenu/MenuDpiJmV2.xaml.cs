@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using BelteTor;
 using UiLibrary;
-using static CaldeLor.FormPageHook;
 using LangLibrary;
 using UiLibrary;
 using System.Collections.Generic;

@@ -260,8 +260,8 @@ namespace CaldeLor.Pages.FunctionMenu
             string isADPI = this._currentDevice.Ini.GetValue("DPI", "EnableXY", "0");
             this._isXY = (1 == int.Parse(isADPI));
 
-            this.lbItem.Content = this._isXY ? string.Format("{0}-X", Language.GetText(LangKey.DPI)) : string.Format("{0}", Language.GetText(LangKey.DPI));
-            this.lbItemY.Content = string.Format("{0}-Y", Language.GetText(LangKey.DPI));
+            this.lbItem.Content = this._isXY ? string.Format("{0}-X", LangLibrary.Language.GetText(LangKey.DPI)) : string.Format("{0}", LangLibrary.Language.GetText(LangKey.DPI));
+            this.lbItemY.Content = string.Format("{0}-Y", LangLibrary.Language.GetText(LangKey.DPI));
 
             this.SetCommboboxItem(this._isEnableSnip);
 
@@ -329,11 +329,11 @@ namespace CaldeLor.Pages.FunctionMenu
             int itemIndex = (-1 == this.cmbbDpi.SelectedIndex) ? 0 : this.cmbbDpi.SelectedIndex;
 
             System.Collections.Generic.List<string> source = new System.Collections.Generic.List<string>();
-            source.Add(Language.GetText(LangKey.SnipeMode));
-            source.Add(Language.GetText(LangKey.DPICycleUp));
-            source.Add(Language.GetText(LangKey.DPICycleDown));
-            source.Add(Language.GetText(LangKey.DPIUp));
-            source.Add(Language.GetText(LangKey.DPIDown));
+            source.Add(LangLibrary.Language.GetText(LangKey.SnipeMode));
+            source.Add(LangLibrary.Language.GetText(LangKey.DPICycleUp));
+            source.Add(LangLibrary.Language.GetText(LangKey.DPICycleDown));
+            source.Add(LangLibrary.Language.GetText(LangKey.DPIUp));
+            source.Add(LangLibrary.Language.GetText(LangKey.DPIDown));
             this.cmbbDpi.ItemsSource = source;
             this.cmbbDpi.DataContext = this;
             this.cmbbDpi.SelectedIndex = itemIndex;
@@ -447,31 +447,31 @@ namespace CaldeLor.Pages.FunctionMenu
                             buttonParam.Data[2] = (byte)((this.DpiX >> 8) & 0xFF);
                             buttonParam.Data[3] = (byte)(this.DpiX & 0xFF);
                         }
-                        buttonParam.Name = Language.GetText(LangKey.SnipeMode);
+                        buttonParam.Name = LangLibrary.Language.GetText(LangKey.SnipeMode);
                         buttonParam.FunctionId = (byte)FunctionIndex.DPI;
                         break;
                     }
                 case DpiSelectedMode.DpiCycleUp:
                     {
-                        buttonParam.Name = Language.GetText(LangKey.DPICycleUp);
+                        buttonParam.Name = LangLibrary.Language.GetText(LangKey.DPICycleUp);
                         buttonParam.FunctionId = (byte)FunctionIndex.DPICycleUp;
                         break;
                     }
                 case DpiSelectedMode.DpiCycleDown:
                     {
-                        buttonParam.Name = Language.GetText(LangKey.DPICycleDown);
+                        buttonParam.Name = LangLibrary.Language.GetText(LangKey.DPICycleDown);
                         buttonParam.FunctionId = (byte)FunctionIndex.DPICycleDown;
                         break;
                     }
                 case DpiSelectedMode.DpiUp:
                     {
-                        buttonParam.Name = Language.GetText(LangKey.DPIUp);
+                        buttonParam.Name = LangLibrary.Language.GetText(LangKey.DPIUp);
                         buttonParam.FunctionId = (byte)FunctionIndex.DPIUp;
                         break;
                     }
                 case DpiSelectedMode.DpiDown:
                     {
-                        buttonParam.Name = Language.GetText(LangKey.DPIDown);
+                        buttonParam.Name = LangLibrary.Language.GetText(LangKey.DPIDown);
                         buttonParam.FunctionId = (byte)FunctionIndex.DPIDown;
                         break;
                     }
@@ -634,7 +634,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 {
                     if (i < levelCount)
                     {
-                        levelLabels[i].Content = string.Format("{0}{1} - X:{2} , Y:{3}", Language.GetText(LangKey.DPILevel), i + 1, dpiList[i * 2], dpiList[i * 2 + 1]);
+                        levelLabels[i].Content = string.Format("{0}{1} - X:{2} , Y:{3}", LangLibrary.Language.GetText(LangKey.DPILevel), i + 1, dpiList[i * 2], dpiList[i * 2 + 1]);
                         levelLabels[i].Visibility = System.Windows.Visibility.Visible;
                     }
                     else
@@ -650,7 +650,7 @@ namespace CaldeLor.Pages.FunctionMenu
                     if (i < levelCount)
                     {
                         // Only the X value of each pair is shown when the axes are synchronised.
-                        levelLabels[i].Content = string.Format("{0}{1} - {2}", Language.GetText(LangKey.DPILevel), i + 1, dpiList[i * 2]);
+                        levelLabels[i].Content = string.Format("{0}{1} - {2}", LangLibrary.Language.GetText(LangKey.DPILevel), i + 1, dpiList[i * 2]);
                         levelLabels[i].Visibility = System.Windows.Visibility.Visible;
                     }
                     else

@@ -12,7 +12,6 @@ using static CaldeLor.Global;
 using System.Windows.Markup;
 using BelteTor;
 using System.Windows.Media.Animation;
-using static CaldeLor.Pages.FunctionMenu.MenuKeyBinding;
 
 namespace CaldeLor.Pages.FunctionMenu
 {

@@ -189,17 +189,17 @@ namespace CaldeLor.Pages.FunctionMenu
             // btnSave_Click switch on: 0 capture, 1 letters and digits, 2 function, 3 numpad, 4
             // control, 5 modifiers.
             List<string> source = new List<string>();
-            source.Add(Language.GetText(LangKey.KeyHyCustom));
-            source.Add(Language.GetText(LangKey.KeyHyLetter));
-            source.Add(Language.GetText(LangKey.Function));
-            source.Add(Language.GetText(LangKey.KeyHyNumber));
-            source.Add(Language.GetText(LangKey.KeyHyControl));
-            source.Add(Language.GetText(LangKey.KeyHyAssistant));
+            source.Add(LangLibrary.Language.GetText(LangKey.KeyHyCustom));
+            source.Add(LangLibrary.Language.GetText(LangKey.KeyHyLetter));
+            source.Add(LangLibrary.Language.GetText(LangKey.Function));
+            source.Add(LangLibrary.Language.GetText(LangKey.KeyHyNumber));
+            source.Add(LangLibrary.Language.GetText(LangKey.KeyHyControl));
+            source.Add(LangLibrary.Language.GetText(LangKey.KeyHyAssistant));
 
             cmbbKeySource.ItemsSource = source;
             cmbbKeySource.SelectedIndex = index;
 
-            if (Language.LangId == LanguageIndex.Spanish || Language.LangId == LanguageIndex.Portuguese)
+            if (LangLibrary.Language.LangId == LanguageIndex.Spanish || LangLibrary.Language.LangId == LanguageIndex.Portuguese)
             {
                 // KeysOperator.usage_id_str_list_shift is shared state. Switching it here affects
                 // every user of KeysOperator, not just this page, and it always changes together

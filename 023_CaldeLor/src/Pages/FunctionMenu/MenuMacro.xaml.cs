@@ -3,7 +3,6 @@
  * selected text, each reported through NotifyPropertyChanged.
  */
 using BelteTor;
-using BelteTor.Objects;
 using LangLibrary;
 using System.Windows;
 using System.Windows.Controls;

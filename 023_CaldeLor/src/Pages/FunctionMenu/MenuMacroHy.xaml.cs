@@ -182,7 +182,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // 3 and 4 stay zero.
             newButtonParam.Data = new byte[5];
             MacroInfo macroInfo = cmbbMacro.SelectedItem as MacroInfo;
-            newButtonParam.Data[0] = macroInfo.TheId;
+            newButtonParam.Data[0] = (byte)macroInfo.TheId;
             newButtonParam.Name = $"{macroInfo.Name}";
             newButtonParam.Data[1] = 0x00;
             newButtonParam.Data[2] = 0x01;

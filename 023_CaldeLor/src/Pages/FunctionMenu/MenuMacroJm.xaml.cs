@@ -517,7 +517,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 buttonParam.IsCustom = true;
                 buttonParam.Data = new byte[5];
                 MacroInfo info = this.cmbbMacro.SelectedItem as MacroInfo;
-                buttonParam.Data[0] = info.TheId;
+                buttonParam.Data[0] = (byte)info.TheId;
                 buttonParam.Name = string.Format("{0}", info.Name);
                 switch (this.RadioLoop.Mode)
                 {

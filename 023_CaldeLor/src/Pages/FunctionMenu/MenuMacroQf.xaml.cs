@@ -497,7 +497,7 @@ public partial class MenuMacroQf
             info.IsCustom = true;
             info.Data = new byte[5];
             MacroInfo macro = cmbbMacro.SelectedItem as MacroInfo;
-            info.Data[0] = macro.TheId;
+            info.Data[0] = (byte)macro.TheId;
             info.Name = string.Format("{0}", macro.Name);
 
             switch (RadioLoop.Mode)

@@ -481,7 +481,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 newKeyButtonSetting.IsCustom = true;
                 newKeyButtonSetting.Data = new byte[5];
                 MacroInfo selectItem = cmbbMacro.SelectedItem as MacroInfo;
-                newKeyButtonSetting.Data[0] = selectItem.TheId;
+                newKeyButtonSetting.Data[0] = (byte)selectItem.TheId;
                 newKeyButtonSetting.Name = String.Format("{0}", selectItem.Name);
 
                 switch(RadioLoop.Mode)

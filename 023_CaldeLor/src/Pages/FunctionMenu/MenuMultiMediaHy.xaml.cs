@@ -104,64 +104,64 @@ namespace CaldeLor.Pages.FunctionMenu
             {
                 case MultiMedia.VolumeUp:
                     bp.Data[1] = 0xE9;
-                    bp.Name = Language.GetText(LangKey.VolumeUp);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.VolumeUp);
                     break;
                 case MultiMedia.VolumeDown:
                     bp.Data[1] = 0xEA;
-                    bp.Name = Language.GetText(LangKey.VolumeDown);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.VolumeDown);
                     break;
                 case MultiMedia.Mute:
                     bp.Data[1] = 0xE2;
-                    bp.Name = Language.GetText(LangKey.Mute);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.Mute);
                     break;
                 case MultiMedia.MicroPhoneVolumeUp:
                     bp.Data[0] = 0xff;
                     bp.Data[1] = 0x01;
-                    bp.Name = Language.GetText(LangKey.MicVolumeUp);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.MicVolumeUp);
                     break;
                 case MultiMedia.MicroPhoneVolumeDown:
                     bp.Data[0] = 0xff;
                     bp.Data[1] = 0x02;
-                    bp.Name = Language.GetText(LangKey.MicVolumeDown);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.MicVolumeDown);
                     break;
                 case MultiMedia.MicroPhoneMute:
                     bp.Data[0] = 0xff;
                     bp.Data[1] = 0x03;
-                    bp.Name = Language.GetText(LangKey.MicMute);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.MicMute);
                     break;
                 case MultiMedia.PlayPause:
                     bp.Data[1] = 0xCD;
-                    bp.Name = Language.GetText(LangKey.PlayPause);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.PlayPause);
                     break;
                 case MultiMedia.Stop:
                     bp.Data[1] = 0xB7;
-                    bp.Name = Language.GetText(LangKey.Stop);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.Stop);
                     break;
                 case MultiMedia.Presong:
                     bp.Data[1] = 0xB6;
-                    bp.Name = Language.GetText(LangKey.Presong);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.Presong);
                     break;
                 case MultiMedia.NextSong:
                     bp.Data[1] = 0xB5;
-                    bp.Name = Language.GetText(LangKey.Nextsong);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.Nextsong);
                     break;
                 case MultiMedia.BrightnessUp:
                     bp.Data[1] = 0x6F;
-                    bp.Name = Language.GetText(LangKey.BrightnessUp);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.BrightnessUp);
                     break;
                 case MultiMedia.BrightnessDown:
                     bp.Data[1] = 0x70;
-                    bp.Name = Language.GetText(LangKey.BrightnessDown);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.BrightnessDown);
                     break;
                 case MultiMedia.Calculator:
                     bp.Data[0] = 0x01;
                     bp.Data[1] = 0x92;
-                    bp.Name = Language.GetText(LangKey.Calculator);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.Calculator);
                     break;
                 case MultiMedia.EMail:
                     bp.Data[0] = 0x01;
                     bp.Data[1] = 0x8A;
-                    bp.Name = Language.GetText(LangKey.EMail);
+                    bp.Name = LangLibrary.Language.GetText(LangKey.EMail);
                     break;
                 default:
                     break;
@@ -184,20 +184,20 @@ namespace CaldeLor.Pages.FunctionMenu
         private void LanguageChanged()
         {
             var itemsSource = new List<MenuItemData>();
-            itemsSource.Add(new MenuItemData((int)MultiMedia.VolumeUp, Language.GetText(LangKey.VolumeUp)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.VolumeDown, Language.GetText(LangKey.VolumeDown)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.Mute, Language.GetText(LangKey.Mute)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.MicroPhoneVolumeUp, Language.GetText(LangKey.MicVolumeUp), false));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.MicroPhoneVolumeDown, Language.GetText(LangKey.MicVolumeDown), false));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.MicroPhoneMute, Language.GetText(LangKey.MicMute), false));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.PlayPause, Language.GetText(LangKey.PlayPause)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.Stop, Language.GetText(LangKey.Stop)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.Presong, Language.GetText(LangKey.Presong)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.NextSong, Language.GetText(LangKey.Nextsong)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.BrightnessUp, Language.GetText(LangKey.BrightnessUp)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.BrightnessDown, Language.GetText(LangKey.BrightnessDown)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.Calculator, Language.GetText(LangKey.Calculator)));
-            itemsSource.Add(new MenuItemData((int)MultiMedia.EMail, Language.GetText(LangKey.EMail)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.VolumeUp, LangLibrary.Language.GetText(LangKey.VolumeUp)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.VolumeDown, LangLibrary.Language.GetText(LangKey.VolumeDown)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.Mute, LangLibrary.Language.GetText(LangKey.Mute)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.MicroPhoneVolumeUp, LangLibrary.Language.GetText(LangKey.MicVolumeUp), false));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.MicroPhoneVolumeDown, LangLibrary.Language.GetText(LangKey.MicVolumeDown), false));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.MicroPhoneMute, LangLibrary.Language.GetText(LangKey.MicMute), false));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.PlayPause, LangLibrary.Language.GetText(LangKey.PlayPause)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.Stop, LangLibrary.Language.GetText(LangKey.Stop)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.Presong, LangLibrary.Language.GetText(LangKey.Presong)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.NextSong, LangLibrary.Language.GetText(LangKey.Nextsong)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.BrightnessUp, LangLibrary.Language.GetText(LangKey.BrightnessUp)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.BrightnessDown, LangLibrary.Language.GetText(LangKey.BrightnessDown)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.Calculator, LangLibrary.Language.GetText(LangKey.Calculator)));
+            itemsSource.Add(new MenuItemData((int)MultiMedia.EMail, LangLibrary.Language.GetText(LangKey.EMail)));
             lvFunctionDetail.ItemsSource = itemsSource;
             // The new ItemsSource drops the previous selection, so the remembered index is applied
             // again after every rebuild.

@@ -208,7 +208,7 @@ namespace CaldeLor.Pages.FunctionMenu
             var classArr = new string[nameCount];
             for (int i = 0; i < nameCount; i++)
             {
-                classArr[i] = Language.GetText(KeyButtonParamBase.SHORTCUTCLASS_LANG_ID[i]);
+                classArr[i] = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUTCLASS_LANG_ID[i]);
             }
 
             return classArr;
@@ -255,7 +255,7 @@ namespace CaldeLor.Pages.FunctionMenu
             var nameArr = new string[nameCount];
             for (int i = 0; i < nameCount; i++)
             {
-                nameArr[i] = Language.GetText(langKeys[i]);
+                nameArr[i] = LangLibrary.Language.GetText(langKeys[i]);
             }
 
             return nameArr;
@@ -317,7 +317,7 @@ namespace CaldeLor.Pages.FunctionMenu
             {
                 // shortcutId comes from a list built from a prefix of this same table, so it is a
                 // valid index here.
-                buttonPara.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_EDIT_LANG_ID[shortcutId]);
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_EDIT_LANG_ID[shortcutId]);
 
                 // 0x01, 0x1B 复制
                 if (shortcutId == 0)
@@ -380,7 +380,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             else if (classId == 1)
             {
-                buttonPara.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_OFFICE_LANG_ID[shortcutId]);
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_OFFICE_LANG_ID[shortcutId]);
 
                 // 0x08， 0x16 WORD文档
                 if (shortcutId == 0)
@@ -465,7 +465,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // 窗口类
             else if (classId == 2)
             {
-                buttonPara.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_WINDOWS_LANG_ID[shortcutId]);
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_WINDOWS_LANG_ID[shortcutId]);
 
                 // 显示桌面
                 if (shortcutId == 0)
@@ -508,7 +508,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // 系统类
             else if (classId == 3)
             {
-                buttonPara.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_SYSTEM_LANG_ID[shortcutId]);
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_SYSTEM_LANG_ID[shortcutId]);
 
                 // 0x08, 0x0F 锁定系统
                 if (shortcutId == 0)
@@ -542,7 +542,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             else if (classId == 4) // 辅助功能
             {
-                buttonPara.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID[shortcutId]);
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID[shortcutId]);
                 if (shortcutId == 0)
                 {
                     buttonPara.Data[0] = 0x09;
@@ -679,7 +679,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             else if (classId == 7)
             {
-                buttonPara.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_OTHERS_LANG_ID[shortcutId]);
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_OTHERS_LANG_ID[shortcutId]);
             }
 
             buttonPara.FunctionId = newFuncId;

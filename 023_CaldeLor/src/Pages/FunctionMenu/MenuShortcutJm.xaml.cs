@@ -245,7 +245,7 @@ namespace CaldeLor.Pages.FunctionMenu
             {
                 // Text is looked up at call time, so calling this again after a language switch
                 // yields the new strings.
-                value[i] = Language.GetText(KeyButtonParamBase.SHORTCUTCLASS_LANG_ID[i]);
+                value[i] = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUTCLASS_LANG_ID[i]);
             }
             return value;
         }
@@ -306,7 +306,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             for (int i = 0; i < length; i++)
             {
-                returnValue[i] = Language.GetText(classId[i]);
+                returnValue[i] = LangLibrary.Language.GetText(classId[i]);
             }
             return returnValue;
         }
@@ -365,7 +365,7 @@ namespace CaldeLor.Pages.FunctionMenu
             if (classId == (int)KeyButtonParamBase.ShortcutClass.Edit)
             {
                 // The name is the shortcut's text in the language active at save time.
-                newParam.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_EDIT_LANG_ID[shortcutId]);
+                newParam.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_EDIT_LANG_ID[shortcutId]);
                 if (shortcutId == (int)KeyButtonParamBase.EditIndex.CTRLC)
                 {
                     newParam.Data[0] = 0x01;
@@ -412,7 +412,7 @@ namespace CaldeLor.Pages.FunctionMenu
             {
                 // Office entries pick their function id one by one. Most use FUNCTIONID_SHORTKEY,
                 // while Morefuntcions and Search use FUNCTIONID_COMMON_CC.
-                newParam.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_OFFICE_LANG_ID[shortcutId]);
+                newParam.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_OFFICE_LANG_ID[shortcutId]);
                 if (shortcutId == (int)KeyButtonParamBase.OfficeIndex.Word)
                 {
                     newParam.Data[0] = 0x08;
@@ -482,7 +482,7 @@ namespace CaldeLor.Pages.FunctionMenu
             }
             else if (classId == (int)KeyButtonParamBase.ShortcutClass.Windows)
             {
-                newParam.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_WINDOWS_LANG_ID[shortcutId]);
+                newParam.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_WINDOWS_LANG_ID[shortcutId]);
                 if (shortcutId == (int)KeyButtonParamBase.WindowsIndex.Keyboard)
                 {
                     newParam.Data[0] = 0x08;
@@ -517,7 +517,7 @@ namespace CaldeLor.Pages.FunctionMenu
             }
             else if (classId == (int)KeyButtonParamBase.ShortcutClass.System)
             {
-                newParam.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_SYSTEM_LANG_ID[shortcutId]);
+                newParam.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_SYSTEM_LANG_ID[shortcutId]);
                 if (shortcutId == (int)KeyButtonParamBase.SystemIndex.TaskBar)
                 {
                     newParam.Data[0] = 0x08;
@@ -546,7 +546,7 @@ namespace CaldeLor.Pages.FunctionMenu
             }
             else if (classId == (int)KeyButtonParamBase.ShortcutClass.Assist)
             {
-                newParam.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID[shortcutId]);
+                newParam.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID[shortcutId]);
                 if (shortcutId == (int)KeyButtonParamBase.AssistIndex.WindowsLeft)
                 {
                     newParam.Data[0] = 0x09;
@@ -582,7 +582,7 @@ namespace CaldeLor.Pages.FunctionMenu
             }
             else if (classId == (int)KeyButtonParamBase.ShortcutClass.VirtualDesktop)
             {
-                newParam.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_VIRTUAL_DESKTOP_LANG_ID[shortcutId]);
+                newParam.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_VIRTUAL_DESKTOP_LANG_ID[shortcutId]);
                 if (shortcutId == (int)KeyButtonParamBase.VirtualDesktopIndex.TaskView)
                 {
                     newParam.Data[0] = 0x09;
@@ -613,7 +613,7 @@ namespace CaldeLor.Pages.FunctionMenu
             else if (classId == (int)KeyButtonParamBase.ShortcutClass.Others)
             {
                 // Others sets only the name, so Data stays all zero and functionId stays 0x00.
-                newParam.Name = Language.GetText(KeyButtonParamBase.SHORTCUT_OTHERS_LANG_ID[shortcutId]);
+                newParam.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_OTHERS_LANG_ID[shortcutId]);
             }
             newParam.FunctionId = functionId;
 

@@ -1,5 +1,4 @@
 using BelteTor;
-using BelteTor.Model;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

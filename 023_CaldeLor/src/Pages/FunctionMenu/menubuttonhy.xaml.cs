@@ -221,7 +221,7 @@ namespace CaldeLor.Pages.FunctionMenu
             lastParam.Data[4] = lastTurboParam.Data[4];
           }
           lastParam.IsCustom = true;
-          lastParam.Name = Language.GetText(LangKey.MenuMouseMoveUp);
+          lastParam.Name = LangLibrary.Language.GetText(LangKey.MenuMouseMoveUp);
           lastParam.FunctionId = (isTurbo ? FUNCTION_ID.TurboCursorMove : FUNCTION_ID.CursorMove);
           break;
 
@@ -232,7 +232,7 @@ namespace CaldeLor.Pages.FunctionMenu
             lastParam.Data[4] = lastTurboParam.Data[4];
           }
           lastParam.IsCustom = true;
-          lastParam.Name = Language.GetText(LangKey.MenuMouseMoveDown);
+          lastParam.Name = LangLibrary.Language.GetText(LangKey.MenuMouseMoveDown);
           lastParam.FunctionId = (isTurbo ? FUNCTION_ID.TurboCursorMove : FUNCTION_ID.CursorMove);
           break;
 
@@ -243,7 +243,7 @@ namespace CaldeLor.Pages.FunctionMenu
             lastParam.Data[4] = lastTurboParam.Data[4];
           }
           lastParam.IsCustom = true;
-          lastParam.Name = Language.GetText(LangKey.MenuMouseMoveLeft);
+          lastParam.Name = LangLibrary.Language.GetText(LangKey.MenuMouseMoveLeft);
           lastParam.FunctionId = (isTurbo ? FUNCTION_ID.TurboCursorMove : FUNCTION_ID.CursorMove);
           break;
 
@@ -254,7 +254,7 @@ namespace CaldeLor.Pages.FunctionMenu
             lastParam.Data[4] = lastTurboParam.Data[4];
           }
           lastParam.IsCustom = true;
-          lastParam.Name = Language.GetText(LangKey.MenuMouseMoveRight);
+          lastParam.Name = LangLibrary.Language.GetText(LangKey.MenuMouseMoveRight);
           lastParam.FunctionId = (isTurbo ? FUNCTION_ID.TurboCursorMove : FUNCTION_ID.CursorMove);
           break;
       }
@@ -279,15 +279,15 @@ namespace CaldeLor.Pages.FunctionMenu
       List<MenuItemDataEx> list = new List<MenuItemDataEx>();
       // Row order must match BUTTON_ITEM, because the handler casts SelectedIndex straight to that
       // enum.
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MouseParamLeftButton), (int)BUTTON_ITEM.leftButton, false, true, false)); // 마우스 왼쪽 버튼
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MouseParamRightButton), (int)BUTTON_ITEM.rightButton, false, true, false)); // 마우스 오른쪽 버튼
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MouseParamMiddleButton), (int)BUTTON_ITEM.middleButton, false, true, false)); // 마우스 중간 버튼
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MouseParamForwardButton), (int)BUTTON_ITEM.forwardButton, false, true, false)); // 마우스 앞 버튼
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MouseParamBackwardButton), (int)BUTTON_ITEM.backwardButton, false, true, false)); // 마우스 뒤 버튼
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MenuMouseScrollUp), (int)BUTTON_ITEM.scrollUp, false, true, false)); // 마우스 스크롤 위
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MenuMouseScrollDown), (int)BUTTON_ITEM.scrollDown, false, true, false)); // 마우스 스크롤 아래
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MenuMouseScrollLeft), (int)BUTTON_ITEM.scrollLeft, false, true, false)); // 마우스 스크롤 왼쪽
-      list.Add(new MenuItemDataEx("", Language.GetText(LangKey.MenuMouseScrollRight), (int)BUTTON_ITEM.scrollRight, false, true, false)); // 마우스 스크롤 오른쪽
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MouseParamLeftButton), (int)BUTTON_ITEM.leftButton, false, true, false)); // 마우스 왼쪽 버튼
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MouseParamRightButton), (int)BUTTON_ITEM.rightButton, false, true, false)); // 마우스 오른쪽 버튼
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MouseParamMiddleButton), (int)BUTTON_ITEM.middleButton, false, true, false)); // 마우스 중간 버튼
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MouseParamForwardButton), (int)BUTTON_ITEM.forwardButton, false, true, false)); // 마우스 앞 버튼
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MouseParamBackwardButton), (int)BUTTON_ITEM.backwardButton, false, true, false)); // 마우스 뒤 버튼
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MenuMouseScrollUp), (int)BUTTON_ITEM.scrollUp, false, true, false)); // 마우스 스크롤 위
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MenuMouseScrollDown), (int)BUTTON_ITEM.scrollDown, false, true, false)); // 마우스 스크롤 아래
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MenuMouseScrollLeft), (int)BUTTON_ITEM.scrollLeft, false, true, false)); // 마우스 스크롤 왼쪽
+      list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MenuMouseScrollRight), (int)BUTTON_ITEM.scrollRight, false, true, false)); // 마우스 스크롤 오른쪽
       listDetail = list;
       lvFunctionDetail.ItemsSource = listDetail;
 

@@ -1,4 +1,3 @@
-using CaldeLor.Pages.FunctionMenu.Helper;
 using BelteTor;
 using LangLibrary;
 using System.Collections.Generic;
@@ -78,9 +77,9 @@ namespace CaldeLor.Pages.FunctionMenu
 
             List<string> items = new List<string>();
             // Item order must match DpiSelectedMode, because SelectedIndex is cast straight to it.
-            items.Add(Language.GetText(LangKey.DpiCycleUp));
-            items.Add(Language.GetText(LangKey.DpiUp));
-            items.Add(Language.GetText(LangKey.DpiDown));
+            items.Add(LangLibrary.Language.GetText(LangKey.DpiCycleUp));
+            items.Add(LangLibrary.Language.GetText(LangKey.DpiUp));
+            items.Add(LangLibrary.Language.GetText(LangKey.DpiDown));
             this.cmbbDpi.ItemsSource = items;
 
             this.cmbbDpi.DataContext = this;
@@ -121,15 +120,15 @@ namespace CaldeLor.Pages.FunctionMenu
             switch ((DpiSelectedMode)iFunc)
             {
                 case DpiSelectedMode.DpiCycleUp:
-                    customParam.Name = Language.GetText(LangKey.DpiCycleUp);
+                    customParam.Name = LangLibrary.Language.GetText(LangKey.DpiCycleUp);
                     customParam.FunctionId = (byte)BelteTor.FunctionIndex.DPI_CYCLE_UP;
                     break;
                 case DpiSelectedMode.DpiUp:
-                    customParam.Name = Language.GetText(LangKey.DpiUp);
+                    customParam.Name = LangLibrary.Language.GetText(LangKey.DpiUp);
                     customParam.FunctionId = (byte)BelteTor.FunctionIndex.DPI_UP;
                     break;
                 case DpiSelectedMode.DpiDown:
-                    customParam.Name = Language.GetText(LangKey.DpiDown);
+                    customParam.Name = LangLibrary.Language.GetText(LangKey.DpiDown);
                     customParam.FunctionId = (byte)BelteTor.FunctionIndex.DPI_DOWN;
                     break;
                 default:

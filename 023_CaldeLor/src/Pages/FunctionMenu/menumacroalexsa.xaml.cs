@@ -378,7 +378,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
                 MacroInfo mi = cmbbMacro.SelectedItem as MacroInfo;
 
-                kbp.Data[0] = mi.TheId;
+                kbp.Data[0] = (byte)mi.TheId;
                 kbp.Name = string.Format("{0}", mi.Name);
                 switch (RadioLoop.Mode)
                 {

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.Generic;
 using BelteTor;
-using LanberioLighting.Common.ExchangeData;
 using System;
 
 

@@ -175,7 +175,7 @@ namespace CaldeLor.Pages.Keyboard
                             }
                         }
                         // Disabled keys carry a tip in the current language.
-                        keyLabelParams.DisableTip = Language.GetText(LangKey.disableTip);
+                        keyLabelParams.DisableTip = LangLibrary.Language.GetText(LangKey.disableTip);
                     }
 
                     rbtnKey.DataContext = keyLabelParams;
@@ -217,7 +217,7 @@ namespace CaldeLor.Pages.Keyboard
                         else
                             fn_rbtnKey.Style = (Style)this.FindResource("KeyButtonDiableStyle");
 
-                        functionLabelParams.DisableTip = Language.GetText(LangKey.disableTip);
+                        functionLabelParams.DisableTip = LangLibrary.Language.GetText(LangKey.disableTip);
                         // When the normal key at this position has FunctionId 10 with Data[0]
                         // equal to 0x40, or FunctionId 12 on HyDeviceBase, the disabled Fn key
                         // shows the normal key's text instead of its own. Here the copy only
@@ -333,7 +333,7 @@ namespace CaldeLor.Pages.Keyboard
                                             keyLabelParams.WinLockImageSize = (keyLabelParams.KeyId == 98) ? 20 : 0;
                                     }
                                 }
-                                keyLabelParams.DisableTip = Language.GetText(LangKey.disableTip);
+                                keyLabelParams.DisableTip = LangLibrary.Language.GetText(LangKey.disableTip);
                             }
 
                             // Under the lock, key 98 is marked custom. With the lock off it is
@@ -362,7 +362,7 @@ namespace CaldeLor.Pages.Keyboard
                         {
                             // The label objects are new from the conversion and lack the tip, so
                             // it is set again even when nothing visible changed.
-                            keyLabelParams.DisableTip = Language.GetText(LangKey.disableTip);
+                            keyLabelParams.DisableTip = LangLibrary.Language.GetText(LangKey.disableTip);
                         }
                         // The new label always replaces the old one, so later comparisons and
                         // lookups see the current state.
@@ -403,7 +403,7 @@ namespace CaldeLor.Pages.Keyboard
                                 else
                                     fn_rbtnKey.Style = (Style)this.FindResource("KeyButtonDiableStyle");
 
-                                keyFNlabelParams.DisableTip = Language.GetText(LangKey.disableTip);
+                                keyFNlabelParams.DisableTip = LangLibrary.Language.GetText(LangKey.disableTip);
                             }
                             fn_rbtnKey.Width = keyFNlabelParams.Width;
                             fn_rbtnKey.Height = keyFNlabelParams.Height;
@@ -417,7 +417,7 @@ namespace CaldeLor.Pages.Keyboard
                         }
                         else if (!keyFNlabelParams.IsEnabled)
                         {
-                            keyFNlabelParams.DisableTip = Language.GetText(LangKey.disableTip);
+                            keyFNlabelParams.DisableTip = LangLibrary.Language.GetText(LangKey.disableTip);
                         }
                         fn_rbtnKey.DataContext = keyFNlabelParams;
                     }
@@ -522,7 +522,7 @@ namespace CaldeLor.Pages.Keyboard
             labelParam.SetKeyLabelParam(_btnParam.ID, _btnParam, keyString, _currentDevice);
             labelParam.Unstorable = _currentDevice.IsUnstorability(_btnParam.ToKeyButtonParam(), _currentDevice.CurrentProfile);
             // This tooltip text is set on every change, whatever Unstorable turned out to be.
-            labelParam.ToolTipUnstorability = Language.GetText(LangKey.key_could_storable);
+            labelParam.ToolTipUnstorability = LangLibrary.Language.GetText(LangKey.key_could_storable);
 
             if (_currentDevice.sel_fn_layer == 0)
             {
@@ -536,7 +536,7 @@ namespace CaldeLor.Pages.Keyboard
                         disabledFnButton.Style = (Style)this.FindResource("KeyButtonDiableStyle");
 
                     keyFnLabelParams.IsEnabled = false;
-                    keyFnLabelParams.DisableTip = Language.GetText(LangKey.disableTip);
+                    keyFnLabelParams.DisableTip = LangLibrary.Language.GetText(LangKey.disableTip);
                     //2020/04/28 因win鍵在通用模式下 前置kb 軟體上無效 類似禁用此KEY焦點按鍵設置成顯示如同F1鍵的顯示
                     keyFnLabelParams.Content = keyLabelParams.Content;
                     keyFnLabelParams.Description = keyLabelParams.Description;
@@ -587,7 +587,7 @@ namespace CaldeLor.Pages.Keyboard
         public void LanguageChanged()
         {
             //西語和葡語鍵盤有些特殊的鍵位沒有usageId 和 keystring對應，給用戶綁定， 在windows 會跟著客戶綁定的語言走，暫時此處作此特殊處理
-            if (Language.LangId == LanguageIndex.Portuguese || Language.LangId == LanguageIndex.Spanish)
+            if (LangLibrary.Language.LangId == LanguageIndex.Portuguese || LangLibrary.Language.LangId == LanguageIndex.Spanish)
             {
                 usage_id_str_list_shift = usage_id_str_list_shift_SP;
                 // Each key id and its paired usage id are rewritten together: 17 with 53, 28 with

@@ -1,4 +1,3 @@
-using CaldeLor.Controlers;
 using BelteTor;
 using LangLibrary;
 using System;
@@ -107,7 +106,7 @@ namespace CaldeLor.Pages.PageSensorParam
         public PageJmSensorParam(MainWindow mainWindow, DeviceBase device):base()
         {
             InitializeComponent();
-            InitParam(mainWindow);
+            InitParam(mainWindow, device);
             fm = device;
             Loaded += PageJmSensorParam_Loaded;
             Unloaded += PageJmSensorParam_Unloaded;
@@ -207,20 +206,20 @@ namespace CaldeLor.Pages.PageSensorParam
             _sensorModeParams[0] = new SensorModeParam()
             {
                 Mode = SensorModeType.Office,
-                ModeName = string.Format("{0}{1}", Language.GetText(LangKey.Normal), Language.GetText(LangKey.Mode)),
-                ModeTips = Language.GetText(LangKey.SensorNormalModeTips)
+                ModeName = string.Format("{0}{1}", LangLibrary.Language.GetText(LangKey.Normal), LangLibrary.Language.GetText(LangKey.Mode)),
+                ModeTips = LangLibrary.Language.GetText(LangKey.SensorNormalModeTips)
             };
             _sensorModeParams[1] = new SensorModeParam()
             {
                 Mode = SensorModeType.Game,
-                ModeName = Language.GetText(LangKey.Game),
-                ModeTips = Language.GetText(LangKey.SensorGameModeTips)
+                ModeName = LangLibrary.Language.GetText(LangKey.Game),
+                ModeTips = LangLibrary.Language.GetText(LangKey.SensorGameModeTips)
             };
             _sensorModeParams[2] = new SensorModeParam()
             {
                 Mode = SensorModeType.Esport,
-                ModeName = string.Format("{0}{1}", Language.GetText(LangKey.Esport), Language.GetText(LangKey.Mode)),
-                ModeTips =Language.GetText(LangKey.SensorEstportModeTips)
+                ModeName = string.Format("{0}{1}", LangLibrary.Language.GetText(LangKey.Esport), LangLibrary.Language.GetText(LangKey.Mode)),
+                ModeTips =LangLibrary.Language.GetText(LangKey.SensorEstportModeTips)
             };
 
 
@@ -256,15 +255,15 @@ namespace CaldeLor.Pages.PageSensorParam
                 {
                     if (mode.Mode == SensorModeType.Office)
                     {
-                        sensorModeTips.Content = Language.GetText(LangKey.SensorNormalModeDetailTips);
+                        sensorModeTips.Content = LangLibrary.Language.GetText(LangKey.SensorNormalModeDetailTips);
                     }
                     else if (mode.Mode == SensorModeType.Game)
                     {
-                        sensorModeTips.Content = Language.GetText(LangKey.SensorGameModeDetailTips);
+                        sensorModeTips.Content = LangLibrary.Language.GetText(LangKey.SensorGameModeDetailTips);
                     }
                     else if (mode.Mode == SensorModeType.Esport)
                     {
-                        sensorModeTips.Content = Language.GetText(LangKey.SensorEstportModeDetailTips);
+                        sensorModeTips.Content = LangLibrary.Language.GetText(LangKey.SensorEstportModeDetailTips);
                     }
                 }
                 // Only a click by the user focuses the button; IsChecked set in code
@@ -305,7 +304,7 @@ namespace CaldeLor.Pages.PageSensorParam
             List<ParamFrameCollapsible> modules = new List<ParamFrameCollapsible>();
             if ((fm as IDpi).SensorParam.IsSupportSensorAdjust && (fm as JmMouse).IsSensorAdjustVisible)
             {
-                modules.Add(new MotionSyncFrame((MainWindow)_mainWnd, fm, expandStatus: true, autoCollapse: false));
+                modules.Add(new MotionSyncFrame((MainWindow)_mainWnd, fm, true, false));
             }
             if (fm.IsSupportLifted && !fm.IsSupportSensorCalibrate)
             {
@@ -321,7 +320,7 @@ namespace CaldeLor.Pages.PageSensorParam
             }
             if (fm is IAngleSnapping)
             {
-                modules.Add(new AngleSnappingFrame((MainWindow)_mainWnd, fm, expandStatus: true, autoCollapse: false));
+                modules.Add(new AngleSnappingFrame((MainWindow)_mainWnd, fm, true, false));
             }
             if (fm is IRippleControl)
             {
@@ -454,7 +453,10 @@ namespace CaldeLor.Pages.PageSensorParam
         /// </summary>
         public void InitReportRate()
         {
-            (fm as IDpi).GetReportRate(_currentProfile.ProfileId, ref _currentDpi.Speed, ref _currentDpi.Rate);
+            byte speed = _currentDpi.Speed, rate = _currentDpi.Rate;
+            (fm as IDpi).GetReportRate(_currentProfile.ProfileId, ref speed, ref rate);
+            _currentDpi.Speed = speed;
+            _currentDpi.Rate = rate;
             // A device rate of 0 is replaced by the default profile's rate, and the page adopts it
             // only if the device accepted the write.
             if (_currentDpi.Rate == 0)

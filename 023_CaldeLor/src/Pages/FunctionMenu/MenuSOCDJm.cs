@@ -1,0 +1,18 @@
+using BelteTor;
+
+namespace CaldeLor.Pages.FunctionMenu
+{
+    /// <summary>
+    /// The SOCD detail menu of the Jm keyboards, opened from their function page.
+    /// </summary>
+    public class MenuSOCDJm : MenuSOCD
+    {
+        private PageFunctionJmKeyboard _page;
+
+        public MenuSOCDJm(MainWindow mainWindow, PageFunctionJmKeyboard page, DeviceBase device)
+        {
+            _page = page;
+            InitParam(mainWindow, device);
+        }
+    }
+}

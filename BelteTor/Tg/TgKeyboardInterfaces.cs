@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Windows.Media;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// LED helpers the Tg products share: colours from a profile's byte list, and the effect
+    /// list of a region.
+    /// </summary>
+    public static class LedInterface
+    {
+        /// <summary> R,G,Bのバイト列→色（3バイトごとに1色） </summary>
+        public static List<Color> DataToColorArray(List<byte> data)
+        {
+            List<Color> colors = new List<Color>();
+            for (int i = 0; i + 2 < data.Count; i += 3)
+            {
+                colors.Add(Color.FromRgb(data[i], data[i + 1], data[i + 2]));
+            }
+            return colors;
+        }
+
+        /// <summary>
+        /// One step of the rainbow wave: LED (row, col) of the x-by-y frame (frame[row * y + col])
+        /// takes column col + offset of the product's rainbow table (0xRRGGBB, one table row per
+        /// LED row), or, without a table, of colors; offset then moves one column on.
+        /// </summary>
+        public static void RainbowWRun(uint[,] rainbowArray, Color[] colors, ref Color[] frame, int x, int y, ref int flag, ref int offset)
+        {
+            int columns = rainbowArray != null ? rainbowArray.GetLength(1) : colors.Length;
+            if (columns == 0)
+            {
+                return;
+            }
+            for (int row = 0; row < x; row++)
+            {
+                for (int col = 0; col < y; col++)
+                {
+                    int index = (col + offset) % columns;
+                    if (rainbowArray != null)
+                    {
+                        uint rgb = rainbowArray[row % rainbowArray.GetLength(0), index];
+                        frame[row * y + col] = Color.FromRgb((byte)(rgb >> 16), (byte)(rgb >> 8), (byte)rgb);
+                    }
+                    else
+                    {
+                        frame[row * y + col] = colors[index];
+                    }
+                }
+            }
+            offset = (offset + 1) % columns;
+        }
+
+        /// <summary> 雨滴の効果の一滴（RaindropTrigger が始め、RaindropRun が広げる） </summary>
+        public struct RaindropInfo
+        {
+            public int Row;
+            public int Col;
+            public int Radius;
+            public int ColorId;
+            public bool IsActive;
+        }
+
+        /// <summary> 領域の効果を番号順に並べる（ソフトウェア効果はこの後に足される） </summary>
+        public static void SortLedEffect<T>(T device, int regionId, ref List<byte> effectList) where T : ILed
+        {
+            effectList.Sort();
+        }
+    }
+
+    /// <summary>
+    /// Battery helper of the Tg products: reads the battery and keeps level and status on the
+    /// device.
+    /// </summary>
+    public static class BatteryInterface
+    {
+        public static bool GetBattery<T>(T device, ref byte level, ref byte status, ref byte reserved1, ref byte reserved2) where T : IBattery
+        {
+            if (!device.GetBattery(ref level, ref status, ref reserved1, ref reserved2))
+            {
+                return false;
+            }
+            device.BatteryLevel = level;
+            device.BatteryStatus = status;
+            return true;
+        }
+    }
+}
