@@ -48,4 +48,17 @@ namespace BelteTor
         EX_KEY_NULL = 0xFF,
         EX_LBUTTON = 0x100,
     }
+
+    /// <summary>
+    /// Bits of the held mouse buttons in a mouse event of a macro (MacroData.KeyState); the bit
+    /// number is the button number of MacroBase.MouseButtonLangKey.
+    /// </summary>
+    public enum MouseDataIndex
+    {
+        LeftButtonDown = 0x01,
+        RightButtonDown = 0x02,
+        MiddleButtonDown = 0x04,
+        Mouse4ButtonDown = 0x08,
+        Mouse5ButtonDown = 0x10,
+    }
 }

@@ -49,6 +49,15 @@ namespace BelteTor
     }
 
     /// <summary>
+    /// Bits of KEYBOARD_INPUT_DATA.Flags as TgService passes them: FLAG_KEYDOWN clear is a press,
+    /// set a release.
+    /// </summary>
+    public static class KeyBoardFlag
+    {
+        public const ushort FLAG_KEYDOWN = 0x01;
+    }
+
+    /// <summary>
     /// Up to 64 bytes of one HID input report.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]

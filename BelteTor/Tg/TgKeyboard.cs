@@ -109,13 +109,16 @@ namespace BelteTor
             keyLabelParam.SetKeyLabelParam(id, listButtons[id], GetKeyString(keyId), this, 0, 3, GetKeyPosition(keyId));
         }
 
-        /// <summary> キーの位置（KeyUnitArrayのキーの点を囲む矩形、なければ空） </summary>
+        /// <summary>
+        /// Place of the key on the product picture: the rectangle spanned by its KeyUnit's
+        /// PositionPoints (corners), or an empty rectangle at 0,0 when the table does not hold it.
+        /// </summary>
         public Rect GetKeyPosition(int keyId)
         {
             KeyUnit unit = FindKeyUnit(keyId);
             if (unit == null || unit.PositionPoints.Count == 0)
             {
-                return Rect.Empty;
+                return new Rect();
             }
             Rect rect = new Rect(unit.PositionPoints[0], unit.PositionPoints[0]);
             foreach (Point point in unit.PositionPoints)
@@ -125,16 +128,15 @@ namespace BelteTor
             return rect;
         }
 
-        /// <summary> キーの形（KeyUnitArrayのキーの点を結ぶパス、なければ空） </summary>
+        /// <summary> キーの形（キーの矩形を描くパス、位置が分からなければ空） </summary>
         public string GetKeyShapesData(int keyId)
         {
-            KeyUnit unit = FindKeyUnit(keyId);
-            if (unit == null || unit.PositionPoints.Count == 0)
+            Rect rect = GetKeyPosition(keyId);
+            if (rect.Width == 0 || rect.Height == 0)
             {
                 return string.Empty;
             }
-            List<string> points = unit.PositionPoints.ConvertAll(p => p.X.ToString(CultureInfo.InvariantCulture) + "," + p.Y.ToString(CultureInfo.InvariantCulture));
-            return "M" + string.Join(" L", points) + " Z";
+            return string.Format(CultureInfo.InvariantCulture, "M0,0 H{0} V{1} H0 Z", rect.Width, rect.Height);
         }
 
         private KeyUnit FindKeyUnit(int keyId)
@@ -175,40 +177,6 @@ namespace BelteTor
         {
             profileIds = new byte[0];
             return 0;
-        }
-        #endregion
-
-        #region 行程
-        /// <summary> 行程の範囲と現在値（ReadTravelInformationが設定） </summary>
-        public TgTravelInformation TgTravelParam { get; set; } = new TgTravelInformation();
-
-        /// <summary> 行程の範囲（ITgTravelの商品が実装） </summary>
-        public virtual TgTravelInformation InitTgTravelInformation()
-        {
-            return new TgTravelInformation();
-        }
-
-        /// <summary> 行程の範囲（ITgTravelV2/V3の商品が実装） </summary>
-        public virtual TgTravelInformation InitTgTravelInformationV2()
-        {
-            return new TgTravelInformation();
-        }
-
-        /// <summary>
-        /// Takes the travel ranges of a magnetic-switch keyboard (ITgTravel from
-        /// InitTgTravelInformation, V2 and V3 from InitTgTravelInformationV2), with the global
-        /// trigger at its default. The device's own trigger height is not read: the transport has
-        /// no Global Key Trigger Height command yet.
-        /// </summary>
-        public bool ReadTravelInformation()
-        {
-            TgTravelInformation info = (this is ITgTravelV2 || this is ITgTravelV3) ? InitTgTravelInformationV2() : InitTgTravelInformation();
-            if (info.Single_Step > 0)
-            {
-                info.GlobalTravel = info.Short_GlobalTravel = (int)Math.Round(info.DefaultGlobalTravel / info.Single_Step);
-            }
-            TgTravelParam = info;
-            return true;
         }
         #endregion
 
@@ -538,28 +506,5 @@ namespace BelteTor
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
         #endregion
-    }
-
-    /// <summary>
-    /// Travel ranges of a magnetic-switch keyboard in mm (min, max, step of the global, single-key
-    /// and rapid-trigger settings), the defaults, and the global trigger in steps of Single_Step
-    /// (GlobalTravel for ITgTravel, Short_GlobalTravel for V2 and V3).
-    /// </summary>
-    public class TgTravelInformation
-    {
-        public double Global_Min { get; set; }
-        public double Global_Max { get; set; }
-        public double Global_Step { get; set; }
-        public double Single_Min { get; set; }
-        public double Single_Max { get; set; }
-        public double Single_Step { get; set; }
-        public double RT_Min { get; set; }
-        public double RT_Max { get; set; }
-        public double RT_Step { get; set; }
-        public double DefaultRtTravel_Pressed { get; set; }
-        public double DefaultRtTravel_Release { get; set; }
-        public double DefaultGlobalTravel { get; set; }
-        public int GlobalTravel { get; set; }
-        public int Short_GlobalTravel { get; set; }
     }
 }

@@ -15,6 +15,14 @@ namespace CaldeLor.Pages
     }
 
     /// <summary>
+    /// How the LED page's colours are chosen: none, random, or the custom colour list.
+    /// </summary>
+    public enum ColorSelecteMode
+    {
+        None = 0, Random, Custom
+    }
+
+    /// <summary>
     /// Base of the lighting pages (slot 6): the device's LED, one region page per LED region, the
     /// effect picture, the colour picker and the profile's custom colours.
     /// </summary>

@@ -1,11 +1,5 @@
-using CaldeLor.ComponentHelper;
-using CaldeLor.UserCtr;
-using CaldeLor.Windows;
 using BelteTor;
-using BelteTor.EK1308;
 using LangLibrary;
-using PictureEditorLib;
-using PictureEditorLib.LedBar;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

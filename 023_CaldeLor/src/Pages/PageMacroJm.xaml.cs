@@ -1993,7 +1993,7 @@ namespace CaldeLor.Pages
                 // A report counts as a press when its RI_KEY_BREAK bit is clear. Only presses are
                 // captured here, and each becomes a down (event 4) and up (event 5) pair for the
                 // insert button.
-                if ((flags & (int)RawInputDataKeyboard.RI_KEY_BREAK) != 1)  //只记录按下的键
+                if ((flags & (int)RawInputDataReader.RI_KEY.BREAK) != 1)  //只记录按下的键
                 {
                     string temp = String.Format("{0}", KeysOperator.GetKeyString((byte)usageId));
                     tbInsertParam.Text = temp;
@@ -2015,7 +2015,7 @@ namespace CaldeLor.Pages
 
             MacroData mdDelay = null;
             MacroData mdKeyboard = null;
-            bool isDown = (flags & (int)RawInputDataKeyboard.RI_KEY_BREAK) != 1;
+            bool isDown = (flags & (int)RawInputDataReader.RI_KEY.BREAK) != 1;
 
             //判定热键
             if (_hotKeyId == usageId && isDown)
@@ -2204,31 +2204,31 @@ namespace CaldeLor.Pages
                 {
                     byte bt = 0xff;
                     int state = 0;
-                    if ((int)(RawInputDataMouse.RI_MOUSE_LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton1);
                         bt = 0;
                         state = (int)MouseDataIndex.LeftButtonDown;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton2);
                         bt = 1;
                         state = (int)MouseDataIndex.RightButtonDown;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton3);
                         bt = 2;
                         state = (int)MouseDataIndex.MiddleButtonDown;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_BUTTON_5_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton5);
                         bt = 4;
                         state = (int)MouseDataIndex.Mouse5ButtonDown;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_BUTTON_4_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton4);
                         bt = 3;
@@ -2400,7 +2400,7 @@ namespace CaldeLor.Pages
                     // right gives both bits; releasing left leaves only the right bit. When one
                     // report carries several flags, each flag adds its bytes, but only the last
                     // one sets mdMouse. The rows are rebuilt from the bytes when recording stops.
-                    if ((int)(RawInputDataMouse.RI_MOUSE_LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.LeftButtonDown;
@@ -2411,7 +2411,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_LEFT_BUTTON_UP & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.LeftButtonDown;
@@ -2422,7 +2422,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.RightButtonDown;
@@ -2433,7 +2433,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_RIGHT_BUTTON_UP & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.RightButtonDown;
@@ -2444,7 +2444,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.MiddleButtonDown;
@@ -2455,7 +2455,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_MIDDLE_BUTTON_UP & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.MiddleButtonDown;
@@ -2466,7 +2466,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_BUTTON_5_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.Mouse5ButtonDown;
@@ -2477,7 +2477,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_BUTTON_5_UP & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.Mouse5ButtonDown;
@@ -2488,7 +2488,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_BUTTON_4_DOWN & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.Mouse4ButtonDown;
@@ -2499,7 +2499,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)(RawInputDataMouse.RI_MOUSE_BUTTON_4_UP & data.ButtonFlags) != 0)
+                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.Mouse4ButtonDown;

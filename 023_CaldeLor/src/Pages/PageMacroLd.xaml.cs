@@ -2076,7 +2076,7 @@ namespace CaldeLor.Pages
                 // A delay step goes before each event unless the list is empty or the mode is
                 // NoTime. The list includes pre-existing rows when appending, so the first
                 // recorded key can then get a delay too.
-                if (_obscMacroDataRecord.Count != 0 && _delayMode.Mode != DelayModeIndex.NoTime)
+                if (_obscMacroDataRecord.Count != 0 && _delayMode.Mode != DelayModeIndex.None)
                 {
                     //根据延时
                     if (_delayMode.Mode == DelayModeIndex.Realtime)
@@ -2367,7 +2367,7 @@ namespace CaldeLor.Pages
                     {
                         TimerEx.GetCurrentTime(out _timePre);
                     }
-                    else if (_delayMode.Mode != DelayModeIndex.NoTime)
+                    else if (_delayMode.Mode != DelayModeIndex.None)
                     {
                         //根据延时模式产生动作
                         if (_delayMode.Mode == DelayModeIndex.Realtime)

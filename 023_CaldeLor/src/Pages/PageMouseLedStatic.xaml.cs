@@ -1,4 +1,3 @@
-using CaldeLor.Helper;
 using BelteTor;
 using System.Windows;
 using System.Windows.Controls;

@@ -16,6 +16,15 @@ namespace CaldeLor.Pages.FunctionMenu
     bool isWheel = false;
     const int maxTurbo = 100;
 
+    /// <summary>
+    /// The assignment functions this menu sets, with the ids MenuButtonV1 sends for them.
+    /// </summary>
+    static class FUNCTION_ID
+    {
+      public const byte Mouse = 1, KeyboardMouse = 1, Turbo = 3, UpDownScroll = 4, TurboScroll = 5,
+        CursorMove = 31, TurboCursorMove = 32, LeftRightScroll = 34;
+    }
+
     enum BUTTON_ITEM
     {
       leftButton,

@@ -3,15 +3,10 @@
  * scale when the page loads and rescaled when Zoom is called. The constructor runs InitParam
  * before InitPage, because InitPage reads the device that InitParam stores.
  */
-using LanberioLighting.Common;
-using LanberioLighting.Common.Enumerate;
-using LanberioLighting.Common.ExchangeData;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WindowsInput.Native;
 using System.Windows.Threading;
-using Microsoft.VisualBasic.ApplicationServices;
 using UiLibrary;
 using System.Windows.Media.Animation;
 using BelteTor;
