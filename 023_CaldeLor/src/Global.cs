@@ -209,6 +209,7 @@ namespace CaldeLor
 
                 LoadTexts();
                 BelteTor.LedController.InitLedEffectBackgroundWorker();
+                BelteTor.DataSource.Devices = AllDevices;
                 return true;
             }
             catch (Exception ex)

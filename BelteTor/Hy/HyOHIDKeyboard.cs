@@ -71,6 +71,22 @@ namespace BelteTor
             return SetKeyLayouts(keys, layouts, keys.ConvertAll(k => travel));
         }
 
+        /// <summary>
+        /// Puts keys back on the keyboard-wide travel: their per-key trigger, press and release
+        /// (LAYOUT_DB0-DB2) take the device values KeySensitivities.Dbi, Dt_dB and Dt_RdB.
+        /// </summary>
+        public bool SaveKeysGlobalTrigger(List<byte> keys)
+        {
+            int val = KeySensitivities.Dbi | KeySensitivities.Dt_dB << 8 | KeySensitivities.Dt_RdB << 16;
+            return SaveRTTrigger(keys, val);
+        }
+
+        /// <summary> すべてのキー（HyKeyParams）をキーボード全体の移動量に戻す </summary>
+        public bool ResetAllSingKeyTriggerParam()
+        {
+            return SaveKeysGlobalTrigger(HyKeyParams.ConvertAll(p => (byte)p.KeyId));
+        }
+
         /// <summary> 選んだキーすべてに同じRT移動量（SaveRTTrigger の詰め方）を書く </summary>
         public bool SaveRTTrigger(List<byte> keys, int travel)
         {

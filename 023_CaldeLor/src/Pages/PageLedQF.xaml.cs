@@ -170,7 +170,7 @@ namespace CaldeLor.Pages
             ProfileLedParam currentLedParam = _currentProfile.LedParams[(int) sel];
             currentLedParam.ActiveEffect = effect;
             this.SetLedRegionPageController(sel, currentLedParam);
-            if (_currentLed.RegionList[sel].LedType == (byte) LedType.E_LED_TYPE_RGB_MULTI_COLOR)
+            if (_currentLed.RegionList[sel].LedType == (byte)TgKeyboard.DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED)
             {
                 this._obscCustomColor = this.ColorByteToCollection(currentLedParam.ColorList);
                 this._currentColorId = 0;
@@ -271,11 +271,11 @@ namespace CaldeLor.Pages
             // in the picker; the second commits the colour through ColorChanged with PickColor,
             // which saves it to the device.
             this._pageColorPicker = new PageColorPicker(this._mainWindow, this.CurrentColor,
-                (PickColorChangedEvent)((color) =>
+                (Action<Color>)((color) =>
                 {
                     if (this._currenCustomButton != null)
                         this._currenCustomButton.Background = (Brush)new SolidColorBrush(color);
-                }), (PickColorChangedEvent)((color) =>
+                }), (Action<Color>)((color) =>
                 {
                     this.CurrentColor = color;
                     this.ColorChanged(color, ColorChangeCause.PickColor);

@@ -26,7 +26,6 @@ using Microsoft.Win32;
 using BelteTor;
 using CaldeLor.Dialogs;
 using LangLibrary;
-using LanberioParts;
 using UiLibrary;
 using ToolLibrary;
 

@@ -76,7 +76,7 @@ namespace CaldeLor.Pages
         {
             foreach (ButtonLabelParam labelparam in _currentDevice.ListLabelParams)
             {
-                if (Global.theme.Mode == ThemeColorIndex.Theme1)
+                if (Global.theme.Mode == ThemeColorIndex.Dark)
                 {
                     // The Theme1 branch assigns the white colour to both PointColor and the
                     // tooltip foreground in one chained assignment.
@@ -99,7 +99,7 @@ namespace CaldeLor.Pages
             // from the normal-layer ones.
             foreach (ButtonLabelParam labelparam in _currentDevice.ListFnLabelParams)
             {
-                if (Global.theme.Mode == ThemeColorIndex.Theme1)
+                if (Global.theme.Mode == ThemeColorIndex.Dark)
                 {
                     labelparam.FontColor = labelparam.IsCustom ? Global.COLOR_THEME.ToString(): Global.COLOR_WHITE.ToString();
                     labelparam.LineColor = "#848484";
@@ -562,7 +562,7 @@ namespace CaldeLor.Pages
                     chkb.IsChecked = true;
                     chkb.IsEnabled = false;
 
-                    if (Global.theme.Mode == ThemeColorIndex.Theme1)
+                    if (Global.theme.Mode == ThemeColorIndex.Dark)
                     {
                         param.FontColor = Global.COLOR_THEME.ToString();
                     }
@@ -580,7 +580,7 @@ namespace CaldeLor.Pages
                     chkb.IsChecked = false;
                     chkb.IsEnabled = param.IsEnabled;
 
-                    if (Global.theme.Mode == ThemeColorIndex.Theme1)
+                    if (Global.theme.Mode == ThemeColorIndex.Dark)
                     {
                         param.FontColor = param.IsCustom ? Global.COLOR_THEME.ToString() : Global.COLOR_WHITE.ToString();
                     }
@@ -606,7 +606,7 @@ namespace CaldeLor.Pages
                         chkb.IsChecked = true;
                         chkb.IsEnabled = false;
 
-                        if (Global.theme.Mode == ThemeColorIndex.Theme1)
+                        if (Global.theme.Mode == ThemeColorIndex.Dark)
                         {
                             param.LineColor = param.PointColor = param.FontColor = Global.COLOR_THEME.ToString();
                         }
@@ -620,7 +620,7 @@ namespace CaldeLor.Pages
                         chkb.IsChecked = false;
                         chkb.IsEnabled = param.IsEnabled;
 
-                        if (Global.theme.Mode == ThemeColorIndex.Theme1)
+                        if (Global.theme.Mode == ThemeColorIndex.Dark)
                         {
                             param.FontColor = param.IsCustom ? Global.COLOR_THEME.ToString() : Global.COLOR_WHITE.ToString();
                             if(device.sel_fn_layer == 0)
@@ -686,7 +686,7 @@ namespace CaldeLor.Pages
             }
 
             string var_read, var_purple, var_yellow;
-            if (theme == ThemeColorIndex.Theme1)
+            if (theme == ThemeColorIndex.Dark)
             {
                 var_read = "White";
                 var_purple = "Purple";

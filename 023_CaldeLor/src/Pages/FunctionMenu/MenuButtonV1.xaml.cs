@@ -294,12 +294,12 @@ public partial class MenuButtonV1 : MenuButton
 			isLargeLang = false;
 		}
 		List<MenuItemDataEx> list = new List<MenuItemDataEx>();
-		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_LEFT_BUTTON), 0, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_RIGHT_BUTTON), 1, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_MIDDLE_BUTTON), 2, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_FORWARD_BUTTON), 3, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_BACKWARD_BUTTON), 4, false, enable: true, isLargeLang));
-		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_DOUBLE_CLICK), 5, false, enable: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_LEFT_BUTTON), 0, false, isEnabled: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_RIGHT_BUTTON), 1, false, isEnabled: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_MIDDLE_BUTTON), 2, false, isEnabled: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_FORWARD_BUTTON), 3, false, isEnabled: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_BACKWARD_BUTTON), 4, false, isEnabled: true, isLargeLang));
+		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_DOUBLE_CLICK), 5, false, isEnabled: true, isLargeLang));
 		if (_currentDevice is QfDevice)
 		{
 			QfDevice qfDevice = _currentDevice as QfDevice;
@@ -313,10 +313,10 @@ public partial class MenuButtonV1 : MenuButton
 		}
 		else
 		{
-			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLUP), 6, false, enable: true, isLargeLang));
-			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLDOWN), 7, false, enable: true, isLargeLang));
-			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLLEFT), 8, false, enable: true, isLargeLang));
-			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLRIGHT), 9, false, enable: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLUP), 6, false, isEnabled: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLDOWN), 7, false, isEnabled: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLLEFT), 8, false, isEnabled: true, isLargeLang));
+			list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_SCROLLRIGHT), 9, false, isEnabled: true, isLargeLang));
 		}
 		// Cursor items are disabled for gesture keys.
 		list.Add(new MenuItemDataEx("", LangLibrary.Language.GetText(LangKey.MB_CURSORUP), 10, false, !isGustureKey, isLargeLang));

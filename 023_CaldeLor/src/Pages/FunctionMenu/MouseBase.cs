@@ -26,6 +26,19 @@ namespace CaldeLor.Pages
     }
 
     /// <summary>
+    /// Assignment function 1 (a mouse button; Data[0] is the button, MouseType).
+    /// </summary>
+    public enum FunctionType : byte
+    {
+        Mouse = 1,
+    }
+
+    public enum MouseType : byte
+    {
+        Left_Button = 1,
+    }
+
+    /// <summary>
     /// Names of the mouse buttons by their key id (ButtonIndex).
     /// </summary>
     public static class MouseBase
