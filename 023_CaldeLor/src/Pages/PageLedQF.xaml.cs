@@ -857,7 +857,7 @@ namespace CaldeLor.Pages
                 return;
             this.SetCustomColorButtonState(tag);
             Win32.POINT pt = new Win32.POINT();
-            Win32.GetCursorPos(ref pt);
+            Win32.GetCursorPos(out pt);
             System.Windows.Point point = new System.Windows.Point()
             {
                 X = (double) (pt.X + 1),

@@ -2237,7 +2237,7 @@ namespace CaldeLor.Pages
 
             // A delay record goes before every key event except the first one, unless the delay
             // mode is Fixed.
-            if (_obscMacroDataRecord.Count != 0 && _delayMode.Mode != DelayModeIndex.Fixed)
+            if (_obscMacroDataRecord.Count != 0 && _delayMode.Mode != DelayModeIndex.None)
             {
                 if ((int)_delayMode.Mode == (int)DelayModeIndex.Realtime)// 实时
                 {
@@ -2558,7 +2558,7 @@ namespace CaldeLor.Pages
                     }
                     else
                     {
-                        if ((int)_delayMode.Mode != (int)DelayModeIndex.Fixed)
+                        if ((int)_delayMode.Mode != (int)DelayModeIndex.None)
                         {
                             if (_delayMode.Mode == DelayModeIndex.Realtime)// 实时
                             {

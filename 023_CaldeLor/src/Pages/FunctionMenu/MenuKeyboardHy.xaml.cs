@@ -799,24 +799,24 @@ namespace CaldeLor.Pages.FunctionMenu
             }
 
             // "Left Ctrl + Left Shift + KEY_R"
-            string keyStr = "";
+            string keysText = "";
             int count = 0;
 
             foreach (KeyValuePair<int, string> kvp in dictCurrentKeys)
             {
                 if (count == 0)
                 {
-                    keyStr = kvp.Value;
+                    keysText = kvp.Value;
                 }
                 else
                 {
-                    keyStr = keyStr + " + " + kvp.Value;
+                    keysText = keysText + " + " + kvp.Value;
                 }
 
                 count++;
             }
 
-            tbKeyInput.Text = keyStr;
+            tbKeyInput.Text = keysText;
         }
 
 
