@@ -12,6 +12,7 @@ namespace BelteTor
     {
         private string _name;
         private string _text = string.Empty;
+        private int _length;
         private int _binding;
         private string _bindingKey;
         private string _lengthKey;
@@ -40,14 +41,15 @@ namespace BelteTor
             set
             {
                 SetValue(ref _text, value ?? string.Empty);
-                NotifyPropertyChanged(nameof(Length));
+                Length = _text.Length;
             }
         }
 
         /// <summary> 文字数 </summary>
         public int Length
         {
-            get { return _text.Length; }
+            get { return _length; }
+            set { SetValue(ref _length, value); }
         }
 
         /// <summary> 割り当てられたキーの数 </summary>

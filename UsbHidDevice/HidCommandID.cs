@@ -15,6 +15,7 @@ namespace UsbHidDevice
         public const byte CLASS_KEY = 0x01;
         public const byte CMD_KEY_ID_LIST = 0x00;
         public const byte CMD_KEY_ASSIGNMENT = 0x03;
+        public const byte CMD_KEY_FN_LOCK = 0x05;
         public const byte CMD_KEY_SOCD = 0x07; // no name in TgHidUsb's table: the free id between 0x06 and 0x08
 
         public const byte CLASS_BUTTON = 0x02;
@@ -23,9 +24,14 @@ namespace UsbHidDevice
         public const byte CLASS_LED = 0x03;
         public const byte CMD_LED_ID_LIST = 0x00;
         public const byte CMD_LED_ATTRIBUTE = 0x01;
+        public const byte CMD_LED_EFFECT = 0x02;
+        public const byte CMD_LED_BRIGHTNESS = 0x03;
 
         public const byte CLASS_SENSOR = 0x04;
+        public const byte CMD_SENSOR_STATUS = 0x01;
+        public const byte CMD_DPI_CONFIGURE = 0x03;
         public const byte CMD_DPI_ACTIVE = 0x04;
+        public const byte CMD_SENSOR_FN_MODE = 0x05;
         public const byte CMD_SENSOR_LIFTED_V2 = 0x08;
 
         public const byte CLASS_PROFILE = 0x05;
@@ -36,6 +42,7 @@ namespace UsbHidDevice
         public const byte CMD_PROFILE_RESET = 0x05;
 
         public const byte CLASS_POWER = 0x07;
+        public const byte CMD_BATTERY_STATUS = 0x00;
         public const byte CMD_TIME_TO_SLEEP = 0x02;
 
         public const byte CLASS_MAGNETIC_AXIS = 0x0D;

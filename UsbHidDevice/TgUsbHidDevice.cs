@@ -321,6 +321,105 @@ namespace UsbHidDevice
         }
 
         /// <summary>
+        /// DPI Configure. Payload: [0] sensor id, [1] stage count, [2] active stage, then each
+        /// stage's X and Y codes, little-endian.
+        /// </summary>
+        public bool SetSensorDpi(byte profileId, byte sensorId, byte activeStage, ushort[] codes)
+        {
+            byte[] payload = new byte[3 + codes.Length * 2];
+            payload[0] = sensorId;
+            payload[1] = (byte)(codes.Length / 2);
+            payload[2] = activeStage;
+            for (int i = 0; i < codes.Length; i++)
+            {
+                payload[3 + i * 2] = (byte)codes[i];
+                payload[4 + i * 2] = (byte)(codes[i] >> 8);
+            }
+            return Command(CLASS_SENSOR, CMD_DPI_CONFIGURE, profileId, payload) != null;
+        }
+
+        /// <summary>
+        /// Reply: laid out as SetSensorDpi's payload.
+        /// </summary>
+        public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref ushort[] codes)
+        {
+            byte[] reply = Command(CLASS_SENSOR, CMD_GET | CMD_DPI_CONFIGURE, profileId, sensorId);
+            if (reply == null)
+                return false;
+
+            int count = Math.Min(reply[1] * 2, (reply.Length - 3) / 2);
+            activeStage = reply[2];
+            codes = new ushort[count];
+            for (int i = 0; i < count; i++)
+                codes[i] = (ushort)(reply[3 + i * 2] | reply[4 + i * 2] << 8);
+            return true;
+        }
+
+        /// <summary>
+        /// Sensor Status. Payload: [0] sensor id, [1] feature, [2] value.
+        /// </summary>
+        public bool SetSensorFeature(byte profileId, byte sensorId, byte feature, byte value)
+        {
+            return Command(CLASS_SENSOR, CMD_SENSOR_STATUS, profileId, sensorId, feature, value) != null;
+        }
+
+        /// <summary>
+        /// Battery Status. Reply: [0] level, [1] status, [2..3] reserved.
+        /// </summary>
+        public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
+        {
+            byte[] reply = Command(CLASS_POWER, CMD_GET | CMD_BATTERY_STATUS, 0);
+            if (reply == null)
+                return false;
+
+            level = reply[0];
+            status = reply[1];
+            reserved1 = reply[2];
+            reserved2 = reply[3];
+            return true;
+        }
+
+        /// <summary>
+        /// LED Effect. Payload: [0] LED id, [1] effect, [2] flag, [3] speed, [4] colour byte count,
+        /// then the colours.
+        /// </summary>
+        public bool SetLedEffect(byte profileId, byte ledId, byte effectId, byte flag, byte speed, List<byte> colorList)
+        {
+            byte[] payload = new byte[5 + colorList.Count];
+            payload[0] = ledId;
+            payload[1] = effectId;
+            payload[2] = flag;
+            payload[3] = speed;
+            payload[4] = (byte)colorList.Count;
+            colorList.CopyTo(payload, 5);
+            return Command(CLASS_LED, CMD_LED_EFFECT, profileId, payload) != null;
+        }
+
+        /// <summary>
+        /// LED Brightness. Payload: [0] LED id, [1] level.
+        /// </summary>
+        public bool SetLedBrightness(byte profileId, byte ledId, byte level)
+        {
+            return Command(CLASS_LED, CMD_LED_BRIGHTNESS, profileId, ledId, level) != null;
+        }
+
+        /// <summary>
+        /// Sensor FN Mode. Payload: [0] sensor id, [1] mode (laid out as Sensor Status).
+        /// </summary>
+        public bool SetSensorFnMode(byte sensorId, byte mode)
+        {
+            return Command(CLASS_SENSOR, CMD_SENSOR_FN_MODE, 0, sensorId, mode) != null;
+        }
+
+        /// <summary>
+        /// Key Fn Lock: [0] the Fn key state, 0 releases it.
+        /// </summary>
+        public bool SetKeyFnStatus(byte status)
+        {
+            return SetValue(CLASS_KEY, CMD_KEY_FN_LOCK, 0, status);
+        }
+
+        /// <summary>
         /// Payload: [0] button id, [1] layer (0 base, 1 Fn), [2] function id, [3] data size, then
         /// size bytes of data.
         /// </summary>

@@ -238,6 +238,39 @@ namespace BelteTor
         }
 
         /// <summary>
+        /// Writes the events of a macro (MacroBase, ended by 0x00) to its place in the keyboard's
+        /// macro memory (MacroIndexToAddress(TheId), MACRO_SIZE bytes), in reports of up to 14
+        /// units of 4 bytes.
+        /// </summary>
+        public bool WriteMacro(MacroPackage package)
+        {
+            List<byte> data = new List<byte>();
+            foreach (MacroData md in package.macroData)
+            {
+                data.AddRange(MacroBase.MacroDataToBytes(md));
+            }
+            data.Add(0x00);
+            while (data.Count % 4 != 0)
+            {
+                data.Add(0x00);
+            }
+            if (data.Count > MACRO_SIZE)
+            {
+                return false;
+            }
+            short address = MacroIndexToAddress(package.macroInfo.TheId);
+            for (int i = 0; i < data.Count; i += 56)
+            {
+                byte[] chunk = data.GetRange(i, Math.Min(56, data.Count - i)).ToArray();
+                if (!_hidDevice.WriteMarco((short)(address + i), (byte)(chunk.Length / 4), chunk))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Saves the device's settings, macros included, to its memory (ORDER_SAVE_USER), so a
         /// following reload does not drop them.
         /// </summary>

@@ -24,6 +24,18 @@ namespace BelteTor
         #region 対応フラグ
         public virtual Dictionary<int, int> DictHighSpeed { get { return null; } }
         public virtual bool IsSupportReport { get { return false; } }
+
+        /// <summary> 報告率（リストの位置）。OHIDの転送に報告率のコマンドはなく、falseになる </summary>
+        public bool GetReportRate(out byte rate)
+        {
+            rate = 0;
+            return HidDevice.GetReportRate(ref rate);
+        }
+
+        public bool SetReportRate(byte rate)
+        {
+            return HidDevice.SetDevicePollingRate(0, 0, rate);
+        }
         public virtual bool IsSupportMultiProfiles { get { return false; } }
         public virtual bool IsSupportQueryMode { get { return false; } }
         public virtual bool IsSupportFBtnEnabled { get { return true; } }

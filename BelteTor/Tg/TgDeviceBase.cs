@@ -74,12 +74,11 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Sets the device's Fn key state (Key / Key Fn Lock); 0 releases it. The transport has no
-        /// command for it yet, so nothing is sent and the result is false.
+        /// Sets the device's Fn key state (Key / Key Fn Lock); 0 releases it.
         /// </summary>
         public bool SetKeyFnStatus(byte status)
         {
-            return false;
+            return _hidDevice.SetKeyFnStatus(status);
         }
 
         /// <summary> 通信を閉じる </summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
@@ -35,6 +36,10 @@ namespace BelteTor
         #endregion
 
         #region プライベートメンバ変数
+        // Sensor Statusの機能番号
+        private const byte SENSOR_MOTION_SYNC = 0x01;
+        private const byte SENSOR_RIPPLE_CONTROL = 0x02;
+        private const byte SENSOR_ANGLE_SNAPPING = 0x03;
         private SensorParameter _sensorParam = new SensorParameter();
         private Queue<bool> _isTemporaryDpi = new Queue<bool>();
         private readonly Dictionary<int, int> _keyStrings = new Dictionary<int, int>();
@@ -285,35 +290,42 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// DPI stages of the profile in slot profileId as the driver keeps them: activeStage
-        /// (1-based) and the X/Y value pairs. The transport has no DPI Configure read yet.
+        /// Reads the mouse's DPI stages (DPI Configure): activeStage (1-based; the mouse counts
+        /// from 0) and the X/Y value pairs.
         /// </summary>
         public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
         {
-            ProfileBase profile = null;
-            foreach (ProfileBase item in ObscProfiles)
-            {
-                if (item.ProfileId == profileId)
-                {
-                    profile = item;
-                }
-            }
-            if (profile == null)
+            ushort[] codes = new ushort[0];
+            if (!HidDevice.GetSensorDpi(profileId, sensorId, ref activeStage, ref codes))
             {
                 return false;
             }
-            activeStage = profile.DpiParam.ActiveStage;
-            dpiList = new List<int>(profile.DpiParam.DpiValueList);
+            activeStage++;
+            dpiList = new List<int>();
+            foreach (ushort code in codes)
+            {
+                dpiList.Add(code);
+            }
             return true;
         }
 
         /// <summary>
-        /// Stores the stages in the current profile and sends the active stage's DPI (X, Y).
+        /// Sends dpiCount stages (an X and a Y value each, in DPI as DPI Active takes them) with
+        /// activeStage active (counted from 1). isCustom also keeps them in the current profile.
         /// </summary>
         public bool SetSensorDpi(byte profileId, byte activeStage, List<int> dpiLlist, int dpiCount, bool isCustom = true)
         {
-            SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
-            return SetDpiActive(profileId, activeStage, isCustom);
+            ushort[] codes = new ushort[Math.Min(dpiCount * 2, dpiLlist.Count)];
+            for (int i = 0; i < codes.Length; i++)
+            {
+                codes[i] = (ushort)dpiLlist[i];
+            }
+            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, (byte)(activeStage - 1), codes);
+            if (result && isCustom)
+            {
+                result = SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
+            }
+            return result;
         }
 
         /// <summary> 現在のプロファイルにDPIの段階を保存する </summary>
@@ -371,21 +383,26 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Sends the three sensor features together. The transport has no command for them yet,
-        /// so nothing is sent and the result is false.
+        /// Sends the three sensor features together (Sensor Status, one feature each).
         /// </summary>
         public bool SetSensorFeatureControl(byte profileId, byte sensorId, bool motionSync, bool rippleControl, bool angleSnapping)
         {
-            return false;
+            return HidDevice.SetSensorFeature(profileId, sensorId, SENSOR_MOTION_SYNC, (byte)(motionSync ? 1 : 0))
+                && HidDevice.SetSensorFeature(profileId, sensorId, SENSOR_RIPPLE_CONTROL, (byte)(rippleControl ? 1 : 0))
+                && HidDevice.SetSensorFeature(profileId, sensorId, SENSOR_ANGLE_SNAPPING, (byte)(angleSnapping ? 1 : 0));
         }
 
         /// <summary>
-        /// Sets the sensor Fn mode (Sensor FN Mode), kept in SensorParam once the device takes
-        /// it. The transport has no command for it yet, so nothing is sent and the result is false.
+        /// Sets the sensor Fn mode (Sensor FN Mode), kept in SensorParam once the device takes it.
         /// </summary>
         public bool SetSensorFnMode(byte mode)
         {
-            return false;
+            bool result = HidDevice.SetSensorFnMode(SensorParam.Id, mode);
+            if (result)
+            {
+                SensorParam.FnMode = mode;
+            }
+            return result;
         }
 
         private bool SendSensorFeature(ProfileBase profile, byte sensorId)
@@ -441,12 +458,17 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Reads the battery (Power Management / Battery Status). The transport has no command
-        /// for it yet, so this reads nothing and returns false.
+        /// Reads the battery (Power Management / Battery Status) and keeps level and status.
         /// </summary>
         public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
         {
-            return false;
+            bool result = HidDevice.GetBattery(ref level, ref status, ref reserved1, ref reserved2);
+            if (result)
+            {
+                BatteryLevel = level;
+                BatteryStatus = status;
+            }
+            return result;
         }
         #endregion
 
@@ -491,8 +513,7 @@ namespace BelteTor
 
         /// <summary>
         /// Stores the effect of regionId in the current profile and restarts the region's
-        /// software effect. setCmd asks for it to be sent too; the transport has no LED effect
-        /// command yet, so that part fails.
+        /// software effect. setCmd also sends it (LED Effect).
         /// </summary>
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
         {
@@ -516,7 +537,7 @@ namespace BelteTor
             {
                 TurnLedOff(RegionList[selId]);
             }
-            return !setCmd;
+            return !setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList);
         }
 
         /// <summary> プロファイル（selectedId番目）の明るさを全領域に設定する </summary>
@@ -530,11 +551,11 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> 明るさをプロファイルに入れて送る（送る命令は通信にまだない） </summary>
+        /// <summary> 明るさをプロファイルに入れて送る </summary>
         public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
         {
             SaveBrightnessParam(profileId, ledId, level);
-            return false;
+            return HidDevice.SetLedBrightness(profileId, ledId, level);
         }
 
         /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>

@@ -24,14 +24,14 @@ namespace CaldeLor.Pages
             frameReportRate.Navigate(new ReprotRateFrame(_mainWnd, fm, true, false));
             frameMouseProperty.Navigate(new MousePropertyFrame(_mainWnd, fm, false, false));
             List<ParamFrameCollapsible> frame = new List<ParamFrameCollapsible>();
-            // Both conditions add the same motion-sync frame, so the count can be 0, 1 or 2.
+            // Motion sync and lift-off distance, so the count can be 0, 1 or 2.
             if (((IDpi)fm).SensorParam.IsSupportSensorAdjust)
             {
                 frame.Add(new MotionSyncFrame(_mainWnd, fm, true, true));
             }
             if (fm.IsSupportLifted && !fm.IsSupportSensorCalibrate)
             {
-                frame.Add(new MotionSyncFrame(_mainWnd, fm, true, true));
+                frame.Add(new LiftedFrame(_mainWnd, fm, true, true));
             }
             // With no side frames the DPI grid spans all 5 columns and the sensor-property columns
             // 3 and 4 collapse to zero width.

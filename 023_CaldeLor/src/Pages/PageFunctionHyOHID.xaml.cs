@@ -1,4 +1,3 @@
-using CaldeLor.Config;
 using CaldeLor.Pages.FunctionMenu;
 using CaldeLor.Pages.Keyboard;
 using BelteTor;
@@ -20,6 +19,14 @@ namespace CaldeLor.Pages
     /// </summary>
     public partial class PageFunctionHyOHID : PageFunction
     {
+        /// <summary>
+        /// The function list in the order LanguageChanged builds it; the list is indexed by these values.
+        /// </summary>
+        private enum FunctionItem
+        {
+            ResetFun, KeyboardFun, MouseFun, DpiFun, Macro, SwitchLed, SwitchConfig, Media, WinLockKey, Disable, FnFunction, RunProgram, TextAutoSend, Digitizer, Advanced
+        }
+
         /// <summary>
         /// DataContext of both radio buttons; its Mode is the default/custom state.
         /// </summary>
@@ -128,7 +135,7 @@ namespace CaldeLor.Pages
             //高速驱动
             MainWindow.HyOHIDReportRateChanged += ReportRateChanged;
 
-            if (fm is HyOHIDDevice kbdHy && kbdHy.IsSupportReport)
+            if (fm is HyOHIDKeyboard kbdHy && kbdHy.IsSupportReport)
             {
                 ShowReportRateInfo();
                 // ShowReportRateInfo leaves the flag false if setting SelectedIndex raised no
@@ -535,7 +542,7 @@ namespace CaldeLor.Pages
             _fuctionMode.Mode = pageProduct.checkFunction() ? UserModeIndex.Default : UserModeIndex.Custom;
             // Starts with the left key-list column collapsed and the expand button visible.
             btnContract_Click(null,null);
-            if (fm is HyOHIDDevice kbdHy && kbdHy.IsSupportReport)
+            if (fm is HyOHIDKeyboard kbdHy && kbdHy.IsSupportReport)
             {
                 ShowReportRateInfo();
             }
@@ -585,7 +592,7 @@ namespace CaldeLor.Pages
                 _fuctionMode.Mode = pageProduct.checkFunction() ? UserModeIndex.Default : UserModeIndex.Custom;
                 RaidoModeChanged(_fuctionMode.Mode, selectedId);
                 btnNormalMode_Click(null, null);
-                if (fm is HyOHIDDevice kbdHy && kbdHy.IsSupportReport)
+                if (fm is HyOHIDKeyboard kbdHy && kbdHy.IsSupportReport)
                 {
                     ShowReportRateInfo();
                 }

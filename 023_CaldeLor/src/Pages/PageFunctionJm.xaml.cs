@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.Runtime.InteropServices.ComTypes;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -24,6 +23,14 @@ namespace CaldeLor.Pages
     /// </summary>
     public partial class PageFunctionJm : PageFunction
     {
+        /// <summary>
+        /// The function list in the order LanguageChanged builds it; the list is indexed by these values.
+        /// </summary>
+        private enum FunctionItem
+        {
+            DEFAULT, KB_FUNC, MOUSE_BTN, DPI_FUNC, MACRO, SWITCH_LED, PROFILE, MULTIMEDIA, SHORTCUT, DISABLE, FN_FUNC, PROGRAM, TEXT, DIGITIZER, ADVANCE
+        }
+
         #region prop
 
         private MainWindow _mainWindow

@@ -33,6 +33,14 @@ namespace CaldeLor.Pages
     /// </summary>
     public partial class PageFunctionLd : PageFunction
     {
+        /// <summary>
+        /// The function list in the order LanguageChanged builds it; the list is indexed by these values.
+        /// </summary>
+        private enum FunctionItem
+        {
+            DEFAULT, WINDOWKEY, MOUSE, DPI, MACRO, SWITCHLED, PROFILE, MULTIMEDIA, SHORTCUT, DISABLE, FN, PROGRAM, TEXT, DIGITIZER, ADVANCE
+        }
+
         #region 变量
         /// <summary>
         /// Width that a sliding column opens to when only the function list is shown. It equals the

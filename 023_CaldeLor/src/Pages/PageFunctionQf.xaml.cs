@@ -28,6 +28,14 @@ namespace CaldeLor.Pages
     public partial class PageFunctionQf : PageFunction
     {
         /// <summary>
+        /// The function list in the order LanguageChanged builds it; the list is indexed by these values.
+        /// </summary>
+        private enum FunctionItem
+        {
+            Default, Keyboard, MouseButton, DpiControl, Macro, LedEffect, Config, MultiMedia, Shortcut, Disable, Fn, RunProgram, TextFunction, Digitizer, Advance
+        }
+
+        /// <summary>
         /// InitParam runs before InitPage, and InitPage already reads fm and _mainWindow. The
         /// function list and its texts are built only on Loaded, through LanguageChanged, so
         /// listBtnFuncData stays empty until the page has loaded once.

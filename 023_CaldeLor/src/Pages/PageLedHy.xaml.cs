@@ -26,7 +26,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using UiLibrary;
 using BelteTor;
-using BelteTor.Keyboard;
 
 namespace CaldeLor.Pages
 {
@@ -925,7 +924,7 @@ namespace CaldeLor.Pages
                 // DPI: at 144 DPI a pixel X of 300 becomes 200. The horizontal DPI is used for
                 // both axes.
                 Win32.POINT pP = new Win32.POINT();
-                Win32.GetCursorPos(ref pP);
+                Win32.GetCursorPos(out pP);
                 Point pW = new Point();
                 pW.X = pP.X + 1;
                 pW.Y = pP.Y;

@@ -944,7 +944,7 @@ namespace CaldeLor.Pages
             // GetCursorPos returns physical pixels, while the dialog is placed in WPF units of
             // 1/96 inch. At 144 DPI, for example, a cursor at X 1499 becomes (1499 + 1) * 96 / 144
             // = 1000. DpiX is used for both axes.
-            BelteTor.Win32.GetCursorPos(ref p);
+            BelteTor.Win32.GetCursorPos(out p);
 
             System.Windows.Point point = new System.Windows.Point();
             point.X = p.X + 1;

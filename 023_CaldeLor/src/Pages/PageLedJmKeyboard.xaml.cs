@@ -892,7 +892,7 @@ namespace CaldeLor.Pages
 
             Window parent = Window.GetWindow(this);
             BelteTor.Win32.POINT pt = new BelteTor.Win32.POINT();
-            BelteTor.Win32.GetCursorPos(ref pt);
+            BelteTor.Win32.GetCursorPos(out pt);
             Point pos = new Point();
             //这里可以不用+imgHeight，因为鼠标箭头的位置没有包含图片本身
             pos.X = pt.X + 1;

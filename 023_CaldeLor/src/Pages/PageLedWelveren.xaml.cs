@@ -232,7 +232,7 @@ namespace CaldeLor.Pages
                 button.Style = (Style)this.FindResource("LedRegionButtonStyle");
                 // NameId is cast to a LangKey and bound as a resource key, so the caption follows
                 // language changes.
-                button.SetResourceReference(Button.ContentProperty, Language.GetKeyString((LangKey)this._currentLed.RegionList[i].NameId));
+                button.SetResourceReference(Button.ContentProperty, LangLibrary.Language.GetKeyString((LangKey)this._currentLed.RegionList[i].NameId));
                 button.SetResourceReference(Button.ForegroundProperty, "Theme.Color.FontColor");
                 button.SetResourceReference(Button.BorderBrushProperty, "Theme.Color.Foreground");
                 // A single region gets a wider 160 button; with two or more regions each button is
@@ -566,9 +566,9 @@ namespace CaldeLor.Pages
         private void LanguageChanged()
         {
             // Speed captions used by the region pages through the base class.
-            this.Slow = Language.GetText(LangKey.Slow);
-            this.Normal = Language.GetText(LangKey.Normal);
-            this.Fast = Language.GetText(LangKey.Fast);
+            this.Slow = LangLibrary.Language.GetText(LangKey.Slow);
+            this.Normal = LangLibrary.Language.GetText(LangKey.Normal);
+            this.Fast = LangLibrary.Language.GetText(LangKey.Fast);
 
 
             // Replacing ItemsSource clears the selection, so the old index is saved and restored
@@ -580,8 +580,8 @@ namespace CaldeLor.Pages
             }
             this.cmbbColorMode.ItemsSource = new List<String>()
             {
-                Language.GetText(LangKey.Random), 
-                Language.GetText(LangKey.Custom), 
+                LangLibrary.Language.GetText(LangKey.Random), 
+                LangLibrary.Language.GetText(LangKey.Custom), 
             };
             if (index != -1) {
                 cmbbColorMode.SelectedIndex = (int)index;
@@ -1130,7 +1130,7 @@ namespace CaldeLor.Pages
             // The cursor position comes in physical pixels and is scaled to WPF units by 96 / DpiX
             // on both axes. For example, at 144 DPI a cursor at x 1500 gives (1500 + 1) * 96 / 144
             // ≈ 1000.7.
-            Win32.GetCursorPos(ref p);
+            Win32.GetCursorPos(out p);
             Point point = new Point();
             point.X = p.X + 1;
             point.Y = p.Y;
@@ -1141,7 +1141,7 @@ namespace CaldeLor.Pages
             point.Y = point.Y * 96 / dpiX;
 
             Dictionary<int, string> names = new Dictionary<int, string>();
-            names.Add(btnId, Language.GetText(LangKey.Delete));
+            names.Add(btnId, LangLibrary.Language.GetText(LangKey.Delete));
             // The menu has one Delete entry keyed by the swatch index. btnDeleteCustomColor_Click
             // reads the index back from the sender's Tag.
             ContextMenuDlg dlg = new ContextMenuDlg(point, names, 130);
@@ -1678,7 +1678,7 @@ namespace CaldeLor.Pages
         /// </summary>
         public void SwitchProfileChanged()
         {
-            WndWait dlg = new WndWait(this._mainWindow, Language.GetText(LangKey.switching), true);
+            WndWait dlg = new WndWait(this._mainWindow, LangLibrary.Language.GetText(LangKey.switching), true);
             Thread thread = new Thread(() =>
             {
                 do

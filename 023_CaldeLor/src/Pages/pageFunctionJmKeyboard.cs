@@ -22,6 +22,14 @@ namespace CaldeLor.Pages
     public partial class PageFunctionJmKeyboard : PageFunction
     {
         /// <summary>
+        /// The function list in the order LanguageChanged builds it; the list is indexed by these values.
+        /// </summary>
+        private enum FunctionItem
+        {
+            DEFAULT, KEY_FUNCTION, MOUSE_FUNCTION, DPI_CONFIG, MACRO, SWITCH_LED, PROFILE, MULTIMEDIA, SHORTCUT, DISABLE, FN, PROGRAM, TEXT, DIGITIZER, ADVANCE, SOCD
+        }
+
+        /// <summary>
         /// 功能菜单页面
         /// </summary>
         private MenuKeyboardJmKeyboard _kbdMenu = null;

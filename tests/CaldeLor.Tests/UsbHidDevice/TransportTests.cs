@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CaldeLor.Tests
 {
-    // The Tg and Jm transports over HidControl.TgHidUsb, against the device stand-in stubs/hid.c (handles 10-13,
+    // The Tg and Jm transports over HidControl.TgHidUsb, against the device stand-in stubs/hid.c (handles 7, 10-14,
     // one per test). Commands run off managed thread 1, where TgHidUsb pumps Windows Forms messages.
     public class UsbHidDeviceTgJmTests
     {
@@ -40,6 +40,23 @@ namespace CaldeLor.Tests
                 Assert.Equal(new byte[] { 1, 3 }, new[] { speed, rate });
                 Assert.Equal(300, deadZone);
                 Assert.Equal(new byte[] { 6, 6 }, types);
+            }
+            finally { tg.HidUsb.Free(); }
+        }
+
+        [Fact]
+        public void TgDpiConfigure_WithoutCidAndMid_ReadsBackTheStagesAndTheActiveStage()
+        {
+            var tg = Open(new TgUsbHidDevice(), 7);
+            try
+            {
+                byte active = 0;
+                ushort[] read = null;
+                ushort[] dpis = { 400, 400, 1600, 1600, 26000, 26000 };
+                Assert.True(Run(() => tg.SetSensorDpi(1, 0, 2, dpis)));
+                Assert.True(Run(() => tg.GetSensorDpi(1, 0, ref active, ref read)));
+                Assert.Equal(2, active);
+                Assert.Equal(dpis, read);
             }
             finally { tg.HidUsb.Free(); }
         }

@@ -9,13 +9,13 @@ namespace CaldeLor.Pages.FunctionMenu
     /// </summary>
     public class MenuBase : NotifyPage
     {
-        public delegate void KeyButtonFunctionChangedHandler(KeyButtonParamBase paramNew, KeyButtonParamBase paramOld);
+        public delegate void KeyButtonFunctionChangedEvent(KeyButtonParamBase paramNew, KeyButtonParamBase paramOld);
 
         /// <summary>
         /// The function page listens here; a menu calls it with the new and the old assignment
         /// after it has changed the current button.
         /// </summary>
-        public static KeyButtonFunctionChangedHandler KeyButtonFunctionChanged;
+        public static KeyButtonFunctionChangedEvent KeyButtonFunctionChanged;
 
         protected MainWindow _mainWindow;
 

@@ -16,9 +16,10 @@ namespace CaldeLor.Pages.Mouse
     {
         Path[] ledPath;
         Path[] ledSidePath;
-        public PageMouseLedEffect()
+        public PageMouseLedEffect(MainWindow mainWindow, DeviceBase device)
         {
             InitializeComponent();
+            InitParam(mainWindow, device);
             InitPage();
             this.Loaded += PageLedEffect_Loaded;
             this.Unloaded += PageLedEffect_Unloaded;
@@ -34,8 +35,8 @@ namespace CaldeLor.Pages.Mouse
         {
             // The current device must be a TgMouse; any other type leaves mouse null and the next
             // line throws.
-            BelteTor.TgMouse mouse = Global.currentDevice as BelteTor.TgMouse;
-            int count = mouse.PATH_DATA.Length;
+            BelteTor.TgMouse mouse = _currentDevice as BelteTor.TgMouse;
+            int count = mouse.LedPathData[0].Length;
             ledPath = new Path[count];
             ledSidePath = new Path[count];
             // One front and one side zone is built per entry, so PATH_DATA_SIDE row 0 must have at
@@ -44,7 +45,7 @@ namespace CaldeLor.Pages.Mouse
             {
                 //正面路径
                 Path path = new Path();
-                string data = mouse.PATH_DATA[0, i];
+                string data = mouse.LedPathData[0][0, i];
                 // The WPF Geometry converter parses path-markup strings, so each entry must be
                 // valid markup or ConvertFrom throws.
                 System.ComponentModel.TypeConverter Converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
@@ -56,35 +57,35 @@ namespace CaldeLor.Pages.Mouse
 
                 //侧面路径
                 Path pathSide = new Path();//path PATH_DATA_SIDE
-                string dataSide = mouse.PATH_DATA_SIDE[0, i];
+                string dataSide = mouse.LedPathDataSide[0][0, i];
                 System.ComponentModel.TypeConverter ConverterSide = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                 pathSide.Data = (Geometry)ConverterSide.ConvertFrom(dataSide);
                 gdSideLed.Children.Add(pathSide);
                 ledSidePath[i] = pathSide;
             }
 
-            gdLed.Width = mouse.picWidthFront;
-            gdLed.Height = mouse.picHeightFront;
+            gdLed.Width = mouse.PicWidthFront;
+            gdLed.Height = mouse.PicHeightFront;
 
-            imgMask.Width = mouse.picWidthFront;
-            imgMask.Height = mouse.picHeightFront;
-            imgLedOff.Width = mouse.picWidthFront;
-            imgLedOff.Height = mouse.picHeightFront;
-            gdSide.Width = mouse.picWidthSide;
-            gdSide.Height = mouse.picHeightSide;
-            imgSideMask.Width = mouse.picWidthSide;
-            imgSideMask.Height = mouse.picHeightSide;
-            imgSideLedOff.Width = mouse.picWidthSide;
-            imgSideLedOff.Height = mouse.picHeightSide;
+            imgMask.Width = mouse.PicWidthFront;
+            imgMask.Height = mouse.PicHeightFront;
+            imgLedOff.Width = mouse.PicWidthFront;
+            imgLedOff.Height = mouse.PicHeightFront;
+            gdSide.Width = mouse.PicWidthSide;
+            gdSide.Height = mouse.PicHeightSide;
+            imgSideMask.Width = mouse.PicWidthSide;
+            imgSideMask.Height = mouse.PicHeightSide;
+            imgSideLedOff.Width = mouse.PicWidthSide;
+            imgSideLedOff.Height = mouse.PicHeightSide;
 
             // The front view shows first. Hidden, rather than Collapsed, keeps the side grid's
             // size in layout.
             gdFront.Visibility = Visibility.Visible;
             gdSide.Visibility = Visibility.Hidden;
-            imgMask.Source = mouse.imgMask;
-            imgLedOff.Source = mouse.imgLedOff;
-            imgSideMask.Source = mouse.imgSideMask;
-            imgSideLedOff.Source = mouse.imgSideLedOff;
+            imgMask.Source = mouse.ImgMask;
+            imgLedOff.Source = mouse.ImgLedOff;
+            imgSideMask.Source = mouse.ImgSideMask;
+            imgSideLedOff.Source = mouse.ImgSideLedOff;
         }
         /// <summary>
         /// 設定虛擬LED光效
@@ -92,7 +93,7 @@ namespace CaldeLor.Pages.Mouse
         public override void SetVirtualLedEffect(DeviceBase device)
         {
             // Brightness 0–255 maps to opacity 0–1. For example, 128 gives about 0.50.
-            double brightness = device.CurrentProfile.activeLedParam.brightness / 255d;
+            double brightness = device.CurrentProfile.LedParams[0].Brightness / 255d;
             for (int i = 0; i < ledPath.Length; i++)
             {
                 ledPath[i].Opacity = brightness;
@@ -101,18 +102,18 @@ namespace CaldeLor.Pages.Mouse
                 int index = i;
                 // Zones past the end of the frame colours reuse the last one. For example, with 3
                 // colours, zones 3 and 4 both take index 2.
-                if (index >= device.toTgMouse().ledFramMatrix.Length)
+                if (index >= device.toTgMouse().MainRegion.LedFramMatrix.Length)
                 {
-                    index = device.toTgMouse().ledFramMatrix.Length - 1;
+                    index = device.toTgMouse().MainRegion.LedFramMatrix.Length - 1;
                 }
 
                 ledPath[i].Fill = new SolidColorBrush(
-                    device.toTgMouse().ledFramMatrix[0, index]
+                    device.toTgMouse().MainRegion.LedFramMatrix[0, index]
                 );
 
                 // The front and side paths of a zone always share the same colour and opacity.
                 ledSidePath[i].Fill = new SolidColorBrush(
-                    device.toTgMouse().ledFramMatrix[0, index]
+                    device.toTgMouse().MainRegion.LedFramMatrix[0, index]
                 );
             }
         }
