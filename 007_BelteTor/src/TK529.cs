@@ -27,9 +27,9 @@ namespace BelteTor
 
         public override ProfileBase ProfileDefalut { get { return s_profileDefault; } set { s_profileDefault = value; } }
 
-        public TK529() { }
+        public TK529() : base(0x260D, 0x167) { }
 
-        public TK529(object deviceObject) : base(deviceObject) { }
+        public TK529(object deviceObject) : base(0x260D, 0x167, deviceObject) { }
 
         public override bool IsSuportWinLock { get { return true; } }
 

@@ -1,15 +1,21 @@
 namespace BelteTor
 {
     /// <summary>
-    /// Wired form of the keyboard. Its key and LED tables come
-    /// from the device; nothing in this product's files gives them.
+    /// The keyboard whose profile is TK597Profile. No file of this product gives its product id
+    /// or tables; it creates its profiles from TK597Profile.
     /// </summary>
     public class TK597 : TgKeyboard
     {
         public override string ProductName { get { return "TK597"; } }
 
-        public TK597() { }
+        public override ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
+        {
+            return new TK597Profile(id, profileId, name, isOnBoard);
+        }
 
-        public TK597(object deviceObject) : base(deviceObject) { }
+        public override ProfileBase CreateProfile(ProfileBase profile)
+        {
+            return new TK597Profile(profile);
+        }
     }
 }

@@ -54,6 +54,10 @@ namespace BelteTor
         }
 
         public override bool IsSuportWinLock => true;
+
+        public TK51QU0090() : base(0x260D, 0x0090) { }
+
+        public TK51QU0090(object deviceObject) : base(0x260D, 0x0090, deviceObject) { }
         protected override void Initialize()
         {
             // Pack URIs name the TK51QU0090 assembly, so the images must be embedded as resources

@@ -51,6 +51,10 @@ namespace BelteTor
             get { return true; }
         }
 
+        public TK51QU0206() : base(0x260D, 0x0206) { }
+
+        public TK51QU0206(object deviceObject) : base(0x260D, 0x0206, deviceObject) { }
+
         #region < Initialize >
         /// <summary>
         /// The mask and the lit and unlit product images come from pack URIs inside this assembly;

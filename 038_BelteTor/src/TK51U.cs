@@ -47,9 +47,9 @@ namespace BelteTor
             set => s_profileDefault = value;
         }
 
-        public TK51U() { }
+        public TK51U() : base(0x260D, 0x0039) { }
 
-        public TK51U(object deviceObject) : base(deviceObject) { }
+        public TK51U(object deviceObject) : base(0x260D, 0x0039, deviceObject) { }
 
         protected override void Initialize()
         {

@@ -1,15 +1,16 @@
 namespace BelteTor
 {
     /// <summary>
-    /// Wired form of the keyboard (the wireless form TK51VF0178WL derives from it). Its key and LED tables come
-    /// from the device; nothing in this product's files gives them.
+    /// Wired form of the keyboard; TK51VF0178WL (wireless) derives from it. The product id is the one
+    /// its receiver lists in ConnectablePid. Its key and LED tables come from the device: nothing
+    /// in this product's files gives them.
     /// </summary>
     public class TK51VF0178 : TgKeyboard
     {
         public override string ProductName { get { return "TK51VF0178"; } }
 
-        public TK51VF0178() { }
+        public TK51VF0178() : base(0x260D, 0x0178) { }
 
-        public TK51VF0178(object deviceObject) : base(deviceObject) { }
+        public TK51VF0178(object deviceObject) : base(0x260D, 0x0178, deviceObject) { }
     }
 }

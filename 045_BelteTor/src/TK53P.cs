@@ -81,9 +81,9 @@ namespace BelteTor
             get { return true; }
         }
 
-        public TK53P() { }
+        public TK53P() : base(0x260D, 0x210) { }
 
-        public TK53P(object deviceObject) : base(deviceObject) { }
+        public TK53P(object deviceObject) : base(0x260D, 0x210, deviceObject) { }
 
         public override int ReportId
         {

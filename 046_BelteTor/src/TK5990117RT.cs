@@ -99,6 +99,11 @@ namespace BelteTor
         {
             get { return true; }
         }
+
+        public TK5990117RT() : base(0x260D, 0x0117) { }
+
+        public TK5990117RT(object deviceObject) : base(0x260D, 0x0117, deviceObject) { }
+
         protected override void Initialize()
         {
             ProductImage = new BitmapImage(new Uri("pack://application:,,,/TK599RT;component/Images/TK599.png"));

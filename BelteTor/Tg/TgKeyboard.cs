@@ -31,12 +31,6 @@ namespace BelteTor
             DevType = DeviceType.Keyboard;
         }
 
-        /// <summary> deviceObject: 見つかったデバイス（デバイスパスなら開く） </summary>
-        protected TgKeyboard(object deviceObject) : base(0, 0, deviceObject)
-        {
-            DevType = DeviceType.Keyboard;
-        }
-
         protected TgKeyboard(ushort vid, ushort pid) : base(vid, pid)
         {
             DevType = DeviceType.Keyboard;

@@ -260,7 +260,7 @@ namespace CaldeLor.Pages
             // which preview page is built.
             if (fm.DevType == DeviceType.Mouse)
             {
-                this.InitFrontSideButtonState(_currentLed.ImgSideLedOff != null && _currentLed.ImgSideMask != null && _currentLed.LedPathDataSide != null);
+                this.InitFrontSideButtonState(_currentLed.ImgSideLedOff != null && _currentLed.ImgSideMask != null && fm.toTgMouse().LedPathDataSide != null);
                 this._pageLedEffect = new PageMouseLedEffect(_mainWindow, fm);
             }
             else if (fm.DevType == DeviceType.Keyboard)
