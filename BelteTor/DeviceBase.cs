@@ -150,6 +150,9 @@ namespace BelteTor
 
         /// <summary> キー応答時間を設定できる（Initializeで設定） </summary>
         public bool IsSupportResponseTime { get; protected set; }
+
+        /// <summary> 遠距離モードを設定できる（Initializeで設定） </summary>
+        public bool IsSupprotLongDistanceMode { get; protected set; }
         public virtual bool IsJxFirmware { get { return false; } }
         public virtual bool IsEnableReportRateEdit { get { return true; } }
         public virtual bool IsSupportLcdOpenSwitch { get { return false; } }

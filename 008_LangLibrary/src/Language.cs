@@ -71,6 +71,14 @@ namespace LangLibrary
             return name;
         }
 
+        /// <summary>
+        /// Texts of several keys read as one phrase: run together in Chinese, a space between words in the other languages.
+        /// </summary>
+        public static string GetText(params LangKey[] keys)
+        {
+            return string.Join(LangId == LanguageIndex.Chinese ? "" : " ", keys.Select(k => GetText(k)));
+        }
+
         public static string GetText(int key)
         {
             return GetText((LangKey)key);

@@ -191,7 +191,7 @@ namespace BelteTor
         int GetKeyIndex(int code);
         string GetKeyString(int keyId);
         void GetFunctionParam();
-        KeyButtonUnit GetKeyDefaultFunction(int keyId, byte fnLayer);
+        KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer);
     }
 
     public interface IKeyboard : IInputDevice

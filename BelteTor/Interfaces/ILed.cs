@@ -22,7 +22,7 @@ namespace BelteTor
         BitmapImage ImgSideMask { get; set; }
         BitmapImage ImgSideLedOff { get; set; }
         BitmapImage ImgReserved { get; set; }
-        bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd);
+        bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd = true);
         bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd);
         bool SetLedEffectByProfile(int selectedId);
         bool SetLedBrigtness(byte profileId, byte ledId, byte level);

@@ -10,6 +10,10 @@ namespace BelteTor
     [Serializable]
     public class KeyButtonUnit
     {
+        public KeyButtonUnit()
+        {
+        }
+
         public KeyButtonUnit(int keyId, byte functionId, byte[] data)
         {
             KeyId = keyId;
@@ -73,6 +77,10 @@ namespace BelteTor
         public const byte KeyDisable = 0x01;
         public const byte KeyMouse = 0x04;
         public const byte KeyNoneFunction = 0x13;
+
+        public ProfileKeyButtonParam()
+        {
+        }
 
         public ProfileKeyButtonParam(int keyId, byte functionId, byte[] data)
             : base(keyId, functionId, data)

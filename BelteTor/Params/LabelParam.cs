@@ -203,10 +203,84 @@ namespace BelteTor
     }
 
     /// <summary>
+    /// Label of a key on the travel pages, as the pages that only place the keys read it.
+    /// </summary>
+    public class TravelLabelParam : LabelParamBase
+    {
+    }
+
+    /// <summary>
     /// Label of a key on the travel (actuation) pages.
     /// </summary>
-    public class KeyTravelLabelParam : LabelParamBase
+    public class KeyTravelLabelParam : TravelLabelParam
     {
+        private Visibility _checkMarkVisibility = Visibility.Hidden;
+        private bool _bChecked;
+        private double _travelValue;
+
+        public KeyTravelLabelParam()
+        {
+        }
+
+        /// <summary>
+        /// The travel label of the key label param, at matrix position matrixId, showing the travel value.
+        /// </summary>
+        public KeyTravelLabelParam(KeyLabelParam param, int matrixId, byte value)
+        {
+            ID = param.ID;
+            KeyId = param.KeyId;
+            Content = param.Content;
+            Context = param.Context;
+            IsEnabled = param.IsEnabled;
+            PathData = param.PathData;
+            Width = param.Width;
+            Height = param.Height;
+            Left = param.Left;
+            Top = param.Top;
+            _deviceBase = param._deviceBase;
+            MatrixId = matrixId;
+            SetTravelValue(value);
+        }
+
+        /// <summary>
+        /// Index of the key in the device's matrix (the key's byte in the travel data).
+        /// </summary>
+        public int MatrixId { get; set; }
+
+        public Visibility CheckMarkVisibility
+        {
+            get { return _checkMarkVisibility; }
+            set { SetValue(ref _checkMarkVisibility, value); }
+        }
+
+        public bool BChecked
+        {
+            get { return _bChecked; }
+            set { SetValue(ref _bChecked, value); }
+        }
+
+        /// <summary>
+        /// Travel of the key in mm.
+        /// </summary>
+        public double TravelValue
+        {
+            get { return _travelValue; }
+            set { SetValue(ref _travelValue, value); }
+        }
+
+        /// <summary>
+        /// Takes the key's byte of the travel data, in steps of 0.1 mm.
+        /// </summary>
+        public void SetTravelValue(byte value)
+        {
+            TravelValue = value / 10.0;
+        }
+
+        /// <summary>
+        /// Travel setting of the key on the Tg keyboards.
+        /// </summary>
+        public TgTravelKeyParam TgKeyTravelParam { get; set; }
+
         public byte FunctionId { get; set; }
 
         /// <summary>

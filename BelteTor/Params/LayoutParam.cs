@@ -19,6 +19,20 @@ namespace BelteTor
 
         public int Id { get; set; }
 
+        /// <summary>
+        /// The key id under the name the key-string tables read it.
+        /// </summary>
+        public int Value
+        {
+            get { return Id; }
+            set { Id = value; }
+        }
+
+        /// <summary>
+        /// Name of the key shown on screen.
+        /// </summary>
+        public string KeyString { get; set; }
+
         public double X { get; set; }
 
         public double Y { get; set; }

@@ -13,13 +13,13 @@ namespace BelteTor
 
         public byte RegionId { get; set; }
 
-        public byte ActiveEffect { get; set; }
+        public byte ActiveEffect;
 
-        public byte Flag { get; set; }
+        public byte Flag;
 
-        public byte Speed { get; set; }
+        public byte Speed;
 
-        public byte Brightness { get; set; }
+        public byte Brightness;
 
         public bool IsRandom { get; set; }
 

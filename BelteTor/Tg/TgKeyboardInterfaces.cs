@@ -7,7 +7,7 @@ namespace BelteTor
     /// LED helpers the Tg products share: colours from a profile's byte list, and the effect
     /// list of a region.
     /// </summary>
-    public static class LedInterface
+    public static partial class LedInterface
     {
         /// <summary> R,G,Bのバイト列→色（3バイトごとに1色） </summary>
         public static List<Color> DataToColorArray(List<byte> data)
@@ -72,7 +72,7 @@ namespace BelteTor
     /// Battery helper of the Tg products: reads the battery and keeps level and status on the
     /// device.
     /// </summary>
-    public static class BatteryInterface
+    public static partial class BatteryInterface
     {
         public static bool GetBattery<T>(T device, ref byte level, ref byte status, ref byte reserved1, ref byte reserved2) where T : IBattery
         {

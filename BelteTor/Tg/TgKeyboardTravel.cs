@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace BelteTor
 {
@@ -25,6 +26,12 @@ namespace BelteTor
             return new TgTravelInformation();
         }
 
+        /// <summary> 行程ページのキーのラベル（行程を持つ商品が実装） </summary>
+        public virtual List<KeyTravelLabelParam> KeyTravelToLabelParam(int pageIndex)
+        {
+            return new List<KeyTravelLabelParam>();
+        }
+
         /// <summary>
         /// Takes the travel ranges of a magnetic-switch keyboard (ITgTravel from
         /// InitTgTravelInformation, V2 and V3 from InitTgTravelInformationV2), with the global
@@ -47,7 +54,8 @@ namespace BelteTor
     /// <summary>
     /// Travel ranges of a magnetic-switch keyboard in mm (min, max, step of the global, single-key
     /// and rapid-trigger settings), the defaults, and the global trigger in steps of Single_Step
-    /// (GlobalTravel for ITgTravel, Short_GlobalTravel for V2 and V3).
+    /// (GlobalTravel for ITgTravel, Short_GlobalTravel for V2 and V3), and the travel setting of
+    /// each key.
     /// </summary>
     public class TgTravelInformation
     {
@@ -65,5 +73,8 @@ namespace BelteTor
         public double DefaultGlobalTravel { get; set; }
         public int GlobalTravel { get; set; }
         public int Short_GlobalTravel { get; set; }
+
+        /// <summary> キーごとの行程設定 </summary>
+        public List<TgTravelKeyParam> TgTravelKeyParams { get; set; } = new List<TgTravelKeyParam>();
     }
 }

@@ -232,11 +232,6 @@ namespace BelteTor
             return unit != null && HidDevice.SetButtonAssign(sel_profile, unit.KeyId, sel_fn_layer, unit.FunctionId, unit.Data, unit.Data.Length);
         }
 
-        KeyButtonUnit IInputDevice.GetKeyDefaultFunction(int keyId, byte fnLayer)
-        {
-            return GetKeyDefaultFunction(keyId, fnLayer);
-        }
-
         /// <summary> 編集用のボタンを作る（商品が自分の型を返す） </summary>
         public virtual ButtonParam NewButtonParam(int id, int keyId, byte functionId, byte[] param, DeviceBase device, bool isCustom = false, bool fnLayer = false)
         {

@@ -124,7 +124,7 @@ namespace BelteTor
         }
 
         /// <summary> Id番目のボタンの既定値（なければnull） </summary>
-        public virtual ProfileKeyButtonParam GetDefaultKeyButtonParam(int Id, bool fnLayer)
+        public override ProfileKeyButtonParam GetDefaultKeyButtonParam(int Id, bool fnLayer)
         {
             ProfileKeyButtonParam[] map = fnLayer ? FnKeyMap : KeyMap;
             if (Id < 0 || Id >= map.Length)

@@ -92,7 +92,7 @@ namespace CaldeLor.Pages
             _TempDpi.Copy(_currentDpi);
 
             cmbbxLevel.Items.Clear();
-            for (int i = 1; i <= System.Math.Max(_defaultDpi.LevelCount, dpiParam.LevelCount); i++)
+            for (int i = 1; i <= System.Math.Max(_defaultDpi.DpiValueList.Count / 2, dpiParam.LevelCount); i++)
             {
                 cmbbxLevel.Items.Add(i);
             }
@@ -117,6 +117,12 @@ namespace CaldeLor.Pages
         protected virtual void DpiParamListToDpiDataList(ProfileDpiParam dpiParam, out List<DpiData> dpiDatas)
         {
             dpiDatas = new List<DpiData>();
+            // Levels the stored list lacks take the default profile's values.
+            for (int i = dpiParam.DpiValueList.Count / 2; i < dpiParam.LevelCount && i * 2 + 1 < _defaultDpi.DpiValueList.Count; i++)
+            {
+                dpiParam.DpiValueList.Add(_defaultDpi.DpiValueList[i * 2]);
+                dpiParam.DpiValueList.Add(_defaultDpi.DpiValueList[i * 2 + 1]);
+            }
             for (int i = 0; i < dpiParam.LevelCount && i * 2 + 1 < dpiParam.DpiValueList.Count; i++)
             {
                 int defaultDpi = _defaultDpi.DpiValueList.Count > i * 2 ? _defaultDpi.DpiValueList[i * 2] : dpiParam.DpiValueList[i * 2];

@@ -6,7 +6,6 @@ using System.Windows.Media.Animation;
 using ToolLibrary;
 using UiLibrary;
 using LangLibrary;
-using SingleKeyIris;
 using BelteTor;
 
 namespace CaldeLor.Pages

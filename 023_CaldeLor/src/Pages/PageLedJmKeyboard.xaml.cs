@@ -190,7 +190,7 @@ namespace CaldeLor.Pages
                 btnRegion.Style = (Style)FindResource("LedRegionButtonStyle");
                 btnRegion.SetResourceReference(ContentProperty, LangLibrary.Language.GetKeyString((LangLibrary.LangKey)_currentLed.RegionList[i].NameId));
                 btnRegion.SetResourceReference(ForegroundProperty, "Theme.Color.FontColor");
-                btnRegion.SetResourceReference(BorderBrushProperty, "Theme.Color.Foreground");
+                btnRegion.SetResourceReference(Control.BorderBrushProperty, "Theme.Color.Foreground");
                 // A single region gets a wider 160-pixel button; two or more get 120 pixels each.
                 btnRegion.Width = (regionCount == 1) ? 160 : 120;
                 btnRegion.Height = 30;

@@ -7,7 +7,6 @@
  * page is loaded.
  */
 using BelteTor;
-using BelteTor.ProductHpv4;
 using System.Windows;
 using System.Windows.Controls;
 using ToolLibrary;

@@ -7,14 +7,8 @@ using System.Windows.Media;
 using System.Windows.Documents;
 using UiLibrary;
 using Brushes = System.Windows.Media.Brushes;
-using CaldeLor.PageKeyBindingParam;
 using ToolLibrary;
-using CaldeLor.KeyboardPacket;
-using CaldeLor.ConfigPacket;
-using CaldeLor.Keyboard.Packets.HyPacket;
 using BelteTor;
-using CaldeLor.Packets.HyPacket;
-using LanberioUtil;
 namespace CaldeLor.Pages
 {
     /// <summary>

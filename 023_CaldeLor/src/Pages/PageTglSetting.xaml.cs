@@ -17,8 +17,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using BelteTor;
-using BelteTor.ProductHpv3;
-using BelteTor.ProductHpv4;
 using ToolLibrary;
 using UiLibrary;
 

@@ -32,6 +32,15 @@ namespace CaldeLor.Tests
         }
 
         [Fact]
+        public void SeveralKeys_ReadAsOnePhrase_SpacedExceptInChinese()
+        {
+            Assert.Equal("Travel mode Trigger mode", Language.GetText(LangKey.TravelMode, LangKey.TriggerMode));
+            Assert.True(Language.SetLanguage(LanguageIndex.Chinese));
+            Assert.Equal(Language.GetText(LangKey.OK) + Language.GetText(LangKey.Cancel), Language.GetText(LangKey.OK, LangKey.Cancel));
+            Assert.True(Language.SetLanguage(LanguageIndex.English));
+        }
+
+        [Fact]
         public void EveryKey_HasAnEnglishLine()
         {
             string text;

@@ -13,6 +13,8 @@ namespace CaldeLor.Pages.FunctionMenu
 {
     public partial class MenuKeyboard : MenuBase
     {
+        private PageProduct _pageProduct;
+
         /// <summary>
         /// One list entry: a usage id, the text shown, and an optional modifier to hold with it (0
         /// for none).
@@ -767,8 +769,8 @@ namespace CaldeLor.Pages.FunctionMenu
 
                 // On IMutiAppShortCut devices the DPI1..DPI8 buttons get no turbo row; the rows
                 // shrink and the buttons move up.
-                if (_currentDevice.CurrentButton.KeyId >= (int)PageDPILed.DpiIndex.DPI1
-                    && _currentDevice.CurrentButton.KeyId <= (int)PageDPILed.DpiIndex.DPI8)
+                if (_currentDevice.CurrentButton.KeyId >= (int)ButtonIndex.MultiSwitch
+                    && _currentDevice.CurrentButton.KeyId <= (int)ButtonIndex.MultiSwith8)
                 {
                     if (_currentDevice is IMutiAppShortCut)
                     {
@@ -794,15 +796,15 @@ namespace CaldeLor.Pages.FunctionMenu
                 //不支持稳连功能
                 if (_currentDevice.DevType == DeviceType.Mouse)
                 {
-                    isWheel = _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.WHELL_FORWARD
-                        || _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.WHELL_BACKWARD
-                        || _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.WHELL_LEFT
-                        || _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.WHELL_RIGHT;
+                    isWheel = _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.ScrollUp
+                        || _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.ScrollDown
+                        || _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.ScrollLeft
+                        || _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.ScrollRight;
 
-                    isGustureKey = _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.GESTURE_FORWARD
-                        || _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.GESTURE_BACK
-                        || _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.GESTURE_LEFT
-                        || _currentDevice.CurrentButton.KeyId == PageMouseFunction.KeyIndex.GESTURE_RIGHT;
+                    isGustureKey = _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.Gestures_Up
+                        || _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.Gestures_Down
+                        || _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.Gestures_Left
+                        || _currentDevice.CurrentButton.KeyId == (int)ButtonIndex.Gestures_Right;
                 }
                 else
                 {

@@ -19,7 +19,8 @@ namespace CaldeLor.Pages
         ScrollLeft = 12, SCROLL_LEFT = 12,
         ScrollRight = 13, SCROLL_RIGHT = 13,
         Gestures_Left = 16, Gestures_Right, Gestures_Up, Gestures_Down,
-        // No product of the tree has these keys: their ids lie past every key id the products
+        // No product of the tree gives these key ids (the finger gestures; MultiSwitch..MultiSwith8
+        // are the DPI1..DPI8 keys of the multi-app mice): they lie past every key id the products
         // use, so the checks on them match no key until a product names them.
         ThreeFingerUp = 0xF0, ThreeFingerDown, FourFingerUp, FourFingerDown,
         MultiSwitch = 0xF4, MultiSwith8 = 0xFB,
