@@ -382,6 +382,30 @@ namespace CaldeLor
                 });
             }
         }
+
+        /// <summary>
+        /// Reads the macros saved under MacroDirectory ({TheId}.mac) into ObscMacroPkg and ObscMacroInfo,
+        /// which stay parallel, numbered as the macro pages number a new macro.
+        /// </summary>
+        private static void LoadMacros()
+        {
+            DeviceBase.ObscMacroPkg.Clear();
+            DeviceBase.ObscMacroInfo.Clear();
+            foreach (var file in Directory.GetFiles(MacroDirectory, "*." + MacroBase.FILE_EXT).OrderBy(f => f))
+            {
+                MacroPackage pkg = null;
+                MacroPackage.ByteToMacroPackage(File.ReadAllBytes(file), ref pkg, theme);
+                if (pkg == null)
+                    continue;
+                int count = DeviceBase.ObscMacroInfo.Count;
+                pkg.macroInfo.Index = (count + 1).ToString();
+                pkg.macroInfo.ID = count;
+                pkg.macroInfo.BindingKey = Language.GetText(LangKey.KEY);
+                pkg.macroInfo.ItemKey = Language.GetText(LangKey.ITEM);
+                DeviceBase.ObscMacroPkg.Add(pkg);
+                DeviceBase.ObscMacroInfo.Add(pkg.macroInfo);
+            }
+        }
         #endregion
     }
 }

@@ -208,6 +208,7 @@ namespace CaldeLor
                     theme.Mode = mode;
 
                 LoadTexts();
+                LoadMacros();
                 BelteTor.LedController.InitLedEffectBackgroundWorker();
                 BelteTor.DataSource.Devices = AllDevices;
                 return true;

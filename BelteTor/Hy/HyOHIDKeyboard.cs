@@ -177,6 +177,31 @@ namespace BelteTor
             }
             return ret && HidDevice.SaveMemorryConfig();
         }
+
+        /// <summary>
+        /// Puts param into the current profile's layer (sel_fn_layer) at param.ID, keeps the
+        /// profile on disk and sends the key to the device's layer (LAYOUT_FN0 / LAYOUT_FN1);
+        /// isSave then saves the device memory.
+        /// </summary>
+        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            ProfileKeyButtonParam button = (sel_fn_layer == 0 ? profile.ButtonsParam : profile.FnButtonsParam)[param.ID];
+            button.FunctionId = param.FunctionId;
+            button.KeyId = param.KeyId;
+            button.Context = param.Context;
+            button.Name = param.Name;
+            button.CopyParam(param.Data);
+            ObscProfileBackup[sel_profile_id] = Clone(profile);
+            BackupHarddiskProfile(sel_profile_id, profile);
+            HyUsbHidDevice.LayoutIndex layout = sel_fn_layer == 0 ? HyUsbHidDevice.LayoutIndex.LAYOUT_FN0 : HyUsbHidDevice.LayoutIndex.LAYOUT_FN1;
+            bool ret = HidDevice.SetKeyAssign(profile.ProfileId, (byte)button.KeyId, (byte)layout, KeyDataToKeyCode(button.FunctionId, button.Data));
+            return isSave ? ret && HidDevice.SaveMemorryConfig() : ret;
+        }
         #endregion
 
         #region プロテクト メソッド
