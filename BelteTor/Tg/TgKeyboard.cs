@@ -177,6 +177,7 @@ namespace BelteTor
         #region SOCD
         /// <summary> SOCDが有効 </summary>
         public bool IsSocdMode { get; set; }
+
         /// <summary> SOCDの組ごとの設定済みキーの数 </summary>
         public List<int> SettingSOCDNums { get; set; } = new List<int> { 0, 0, 0, 0 };
         #endregion
@@ -191,13 +192,10 @@ namespace BelteTor
             get { return 20; }
         }
 
-        /// <summary>
-        /// Reads the battery (Power Management / Battery Status). The transport has no command
-        /// for it yet, so this reads nothing and returns false.
-        /// </summary>
+        /// <summary> 電池の状態を読む（Power Management / Battery Status） </summary>
         public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
         {
-            return false;
+            return HidDevice.GetBattery(ref level, ref status, ref reserved1, ref reserved2);
         }
         #endregion
 
@@ -255,8 +253,8 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Stores the effect of regionId in the current profile. setCmd asks for it to be sent to
-        /// the device too; the transport has no LED effect command yet, so that part fails.
+        /// Stores the effect of regionId in the current profile and restarts its software frames;
+        /// with setCmd it is also sent to the device (LED Effect) into the profile's slot.
         /// </summary>
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd = true)
         {
@@ -280,25 +278,31 @@ namespace BelteTor
             {
                 RegionList[selId].InitLedDynamicParam();
             }
-            return !setCmd;
+            return !setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, param.ColorList);
         }
 
-        /// <summary> プロファイル（selectedId番目）のLED設定を全領域に設定する </summary>
+        /// <summary>
+        /// Sends the LED settings of profile selectedId (effect and brightness of each region) to
+        /// its slot on the device; the software frames restart from them.
+        /// </summary>
         public bool SetLedEffectByProfile(int selectedId)
         {
+            ProfileBase profile = ObscProfiles[selectedId];
             bool result = true;
-            foreach (ProfileLedParam param in ObscProfiles[selectedId].LedParams)
+            foreach (ProfileLedParam param in profile.LedParams)
             {
-                result &= SetLedBrigtness(ObscProfiles[selectedId].ProfileId, param.RegionId, param.Brightness);
+                result &= HidDevice.SetLedEffect(profile.ProfileId, param.RegionId, param.ActiveEffect, param.Flag, param.Speed, param.ColorList)
+                    && HidDevice.SetLedBrightness(profile.ProfileId, param.RegionId, param.Brightness);
             }
+            InitLedDynamicParam();
             return result;
         }
 
-        /// <summary> 明るさを設定する（プロファイルに入れ、デバイスへ送る。送る命令は通信にまだない） </summary>
+        /// <summary> 明るさを設定する（プロファイルに入れ、デバイスへ送る） </summary>
         public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
         {
             SaveBrightnessParam(profileId, ledId, level);
-            return false;
+            return HidDevice.SetLedBrightness(profileId, ledId, level);
         }
 
         /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>

@@ -137,6 +137,11 @@ namespace CaldeLor.Tests
             Assert.Equal(typeof(ProfileBase), plain.GetType());
             Assert.Equal("X", plain.Name);
             Assert.True(plain.CompareProfileParam(p));
+
+            // the profile export (PageProfileConfig) writes it as XML, and the import reads it back
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            ToolLibrary.XmlHelper.SaveObjectAsXml(plain, file);
+            Assert.True(ToolLibrary.XmlHelper.DecodeXml<ProfileBase>(file).CompareProfileParam(p));
         }
 
         [Fact]

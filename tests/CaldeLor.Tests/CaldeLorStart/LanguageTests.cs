@@ -18,6 +18,8 @@ namespace CaldeLor.Tests
                 Assert.True(Language.SetLanguage(lang));
                 Assert.Equal(lang, Language.LangId);
                 Assert.Equal(lang == LanguageIndex.Chinese ? "确认" : "OK", Language.GetText(LangKey.OK));
+                // several keys read as one phrase: run together in Chinese, spaced otherwise
+                Assert.Equal(lang == LanguageIndex.Chinese ? "确认取消" : "OK Cancel", Language.GetText(LangKey.OK, LangKey.Cancel));
             }
         }
 
@@ -28,15 +30,6 @@ namespace CaldeLor.Tests
             Assert.Equal("Release stroke", Language.GetText(LangKey.ReleaseStroke));
             Assert.False(Language.SetLanguage(LanguageIndex.German));
             Assert.Equal(LanguageIndex.Chinese, Language.LangId);
-            Assert.True(Language.SetLanguage(LanguageIndex.English));
-        }
-
-        [Fact]
-        public void SeveralKeys_ReadAsOnePhrase_SpacedExceptInChinese()
-        {
-            Assert.Equal("Travel mode Trigger mode", Language.GetText(LangKey.TravelMode, LangKey.TriggerMode));
-            Assert.True(Language.SetLanguage(LanguageIndex.Chinese));
-            Assert.Equal(Language.GetText(LangKey.OK) + Language.GetText(LangKey.Cancel), Language.GetText(LangKey.OK, LangKey.Cancel));
             Assert.True(Language.SetLanguage(LanguageIndex.English));
         }
 
