@@ -205,6 +205,20 @@ namespace BelteTor
         public virtual Thickness RtSelectTipsMargin { get { return new Thickness(0); } }
         #endregion
 
+        #region LED
+        /// <summary> LEDの領域（ILedの機器、RegionIdToSelectedIdの番号順） </summary>
+        public List<TgLedRegion> RegionList { get; set; } = new List<TgLedRegion>();
+
+        /// <summary> 主な領域（先頭、領域がなければnull） </summary>
+        public TgLedRegion MainRegion
+        {
+            get { return RegionList.Count > 0 ? RegionList[0] : null; }
+        }
+
+        /// <summary> ソフトウェア効果のフレームを受け取る </summary>
+        public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
+        #endregion
+
         #region ページ・ラベル
         /// <summary> ページ（ボタン/ページ番号で引く、無いページはnull） </summary>
         public ObservableCollection<UiLibrary.FrameSubPage> ObscPages { get; } = new ObservableCollection<UiLibrary.FrameSubPage>();
@@ -365,6 +379,21 @@ namespace BelteTor
             }
             list.Sort((a, b) => a.ID.CompareTo(b.ID));
             profiles = new ObservableCollection<ProfileBase>(list);
+        }
+
+        /// <summary> 選択中のプロファイルにDPI段階を保存する（IDpiのマウス） </summary>
+        public bool SaveSensorDpiParam(byte activeStage, List<int> dpiList, int dpiCount)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            profile.DpiParam.ActiveStage = activeStage;
+            profile.DpiParam.LevelCount = dpiCount;
+            profile.DpiParam.DpiValueList = new List<int>(dpiList);
+            BackupHarddiskProfile(profile.ID, profile);
+            return true;
         }
 
         /// <summary> プロファイルをファイルに保存する（id: ファイル名の番号） </summary>
@@ -627,6 +656,53 @@ namespace BelteTor
         /// <summary> 初期化（画像とデフォルト、商品が実装） </summary>
         protected virtual void Initialize()
         {
+        }
+
+        /// <summary>
+        /// Keeps the effect in the selected profile's LED parameter of regionId (the families'
+        /// SetLedEffect then send it); false without a selected profile.
+        /// </summary>
+        protected bool StoreLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                if (param.RegionId == regionId)
+                {
+                    param.ActiveEffect = effectId;
+                    param.Flag = flag;
+                    param.Speed = speed;
+                    param.ColorList = new List<byte>(colorList);
+                    param.IsRandom = isRandow;
+                }
+            }
+            return true;
+        }
+
+        /// <summary> 明るさをprofileIdのプロファイルのLED設定（regionId）に入れる </summary>
+        protected bool StoreBrightness(byte profileId, byte regionId, byte level)
+        {
+            bool result = false;
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                if (profile.ProfileId != profileId)
+                {
+                    continue;
+                }
+                foreach (ProfileLedParam param in profile.LedParams)
+                {
+                    if (param.RegionId == regionId)
+                    {
+                        param.Brightness = level;
+                        result = true;
+                    }
+                }
+            }
+            return result;
         }
 
         /// <summary>

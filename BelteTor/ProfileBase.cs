@@ -101,13 +101,13 @@ namespace BelteTor
         }
 
         /// <summary> キー／ボタン（通常レイヤー） </summary>
-        public List<ProfileKeyButtonParam> ButtonsParam { get; set; } = new List<ProfileKeyButtonParam>();
+        public List<ProfileKeyButtonParam> ButtonsParam = new List<ProfileKeyButtonParam>();
 
         /// <summary> キー／ボタン（Fnレイヤー） </summary>
-        public List<ProfileKeyButtonParam> FnButtonsParam { get; set; } = new List<ProfileKeyButtonParam>();
+        public List<ProfileKeyButtonParam> FnButtonsParam = new List<ProfileKeyButtonParam>();
 
         /// <summary> LED領域ごとのパラメータ </summary>
-        public List<ProfileLedParam> LedParams { get; set; } = new List<ProfileLedParam>();
+        public List<ProfileLedParam> LedParams = new List<ProfileLedParam>();
 
         /// <summary> DPIパラメータ </summary>
         public ProfileDpiParam DpiParam { get; set; } = new ProfileDpiParam();

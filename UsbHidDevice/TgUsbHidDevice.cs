@@ -128,6 +128,14 @@ namespace UsbHidDevice
         }
 
         /// <summary>
+        /// Profile ID List: the profile slots on the device.
+        /// </summary>
+        public uint GetProfileIdList(ref byte[] buf, int size)
+        {
+            return GetIdList(CLASS_PROFILE, CMD_PROFILE_ID_LIST, ref buf, size);
+        }
+
+        /// <summary>
         /// Reply: [0] LED id, [1] type, [2] fps, [3] matrix X, [4] matrix Y, [5] effect count,
         /// then the effect ids.
         /// </summary>
@@ -417,6 +425,173 @@ namespace UsbHidDevice
         public bool SetKeyFnStatus(byte status)
         {
             return SetValue(CLASS_KEY, CMD_KEY_FN_LOCK, 0, status);
+        }
+
+        /// <summary>
+        /// Win Lock and Mac Status. Reply: [0] Win lock, [1] Mac mode (1 = on); no file gives this
+        /// layout: the order is the one of the device's Win lock notice (data[2], data[3]).
+        /// </summary>
+        public bool GetWinMacStatus(ref byte winLock, ref byte macMode)
+        {
+            byte[] reply = Command(CLASS_KEY, CMD_GET | CMD_KEY_WIN_MAC, 0);
+            if (reply != null)
+            {
+                winLock = reply[0];
+                macMode = reply[1];
+            }
+            return reply != null;
+        }
+
+        /// <summary>
+        /// LED Frame: the region's colours (R, G, B of each LED) in as many reports as they need.
+        /// Payload: [0] LED id, [1..2] byte offset in the frame, little-endian, [3] byte count,
+        /// then the colours. No file gives this layout.
+        /// </summary>
+        public bool SetLedFrame(byte ledId, byte[] colors)
+        {
+            int chunk = ReportSize - IDX_PAYLOAD_BASE - 4;
+            for (int offset = 0; offset < colors.Length; offset += chunk)
+            {
+                int count = Math.Min(chunk, colors.Length - offset);
+                byte[] payload = new byte[4 + count];
+                payload[0] = ledId;
+                payload[1] = (byte)offset;
+                payload[2] = (byte)(offset >> 8);
+                payload[3] = (byte)count;
+                Array.Copy(colors, offset, payload, 4, count);
+                if (Command(CLASS_LED, CMD_LED_FRAME, 0, payload) == null)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Global Key Trigger Height, in travel steps. Payload: [0..1] height, little-endian (a
+        /// byte-wide height is the low byte). No file gives this layout.
+        /// </summary>
+        public bool GetGlobalTrigger(byte profileId, ref ushort height)
+        {
+            byte[] reply = Command(CLASS_MAGNETIC_AXIS, CMD_GET | CMD_GLOBAL_TRIGGER, profileId);
+            if (reply != null)
+                height = BitConverter.ToUInt16(reply, 0);
+            return reply != null;
+        }
+
+        public bool SetGlobalTrigger(byte profileId, ushort height)
+        {
+            return Command(CLASS_MAGNETIC_AXIS, CMD_GLOBAL_TRIGGER, profileId, (byte)height, (byte)(height >> 8)) != null;
+        }
+
+        /// <summary>
+        /// Sends a Magnetic Axis trigger to keys: [0] key count, then each key id followed by the
+        /// values (travel steps, little-endian), as many keys a report as fit. No file gives this
+        /// layout.
+        /// </summary>
+        private bool SetKeysTrigger(byte cmdId, byte profileId, byte[] keys, params ushort[] values)
+        {
+            int entry = 1 + values.Length * 2;
+            int perReport = (ReportSize - IDX_PAYLOAD_BASE - 1) / entry;
+            for (int first = 0; first < keys.Length; first += perReport)
+            {
+                int count = Math.Min(perReport, keys.Length - first);
+                byte[] payload = new byte[1 + count * entry];
+                payload[0] = (byte)count;
+                for (int i = 0; i < count; i++)
+                {
+                    payload[1 + i * entry] = keys[first + i];
+                    for (int v = 0; v < values.Length; v++)
+                    {
+                        payload[2 + i * entry + v * 2] = (byte)values[v];
+                        payload[3 + i * entry + v * 2] = (byte)(values[v] >> 8);
+                    }
+                }
+                if (Command(CLASS_MAGNETIC_AXIS, cmdId, profileId, payload) == null)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads one key's trigger values: the reply is laid out as SetKeysTrigger's payload for
+        /// that key alone.
+        /// </summary>
+        private bool GetKeyTrigger(byte cmdId, byte profileId, byte keyId, ushort[] values)
+        {
+            byte[] reply = Command(CLASS_MAGNETIC_AXIS, (byte)(CMD_GET | cmdId), profileId, 1, keyId);
+            if (reply == null)
+                return false;
+
+            for (int v = 0; v < values.Length; v++)
+                values[v] = BitConverter.ToUInt16(reply, 2 + v * 2);
+            return true;
+        }
+
+        /// <summary> Normal Trigger: the keys follow the global trigger height. </summary>
+        public bool SetNormalTrigger(byte profileId, byte[] keys)
+        {
+            return SetKeysTrigger(CMD_NORMAL_TRIGGER, profileId, keys);
+        }
+
+        /// <summary> Single Trigger: the keys trigger at travel steps. </summary>
+        public bool SetSingleTrigger(byte profileId, byte[] keys, ushort travel)
+        {
+            return SetKeysTrigger(CMD_SINGLE_TRIGGER, profileId, keys, travel);
+        }
+
+        public bool GetSingleTrigger(byte profileId, byte keyId, ref ushort travel)
+        {
+            ushort[] values = new ushort[1];
+            bool ret = GetKeyTrigger(CMD_SINGLE_TRIGGER, profileId, keyId, values);
+            if (ret)
+                travel = values[0];
+            return ret;
+        }
+
+        /// <summary> Rapid Trigger: initial trigger, press and release travel steps. </summary>
+        public bool SetRapidTrigger(byte profileId, byte[] keys, ushort init, ushort press, ushort release)
+        {
+            return SetKeysTrigger(CMD_RAPID_TRIGGER, profileId, keys, init, press, release);
+        }
+
+        public bool GetRapidTrigger(byte profileId, byte keyId, ref ushort init, ref ushort press, ref ushort release)
+        {
+            ushort[] values = new ushort[3];
+            bool ret = GetKeyTrigger(CMD_RAPID_TRIGGER, profileId, keyId, values);
+            if (ret)
+            {
+                init = values[0];
+                press = values[1];
+                release = values[2];
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// A key's advanced function (Key Function, MT, TGL, DKS or ST Function). Payload: [0] key
+        /// id, then the function's data as the caller lays it out.
+        /// </summary>
+        public bool SetKeyFunction(byte profileId, byte cmdId, byte keyId, params byte[] data)
+        {
+            byte[] payload = new byte[1 + data.Length];
+            payload[0] = keyId;
+            data.CopyTo(payload, 1);
+            return Command(CLASS_MAGNETIC_AXIS, cmdId, profileId, payload) != null;
+        }
+
+        /// <summary>
+        /// Key Function of one key. Reply: [0] key id, [1] trigger (the Magnetic Axis command the
+        /// key follows: 0 global, 2 single, 3 rapid), [2] advanced function. No file gives this
+        /// layout.
+        /// </summary>
+        public bool GetKeyFunction(byte profileId, byte keyId, ref byte trigger, ref byte function)
+        {
+            byte[] reply = Command(CLASS_MAGNETIC_AXIS, CMD_GET | CMD_KEY_FUNCTION, profileId, keyId);
+            if (reply != null)
+            {
+                trigger = reply[1];
+                function = reply[2];
+            }
+            return reply != null;
         }
 
         /// <summary>

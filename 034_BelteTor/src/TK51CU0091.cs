@@ -37,12 +37,12 @@ namespace BelteTor
         /// array, identifies the effect.
         /// </summary>
         private LedEffectIndex[] _avsEffect = new LedEffectIndex[] {
-            new LedEffectIndex(0x0D, "Volcano", (byte)(LedEffectFlag.KeyColorless)),
-            new LedEffectIndex(0x0E, "Type effect", (byte)(LedEffectFlag.KeyColorless)),
-            new LedEffectIndex(0x0F, "Starfalling", (byte)(LedEffectFlag.Rainbow)),
-            new LedEffectIndex(0x10, "Thunder", (byte)(LedEffectFlag.NeedColor)),
+            (LedEffectIndex)0x0D, // "Volcano", KeyColorless
+            (LedEffectIndex)0x0E, // "Type effect", KeyColorless
+            (LedEffectIndex)0x0F, // "Starfalling", Rainbow
+            (LedEffectIndex)0x10, // "Thunder", NeedColor
 
-            new LedEffectIndex(0x14, "Ripple tail", (byte)(LedEffectFlag.KeyColorless)),
+            (LedEffectIndex)0x14, // "Ripple tail", KeyColorless
 
         };
 
@@ -159,6 +159,10 @@ namespace BelteTor
         /// Starts at 0 for every new instance.
         /// </summary>
         public byte PerformaceStatus { get; set; } = 0;
+
+        public TK51CU0091() : base(0x260D, 0x0091) { }
+
+        public TK51CU0091(object deviceObject) : base(0x260D, 0x0091, deviceObject) { }
 
         protected override void Initialize()
         {

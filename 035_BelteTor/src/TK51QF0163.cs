@@ -60,6 +60,10 @@ namespace BelteTor
         }
         public override bool IsSuportWinLock { get => true; }
 
+        public TK51QF0163() : base(0x260D, 0x0163) { }
+
+        public TK51QF0163(object deviceObject) : base(0x260D, 0x0163, deviceObject) { }
+
         protected override void Initialize()
         {
             ProductImage = new BitmapImage(new Uri("pack://application:,,,/TK51QF0163;component/Images/TK51QF.png"));

@@ -253,6 +253,10 @@ namespace BelteTor
         public override int SwVersion => s_swVersion;
         #region 参数
 
+        public TK51QRT0179() : base(0x260D, 0x0179) { }
+
+        public TK51QRT0179(object deviceObject) : base(0x260D, 0x0179, deviceObject) { }
+
         /// <summary>
         /// 设备模式为Other时默认的模式配置文件
         /// </summary>

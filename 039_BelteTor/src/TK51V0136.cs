@@ -57,6 +57,10 @@ namespace BelteTor
         public override ProfileBase ProfileDefalut { get => s_profileDefault; set => s_profileDefault = value; }
         public override bool IsSuportWinLock => true;
 
+        public TK51V0136() : base(0x260D, 0x0136) { }
+
+        public TK51V0136(object deviceObject) : base(0x260D, 0x0136, deviceObject) { }
+
         protected override void Initialize()
         {
             ProductImage = new BitmapImage(new Uri("pack://application:,,,/TK51V0136;component/Images/TK51V.png"));

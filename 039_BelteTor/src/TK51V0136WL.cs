@@ -109,19 +109,19 @@ namespace BelteTor
                             // Effects below NumberOfEffect are accepted as-is; higher IDs are
                             // accepted only if they are in this explicit list, and everything else
                             // is dropped.
-                            if (item < ((byte)Global.LedEffect.NumberOfEffect))
+                            if (item < ((byte)LedEffect.NumberOfEffect))
                             {
                                 region.EffectList.Add(item);
                             }
                             else if (
-                                item == ((byte)Global.LedEffect.FlowLight)
-                                || item == ((byte)Global.LedEffect.MouseMoveLight)
-                                || item == ((byte)Global.LedEffect.HeartRate)
-                                || item == ((byte)Global.LedEffect.LedSwitch)
-                                || item == ((byte)Global.LedEffect.TailLight)
-                                || item == ((byte)Global.LedEffect.LedEffectOff)
-                                || item == ((byte)Global.LedEffect.TyperLight)
-                                || item == ((byte)Global.LedEffect.AudioBreath)
+                                item == ((byte)LedEffect.FlowLight)
+                                || item == ((byte)LedEffect.MouseMoveLight)
+                                || item == ((byte)LedEffect.HeartRate)
+                                || item == ((byte)LedEffect.LedSwitch)
+                                || item == ((byte)LedEffect.TailLight)
+                                || item == ((byte)LedEffect.LedEffectOff)
+                                || item == ((byte)LedEffect.TyperLight)
+                                || item == ((byte)LedEffect.AudioBreath)
                                 )
                             {
                                 region.EffectList.Add(item);

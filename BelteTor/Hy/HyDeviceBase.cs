@@ -32,7 +32,6 @@ namespace BelteTor
         public HyOHIDTravelProfile HyTravelProfileParam = new HyOHIDTravelProfile();
 
         private readonly HyUsbHidDevice _hidDevice;
-        private List<TgLedRegion> _regionList = new List<TgLedRegion>();
         #endregion
 
         #region コンストラクタ
@@ -281,22 +280,6 @@ namespace BelteTor
         #endregion
 
         #region LED
-        /// <summary> LEDの領域 </summary>
-        public List<TgLedRegion> RegionList
-        {
-            get { return _regionList; }
-            set { _regionList = value; }
-        }
-
-        /// <summary> 主な領域（先頭、領域がなければnull） </summary>
-        public TgLedRegion MainRegion
-        {
-            get { return _regionList.Count > 0 ? _regionList[0] : null; }
-        }
-
-        /// <summary> ソフトウェア効果のフレームを受け取る </summary>
-        public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
-
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
         {
             return SetLedEffect(regionId, effectId, flag, speed, colorList, false, setCmd);

@@ -25,7 +25,6 @@ namespace BelteTor
         #endregion
 
         #region プライベートメンバ変数
-        private List<TgLedRegion> _regionList = new List<TgLedRegion>();
         #endregion
 
         #region コンストラクタ
@@ -93,21 +92,6 @@ namespace BelteTor
             {
                 dpiList.Add(SensorDPIStage.CodeToDpi(DpiDictionary, code));
             }
-            return true;
-        }
-
-        /// <summary> 選択中のプロファイルにDPI段階を保存する </summary>
-        public bool SaveSensorDpiParam(byte activeStage, List<int> dpiList, int dpiCount)
-        {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return false;
-            }
-            profile.DpiParam.ActiveStage = activeStage;
-            profile.DpiParam.LevelCount = dpiCount;
-            profile.DpiParam.DpiValueList = new List<int>(dpiList);
-            BackupHarddiskProfile(profile.ID, profile);
             return true;
         }
 
@@ -210,19 +194,6 @@ namespace BelteTor
         public virtual List<byte> LedRegionType { get; set; } = new List<byte> { 0 };
         public virtual int[] RegionNameLangId { get { return new int[] { 0 }; } }
 
-        public List<TgLedRegion> RegionList
-        {
-            get { return _regionList; }
-            set { _regionList = value; }
-        }
-
-        public TgLedRegion MainRegion
-        {
-            get { return _regionList.Count > 0 ? _regionList[0] : null; }
-        }
-
-        public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
-
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
         {
             return SetLedEffect(regionId, effectId, flag, speed, colorList, false, setCmd);
@@ -233,23 +204,8 @@ namespace BelteTor
         /// </summary>
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
         {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return false;
-            }
-            foreach (ProfileLedParam param in profile.LedParams)
-            {
-                if (param.RegionId == regionId)
-                {
-                    param.ActiveEffect = effectId;
-                    param.Flag = flag;
-                    param.Speed = speed;
-                    param.ColorList = new List<byte>(colorList);
-                    param.IsRandom = isRandow;
-                }
-            }
-            return !setCmd || HidDevice.SetLedEffect(profile.ProfileId, regionId, effectId, flag, speed, colorList);
+            return StoreLedEffect(regionId, effectId, flag, speed, colorList, isRandow)
+                && (!setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList));
         }
 
         /// <summary> プロファイルのLED設定をすべて送る </summary>
@@ -276,33 +232,17 @@ namespace BelteTor
 
         public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
         {
-            bool result = false;
-            foreach (ProfileBase profile in ObscProfiles)
-            {
-                if (profile.ProfileId != profileId)
-                {
-                    continue;
-                }
-                foreach (ProfileLedParam param in profile.LedParams)
-                {
-                    if (param.RegionId == regionId)
-                    {
-                        param.Brightness = level;
-                        result = true;
-                    }
-                }
-            }
-            return result;
+            return StoreBrightness(profileId, regionId, level);
         }
 
         public int RegionIdToSelectedId(byte regionId)
         {
-            return _regionList.FindIndex(region => region.LedId == regionId);
+            return RegionList.FindIndex(region => region.LedId == regionId);
         }
 
         public byte SelectedIdToRegionId(int selectedId)
         {
-            return selectedId >= 0 && selectedId < _regionList.Count ? _regionList[selectedId].LedId : (byte)0;
+            return selectedId >= 0 && selectedId < RegionList.Count ? RegionList[selectedId].LedId : (byte)0;
         }
         #endregion
 

@@ -1,11 +1,10 @@
-using System.Collections.Generic;
+using System.Windows.Media;
 
 namespace BelteTor
 {
     /// <summary>
-    /// Base of the Tg products (TgKeyboard, TgMouse, TgDongle): the LED regions that keyboards and
-    /// mice share (ILed: RegionList, MainRegion, the software-effect frame callback) and the
-    /// profile-change notice of the DPI page. The class is partial: the keyboard side adds its
+    /// Base of the Tg products (TgKeyboard, TgMouse, TgDongle): the on-board profile switch and the
+    /// profile-change notice of the DPI page (the LED regions are DeviceBase's). The class is partial: the keyboard side adds its
     /// travel and custom LED members in its own file.
     /// </summary>
     public abstract partial class TgDevice : TgDeviceBase
@@ -30,23 +29,26 @@ namespace BelteTor
         #endregion
 
         #region LED
-        private List<TgLedRegion> _regionList = new List<TgLedRegion>();
-
-        /// <summary> LEDの領域（RegionIdToSelectedIdの番号順） </summary>
-        public List<TgLedRegion> RegionList
+        /// <summary>
+        /// Sends a region's frame to the device (LED Frame): the R, G, B of each LED, row by row
+        /// (matrix[x, y] for x below mX, y below mY).
+        /// </summary>
+        public virtual bool SetHidLedFrame(byte regionId, Color[,] matrix, byte mX, byte mY)
         {
-            get { return _regionList; }
-            set { _regionList = value; }
+            byte[] colors = new byte[mX * mY * 3];
+            for (int x = 0; x < mX; x++)
+            {
+                for (int y = 0; y < mY; y++)
+                {
+                    Color colour = matrix[x, y];
+                    int index = (x * mY + y) * 3;
+                    colors[index] = colour.R;
+                    colors[index + 1] = colour.G;
+                    colors[index + 2] = colour.B;
+                }
+            }
+            return HidDevice.SetLedFrame(regionId, colors);
         }
-
-        /// <summary> 主な領域（先頭、領域がなければnull） </summary>
-        public TgLedRegion MainRegion
-        {
-            get { return _regionList.Count > 0 ? _regionList[0] : null; }
-        }
-
-        /// <summary> ソフトウェア効果のフレームを受け取る </summary>
-        public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
         #endregion
 
         #region プロテクト メソッド

@@ -146,13 +146,17 @@ namespace BelteTor
         /// <summary> Macモード </summary>
         public bool IsMacMode { get; set; }
 
-        /// <summary>
-        /// Reads the Win lock and Mac mode (Key / Win Lock and Mac Status). The transport has no
-        /// command for it yet, so this reads nothing and returns false.
-        /// </summary>
+        /// <summary> Win lock と Mac モードを読む（Key / Win Lock and Mac Status、1がオン） </summary>
         public bool GetWinMacStatus(ref bool winLock, ref bool macMode)
         {
-            return false;
+            byte win = 0, mac = 0;
+            if (!HidDevice.GetWinMacStatus(ref win, ref mac))
+            {
+                return false;
+            }
+            winLock = win == 1;
+            macMode = mac == 1;
+            return true;
         }
 
         /// <summary> Win lock と Mac モードを持ち、profileのMacモードを合わせる </summary>
@@ -163,14 +167,14 @@ namespace BelteTor
             profile.IsMacMode = macMode;
         }
 
-        /// <summary>
-        /// Reads the profile slots on the device (Profile / Profile ID List). The transport has no
-        /// command for it yet, so this reads none and returns 0.
-        /// </summary>
+        /// <summary> デバイスのプロファイル番号を読む（Profile / Profile ID List）、数を返す </summary>
         public uint GetProfileIdList(out byte[] profileIds)
         {
-            profileIds = new byte[0];
-            return 0;
+            byte[] buf = new byte[256];
+            uint count = HidDevice.GetProfileIdList(ref buf, buf.Length);
+            profileIds = new byte[count];
+            Array.Copy(buf, profileIds, count);
+            return count;
         }
         #endregion
 
@@ -403,13 +407,23 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Draws the effect of the region's LedParams entry in the current profile with the
-        /// MultiLedEffect* method named like the effect (LedEffectIndex). Returns true when the
-        /// frame changed.
+        /// Draws the effect of the region's LedParams entry in the current profile and sends a
+        /// changed frame to the device (SetHidLedFrame). Returns true when the frame changed and
+        /// was sent.
         /// </summary>
         public bool SetMultiLedFrame(DeviceBase device, int regionSortId, int interval, object obj)
         {
             TgLedRegion region = RegionList[regionSortId];
+            return DrawLedFrame(device, region, interval)
+                && SetHidLedFrame(region.LedId, region.LedFramMatrix, region.MatrixX, region.MatrixY);
+        }
+
+        /// <summary>
+        /// Draws the effect with the MultiLedEffect* method named like the effect
+        /// (LedEffectIndex). Returns true when the frame changed.
+        /// </summary>
+        private bool DrawLedFrame(DeviceBase device, TgLedRegion region, int interval)
+        {
             ProfileLedParam ledParam = FindLedParam(device.CurrentProfile, region.LedId);
             if (ledParam == null)
             {

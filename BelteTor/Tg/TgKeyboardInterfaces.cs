@@ -62,7 +62,7 @@ namespace BelteTor
         }
 
         /// <summary> 領域の効果を番号順に並べる（ソフトウェア効果はこの後に足される） </summary>
-        public static void SortLedEffect<T>(T device, int regionId, ref List<byte> effectList) where T : ILed
+        public static void SortLedEffect<T>(this T device, int regionId, ref List<byte> effectList) where T : ILed
         {
             effectList.Sort();
         }

@@ -1,14 +1,15 @@
 using System;
 using System.Collections.Generic;
+using UsbHidDevice;
 
 namespace BelteTor
 {
     /// <summary>
     /// The travel part of the Tg devices (magnetic-switch keyboards, ITgTravel, V2, V3): the
-    /// travel ranges each product gives and the global trigger, which the travel pages read
-    /// through TgDevice.
+    /// travel ranges each product gives, the global trigger and each key's trigger (Magnetic Axis
+    /// commands), which the travel pages read and set through TgDevice and TgDeviceBase.
     /// </summary>
-    public abstract partial class TgDevice
+    public abstract partial class TgDeviceBase
     {
         #region 行程
         /// <summary> 行程の範囲と現在値（ReadTravelInformationが設定） </summary>
@@ -34,9 +35,10 @@ namespace BelteTor
 
         /// <summary>
         /// Takes the travel ranges of a magnetic-switch keyboard (ITgTravel from
-        /// InitTgTravelInformation, V2 and V3 from InitTgTravelInformationV2), with the global
-        /// trigger at its default. The device's own trigger height is not read: the transport has
-        /// no Global Key Trigger Height command yet.
+        /// InitTgTravelInformation, V2 and V3 from InitTgTravelInformationV2) and reads the current
+        /// profile's global trigger (at its default when the device does not answer) and the
+        /// trigger of each key of a keyboard (KeyButtonIdList). Travel values are in steps; the
+        /// ITgTravel and the Short_ (V2, V3) fields get the same values.
         /// </summary>
         public bool ReadTravelInformation()
         {
@@ -45,8 +47,184 @@ namespace BelteTor
             {
                 info.GlobalTravel = info.Short_GlobalTravel = (int)Math.Round(info.DefaultGlobalTravel / info.Single_Step);
             }
+            ushort global = 0;
+            bool result = HidDevice.GetGlobalTrigger(sel_profile, ref global);
+            if (result)
+            {
+                info.GlobalTravel = info.Short_GlobalTravel = global;
+            }
+            TgKeyboard keyboard = this as TgKeyboard;
+            for (int i = 0; keyboard != null && i < keyboard.KeyButtonIdList.Length; i++)
+            {
+                byte keyId = keyboard.KeyButtonIdList[i];
+                if (keyId == 0)
+                {
+                    continue;
+                }
+                TgTravelKeyParam param = new TgTravelKeyParam();
+                param.KeyId = keyId;
+                param.Global_Travel = (short)info.GlobalTravel;
+                param.Short_Global_Travel = info.GlobalTravel;
+                byte trigger = 0, function = 0;
+                ushort init = 0, press = 0, release = 0;
+                if (HidDevice.GetKeyFunction(sel_profile, keyId, ref trigger, ref function))
+                {
+                    param.TgFunctionIndex = (TgKeyTravelFunctionIndex)trigger;
+                    param.FunctionId = (HyKeyTravelFunctionIndex)function;
+                }
+                if (param.TgFunctionIndex == TgKeyTravelFunctionIndex.SingleTrigger && HidDevice.GetSingleTrigger(sel_profile, keyId, ref init))
+                {
+                    param.SingleTriggerTravel = (short)init;
+                    param.Short_SingleTriggerTravel = init;
+                }
+                else if (param.TgFunctionIndex == TgKeyTravelFunctionIndex.RTTrigger && HidDevice.GetRapidTrigger(sel_profile, keyId, ref init, ref press, ref release))
+                {
+                    SetRTTravel(param, init, press, release);
+                }
+                info.TgTravelKeyParams.Add(param);
+            }
             TgTravelParam = info;
+            return result;
+        }
+
+        /// <summary>
+        /// Sets the current profile's global trigger (Global Key Trigger Height) in steps of
+        /// Global_Step; the keys that follow it take the new value.
+        /// </summary>
+        public bool SetGlobalTravel(ushort value)
+        {
+            if (!HidDevice.SetGlobalTrigger(sel_profile, value))
+            {
+                return false;
+            }
+            TgTravelParam.GlobalTravel = TgTravelParam.Short_GlobalTravel = value;
+            foreach (TgTravelKeyParam param in TgTravelParam.TgTravelKeyParams)
+            {
+                param.Global_Travel = (short)value;
+                param.Short_Global_Travel = value;
+            }
             return true;
+        }
+
+        /// <summary> 選んだキーを単点トリガーにする（行程はステップ数） </summary>
+        public bool SetMultiKeySingleFunction(byte[] keyIds, ushort travel)
+        {
+            if (!HidDevice.SetSingleTrigger(sel_profile, keyIds, travel))
+            {
+                return false;
+            }
+            foreach (TgTravelKeyParam param in FindTravelKeyParams(keyIds))
+            {
+                param.TgFunctionIndex = TgKeyTravelFunctionIndex.SingleTrigger;
+                param.SingleTriggerTravel = (short)travel;
+                param.Short_SingleTriggerTravel = travel;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Rapid trigger of the ITgTravel keyboards: the steps packed as init | press &lt;&lt; 8 |
+        /// release &lt;&lt; 16.
+        /// </summary>
+        public bool SetMultiKeyRTFunction(byte[] keyIds, int value)
+        {
+            return SetMultiKeyRTFunction(keyIds, new ushort[] { (ushort)(value & 0xff), (ushort)((value >> 8) & 0xff), (ushort)((value >> 16) & 0xff) });
+        }
+
+        /// <summary> 選んだキーをRTトリガーにする（values: 初期、押下、解放のステップ数） </summary>
+        public bool SetMultiKeyRTFunction(byte[] keyIds, ushort[] values)
+        {
+            if (!HidDevice.SetRapidTrigger(sel_profile, keyIds, values[0], values[1], values[2]))
+            {
+                return false;
+            }
+            foreach (TgTravelKeyParam param in FindTravelKeyParams(keyIds))
+            {
+                param.TgFunctionIndex = TgKeyTravelFunctionIndex.RTTrigger;
+                SetRTTravel(param, values[0], values[1], values[2]);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Game-recommended travel (PageGameRecommendTg's profile types). No file gives the
+        /// travel of any preset, so nothing is sent and false is returned.
+        /// </summary>
+        public bool SetRecomendTravel(ProfileType type)
+        {
+            return false;
+        }
+
+        /// <summary> キーIDの行程設定 </summary>
+        protected List<TgTravelKeyParam> FindTravelKeyParams(byte[] keyIds)
+        {
+            return TgTravelParam.TgTravelKeyParams.FindAll(p => Array.IndexOf(keyIds, (byte)p.KeyId) >= 0);
+        }
+
+        private static void SetRTTravel(TgTravelKeyParam param, ushort init, ushort press, ushort release)
+        {
+            param.InitTriggerTravel = (short)init;
+            param.QuickTriggerPressTravel = (short)press;
+            param.QuickTriggerReleaseTravel = (short)release;
+            param.Short_InitTriggerTravel = init;
+            param.Short_QuickTriggerPressTravel = press;
+            param.Short_QuickTriggerReleaseTravel = release;
+        }
+        #endregion
+    }
+
+    public abstract partial class TgKeyboard
+    {
+        #region 行程
+        /// <summary>
+        /// Sends a key's advanced function (FunctionId) with its settings: DKS, MT and TGL through
+        /// their Magnetic Axis commands, any other function (none, macro) through Key Function
+        /// with the key's trigger. The data layouts are given by no file: each function's fields
+        /// in the order TgTravelKeyParam declares them, 16-bit delays little-endian.
+        /// </summary>
+        public bool SetKeyMAFunction(TgTravelKeyParam param)
+        {
+            byte keyId = (byte)param.KeyId;
+            switch (param.FunctionId)
+            {
+                case HyKeyTravelFunctionIndex.DKS:
+                    return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_DKS_FUNCTION, keyId,
+                        (byte)param.DKS_Key1, (byte)param.DKS_Key2, (byte)param.DKS_Key3, (byte)param.DKS_Key4,
+                        param.TriggerCondition1, param.TriggerCondition2, param.TriggerCondition3, param.TriggerCondition4, param.Sensitivity_DKS);
+                case HyKeyTravelFunctionIndex.MT:
+                    return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_MT_FUNCTION, keyId,
+                        (byte)param.DKS_Key1, (byte)param.DKS_Key2, (byte)param.Delay_MT, (byte)(param.Delay_MT >> 8));
+                case HyKeyTravelFunctionIndex.TGL:
+                    return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_TGL_FUNCTION, keyId,
+                        (byte)param.DKS_Key1, (byte)param.Delay_TGL, (byte)(param.Delay_TGL >> 8));
+            }
+            return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_KEY_FUNCTION, keyId, (byte)param.TgFunctionIndex, (byte)param.FunctionId);
+        }
+
+        /// <summary> 全キーをグローバルトリガーに戻す（Normal Trigger） </summary>
+        public bool SetAllKeyGlobalTrigger()
+        {
+            byte[] keyIds = TgTravelParam.TgTravelKeyParams.ConvertAll(p => (byte)p.KeyId).ToArray();
+            if (!HidDevice.SetNormalTrigger(sel_profile, keyIds))
+            {
+                return false;
+            }
+            foreach (TgTravelKeyParam param in TgTravelParam.TgTravelKeyParams)
+            {
+                param.TgFunctionIndex = TgKeyTravelFunctionIndex.Global;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Puts the current profile's travel back to the product's: the default global trigger
+        /// (DefaultGlobalTravel in Global_Step steps) followed by every key.
+        /// </summary>
+        public bool ResetTravelProfile()
+        {
+            TgTravelInformation info = TgTravelParam;
+            ushort global = (ushort)(info.Global_Step > 0 ? Math.Round(info.DefaultGlobalTravel / info.Global_Step) : 0);
+            return SetGlobalTravel(global) & SetAllKeyGlobalTrigger();
         }
         #endregion
     }

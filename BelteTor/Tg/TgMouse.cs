@@ -323,21 +323,6 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> 現在のプロファイルにDPIの段階を保存する </summary>
-        public bool SaveSensorDpiParam(byte activeStage, List<int> dpiList, int dpiCount)
-        {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return false;
-            }
-            profile.DpiParam.ActiveStage = activeStage;
-            profile.DpiParam.LevelCount = dpiCount;
-            profile.DpiParam.DpiValueList = new List<int>(dpiList);
-            BackupHarddiskProfile(profile.ID, profile);
-            return true;
-        }
-
         /// <summary> 段階activeStage（1から）のDPIを有効にする </summary>
         public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
         {
@@ -652,12 +637,6 @@ namespace BelteTor
                 RegionList.Add(region);
             }
             return count > 0;
-        }
-
-        /// <summary> 仮想LEDのフレームを送る（LEDを持つ商品が実装） </summary>
-        public virtual bool SetHidLedFrame(byte regionId, Color[,] matrix, byte mX, byte mY)
-        {
-            return false;
         }
         #endregion
     }

@@ -1221,7 +1221,7 @@ namespace BelteTor
                     region.NameId = RegionNameLangId[i];
 
                     List<byte> bytes = new List<byte>();
-                    state = HidDevice.GetLedAttribute(region.LedId, ref region.LedType, ref region.Fps, ref region.MatrixX, ref region.MatrixY, ref bytes);
+                    state = HidDevice.GetLedAttribute(region.LedId, out region.LedType, out region.Fps, out region.MatrixX, out region.MatrixY, out bytes);
                     if (state == true)
                     {
                         region.EffectList.Clear();

@@ -44,6 +44,33 @@ namespace CaldeLor.Tests
             finally { tg.HidUsb.Free(); }
         }
 
+        // Stores a report in the stand-in as the device's own data would be.
+        private class DeviceData : TgUsbHidDevice
+        {
+            public bool Store(byte classId, byte cmdId, params byte[] payload) => Command(classId, cmdId, 0, payload) != null;
+        }
+
+        [Fact]
+        public void TgProfileIdList_AndARapidTriggerOverSeveralReports_ReadBack()
+        {
+            var tg = Open(new DeviceData(), 10);
+            try
+            {
+                var ids = new byte[2];
+                ushort init = 0, press = 0, release = 0;
+                Assert.True(Run(() => tg.Store(HidCommandID.CLASS_PROFILE, HidCommandID.CMD_PROFILE_ID_LIST, 3, 1, 2, 3)));
+                Assert.True(Run(() => tg.GetProfileIdList(ref ids, ids.Length) == 2));
+                Assert.Equal(new byte[] { 1, 2 }, ids);
+
+                // 20 keys of 7 bytes each take three reports; the stand-in keeps the last one.
+                byte[] keys = Enumerable.Range(1, 20).Select(k => (byte)k).ToArray();
+                Assert.True(Run(() => tg.SetRapidTrigger(1, keys, 10, 300, 5)));
+                Assert.True(Run(() => tg.GetRapidTrigger(1, 20, ref init, ref press, ref release)));
+                Assert.Equal(new ushort[] { 10, 300, 5 }, new[] { init, press, release });
+            }
+            finally { tg.HidUsb.Free(); }
+        }
+
         [Fact]
         public void TgDpiConfigure_WithoutCidAndMid_ReadsBackTheStagesAndTheActiveStage()
         {
