@@ -706,6 +706,28 @@ namespace BelteTor
         }
 
         /// <summary>
+        /// Puts param into the selected profile's layer (sel_fn_layer) at param.ID and keeps the
+        /// profile (backup and file) for the families' SetKeyButtonFunction; null without a selected profile.
+        /// </summary>
+        protected ProfileKeyButtonParam StoreKeyButtonFunction(KeyButtonParamBase param)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return null;
+            }
+            ProfileKeyButtonParam button = (sel_fn_layer == 0 ? profile.ButtonsParam : profile.FnButtonsParam)[param.ID];
+            button.FunctionId = param.FunctionId;
+            button.KeyId = param.KeyId;
+            button.Context = param.Context;
+            button.Name = param.Name;
+            button.CopyParam(param.Data);
+            ObscProfileBackup[sel_profile_id] = Clone(profile);
+            BackupHarddiskProfile(sel_profile_id, profile);
+            return button;
+        }
+
+        /// <summary>
         /// Called when sel_profile_id changes: stores the choice in the settings file and raises
         /// ProfileSelectedChanged. Families that switch the device's slot override it.
         /// </summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Xml.Serialization;
 using ToolLibrary;
 
@@ -198,6 +199,24 @@ namespace BelteTor
         public ProfileBase Standardization()
         {
             return new ProfileBase(this);
+        }
+        #endregion
+
+        #region プロテクト メソッド
+        /// <summary>
+        /// For the (Assembly) constructors: takes the defaults of the product's own profile class
+        /// (the class in assembly that derives directly from this type) when the assembly holds one.
+        /// </summary>
+        protected void CopyProductDefaultParam(Assembly assembly)
+        {
+            foreach (Type type in assembly.GetTypes())
+            {
+                if (type.BaseType == GetType() && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    CopyFunctionParam((ProfileBase)Activator.CreateInstance(type));
+                    break;
+                }
+            }
         }
         #endregion
 

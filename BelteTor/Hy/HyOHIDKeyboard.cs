@@ -185,21 +185,13 @@ namespace BelteTor
         /// </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
+            ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
+            if (button == null)
             {
                 return false;
             }
-            ProfileKeyButtonParam button = (sel_fn_layer == 0 ? profile.ButtonsParam : profile.FnButtonsParam)[param.ID];
-            button.FunctionId = param.FunctionId;
-            button.KeyId = param.KeyId;
-            button.Context = param.Context;
-            button.Name = param.Name;
-            button.CopyParam(param.Data);
-            ObscProfileBackup[sel_profile_id] = Clone(profile);
-            BackupHarddiskProfile(sel_profile_id, profile);
             HyUsbHidDevice.LayoutIndex layout = sel_fn_layer == 0 ? HyUsbHidDevice.LayoutIndex.LAYOUT_FN0 : HyUsbHidDevice.LayoutIndex.LAYOUT_FN1;
-            bool ret = HidDevice.SetKeyAssign(profile.ProfileId, (byte)button.KeyId, (byte)layout, KeyDataToKeyCode(button.FunctionId, button.Data));
+            bool ret = HidDevice.SetKeyAssign(CurrentProfile.ProfileId, (byte)button.KeyId, (byte)layout, KeyDataToKeyCode(button.FunctionId, button.Data));
             return isSave ? ret && HidDevice.SaveMemorryConfig() : ret;
         }
         #endregion

@@ -79,14 +79,7 @@ namespace BelteTor
         public TgLedKeyboardProfile(Assembly assembly)
         {
             SetDefaultParam();
-            foreach (Type type in assembly.GetTypes())
-            {
-                if (type.BaseType == GetType() && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    CopyFunctionParam((ProfileBase)Activator.CreateInstance(type));
-                    break;
-                }
-            }
+            CopyProductDefaultParam(assembly);
         }
 
         public TgLedKeyboardProfile(int id, byte profileId, string name, bool isOnBoard)
