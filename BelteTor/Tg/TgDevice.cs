@@ -49,6 +49,57 @@ namespace BelteTor
             }
             return HidDevice.SetLedFrame(regionId, colors);
         }
+
+        /// <summary> 音声可視化の設定をプロファイルに入れる </summary>
+        public void SetAudiovisualizerParam(int profile_sel, int regionSelId, byte asvMode, bool avsSyncedBg)
+        {
+            ProfileLedParam param = ObscProfiles[profile_sel].LedParams[regionSelId];
+            param.AvsMode = asvMode;
+            param.IsAvsBgSynced = avsSyncedBg;
+        }
+
+        /// <summary> 明るさをプロファイルに入れて送る </summary>
+        public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
+        {
+            SaveBrightnessParam(profileId, ledId, level);
+            return HidDevice.SetLedBrightness(profileId, ledId, level);
+        }
+
+        /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>
+        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
+        {
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                ProfileLedParam param = profile.ProfileId == profileId ? profile.LedParams.Find(p => p.RegionId == regionId) : null;
+                if (param != null)
+                {
+                    param.Brightness = level;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary> 領域ID→RegionListの番号（なければ-1） </summary>
+        public int RegionIdToSelectedId(byte regionId)
+        {
+            return RegionList.FindIndex(r => r.LedId == regionId);
+        }
+
+        /// <summary> RegionListの番号→領域ID </summary>
+        public byte SelectedIdToRegionId(int selectedId)
+        {
+            return RegionList[selectedId].LedId;
+        }
+
+        /// <summary> 全領域の効果の状態を初期化する </summary>
+        public void InitLedDynamicParam()
+        {
+            foreach (TgLedRegion region in RegionList)
+            {
+                region.InitLedDynamicParam();
+            }
+        }
         #endregion
 
         #region プロテクト メソッド

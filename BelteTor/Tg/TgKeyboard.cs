@@ -248,14 +248,6 @@ namespace BelteTor
         /// <summary> LEDを持つ（領域を読む） </summary>
         public bool IsLedDevice { get { return this is ILed; } }
 
-        /// <summary> 音声可視化の設定をプロファイルに入れる </summary>
-        public void SetAudiovisualizerParam(int profile_sel, int regionSelId, byte asvMode, bool avsSyncedBg)
-        {
-            ProfileLedParam param = ObscProfiles[profile_sel].LedParams[regionSelId];
-            param.AvsMode = asvMode;
-            param.IsAvsBgSynced = avsSyncedBg;
-        }
-
         /// <summary>
         /// Stores the effect of regionId in the current profile and restarts its software frames;
         /// with setCmd it is also sent to the device (LED Effect) into the profile's slot.
@@ -300,52 +292,6 @@ namespace BelteTor
             }
             InitLedDynamicParam();
             return result;
-        }
-
-        /// <summary> 明るさを設定する（プロファイルに入れ、デバイスへ送る） </summary>
-        public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
-        {
-            SaveBrightnessParam(profileId, ledId, level);
-            return HidDevice.SetLedBrightness(profileId, ledId, level);
-        }
-
-        /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>
-        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
-        {
-            foreach (ProfileBase profile in ObscProfiles)
-            {
-                if (profile.ProfileId == profileId)
-                {
-                    ProfileLedParam param = FindLedParam(profile, regionId);
-                    if (param != null)
-                    {
-                        param.Brightness = level;
-                        return true;
-                    }
-                }
-            }
-            return false;
-        }
-
-        /// <summary> 領域ID→RegionListの番号（なければ-1） </summary>
-        public int RegionIdToSelectedId(byte regionId)
-        {
-            return RegionList.FindIndex(r => r.LedId == regionId);
-        }
-
-        /// <summary> RegionListの番号→領域ID </summary>
-        public byte SelectedIdToRegionId(int selectedId)
-        {
-            return RegionList[selectedId].LedId;
-        }
-
-        /// <summary> 全領域の効果の状態を初期化する </summary>
-        public void InitLedDynamicParam()
-        {
-            foreach (TgLedRegion region in RegionList)
-            {
-                region.InitLedDynamicParam();
-            }
         }
 
         /// <summary> 全領域のフレームを黒にする </summary>
