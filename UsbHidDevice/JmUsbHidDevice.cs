@@ -123,22 +123,6 @@ namespace UsbHidDevice
             return reply != null;
         }
 
-        /// <summary>
-        /// Reply: laid out as SetLedEffect's payload.
-        /// </summary>
-        public bool GetLedEffect(byte profileId, byte ledId, ref byte effectId, ref byte flag, ref byte speed, ref List<byte> colorList)
-        {
-            byte[] reply = Command(CLASS_LED, CMD_GET | CMD_LED_EFFECT, profileId, ledId);
-            if (reply == null)
-                return false;
-
-            effectId = reply[1];
-            flag = reply[2];
-            speed = reply[3];
-            colorList = new List<byte>(reply.Skip(5).Take(Math.Min((int)reply[4], reply.Length - 5)));
-            return true;
-        }
-
         public bool GetLedBrightness(byte profileId, byte ledId, ref byte level)
         {
             byte[] reply = Command(CLASS_LED, CMD_GET | CMD_LED_BRIGHTNESS, profileId, ledId);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using HidControl;
 using static UsbHidDevice.HidCommandID;
 
@@ -404,6 +405,22 @@ namespace UsbHidDevice
         }
 
         /// <summary>
+        /// Reply: laid out as SetLedEffect's payload.
+        /// </summary>
+        public bool GetLedEffect(byte profileId, byte ledId, ref byte effectId, ref byte flag, ref byte speed, ref List<byte> colorList)
+        {
+            byte[] reply = Command(CLASS_LED, CMD_GET | CMD_LED_EFFECT, profileId, ledId);
+            if (reply == null)
+                return false;
+
+            effectId = reply[1];
+            flag = reply[2];
+            speed = reply[3];
+            colorList = new List<byte>(reply.Skip(5).Take(Math.Min((int)reply[4], reply.Length - 5)));
+            return true;
+        }
+
+        /// <summary>
         /// LED Brightness. Payload: [0] LED id, [1] level.
         /// </summary>
         public bool SetLedBrightness(byte profileId, byte ledId, byte level)
@@ -607,6 +624,22 @@ namespace UsbHidDevice
             payload[3] = (byte)size;
             Array.Copy(data, 0, payload, 4, size);
             return Command(CLASS_BUTTON, CMD_BUTTON_ASSIGNMENT, profileId, payload) != null;
+        }
+
+        /// <summary>
+        /// Button Assignment of one button in one layer. Request: [0] button id, [1] layer. Reply:
+        /// laid out as SetButtonAssign's payload ([2] function id, [3] data size, then the data);
+        /// no file gives this layout.
+        /// </summary>
+        public bool GetButtonAssign(byte profileId, int keyId, int layer, ref byte functionId, ref byte[] data)
+        {
+            byte[] reply = Command(CLASS_BUTTON, CMD_GET | CMD_BUTTON_ASSIGNMENT, profileId, (byte)keyId, (byte)layer);
+            if (reply == null)
+                return false;
+
+            functionId = reply[2];
+            data = reply.Skip(4).Take(Math.Min((int)reply[3], reply.Length - 4)).ToArray();
+            return true;
         }
     }
 }

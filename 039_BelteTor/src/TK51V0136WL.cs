@@ -194,7 +194,7 @@ namespace BelteTor
                 itemTitle = string.Format("Profile {0}", nativeId-1);
             profile = CreateProfile(selId, nativeId, itemTitle, ret);
             TgKeyboardProfile prf = profile as TgKeyboardProfile;
-            ret = TgDeviceBase.GetKeyFunctionParamList(KeyButtonCount, KeyButtonIdList, nativeId, ref prf.ButtonsParam, ref prf.FnButtonsParam);
+            ret = base.GetKeyFunctionParamList(KeyButtonCount, KeyButtonIdList, nativeId, ref prf.ButtonsParam, ref prf.FnButtonsParam);
             if (ret && IsSupportLed)
             {
                 this.GetLedParam<TK51V0136WL>(nativeId, ref prf.LedParams);

@@ -66,6 +66,28 @@ namespace BelteTor
         {
             effectList.Sort();
         }
+
+        /// <summary>
+        /// Reads the effect of each LED region of profile profileId from the device into its
+        /// entry of ledParams. Stops at the first read that fails.
+        /// </summary>
+        public static bool GetLedParam<T>(this T device, byte profileId, ref List<ProfileLedParam> ledParams) where T : TgDeviceBase
+        {
+            foreach (ProfileLedParam param in ledParams)
+            {
+                byte effectId = 0, flag = 0, speed = 0;
+                List<byte> colorList = new List<byte>();
+                if (!device.HidDevice.GetLedEffect(profileId, param.RegionId, ref effectId, ref flag, ref speed, ref colorList))
+                {
+                    return false;
+                }
+                param.ActiveEffect = effectId;
+                param.Flag = flag;
+                param.Speed = speed;
+                param.ColorList = colorList;
+            }
+            return true;
+        }
     }
 
     /// <summary>

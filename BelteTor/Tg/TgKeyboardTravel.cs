@@ -171,6 +171,42 @@ namespace BelteTor
             param.Short_QuickTriggerReleaseTravel = release;
         }
         #endregion
+
+        #region キー割り当て
+        /// <summary>
+        /// Reads the assignment of the first count keys of keyIdList in each layer (0 base, 1 Fn)
+        /// from profile profileId into buttons and fnButtons: an entry with the key's id is
+        /// updated, otherwise one is added. Stops at the first read that fails.
+        /// </summary>
+        public bool GetKeyFunctionParamList(int count, byte[] keyIdList, byte profileId, ref List<ProfileKeyButtonParam> buttons, ref List<ProfileKeyButtonParam> fnButtons)
+        {
+            for (int layer = 0; layer < 2; layer++)
+            {
+                List<ProfileKeyButtonParam> list = layer == 0 ? buttons : fnButtons;
+                for (int i = 0; i < count; i++)
+                {
+                    int keyId = keyIdList[i];
+                    byte functionId = 0;
+                    byte[] data = new byte[0];
+                    if (!HidDevice.GetButtonAssign(profileId, keyId, layer, ref functionId, ref data))
+                    {
+                        return false;
+                    }
+                    ProfileKeyButtonParam param = list.Find(p => p.KeyId == keyId);
+                    if (param == null)
+                    {
+                        list.Add(new ProfileKeyButtonParam(keyId, functionId, data));
+                    }
+                    else
+                    {
+                        param.FunctionId = functionId;
+                        param.Data = data;
+                    }
+                }
+            }
+            return true;
+        }
+        #endregion
     }
 
     public abstract partial class TgKeyboard

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
@@ -40,6 +41,27 @@ namespace CaldeLor.Tests
                 Assert.Equal(new byte[] { 1, 3 }, new[] { speed, rate });
                 Assert.Equal(300, deadZone);
                 Assert.Equal(new byte[] { 6, 6 }, types);
+            }
+            finally { tg.HidUsb.Free(); }
+        }
+
+        [Fact]
+        public void TgButtonAssignAndLedEffect_SetInOneLayer_ReadBack()
+        {
+            var tg = Open(new TgUsbHidDevice(), 6);
+            try
+            {
+                byte function = 0, effect = 0, flag = 0, speed = 0;
+                byte[] data = null;
+                var colors = new List<byte>();
+                Assert.True(Run(() => tg.SetButtonAssign(1, 8, 1, 0x13, new byte[] { 1, 2, 9 }, 2)));
+                Assert.True(Run(() => tg.GetButtonAssign(1, 8, 1, ref function, ref data)));
+                Assert.Equal(0x13, function);
+                Assert.Equal(new byte[] { 1, 2 }, data);
+                Assert.True(Run(() => tg.SetLedEffect(1, 0, 4, 1, 3, new List<byte> { 255, 0, 128 })));
+                Assert.True(Run(() => tg.GetLedEffect(1, 0, ref effect, ref flag, ref speed, ref colors)));
+                Assert.Equal(new byte[] { 4, 1, 3 }, new[] { effect, flag, speed });
+                Assert.Equal(new byte[] { 255, 0, 128 }, colors);
             }
             finally { tg.HidUsb.Free(); }
         }
