@@ -396,6 +396,20 @@ namespace BelteTor
             return true;
         }
 
+        /// <summary> 現在のプロファイルにレポートレートを保存する </summary>
+        public bool SaveReportrateParam(byte usb_speed, byte rate)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            profile.DpiParam.Speed = usb_speed;
+            profile.DpiParam.Rate = rate;
+            BackupHarddiskProfile(profile.ID, profile);
+            return true;
+        }
+
         /// <summary> プロファイルをファイルに保存する（id: ファイル名の番号） </summary>
         public void BackupHarddiskProfile(int id, ProfileBase profile)
         {

@@ -144,19 +144,6 @@ namespace BelteTor
             return result;
         }
 
-        public bool SaveReportrateParam(byte usb_speed, byte rate)
-        {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return false;
-            }
-            profile.DpiParam.Speed = usb_speed;
-            profile.DpiParam.Rate = rate;
-            BackupHarddiskProfile(profile.ID, profile);
-            return true;
-        }
-
         public bool SetSensorMotionSync(ProfileBase profile, byte sensorId, bool on)
         {
             bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_MOTION_SYNC, (byte)(on ? 1 : 0));

@@ -389,20 +389,6 @@ namespace BelteTor
             return HidDevice.GetReportRate(profileId, ref speed, ref rate);
         }
 
-        /// <summary> 現在のプロファイルにレポートレートを保存する </summary>
-        public bool SaveReportrateParam(byte usb_speed, byte rate)
-        {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return false;
-            }
-            profile.DpiParam.Speed = usb_speed;
-            profile.DpiParam.Rate = rate;
-            BackupHarddiskProfile(profile.ID, profile);
-            return true;
-        }
-
         /// <summary> レポートレートを送り、成功すれば保存する </summary>
         public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
         {
