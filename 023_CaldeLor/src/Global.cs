@@ -372,6 +372,9 @@ namespace CaldeLor
                 Tag = tag;
                 Obj = obj;
             }
+
+            /// <summary> The object the menu was opened on (Obj) </summary>
+            public object ParamObject { get { return Obj; } }
         }
 
         /// <summary>

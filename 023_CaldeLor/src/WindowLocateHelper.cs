@@ -1,5 +1,5 @@
 using System.Windows;
-using DKDevice;
+using BelteTor;
 using System.Windows.Interop;
 using Forms = System.Windows.Forms;
 

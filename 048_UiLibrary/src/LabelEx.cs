@@ -21,5 +21,15 @@ namespace UiLibrary
             get { return (string)GetValue(PrefixProperty); }
             set { SetValue(PrefixProperty, value); }
         }
+
+        public static readonly DependencyProperty SuffixProperty =
+            DependencyProperty.Register("Suffix", typeof(string), typeof(LabelEx));
+
+        /// <summary> Text shown after the content </summary>
+        public string Suffix
+        {
+            get { return (string)GetValue(SuffixProperty); }
+            set { SetValue(SuffixProperty, value); }
+        }
     }
 }

@@ -390,5 +390,30 @@ namespace BelteTor
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
         #endregion
+
+        #region サイドLED・Win/Mac（デバイスからの通知）
+        /// <summary>
+        /// The side LED's effect id as read from the device, as the profile's ActiveEffect holds it.
+        /// No file gives a separate side-LED numbering: ReadLedParam keeps device ids, so it passes unchanged.
+        /// </summary>
+        public static byte HySideLedEffectConvertToHyLedEffect(byte sideEffect)
+        {
+            return sideEffect;
+        }
+
+        /// <summary> Winキーロック中 </summary>
+        public bool IsWinLock { get; set; }
+
+        /// <summary> Macモード </summary>
+        public bool IsMacMode { get; set; }
+
+        /// <summary> Win lock と Mac モードを持ち、profileのMacモードを合わせる </summary>
+        public void SetWinMacStatus(bool winLock, bool macMode, ref ProfileBase profile)
+        {
+            IsWinLock = winLock;
+            IsMacMode = macMode;
+            profile.IsMacMode = macMode;
+        }
+        #endregion
     }
 }

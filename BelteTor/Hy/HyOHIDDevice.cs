@@ -14,5 +14,14 @@ namespace BelteTor
         {
         }
         #endregion
+
+        #region 対応フラグ（ページが HyOHIDDevice で問う）
+        public virtual bool IsSupportReport { get { return false; } }
+        public virtual bool IsSupportMultiProfiles { get { return false; } }
+        public virtual bool IsSupportQueryMode { get { return false; } }
+
+        /// <summary> モード切替の後、ドライバーでの作り直しを済ませた </summary>
+        public bool IsFirstInSupportDriver { get; set; }
+        #endregion
     }
 }

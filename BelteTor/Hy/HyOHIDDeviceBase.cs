@@ -96,6 +96,17 @@ namespace BelteTor
         public virtual bool IsStripLed { get { return false; } }
         #endregion
 
+        #region ライトバーのLED効果（デバイスからの通知）
+        /// <summary>
+        /// A light bar's effect id as read from the device, as the profile's ActiveEffect holds it
+        /// (no file gives another numbering for the bar; ReadLedParam keeps device ids).
+        /// </summary>
+        public static byte HyOHIDSideLedEffectConvertToHyLedEffectV2(byte sideEffect)
+        {
+            return sideEffect;
+        }
+        #endregion
+
         #region パブリック メソッド
         /// <summary>
         /// Reads the device information: run mode 0 is the application (Normal), 1 the keyboard's

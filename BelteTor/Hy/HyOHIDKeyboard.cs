@@ -23,7 +23,6 @@ namespace BelteTor
 
         #region 対応フラグ
         public virtual Dictionary<int, int> DictHighSpeed { get { return null; } }
-        public virtual bool IsSupportReport { get { return false; } }
 
         /// <summary> 報告率（リストの位置）。OHIDの転送に報告率のコマンドはなく、falseになる </summary>
         public bool GetReportRate(out byte rate)
@@ -36,8 +35,6 @@ namespace BelteTor
         {
             return HidDevice.SetDevicePollingRate(0, 0, rate);
         }
-        public virtual bool IsSupportMultiProfiles { get { return false; } }
-        public virtual bool IsSupportQueryMode { get { return false; } }
         public virtual bool IsSupportFBtnEnabled { get { return true; } }
         public virtual bool IsSupportSwitchGameMode { get { return false; } }
         public virtual bool IsCompetitiveMode { get { return false; } }

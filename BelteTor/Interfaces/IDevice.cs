@@ -192,6 +192,7 @@ namespace BelteTor
         string GetKeyString(int keyId);
         void GetFunctionParam();
         KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer);
+        void RefreshFunctionParam();
     }
 
     public interface IKeyboard : IInputDevice

@@ -165,6 +165,13 @@ namespace BelteTor
             return HidDevice.GetReportRate(profileId, ref speed, ref rate);
         }
 
+        /// <summary> 選択中のプロファイルの報告率を読む（報告率の通知のとき） </summary>
+        public bool GetReportRate(ref byte rate)
+        {
+            byte speed = 0;
+            return GetReportRate(CurrentProfile.ProfileId, ref speed, ref rate);
+        }
+
         /// <summary> 報告率（rateはDictFullSpeedのコード）を送る。isCustomならプロファイルにも保存する </summary>
         public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
         {

@@ -55,6 +55,9 @@ namespace BelteTor
     public static class KeyBoardFlag
     {
         public const ushort FLAG_KEYDOWN = 0x01;
+
+        /// <summary> A stroke the service passes on from its own driver (no file gives the bit: 0x80 chosen, above KEY_E0/E1) </summary>
+        public const ushort FROM_COM_DRIVER = 0x80;
     }
 
     /// <summary>

@@ -135,6 +135,12 @@ namespace BelteTor
             CheckButtonLabelParams();
         }
 
+        /// <summary> ボタンと表示を選択中のプロファイルから作り直す（同じ言語のまま） </summary>
+        public void RefreshFunctionParam()
+        {
+            GetFunctionParam();
+        }
+
         /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
         public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
         {
