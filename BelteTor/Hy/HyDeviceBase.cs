@@ -204,7 +204,7 @@ namespace BelteTor
         {
             for (int i = 0; i < data.Length; i++)
             {
-                list.Add(new HyKeyParam { KeyId = row * LAYOUT_ROW_SIZE + i, FunctionId = (HyKeyTravelFunctionIndex)data[i] });
+                list.Add(new HyKeyParam { KeyId = (byte)(row * LAYOUT_ROW_SIZE + i), FunctionId = (HyKeyTravelFunctionIndex)data[i] });
             }
         }
         #endregion
@@ -388,6 +388,37 @@ namespace BelteTor
         private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
         {
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
+        }
+        #endregion
+
+        #region キー割り当て（キー割り当てページ）
+        /// <summary> ObscKeyButtons の中でキー番号 code のボタンの位置（ないときは -1） </summary>
+        public int GetKeyIndex(int code)
+        {
+            for (int i = 0; i < ObscKeyButtons.Count; i++)
+            {
+                if (ObscKeyButtons[i].KeyId == code)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// Sets MacroAddress of every macro key from its button: a key bound to a macro carries the
+        /// macro number in Data[0] (the key-binding pages write it so).
+        /// </summary>
+        public void UpdateHyKeyMacroParam()
+        {
+            foreach (HyKeyParam key in HyKeyParams)
+            {
+                int index = GetKeyIndex(key.KeyId);
+                if (key.FunctionId == HyKeyTravelFunctionIndex.Macro && index >= 0 && ObscKeyButtons[index].Data != null)
+                {
+                    key.MacroAddress = MacroIndexToAddress(ObscKeyButtons[index].Data[0]);
+                }
+            }
         }
         #endregion
     }

@@ -251,5 +251,37 @@ namespace BelteTor
             return true;
         }
         #endregion
+
+        #region ST（キー割り当てページ）
+        /// <summary> A full-size board (with the number pad: more than 100 keys) </summary>
+        public virtual bool IsBigKeyBoard { get { return ObscKeyButtons.Count > 100; } }
+
+        /// <summary>
+        /// Binds key to ST with the mode (TGSTModeIndex). No file gives the ST layout: the key's
+        /// LAYOUT_MODE takes ST and its LAYOUT_TIME the mode.
+        /// </summary>
+        public bool SetSTFunction(byte key, byte mode)
+        {
+            List<byte> keys = new List<byte> { key, key };
+            List<byte> layouts = new List<byte> { (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MODE, (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_TIME };
+            return SetKeyLayouts(keys, layouts, new List<short> { (short)HyKeyTravelFunctionIndex.ST, mode });
+        }
+
+        /// <summary> The ST mode of key, from its LAYOUT_TIME (see SetSTFunction) </summary>
+        public bool GetSTFunction(byte key, out byte mode)
+        {
+            mode = 0;
+            byte row = (byte)(key / LAYOUT_ROW_SIZE);
+            byte layout = (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_TIME;
+            byte[] data = new byte[LAYOUT_ROW_SIZE];
+            byte[] unused = new byte[LAYOUT_ROW_SIZE];
+            if (!HidDevice.GetLayout(layout, row, ref data, layout, row, ref unused))
+            {
+                return false;
+            }
+            mode = data[key % LAYOUT_ROW_SIZE];
+            return true;
+        }
+        #endregion
     }
 }

@@ -12,6 +12,9 @@ namespace BelteTor
         MT = 2,
         TGL = 3,
         Macro = 4,
+
+        /// <summary> ST (SOCD) key; no file gives its layout value, 5 follows the others. </summary>
+        ST = 5,
     }
 
     /// <summary>
@@ -21,10 +24,36 @@ namespace BelteTor
     public class HyKeyParam
     {
         /// <summary> キー番号（デバイスのキー位置） </summary>
-        public int KeyId { get; set; }
+        public byte KeyId { get; set; }
 
         /// <summary> 機能 </summary>
         public HyKeyTravelFunctionIndex FunctionId { get; set; }
+
+        /// <summary> DKS: keys (usage ids) and their trigger conditions (one bit a stage), travel in 0.1 mm; MT and TGL use DKS_Key1/2 </summary>
+        public byte DKS_Key1 { get; set; }
+        public byte DKS_Key2 { get; set; }
+        public byte DKS_Key3 { get; set; }
+        public byte DKS_Key4 { get; set; }
+        public byte TriggerCondition1 { get; set; }
+        public byte TriggerCondition2 { get; set; }
+        public byte TriggerCondition3 { get; set; }
+        public byte TriggerCondition4 { get; set; }
+        public byte Sensitivity_DKS { get; set; }
+
+        public short Delay_MT { get; set; }
+        public short Delay_TGL { get; set; }
+
+        /// <summary> ST: mode (TGSTModeIndex) and the opposite key </summary>
+        public byte STMode { get; set; }
+        public byte STKey { get; set; }
+
+        /// <summary> Macro: its address in the keyboard's memory and its number </summary>
+        public short MacroAddress { get; set; }
+        public byte MacroId { get; set; }
+        public string MacroName { get; set; }
+
+        /// <summary> Trigger mode of the key (0: the keyboard's global trigger) </summary>
+        public byte WorkMode { get; set; }
     }
 
     /// <summary>

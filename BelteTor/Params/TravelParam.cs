@@ -45,25 +45,5 @@ namespace BelteTor
         public int Short_QuickTriggerPressTravel { get; set; }
         public int Short_QuickTriggerReleaseTravel { get; set; }
         public bool IsRTSOCD { get; set; }
-
-        /// <summary> DKS: keys and their trigger conditions (one bit a stage), travel in 0.1 mm </summary>
-        public int DKS_Key1 { get; set; }
-        public int DKS_Key2 { get; set; }
-        public int DKS_Key3 { get; set; }
-        public int DKS_Key4 { get; set; }
-        public byte TriggerCondition1 { get; set; }
-        public byte TriggerCondition2 { get; set; }
-        public byte TriggerCondition3 { get; set; }
-        public byte TriggerCondition4 { get; set; }
-        public byte Sensitivity_DKS { get; set; }
-
-        public short Delay_MT { get; set; }
-        public short Delay_TGL { get; set; }
-
-        /// <summary> ST: mode (TGSTModeIndex) and the opposite key </summary>
-        public byte STMode { get; set; }
-        public int STKey { get; set; }
-
-        public byte MacroId { get; set; }
     }
 }

@@ -184,6 +184,9 @@ namespace BelteTor
 
         /// <summary> SOCDの組ごとの設定済みキーの数 </summary>
         public List<int> SettingSOCDNums { get; set; } = new List<int> { 0, 0, 0, 0 };
+
+        /// <summary> Keys one ST mode may hold (SettingSOCDNums counts them); no file gives it: a pair of opposite keys </summary>
+        public virtual int SOCDNums { get { return 2; } }
         #endregion
 
         #region バッテリー

@@ -22,6 +22,7 @@ using System.Windows.Interop;
 using U = System.Windows.Controls;
 using UiLibrary;
 using static LangLibrary.Language;
+using LangLibrary;
 using ToolLibrary;
 using static ToolLibrary.ObjectOperator;
 using static CaldeLor.MainWindow;

@@ -1,5 +1,6 @@
 using BelteTor;
 using LangLibrary;
+using UiLibrary;
 using System;
 using System.Linq;
 using System.Windows;

@@ -58,7 +58,7 @@ namespace CaldeLor.Pages
                 // character
                 this.frameCharacter.Navigate(new PageCharacter(page, param));
             }
-            else if (_hyKeyTravelParam.BindingType == HyKeyTravelFunctionIndex.Toggle)
+            else if (_hyKeyTravelParam.BindingType == HyKeyTravelFunctionIndex.TGL)
             {
                 tbTitle.SetResourceReference(TextBlock.TextProperty, "LangKey.TGL");
                 // setting
@@ -79,7 +79,7 @@ namespace CaldeLor.Pages
             }
             // Delete is hidden, not collapsed, when the key still has the default function, so the
             // OK button keeps its place in the title bar.
-            btnDelete.Visibility = (param.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.Default) ? Visibility.Hidden : Visibility.Visible;
+            btnDelete.Visibility = (param.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None) ? Visibility.Hidden : Visibility.Visible;
         }
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {

@@ -293,7 +293,7 @@ namespace CaldeLor.Pages
 			{
 				return;
 			}
-			bool? flag = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Warning), LangLibrary.Language.GetText(LangKey.SureForDeleteBind), MessageBoxButton.OKCancel)
+			bool? flag = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Warning), LangLibrary.Language.GetText(LangKey.SureForDeleteBind), (int)MessageBoxButton.OKCancel)
 			{
 				ShowInTaskbar = false,
 				Owner = _mainWindow
@@ -443,7 +443,7 @@ namespace CaldeLor.Pages
 				switch (hyKeyParam.FunctionId)
 				{
 				case HyKeyTravelFunctionIndex.DKS:
-					if (_hyKeyboard.GetTdksFunction(hyKeyParam.KeyId, ref value))
+					if (_hyKeyboard.GetTdksFunction(hyKeyParam.KeyId, out value))
 					{
 						hyKeyParam.DKS_Key1 = value[0];
 						hyKeyParam.DKS_Key2 = value[1];
@@ -457,7 +457,7 @@ namespace CaldeLor.Pages
 					}
 					break;
 				case HyKeyTravelFunctionIndex.MT:
-					if (_hyKeyboard.GetMtFunction(hyKeyParam.KeyId, ref value2))
+					if (_hyKeyboard.GetMtFunction(hyKeyParam.KeyId, out value2))
 					{
 						hyKeyParam.DKS_Key1 = value2[0];
 						hyKeyParam.DKS_Key2 = value2[1];
@@ -465,7 +465,7 @@ namespace CaldeLor.Pages
 					}
 					break;
 				case HyKeyTravelFunctionIndex.TGL:
-					if (_hyKeyboard.GetTglFunction(hyKeyParam.KeyId, ref value3))
+					if (_hyKeyboard.GetTglFunction(hyKeyParam.KeyId, out value3))
 					{
 						hyKeyParam.DKS_Key1 = value3[0];
 						hyKeyParam.Delay_TGL = (short)value3[1];
@@ -855,7 +855,7 @@ namespace CaldeLor.Pages
 		/// </summary>
 		public void DeleteKeyBindingConfig(HyKeyParam param)
 		{
-			bool? flag = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Warning), LangLibrary.Language.GetText(LangKey.SureForDeleteBind), MessageBoxButton.OKCancel)
+			bool? flag = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Warning), LangLibrary.Language.GetText(LangKey.SureForDeleteBind), (int)MessageBoxButton.OKCancel)
 			{
 				ShowInTaskbar = false,
 				Owner = _mainWindow
@@ -982,7 +982,7 @@ namespace CaldeLor.Pages
 
 		private void btnDeleteAll_Click(object sender, RoutedEventArgs e)
 		{
-			new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.DeleteAll), LangLibrary.Language.GetText(LangKey.SureForDeleteAll), MessageBoxButton.OKCancel)
+			new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.DeleteAll), LangLibrary.Language.GetText(LangKey.SureForDeleteAll), (int)MessageBoxButton.OKCancel)
 			{
 				ShowInTaskbar = false,
 				Owner = _mainWindow
@@ -1124,7 +1124,7 @@ namespace CaldeLor.Pages
 		/// </summary>
 		public void DeletePresetDksConfig(HyKeyParam param)
 		{
-			MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Warning), LangLibrary.Language.GetText(LangKey.SureForDeleteBind), MessageBoxButton.OKCancel);
+			MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Warning), LangLibrary.Language.GetText(LangKey.SureForDeleteBind), (int)MessageBoxButton.OKCancel);
 			msgBoxDlg.ShowInTaskbar = false;
 			msgBoxDlg.Owner = _mainWindow;
 			byte[] travelFunctionData = new byte[2] { 8, 0 };

@@ -245,7 +245,7 @@ namespace CaldeLor.Pages
             Button btn = sender as Button;
             if (btn != null)
             {
-                bool? result = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Confirm), LangLibrary.Language.GetText(LangKey.InfoKeyBindingDelete), ButtonType.Ok_Cancel) { ShowInTaskbar = false, Owner = _mainWindow }.ShowDialog();
+                bool? result = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Confirm), LangLibrary.Language.GetText(LangKey.InfoKeyBindingDelete), (int)MsgButton.YesNo) { ShowInTaskbar = false, Owner = _mainWindow }.ShowDialog();
                 if (result == true)
                 {
                     int keyId = Convert.ToInt32(btn.Tag);
@@ -372,7 +372,7 @@ namespace CaldeLor.Pages
             btnTgl.DataContext = TglMenu;
             btnMacro.DataContext = MacroMenu;
 
-            HyOHIDDevice _device = device as HyOHIDDevice;
+            HyOHIDKeyboard _device = device as HyOHIDKeyboard;
             // Multi-profile devices show the fifth menu entry. The frame is 70 pixels taller to
             // hold that one extra row.
             if (_device.IsSupportMultiProfiles)
@@ -454,7 +454,7 @@ namespace CaldeLor.Pages
                     else if (item.FunctionId == HyKeyTravelFunctionIndex.Macro)
                     {
                     }
-                    else if (item.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                    else if (item.FunctionId == HyKeyTravelFunctionIndex.ST)
                     {
                         byte stModle = 0;
                         if (_hyKeyboard.GetSTFunction(item.KeyId, out stModle))
@@ -859,7 +859,7 @@ namespace CaldeLor.Pages
                             buttonParam.Name = string.Format("{0}", item.Name);
                             buttonParam.Data[1] = 0;
                             buttonParam.Data[2] = 1;
-                            buttonParam.FunctionId = (byte)HyKeyFunctionIndex.CUSTOMROUTE;
+                            buttonParam.FunctionId = (byte)12;
                             int num = 0;
                             // Up to three tries, with a 100 ms pause after each attempt, including
                             // a successful one. This blocks the UI thread for 100 to 300 ms. ret
@@ -880,7 +880,7 @@ namespace CaldeLor.Pages
                     }
                 }
             }
-            else if (param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+            else if (param.FunctionId == HyKeyTravelFunctionIndex.ST)
             {
                 // SOCD is addressed by STKey and STMode, not by KeyId.
                 ret = _hyKeyboard.SetSTFunction(param.STKey, param.STMode);
@@ -927,7 +927,7 @@ namespace CaldeLor.Pages
 
         public void DeleteKeyBindingConfig(HyKeyParam param)
         {
-            bool? result = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Confirm), LangLibrary.Language.GetText(LangKey.InfoKeyBindingDelete), ButtonType.Ok_Cancel) { ShowInTaskbar = false, Owner = _mainWindow }.ShowDialog();
+            bool? result = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Confirm), LangLibrary.Language.GetText(LangKey.InfoKeyBindingDelete), (int)MsgButton.YesNo) { ShowInTaskbar = false, Owner = _mainWindow }.ShowDialog();
             if (result == true)
             {
                 byte[] data = new byte[3] { 0x04, 0x00, 0x00 };
@@ -1038,7 +1038,7 @@ namespace CaldeLor.Pages
             KeyTravelLabelParam param = GetSelectedKeyTravelParam();
             if (param != null)
             {
-                param.BindingType = HyKeyTravelFunctionIndex.SOCD;
+                param.BindingType = HyKeyTravelFunctionIndex.ST;
             }
 
             gdKeyConfigMenu.Visibility = Visibility.Hidden;
@@ -1053,7 +1053,7 @@ namespace CaldeLor.Pages
 
         private void btnDeleteAll_Click(object sender, RoutedEventArgs e)
         {
-            new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.ConfirmEmptyBinding), LangLibrary.Language.GetText(LangKey.InfoEmptyKeyBinding), ButtonType.Ok_Cancel) { ShowInTaskbar = false, Owner = _mainWindow }.ShowDialog();
+            new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.ConfirmEmptyBinding), LangLibrary.Language.GetText(LangKey.InfoEmptyKeyBinding), (int)MsgButton.YesNo) { ShowInTaskbar = false, Owner = _mainWindow }.ShowDialog();
         }
 
         private void btnTip_Click(object sender, RoutedEventArgs e)

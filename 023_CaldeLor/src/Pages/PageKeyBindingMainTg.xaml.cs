@@ -294,14 +294,14 @@ public partial class PageKeyBindingMainTg : NavigationPage
                                                 break;
                                         }
                                     }
-                                    tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Default;
+                                    tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.None;
                                     bool isSuccess = _hyKeyboard.SetKeyMAFunction(tgKeyTravelParam);
                                     if (isSuccess == false)
                                     {
                                         break;
                                     }
-                                    advanceKeyParam.TgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Default;
-                                    advanceKeyParam.BindingType = HyKeyTravelFunctionIndex.Default;
+                                    advanceKeyParam.TgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.None;
+                                    advanceKeyParam.BindingType = HyKeyTravelFunctionIndex.None;
                                     CheckDeleteInfo(advanceKeyParam.TgKeyTravelParam.KeyId, false);
                                     break;
                                 }
@@ -565,7 +565,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
                 param.TgKeyTravelParam = _hyKeyboard.TgTravelParam.TgTravelKeyParams[i];
                 param._deviceBase = device;
                 param.BindingType = _hyKeyboard.TgTravelParam.TgTravelKeyParams[i].FunctionId;
-                if (param.BindingType != HyKeyTravelFunctionIndex.Default)
+                if (param.BindingType != HyKeyTravelFunctionIndex.None)
                 {
                     this.KeyBindingItems.Add(new KeyBindingItemParamTg(param));
                 }
@@ -673,7 +673,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
                 KeyTravelLabelParam param = chkb.DataContext as KeyTravelLabelParam;
                 // An unbound key opens the function menu; a key that already has a binding goes
                 // straight to its editor.
-                if (param.TgKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.Default)
+                if (param.TgKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None)
                 {
                     Point pos = chkb.TranslatePoint(new Point(), this.gdKeyConfig);
                     // The 220-wide menu is centred under the key and raised 15 so its arrow
@@ -797,7 +797,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         // is written.
         SetDefaultKeyFunction(param);
         bool isSave = false;
-        if (param.FunctionId == HyKeyTravelFunctionIndex.Dks)
+        if (param.FunctionId == HyKeyTravelFunctionIndex.DKS)
         {
             // This updates the matching preset tick. The tick is set only when the manual DKS
             // setup equals that preset.
@@ -805,11 +805,11 @@ public partial class PageKeyBindingMainTg : NavigationPage
 
             isSave = _hyKeyboard.SetKeyMAFunction(param);
         }
-        else if (param.FunctionId == HyKeyTravelFunctionIndex.Mt)
+        else if (param.FunctionId == HyKeyTravelFunctionIndex.MT)
         {
             isSave = _hyKeyboard.SetKeyMAFunction(param);
         }
-        else if (param.FunctionId == HyKeyTravelFunctionIndex.Tgl)
+        else if (param.FunctionId == HyKeyTravelFunctionIndex.TGL)
         {
             isSave = _hyKeyboard.SetKeyMAFunction(param);
         }
@@ -831,7 +831,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
                 // FunctionId Default on the label means the key had no binding yet, so a list row
                 // is added. Otherwise the existing row is replaced in place, which keeps the list
                 // order.
-                if (KeyTravelLabelParam.TgKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.Default)
+                if (KeyTravelLabelParam.TgKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None)
                 {
                     KeyTravelLabelParam.TgKeyTravelParam = param;
                     // The cached travel list is updated too, so CheckPresetDKS and later reloads
@@ -911,7 +911,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         if (result == true)
         {
             TgTravelKeyParam tgKeyTravelParam = param;
-            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Default;
+            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.None;
             bool isSave = _hyKeyboard.SetKeyMAFunction(tgKeyTravelParam);
             if (isSave)
             {
@@ -921,8 +921,8 @@ public partial class PageKeyBindingMainTg : NavigationPage
                     KeyTravelLabelParam KeyTravelLabelParam = chkb.DataContext as KeyTravelLabelParam;
                     if (KeyTravelLabelParam != null)
                     {
-                        KeyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.Default;
-                        _hyKeyboard.TgTravelParam.TgTravelKeyParams[KeyTravelLabelParam.ID].FunctionId = HyKeyTravelFunctionIndex.Default;
+                        KeyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.None;
+                        _hyKeyboard.TgTravelParam.TgTravelKeyParams[KeyTravelLabelParam.ID].FunctionId = HyKeyTravelFunctionIndex.None;
 
                         // Keyboards where RT and SOCD coexist also need IsRTSOCD and
                         // TgFunctionIndex from the written parameter copied into the cached entry.
@@ -959,7 +959,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         KeyTravelLabelParam selectedKey = GetSelectedKeyTravelParam();
         if (selectedKey != null)
         {
-            selectedKey.BindingType = HyKeyTravelFunctionIndex.Dks;
+            selectedKey.BindingType = HyKeyTravelFunctionIndex.DKS;
         }
         this.gdKeyConfigMenu.Visibility = Visibility.Hidden;
         frameBinding.Navigate(new PageKeyBindingTg(this, selectedKey, _mainWindow));
@@ -972,7 +972,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         KeyTravelLabelParam selectedKey = GetSelectedKeyTravelParam();
         if (selectedKey != null)
         {
-            selectedKey.BindingType = HyKeyTravelFunctionIndex.Mt;
+            selectedKey.BindingType = HyKeyTravelFunctionIndex.MT;
         }
         this.gdKeyConfigMenu.Visibility = Visibility.Hidden;
         frameBinding.Navigate(new PageKeyBindingTg(this, selectedKey, _mainWindow));
@@ -984,7 +984,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         KeyTravelLabelParam selectedKey = GetSelectedKeyTravelParam();
         if (selectedKey != null)
         {
-            selectedKey.BindingType = HyKeyTravelFunctionIndex.Tgl;
+            selectedKey.BindingType = HyKeyTravelFunctionIndex.TGL;
         }
         this.gdKeyConfigMenu.Visibility = Visibility.Hidden;
         frameBinding.Navigate(new PageKeyBindingTg(this, selectedKey, _mainWindow));
@@ -1074,7 +1074,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         if (index == 0)
         {
             tgKeyTravelParam.KeyId = (byte)CharacterKey.GetKeyByUsageId(26).KeyId;
-            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Dks;
+            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.DKS;
             tgKeyTravelParam.DKS_Key1 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[2].Key1).KeyId;
             tgKeyTravelParam.DKS_Key2 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[2].Key2).KeyId;
             // Trigger conditions 15 and 16 are part of what makes this the preset; CompareDksParam
@@ -1085,7 +1085,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         else if (index == 1)
         {
             tgKeyTravelParam.KeyId = (byte)CharacterKey.GetKeyByUsageId(4).KeyId;//4 A
-            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Dks;
+            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.DKS;
             tgKeyTravelParam.DKS_Key1 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[0].Key1).KeyId;
             tgKeyTravelParam.DKS_Key2 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[0].Key2).KeyId;
             tgKeyTravelParam.TriggerCondition1 = 15;
@@ -1094,7 +1094,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         else if (index == 2)
         {
             tgKeyTravelParam.KeyId = (byte)CharacterKey.GetKeyByUsageId(22).KeyId;//22 S
-            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Dks;
+            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.DKS;
             tgKeyTravelParam.DKS_Key1 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[3].Key1).KeyId;
             tgKeyTravelParam.DKS_Key2 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[3].Key2).KeyId;
             tgKeyTravelParam.TriggerCondition1 = 15;
@@ -1103,7 +1103,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         else if (index == 3)
         {
             tgKeyTravelParam.KeyId = (byte)CharacterKey.GetKeyByUsageId(7).KeyId;
-            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Dks;
+            tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.DKS;
             tgKeyTravelParam.DKS_Key1 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[1].Key1).KeyId;
             tgKeyTravelParam.DKS_Key2 = (byte)CharacterKey.GetKeyByUsageId(dksPreset.DksKeysList[1].Key2).KeyId;
             tgKeyTravelParam.TriggerCondition1 = 15;
@@ -1128,7 +1128,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
     /// </summary>
     public void SavePresetDksConfig(TgTravelKeyParam param)
     {
-        if (param.FunctionId == HyKeyTravelFunctionIndex.Dks)
+        if (param.FunctionId == HyKeyTravelFunctionIndex.DKS)
         {
             byte[] data = new byte[13];
             bool isSave = _hyKeyboard.SetKeyMAFunction(param);
@@ -1162,9 +1162,9 @@ public partial class PageKeyBindingMainTg : NavigationPage
                                     break;
                             }
                         }
-                        KeyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.Dks;
+                        KeyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.DKS;
                         // Same add-or-replace rule as in SaveKeyBindingConfig.
-                        if (KeyTravelLabelParam.TgKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.Default)
+                        if (KeyTravelLabelParam.TgKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None)
                         {
                             KeyTravelLabelParam.TgKeyTravelParam = param;
                             _hyKeyboard.TgTravelParam.TgTravelKeyParams[KeyTravelLabelParam.ID] = param;
@@ -1200,7 +1200,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
     public void DeletePresetDksConfig(TgTravelKeyParam param)
     {
         TgTravelKeyParam tgKeyTravelParam = param;
-        tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.Default;
+        tgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.None;
         bool isSave = _hyKeyboard.SetKeyMAFunction(tgKeyTravelParam);
         if (isSave)
         {
@@ -1209,8 +1209,8 @@ public partial class PageKeyBindingMainTg : NavigationPage
                 KeyTravelLabelParam KeyTravelLabelParam = ((CheckBox)chkBox).DataContext as KeyTravelLabelParam;
                 if (KeyTravelLabelParam.TgKeyTravelParam.KeyId == param.KeyId)
                 {
-                    KeyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.Default;
-                    _hyKeyboard.TgTravelParam.TgTravelKeyParams[KeyTravelLabelParam.ID].FunctionId = HyKeyTravelFunctionIndex.Default;
+                    KeyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.None;
+                    _hyKeyboard.TgTravelParam.TgTravelKeyParams[KeyTravelLabelParam.ID].FunctionId = HyKeyTravelFunctionIndex.None;
                     for (int i = 0; i < KeyBindingItems.Count; i++)
                     {
                         if (KeyBindingItems[i].KeyId == KeyTravelLabelParam.KeyId)
@@ -1242,7 +1242,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         dksPreset.SetTheme(ThemeColorIndex.Dark);
         for (int i = 0; i < _hyKeyboard.TgTravelParam.TgTravelKeyParams.Count; i++)
         {
-            if (_hyKeyboard.TgTravelParam.TgTravelKeyParams[i].FunctionId == HyKeyTravelFunctionIndex.Dks)
+            if (_hyKeyboard.TgTravelParam.TgTravelKeyParams[i].FunctionId == HyKeyTravelFunctionIndex.DKS)
             {
                 int temKeyIndex = -1;
                 int dksIndex = -1;

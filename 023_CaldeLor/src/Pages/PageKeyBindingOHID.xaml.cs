@@ -63,7 +63,7 @@ namespace CaldeLor.Pages
                 frameBindingPage.Navigate(new PageTglSettingOHID(page, param));
                 frameCharacter.Navigate(new PageCharacterOHID(page, param));
             }
-            else if (this._hyKeyTravelParam.BindingType == HyKeyTravelFunctionIndex.MC)
+            else if (this._hyKeyTravelParam.BindingType == HyKeyTravelFunctionIndex.Macro)
             {
                 this.tbTitle.SetResourceReference(TextBlock.TextProperty, "LangKey.MacroInstruction");
                 PageMacroSettingOHID macroPage = new PageMacroSettingOHID(this, param);
@@ -77,7 +77,7 @@ namespace CaldeLor.Pages
                 frameBindingPage.Navigate(pageSTSetting);
                 frameCharacter.Navigate(new PageSTKeyList(param, this.DevBase, pageSTSetting._stModeChcbIndex));
             }
-            if (param.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.OFF)
+            if (param.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None)
                 btnDelete.Visibility = Visibility.Hidden;
             else
                 btnDelete.Visibility = Visibility.Visible;

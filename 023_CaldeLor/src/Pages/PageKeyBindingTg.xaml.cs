@@ -56,7 +56,7 @@ namespace CaldeLor.Pages
 
         private void LanguageChanged()
         {
-            int lang = LangLibrary.Language.LangId;
+            int lang = (int)LangLibrary.Language.LangId;
         }
 
         public DeviceBase DevBase;
@@ -108,7 +108,7 @@ namespace CaldeLor.Pages
                 frameCharacter.Navigate(new PageSTKeyListTg(param, DevBase, pageStSetting._stModeChcbIndex));
             }
 
-            btnDelete.Visibility = ((HyKeyParam)param.TgKeyTravelParam).FunctionId == HyKeyTravelFunctionIndex.NONE ? Visibility.Hidden : Visibility.Visible;
+            btnDelete.Visibility = ((HyKeyParam)param.TgKeyTravelParam).FunctionId == HyKeyTravelFunctionIndex.None ? Visibility.Hidden : Visibility.Visible;
         }
 
         /// <summary>

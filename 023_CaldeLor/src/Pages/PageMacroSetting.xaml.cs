@@ -61,11 +61,11 @@ namespace CaldeLor.Pages
             _pageKeyBinding = page;
             _hyKeyTravelParam = param;
             _hyBindingParam = ObjectOperator.Clone<HyKeyParam>(param.HyKeyTravelParam);
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.MACRO;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.Macro;
 
             KeyBindingStyleParam styleParam = new KeyBindingStyleParam(0, 0);
             string keyName = param.Content;
-            if (param.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.MACRO && _currentDevice!=null)
+            if (param.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.Macro && _currentDevice!=null)
             {
                 // The stored macro address is converted to the index used as TheId. The first list
                 // entry with that id supplies the label; with no match, the key's own content

@@ -77,7 +77,7 @@ namespace CaldeLor.Pages
         {
             // 根据标签宽度适配偏移
             var model = chkbMacro.DataContext;
-            if (Language.LangId == LanguageIndex.English)
+            if (LangLibrary.Language.LangId == LanguageIndex.English)
             {
                 // This centres the label against a base width of 198 for English and 356 for other
                 // languages. For example, a width of 100 gives -(198 - 100) / 2 = -49.

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using BelteTor;
 using ToolLibrary;
-using LanberioDeviceDataLib;
 using UiLibrary;
 using LangLibrary;
 
@@ -49,12 +48,12 @@ namespace CaldeLor.Pages
             this._hyKeyTravelParam = param;
             // Edits go to a clone, so param.TgKeyTravelParam keeps the original binding.
             this._hyBindingParam = ObjectOperator.Clone<BelteTor.TgTravelKeyParam>(param.TgKeyTravelParam);
-            this._hyBindingParam.FunctionId = (BelteTor.HyKeyTravelFunctionIndex)BelteTor.KeyFunctionType.Macro;
+            this._hyBindingParam.FunctionId = BelteTor.HyKeyTravelFunctionIndex.Macro;
             KeyBindingStyleParam bindingParam = new KeyBindingStyleParam(0, 0);
             String keyContent = param.Content;
             // The label falls back to param.Content unless the key is already a macro, a device is
             // present and a macro with MacroId exists.
-            if (param.TgKeyTravelParam.FunctionId == (BelteTor.HyKeyTravelFunctionIndex)BelteTor.KeyFunctionType.Macro && _currentDevice != null)
+            if (param.TgKeyTravelParam.FunctionId == BelteTor.HyKeyTravelFunctionIndex.Macro && _currentDevice != null)
             {
                 foreach (MacroInfo info in BelteTor.DeviceBase.ObscMacroInfo)
                 {
@@ -76,7 +75,7 @@ namespace CaldeLor.Pages
 
         void LanguageChanged()
         {
-            if (Language.LangId == LanguageIndex.简体中文)
+            if (LangLibrary.Language.LangId == LanguageIndex.Chinese)
             {
                 // The offset is negative half the gap between a fixed width and the check box
                 // width; for example, a Width of 120 gives -(198 - 120) / 2 = -39. Other languages

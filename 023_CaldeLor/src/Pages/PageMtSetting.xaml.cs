@@ -126,7 +126,7 @@ namespace CaldeLor.Pages
             // Edits go to _hyBindingParam; the original param is still read below for the current
             // keys.
             _hyBindingParam = ObjectOperator.Clone<HyKeyParam>(param.HyKeyTravelParam);
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.MIXED_KEY;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.MT;
             _pageAdvance = page;
             // The page keeps one callback, so this replaces any earlier one.
             _pageAdvance.CharactorButtonSelected = CharactorButtonSelected;

@@ -138,7 +138,7 @@ namespace CaldeLor.Pages
         {
             _hyKeyTravelParam = param;
             _hyBindingParam = ObjectOperator.Clone(param.TgKeyTravelParam);
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.HY_KEY_FUNC_MT;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.MT;
             _pageAdvance = page;//防止快速进入设置页时page未赋值
             _pageAdvance.CharactorButtonSelected = new PageKeyBindingMainTg.ButtonSelected(CharactorButtonSelected);
 
@@ -351,8 +351,8 @@ namespace CaldeLor.Pages
         protected override void ParseKeyboardData(int correctedVKey, int usageId, ushort flags)
         {
             // Function and no-event keys are ignored.
-            if (correctedVKey != (int)VirutalKeyIndex.KEY_FUNCTION &&
-                correctedVKey != (int)VirutalKeyIndex.KEY_NOEVENT &&
+            if (correctedVKey != 0 &&
+                correctedVKey != 0xFF &&
                 _selectedButton != null)
             {
                 // Focus must leave the checkbox first. Otherwise the uncheck below would reach

@@ -1,5 +1,4 @@
 using BelteTor;
-using LanberioUtility;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -9,7 +8,7 @@ using System.Windows.Media;
 
 using ToolLibrary;
 using UiLibrary;
-using CaldeLor.Pages.PageHy.PageGameRecommend;
+using static CaldeLor.Pages.PageHy.PageGameRecommend;
 using LangLibrary;
 
 namespace CaldeLor.Pages
@@ -39,7 +38,7 @@ namespace CaldeLor.Pages
             this.Unloaded += PageSTSettingOHID_Unloaded;
 
             _hyBindingParam = param.HyKeyTravelParam.Clone();
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.STMode;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.ST;
             InitPage(param, Global.theme.Mode);
             KeyParam = param;
         }
@@ -222,7 +221,7 @@ namespace CaldeLor.Pages
         /// </summary>
         public override void SaveBindingParam()
         {
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.STMode;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.ST;
             switch (_stModeChcbIndex)
             {
                 case 0:

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows;
 using UiLibrary;
 using System.Windows.Media;
-using CaldeLor.Pages.PageHy.PageGameRecommend;
+using static CaldeLor.Pages.PageHy.PageGameRecommend;
 using System;
 using ToolLibrary;
 using System.Timers;
@@ -231,7 +231,7 @@ namespace CaldeLor.Pages
             bool _isCheck = true;
 
             //如果已是该类型，但是模式未变化则不保存参数。
-            if (_hyBindingParam.FunctionId == HyKeyTravelFunctionIndex.SingleTravelFuncDKS && _stModeChcbIndex == _hyBindingParam.STMode)
+            if (_hyBindingParam.FunctionId == HyKeyTravelFunctionIndex.ST && _stModeChcbIndex == _hyBindingParam.STMode)
             {
                 _isCheck = false;
                 return _isCheck;
@@ -279,7 +279,7 @@ namespace CaldeLor.Pages
                     ((ISOCD)_hyKeyboard).SettingSOCDNums[3]++;
                     break;
             }
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.SingleTravelFuncDKS;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.ST;
 
             //记录绑定的STKEY
             bool _isFound = false;

@@ -220,7 +220,7 @@ namespace CaldeLor.Pages
         {
             _hyKeyTravelParam = param;
             _hyBindingParam = ObjectOperator.Clone<HyKeyParam>(param.HyKeyTravelParam);
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.MOD;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.TGL;
 
             _pageAdvance = page;
             _pageAdvance.CharactorButtonSelected = CharactorButtonSelected;

@@ -1,5 +1,4 @@
 using BelteTor;
-using LanberioUtility;
 using System;
 using System.Linq;
 using System.Windows;
@@ -13,10 +12,7 @@ using System.Windows.Media.Animation;
 using ToolLibrary;
 using UiLibrary;
 using LangLibrary;
-using DeviceController;
 using CaldeLor.Pages;
-using CaldeLor.Pages.PageMCU;
-using CaldeLor.Pages.PageDPI;
 using System.Windows.Documents.Serialization;
 
 

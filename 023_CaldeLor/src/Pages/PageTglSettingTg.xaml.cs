@@ -1,5 +1,6 @@
 using BelteTor;
 using LangLibrary;
+using UiLibrary;
 using ToolLibrary;
 using System.Windows;
 using System.Windows.Controls;
@@ -205,7 +206,7 @@ namespace CaldeLor.Pages
             _hyKeyTravelParam = param;
             _hyBindingParam = ObjectOperator.Clone<TgTravelKeyParam>(param.TgKeyTravelParam);
             // FunctionId is forced to TGL whatever the key had before.
-            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.SingleTravelFuncTGL;
+            _hyBindingParam.FunctionId = HyKeyTravelFunctionIndex.TGL;
             _pageAdvance = page;
             _pageAdvance.CharactorButtonSelected = CharactorButtonSelected;
             KeyBindingStyleParam _param = new KeyBindingStyleParam(0, 0);

@@ -71,7 +71,7 @@ namespace CaldeLor.Pages
             // param1 is not used; tiles are built only from the device's key params.
             foreach (var param in (_devBase as HyOHIDDevice).HyKeyParams)
             {
-                if (param.FunctionId == HyKeyTravelFunctionIndex.GotoLatchThreshold)
+                if (param.FunctionId == HyKeyTravelFunctionIndex.ST)
                 {
                     CheckBox cb = new CheckBox();
                     cb.Style = (Style)this.FindResource("KeyCheckboxStyle");

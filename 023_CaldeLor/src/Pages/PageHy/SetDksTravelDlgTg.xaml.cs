@@ -1,0 +1,42 @@
+using System.Windows;
+using BelteTor;
+
+namespace CaldeLor.Pages.PageHy
+{
+    /// <summary>
+    /// Sets the DKS trigger travel, in 0.1 mm, within the keyboard's single-trigger travel range (mm).
+    /// </summary>
+    public partial class SetDksTravelDlgTg : Window
+    {
+        public byte Travel { get; private set; }
+
+        public SetDksTravelDlgTg(TgKeyboard device, byte travel)
+        {
+            InitializeComponent();
+            double[] range = device == null ? new double[] { 0.1, 4.0 } : new[] { device.TgTravelParam.Single_Min, device.TgTravelParam.Single_Max };
+            sldTravel.Minimum = range[0] * 10;
+            sldTravel.Maximum = range[1] * 10;
+            sldTravel.Value = travel;
+            Travel = (byte)sldTravel.Value;
+        }
+
+        private void sldTravel_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            Travel = (byte)e.NewValue;
+            if (tbTravel != null)
+            {
+                tbTravel.Text = string.Format("{0}mm", Travel / 10.0);
+            }
+        }
+
+        private void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = false;
+        }
+    }
+}
