@@ -139,6 +139,9 @@ namespace BelteTor
         public bool IsSupportSensorCalibrate { get { return this is ISensorCalibrate; } }
         public bool IsBtDevice { get; protected set; }
 
+        /// <summary> リフト距離を設定できる </summary>
+        public bool IsSupportLifted { get { return this is ILiftedJm || this is ILiftedThreeJm; } }
+
         /// <summary> 通知を出すデバイス（Initializeで設定） </summary>
         public bool IsSupportNotification { get; set; }
 

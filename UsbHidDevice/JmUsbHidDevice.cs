@@ -182,5 +182,26 @@ namespace UsbHidDevice
             this.LcdFilePath = filePath;
             return ret;
         }
+
+        #region Moving mouse light
+        // No name in TgHidUsb's table: the free Lighting id after 0x06 (LED Charging Effect Control).
+        private const byte CMD_LED_MOVING_LIGHT_CLOSE = 0x07;
+
+        /// <summary>
+        /// Payload: [0] 1 turns the LEDs off while the mouse moves, 0 keeps them on.
+        /// </summary>
+        public bool SetMovingLightClose(byte profileId, bool close)
+        {
+            return Command(CLASS_LED, CMD_LED_MOVING_LIGHT_CLOSE, profileId, (byte)(close ? 1 : 0)) != null;
+        }
+
+        public bool GetMovingLightClose(byte profileId, ref bool close)
+        {
+            byte[] reply = Command(CLASS_LED, CMD_GET | CMD_LED_MOVING_LIGHT_CLOSE, profileId);
+            if (reply != null)
+                close = reply[0] == 1;
+            return reply != null;
+        }
+        #endregion
     }
 }

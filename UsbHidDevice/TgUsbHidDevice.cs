@@ -641,5 +641,61 @@ namespace UsbHidDevice
             data = reply.Skip(4).Take(Math.Min((int)reply[3], reply.Length - 4)).ToArray();
             return true;
         }
+
+        #region Sensor Status read and Sensor Manual Calibration
+        /// <summary>
+        /// Sensor Status of one feature. Request: [0] sensor id, [1] feature. Reply: laid out as
+        /// SetSensorFeature's payload ([2] value).
+        /// </summary>
+        public bool GetSensorFeature(byte profileId, byte sensorId, byte feature, ref byte value)
+        {
+            byte[] reply = Command(CLASS_SENSOR, CMD_GET | CMD_SENSOR_STATUS, profileId, sensorId, feature);
+            if (reply != null)
+                value = reply[2];
+            return reply != null;
+        }
+
+        /// <summary>
+        /// Sensor Manual Calibration (class 0x04, command 0x07). Payload: [0] step, then data.
+        /// No file gives this layout.
+        /// </summary>
+        public bool SetSensorManualCalibration(byte step, byte[] data)
+        {
+            byte[] payload = new byte[1 + data.Length];
+            payload[0] = step;
+            data.CopyTo(payload, 1);
+            return Command(CLASS_SENSOR, CMD_SENSOR_MANUAL_CALIBRATION, 0, payload) != null;
+        }
+
+        /// <summary>
+        /// Request: [0] step. Reply: [0] step, then data.Length bytes into data.
+        /// </summary>
+        public bool GetSensorManualCalibration(byte step, ref byte[] data)
+        {
+            byte[] reply = Command(CLASS_SENSOR, CMD_GET | CMD_SENSOR_MANUAL_CALIBRATION, 0, step);
+            if (reply != null)
+                Array.Copy(reply, 1, data, 0, Math.Min(data.Length, reply.Length - 1));
+            return reply != null;
+        }
+        #endregion
+
+        #region Time to Sleep
+        /// <summary>
+        /// Power Management / Time to Sleep, in seconds. Payload: [0..1] the time, little-endian.
+        /// </summary>
+        public override bool SetLedTimeToSleep(byte profileId, int time)
+        {
+            return Command(CLASS_POWER, CMD_TIME_TO_SLEEP, profileId, (byte)time, (byte)(time >> 8)) != null;
+        }
+
+        /// <summary> Reply: laid out as SetLedTimeToSleep's payload. </summary>
+        public override bool GetLedTimeToSleep(byte profileId, ref int time)
+        {
+            byte[] reply = Command(CLASS_POWER, CMD_GET | CMD_TIME_TO_SLEEP, profileId);
+            if (reply != null)
+                time = reply[0] | reply[1] << 8;
+            return reply != null;
+        }
+        #endregion
     }
 }

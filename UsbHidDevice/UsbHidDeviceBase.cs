@@ -133,5 +133,9 @@ namespace UsbHidDevice
         public virtual bool SetKeyButtonData(byte profileId, int keyId, byte[] data) { return false; }
         public virtual bool SetLedTimeToSleep(byte profileId, int time) { return false; }
         #endregion
+
+        #region Time to Sleep read
+        public virtual bool GetLedTimeToSleep(byte profileId, ref int time) { return false; }
+        #endregion
     }
 }

@@ -4,12 +4,16 @@ using System.Windows.Controls;
 namespace UiLibrary
 {
     /// <summary>
-    /// A label that shows Prefix before its content (e.g. "Pen" before the pen size).
+    /// A label that shows Prefix before its content (e.g. "Pen" before the pen size) and Suffix
+    /// after it (e.g. " : F9" after the stop tip).
     /// </summary>
     public class LabelEx : Label
     {
         public static readonly DependencyProperty PrefixProperty =
             DependencyProperty.Register("Prefix", typeof(string), typeof(LabelEx));
+
+        public static readonly DependencyProperty SuffixProperty =
+            DependencyProperty.Register("Suffix", typeof(string), typeof(LabelEx));
 
         static LabelEx()
         {
@@ -20,6 +24,12 @@ namespace UiLibrary
         {
             get { return (string)GetValue(PrefixProperty); }
             set { SetValue(PrefixProperty, value); }
+        }
+
+        public string Suffix
+        {
+            get { return (string)GetValue(SuffixProperty); }
+            set { SetValue(SuffixProperty, value); }
         }
     }
 }

@@ -390,5 +390,32 @@ namespace BelteTor
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
         #endregion
+
+        #region LEDの読み込み
+        /// <summary> プロファイルの各LED領域の設定をデバイスから読む（最初の失敗で止まる） </summary>
+        public bool ReadLedParams(byte profileId, List<ProfileLedParam> ledParams)
+        {
+            foreach (ProfileLedParam param in ledParams)
+            {
+                if (!ReadLedParam(profileId, param))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+        #endregion
+
+        #region サイドLED
+        /// <summary>
+        /// The side LED's effect (GetSideLedEffce) as the LED page's effect id. No file gives other
+        /// codes: ReadLedParam keeps the device's effect id as ActiveEffect for every region, the side
+        /// one too, so the id is the same.
+        /// </summary>
+        public static byte HySideLedEffectConvertToHyLedEffect(byte sideEffect)
+        {
+            return sideEffect;
+        }
+        #endregion
     }
 }

@@ -50,4 +50,19 @@ namespace BelteTor
         Logo = 11,
         KeyBlackWave = 13,
     }
+
+    /// <summary>
+    /// HyOHIDキーボードの効果（ActiveEffect）。値はPageLedHyの同じ判定（2, 11, 12）から
+    /// </summary>
+    public enum KeyboardColorWayIndex : byte
+    {
+        SelfDefine = 2,
+        MergeHorse = 11,
+        WaterWave = 12,
+    }
+
+    public enum KeyboardColorWayIndex1 : byte
+    {
+        DigitalFlicker = 12,
+    }
 }

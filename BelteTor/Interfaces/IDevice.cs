@@ -75,8 +75,10 @@ namespace BelteTor
     {
         int SensorCalibritionSelectedId { get; set; }
         int ParamLength { get; }
-        List<CalibrationParam> CalibrationParams { get; }
+        List<CalibrationParam> CalibrationParams { get; set; }
         byte DistanceRange { get; }
+        /// <summary> 校正の保存先（SensorCalibrateInterfaceが決める） </summary>
+        string SensorParameterPath { get; set; }
     }
 
     public interface ISensorCalibrateV2 : ISensorCalibrate

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Windows.Media;
+
 namespace BelteTor
 {
     /// <summary>
@@ -47,6 +50,67 @@ namespace BelteTor
         {
             time = 0;
             return HidDevice.GetLedSleepTime(profileId, ledId, ref time);
+        }
+        #endregion
+
+        #region DPI LED・移動中のLED
+        /// <summary>
+        /// The DPI indicator's LED id. No file gives it: the id after the logo LED (region 0).
+        /// Its LED Effect colours are the stage colours, three bytes (R, G, B) a stage.
+        /// </summary>
+        public const byte DPI_LED_ID = 0x01;
+
+        /// <summary> DPI LEDの効果を送る（色は今のものを読み直して保つ） </summary>
+        public bool SetDpiLedEffect(byte profileId, byte effect, byte speed)
+        {
+            byte effectId = 0, flag = 0, oldSpeed = 0;
+            List<byte> colorList = new List<byte>();
+            HidDevice.GetLedEffect(profileId, DPI_LED_ID, ref effectId, ref flag, ref oldSpeed, ref colorList);
+            return HidDevice.SetLedEffect(profileId, DPI_LED_ID, effect, flag, speed, colorList);
+        }
+
+        /// <summary> 各段階のDPI LEDの色（levelCount段階）をデバイスから読む </summary>
+        public bool GetDPIStageColors(ref List<Color> colors, int levelCount)
+        {
+            byte effectId = 0, flag = 0, speed = 0;
+            List<byte> colorList = new List<byte>();
+            if (!HidDevice.GetLedEffect(sel_profile, DPI_LED_ID, ref effectId, ref flag, ref speed, ref colorList))
+            {
+                return false;
+            }
+            colors = new List<Color>();
+            for (int i = 0; i < levelCount && i * 3 + 2 < colorList.Count; i++)
+            {
+                colors.Add(Color.FromRgb(colorList[i * 3], colorList[i * 3 + 1], colorList[i * 3 + 2]));
+            }
+            return true;
+        }
+
+        /// <summary> 各段階のDPI LEDの色を送る（効果と速さは今のまま） </summary>
+        public bool SetDPIStageColors(List<Color> colors)
+        {
+            byte effectId = 0, flag = 0, speed = 0;
+            List<byte> oldColors = new List<byte>();
+            HidDevice.GetLedEffect(sel_profile, DPI_LED_ID, ref effectId, ref flag, ref speed, ref oldColors);
+            List<byte> colorList = new List<byte>();
+            foreach (Color color in colors)
+            {
+                colorList.AddRange(new byte[] { color.R, color.G, color.B });
+            }
+            return HidDevice.SetLedEffect(sel_profile, DPI_LED_ID, effectId, flag, speed, colorList);
+        }
+
+        /// <summary> マウスが動いている間LEDを消すか（デバイスから読む） </summary>
+        public bool GetMovingMouseLightClose()
+        {
+            bool close = false;
+            HidDevice.GetMovingLightClose(sel_profile, ref close);
+            return close;
+        }
+
+        public bool SetMovingMouseLightClose(bool close)
+        {
+            return HidDevice.SetMovingLightClose(sel_profile, close);
         }
         #endregion
     }

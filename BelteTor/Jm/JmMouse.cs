@@ -673,5 +673,57 @@ namespace BelteTor
             return list.ToArray();
         }
         #endregion
+
+        #region リフト距離・センサーモード・センサーのスリープ
+        /// <summary>
+        /// Sensor Status features with no name in any file: the free ids after the lifted distance.
+        /// </summary>
+        protected const byte SENSOR_LP_MODE = 0x05;
+        protected const byte SENSOR_SLEEP_TIME = 0x06;
+
+        /// <summary> プロファイルのリフト距離を送る </summary>
+        public bool SetSensorLiftedDistance(ProfileBase profile, byte distance)
+        {
+            profile.DpiParam.SensorParam.LiftedDistance = distance;
+            return HidDevice.SetSensorFeature(profile.ProfileId, SensorParam.Id, SENSOR_LIFTED_DISTANCE, distance);
+        }
+
+        /// <summary> 省電力（オフィス）モードを送り、プロファイルに保つ </summary>
+        public bool SetSensorMode(ProfileBase profile, byte sensorId, bool isLpMode)
+        {
+            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_LP_MODE, (byte)(isLpMode ? 1 : 0));
+            if (result)
+            {
+                profile.DpiParam.SensorParam.IsLpMode = isLpMode;
+            }
+            return result;
+        }
+
+        public bool GetSensorMode(ProfileBase profile, byte sensorId, ref bool isLpMode)
+        {
+            byte value = 0;
+            bool result = HidDevice.GetSensorFeature(profile.ProfileId, sensorId, SENSOR_LP_MODE, ref value);
+            if (result)
+            {
+                isLpMode = value == 1;
+            }
+            return result;
+        }
+
+        /// <summary> センサーのスリープ時間（true: eスポーツモード）を送る </summary>
+        public bool SetSensorSleepTimeEnabled(ProfileBase profile, byte sensorId, bool enabled)
+        {
+            return HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_SLEEP_TIME, (byte)(enabled ? 1 : 0));
+        }
+
+        /// <summary> 選択中のプロファイルのセンサーのスリープをデバイスから読む </summary>
+        public bool GetSensorSleepTimeEnabled(out bool enabled)
+        {
+            byte value = 0;
+            bool result = HidDevice.GetSensorFeature(sel_profile, SensorParam.Id, SENSOR_SLEEP_TIME, ref value);
+            enabled = value == 1;
+            return result;
+        }
+        #endregion
     }
 }

@@ -281,4 +281,16 @@ namespace BelteTor
             return dict.TryGetValue(code, out dpi) ? dpi : 0;
         }
     }
+
+    /// <summary>
+    /// Direction of a flowing LED effect (the Jm region pages' direction buttons; Qf's use the
+    /// same values).
+    /// </summary>
+    public enum LedDirectionList : byte
+    {
+        Left2Right = 0,
+        Right2Left = 1,
+        Up2Down = 2,
+        Down2Up = 3,
+    }
 }

@@ -117,5 +117,17 @@ namespace BelteTor
             }
         }
         #endregion
+
+        #region カスタムLED
+        /// <summary>
+        /// Keeps the current profile (its region param's per-key colours) and sends the colours as
+        /// the region's frame (LED Frame).
+        /// </summary>
+        public bool SaveCustomLed(ProfileLedParam param)
+        {
+            BackupHarddiskProfile(sel_profile_id, CurrentProfile);
+            return HidDevice.SetLedFrame(param.RegionId, param.CustomColorList.ToArray());
+        }
+        #endregion
     }
 }

@@ -36,12 +36,12 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// The device's time to sleep in seconds. Not read: the transport has no Time to Sleep
-        /// read command yet.
+        /// The device's time to sleep in seconds, read through the transport's Time to Sleep.
         /// </summary>
         public static bool GetBatteryTime2Sleep<T>(T device, byte profileId, ref int time2sleep) where T : IBattery
         {
-            return false;
+            DeviceBase dev = device as DeviceBase;
+            return dev != null && dev.HidDevice != null && dev.HidDevice.GetLedTimeToSleep(profileId, ref time2sleep);
         }
     }
 }

@@ -313,6 +313,7 @@ namespace BelteTor
         /// <summary> 各領域の新しいフレームをVirtualLedEffectFrameFuncに渡す </summary>
         public void SetVirtualLedEffectEventTriger(DeviceBase device)
         {
+            LedInterface.OnSetVirtualLedEffect(device);
             if (VirtualLedEffectFrameFunc == null)
             {
                 return;
@@ -463,6 +464,14 @@ namespace BelteTor
         {
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
+        #endregion
+
+        #region 効果の速さ
+        /// <summary> 効果の速さを変えられる（変えられない商品が実装） </summary>
+        public virtual bool IsLedSpeedAdjust { get { return true; } }
+        public virtual bool IsWaveSpeedAdjust { get { return true; } }
+        public virtual bool IsNeaoSpeedAdjust { get { return true; } }
+        public virtual bool IsRainDropSpeedAdjust { get { return true; } }
         #endregion
     }
 }

@@ -513,6 +513,7 @@ namespace BelteTor
         /// <summary> 各領域のフレームをVirtualLedEffectFrameFuncに渡す </summary>
         public void SetVirtualLedEffectEventTriger(DeviceBase device)
         {
+            LedInterface.OnSetVirtualLedEffect(device);
             if (VirtualLedEffectFrameFunc == null)
             {
                 return;

@@ -256,5 +256,29 @@ namespace CaldeLor.Pages
         protected virtual void SaveSelectedDpiValue(int stage, int mode)
         {
         }
+
+        /// <summary>
+        /// WndPickColor's colour: it becomes the active stage's indicator colour, and a Jm mouse
+        /// is sent the stage colours.
+        /// </summary>
+        public void SetPickColor(Color color)
+        {
+            int stage = _currentDpi.ActiveStage - 1;
+            if (stage < 0 || stage >= _dpiIndicatorColors.Count)
+            {
+                return;
+            }
+            _dpiIndicatorColors[stage] = new SolidColorBrush(color);
+            JmDevice jm = fm as JmDevice;
+            if (jm != null)
+            {
+                List<Color> colors = new List<Color>();
+                foreach (SolidColorBrush brush in _dpiIndicatorColors)
+                {
+                    colors.Add(brush.Color);
+                }
+                jm.SetDPIStageColors(colors);
+            }
+        }
     }
 }

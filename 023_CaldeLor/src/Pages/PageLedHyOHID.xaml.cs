@@ -135,7 +135,7 @@ namespace CaldeLor.Pages
             { IsBackground = true }.Start();
             // Only devices that report IsSupportQueryMode are asked for their current mode. The
             // answer sets the disable overlay straight away through ModeChanged.
-            if(fm is HyOHIDDevice && (fm as HyOHIDDevice).IsSupportQueryMode)
+            if(fm is HyOHIDKeyboard && (fm as HyOHIDKeyboard).IsSupportQueryMode)
             {
                 var mode = (fm as HyOHIDDevice).QueryOHIDDeviceMode();
                 ModeChanged((int)mode, true);

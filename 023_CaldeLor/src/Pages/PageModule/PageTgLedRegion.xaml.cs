@@ -428,7 +428,7 @@ namespace CaldeLor.Pages.PageModule
                 // Maps the 0..100 slider onto the 0..255 brightness byte, truncating. For example,
                 // slider 50 gives 127.5 and becomes 127, and slider 100 gives 255.
                 byte value = (byte)((slider.Value * (255f / sliderBrightness.Maximum)) + 0);
-                LedRegion region = _currentLed.RegionList[ID];
+                TgLedRegion region = _currentLed.RegionList[ID];
                 LedBrightnessChanged(region.LedId, value);
             }
         }
@@ -479,7 +479,7 @@ namespace CaldeLor.Pages.PageModule
                 var slider = sender as Slider;
                 // The slider snaps to ticks 1..3, so the cast is exact.
                 byte value = (byte)(slider.Value);
-                LedRegion region = _currentLed.RegionList[ID];
+                TgLedRegion region = _currentLed.RegionList[ID];
                 LedSpeedChanged(region.LedId, value);
             }
         }
