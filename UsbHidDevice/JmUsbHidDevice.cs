@@ -182,5 +182,81 @@ namespace UsbHidDevice
             this.LcdFilePath = filePath;
             return ret;
         }
+
+        #region LCD
+        // No file gives the Jm LCD commands: they take the free class 0x0B of TgHidUsb's table.
+        private const byte CLASS_JM_LCD = 0x0B;
+        private const byte CMD_JM_LCD_INFORMATION = 0x10;
+        private const byte CMD_JM_LCD_INDEX = 0x11;
+        private const byte CMD_JM_LCD_PREPARE = 0x12;
+        private const byte CMD_JM_LCD_MEMORY = 0x13;
+
+        /// <summary>
+        /// Reply: [0] current image (from 1), [1..4] start address, then per image 11 bytes: [0..1]
+        /// speed, [2..5] flash address, [6..7] width, [8..9] height, [10] frames (big-endian).
+        /// </summary>
+        public bool GetLcdInformation(ref LcdAttr attr)
+        {
+            byte[] r = Command(CLASS_JM_LCD, CMD_GET | CMD_JM_LCD_INFORMATION, 0);
+            if (r == null)
+                return false;
+            attr = new LcdAttr { CurrentLcdId = r[0], LcdStartAddress = r[1] << 24 | r[2] << 16 | r[3] << 8 | r[4] };
+            for (int j = 5; j + 11 <= r.Length; j += 11)
+            {
+                attr.LcdInfors.Add(new LcdInformation
+                {
+                    LcdSpeed = r[j] << 8 | r[j + 1],
+                    GifFlashAddress = r[j + 2] << 24 | r[j + 3] << 16 | r[j + 4] << 8 | r[j + 5],
+                    Width = r[j + 6] << 8 | r[j + 7],
+                    Height = r[j + 8] << 8 | r[j + 9],
+                    FrameCount = r[j + 10]
+                });
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Payload: [0] the image the screen shows (from 1).
+        /// </summary>
+        public bool SetLcdIndex(int index)
+        {
+            return Command(CLASS_JM_LCD, CMD_JM_LCD_INDEX, 0, (byte)index) != null;
+        }
+
+        /// <summary>
+        /// Payload: [0] type, [1] image (from 1), [2..3] width, [4..5] height, [6..9] flash
+        /// address, [10..11] speed, [12] frames (big-endian).
+        /// </summary>
+        public bool WriteLcdPrepare(byte type, byte index, ushort width, ushort height, int address, ushort speed, byte frames)
+        {
+            return Command(CLASS_JM_LCD, CMD_JM_LCD_PREPARE, 0, type, index, (byte)(width >> 8), (byte)width, (byte)(height >> 8), (byte)height,
+                (byte)(address >> 24), (byte)(address >> 16), (byte)(address >> 8), (byte)address, (byte)(speed >> 8), (byte)speed, frames) != null;
+        }
+
+        /// <summary>
+        /// Writes data from address in packets of packetSize bytes. Payload: [0..3] address,
+        /// big-endian, [4] byte count, then the bytes. progress gets the percent written.
+        /// </summary>
+        public bool WriteLcdMemory(int address, byte[] data, Action<int> progress, int packetSize)
+        {
+            for (int offset = 0; offset < data.Length; offset += packetSize)
+            {
+                int size = Math.Min(packetSize, data.Length - offset);
+                int at = address + offset;
+                byte[] payload = new byte[5 + size];
+                payload[0] = (byte)(at >> 24);
+                payload[1] = (byte)(at >> 16);
+                payload[2] = (byte)(at >> 8);
+                payload[3] = (byte)at;
+                payload[4] = (byte)size;
+                Array.Copy(data, offset, payload, 5, size);
+                if (Command(CLASS_JM_LCD, CMD_JM_LCD_MEMORY, 0, payload) == null)
+                    return false;
+                if (progress != null)
+                    progress((offset + size) * 100 / data.Length);
+            }
+            return true;
+        }
+        #endregion
     }
 }

@@ -641,5 +641,136 @@ namespace UsbHidDevice
             data = reply.Skip(4).Take(Math.Min((int)reply[3], reply.Length - 4)).ToArray();
             return true;
         }
+
+        #region LCD
+        // No file gives the LCD commands: they take the free class 0x0B of TgHidUsb's table.
+        private const byte CLASS_LCD = 0x0B;
+        private const byte CMD_LCD_FLASH_ATTRIBUTE = 0x00;
+        private const byte CMD_LCD_FLASH_TABLE = 0x01;
+        private const byte CMD_LCD_MEMORY_ACCESS = 0x02;
+        private const byte CMD_LCD_MEMORY_ERASE = 0x03;
+        private const byte CMD_LCD_MEMORY = 0x04;
+        private const byte CMD_LCD_BRIGHTNESS = 0x05;
+
+        /// <summary>
+        /// The LCD flash: the size of one erase block in bytes.
+        /// </summary>
+        public class FlashAttribute
+        {
+            public int eraseSize;
+        }
+
+        /// <summary>
+        /// Reply: [0..3] erase block size, big-endian.
+        /// </summary>
+        public bool GetFlashAttribute(ref FlashAttribute attribute)
+        {
+            byte[] reply = Command(CLASS_LCD, CMD_GET | CMD_LCD_FLASH_ATTRIBUTE, 0);
+            if (reply == null)
+                return false;
+            attribute = new FlashAttribute { eraseSize = reply[0] << 24 | reply[1] << 16 | reply[2] << 8 | reply[3] };
+            return attribute.eraseSize > 0;
+        }
+
+        /// <summary>
+        /// Flash table. Payload: [0] table id, [1] active slot, [2] slots it may hold, [3] slots,
+        /// then per slot 6 bytes, big-endian: frames stored, frames it holds, start address in
+        /// units of addressUnit bytes.
+        /// </summary>
+        public bool SetFlashTable(byte tableId, FlashTable table, byte activeId, int addressUnit)
+        {
+            byte[] payload = new byte[4 + 6 * table.VideoList.Count];
+            payload[0] = tableId;
+            payload[1] = activeId;
+            payload[2] = table.MaxVideoNumb;
+            payload[3] = (byte)table.VideoList.Count;
+            for (int i = 0; i < table.VideoList.Count; i++)
+            {
+                VideoParam video = table.VideoList[i];
+                uint unit = video.Address / (uint)addressUnit;
+                byte[] entry = { (byte)(video.Count >> 8), (byte)video.Count, (byte)(video.MaxCount >> 8), (byte)video.MaxCount, (byte)(unit >> 8), (byte)unit };
+                Array.Copy(entry, 0, payload, 4 + 6 * i, 6);
+            }
+            return Command(CLASS_LCD, CMD_LCD_FLASH_TABLE, 0, payload) != null;
+        }
+
+        /// <summary>
+        /// Reply: laid out as SetFlashTable's payload.
+        /// </summary>
+        public bool GetFlashTable(byte tableId, ref FlashTable table, int addressUnit)
+        {
+            byte[] reply = Command(CLASS_LCD, CMD_GET | CMD_LCD_FLASH_TABLE, 0, tableId);
+            if (reply == null)
+                return false;
+            table.ActiveId = reply[1];
+            table.MaxVideoNumb = reply[2];
+            table.VideoNumb = reply[3];
+            table.VideoList = new List<VideoParam>();
+            for (int i = 0, j = 4; i < table.VideoNumb && j + 6 <= reply.Length; i++, j += 6)
+            {
+                table.VideoList.Add(new VideoParam((ushort)(reply[j] << 8 | reply[j + 1]), (ushort)(reply[j + 2] << 8 | reply[j + 3]),
+                    (uint)(reply[j + 4] << 8 | reply[j + 5]) * (uint)addressUnit));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Payload: [0] 1 opens the flash for reading and writing, 0 closes it.
+        /// </summary>
+        public bool SetFlashMemoryAccess(bool open)
+        {
+            return Command(CLASS_LCD, CMD_LCD_MEMORY_ACCESS, 0, (byte)(open ? 1 : 0)) != null;
+        }
+
+        /// <summary>
+        /// Erases the block at address (4 bytes, big-endian).
+        /// </summary>
+        public bool EraseMemory(byte[] address)
+        {
+            return Command(CLASS_LCD, CMD_LCD_MEMORY_ERASE, 0, address) != null;
+        }
+
+        /// <summary>
+        /// Payload: [0..3] address, big-endian, [4] byte count, then the bytes.
+        /// </summary>
+        public bool ProgramMemory(byte[] address, byte[] data)
+        {
+            byte[] payload = new byte[5 + data.Length];
+            Array.Copy(address, payload, 4);
+            payload[4] = (byte)data.Length;
+            Array.Copy(data, 0, payload, 5, data.Length);
+            return Command(CLASS_LCD, CMD_LCD_MEMORY, 0, payload) != null;
+        }
+
+        /// <summary>
+        /// Reads buf.Length bytes at address. Reply: laid out as ProgramMemory's payload.
+        /// </summary>
+        public bool ReadMemory(byte[] address, ref byte[] buf)
+        {
+            byte[] reply = Command(CLASS_LCD, CMD_GET | CMD_LCD_MEMORY, 0, address[0], address[1], address[2], address[3], (byte)buf.Length);
+            if (reply == null || reply.Length < 5 + buf.Length)
+                return false;
+            Array.Copy(reply, 5, buf, 0, buf.Length);
+            return true;
+        }
+
+        /// <summary>
+        /// Payload: [0] 1 = screen on, [1] brightness.
+        /// </summary>
+        public bool SetLcdBrightness(byte open, byte bright)
+        {
+            return Command(CLASS_LCD, CMD_LCD_BRIGHTNESS, 0, open, bright) != null;
+        }
+
+        public bool GetLcdBrightness(ref byte open, ref byte bright)
+        {
+            byte[] reply = Command(CLASS_LCD, CMD_GET | CMD_LCD_BRIGHTNESS, 0);
+            if (reply == null)
+                return false;
+            open = reply[0];
+            bright = reply[1];
+            return true;
+        }
+        #endregion
     }
 }

@@ -85,6 +85,17 @@ namespace LangLibrary
         }
 
         /// <summary>
+        /// The key's text between the words before and after it (empty ones left out), joined
+        /// as GetText(params LangKey[]) joins texts: GetText(LangKey.export, "", "Gif") is
+        /// "Export Gif".
+        /// </summary>
+        public static string GetText(LangKey key, string before, string after)
+        {
+            return string.Join(LangId == LanguageIndex.Chinese ? "" : " ",
+                new[] { before, GetText(key), after }.Where(s => !string.IsNullOrEmpty(s)));
+        }
+
+        /// <summary>
         /// The resource key under which the text of this key is held, for SetResourceReference/DynamicResource.
         /// </summary>
         public static string GetKeyString(LangKey key)

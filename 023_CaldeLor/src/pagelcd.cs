@@ -83,7 +83,7 @@ namespace CaldeLor
         private IniOperator _ini;
 
         /// <summary> 当前 LCD表格 </summary>
-        public FlashTable CurrentTable;
+        public FlashTable CurrentTable = new FlashTable();
 
         /// <summary> Lcd 图片预览Observable Collection </summary>
         private ObservableCollection<GifThumb> _obscGifThumb = new ObservableCollection<GifThumb>();
@@ -1460,10 +1460,10 @@ namespace CaldeLor
                 if (param != null)
                 {
                     int status = param.ID;
-                    CheckBox chkbox = param.ParamObject as CheckBox;
+                    CheckBox chkbox = param.Obj as CheckBox;
                     if (status == 0) //设置
                     {
-                        CheckBox cb = param.ParamObject as CheckBox;
+                        CheckBox cb = param.Obj as CheckBox;
                         if (cb != null)
                         {
                             // The font dialog opens with the text's current font. On OK the new

@@ -56,5 +56,58 @@ namespace BelteTor
             }
             device.DefaultFlashTable = table;
         }
+
+        #region LCD commands of the LCD page
+        private static TgUsbHidDevice Hid(ILcd device)
+        {
+            return (TgUsbHidDevice)((DeviceBase)device).HidDevice;
+        }
+
+        public static bool GetFlashAttribute(ILcd device, ref TgUsbHidDevice.FlashAttribute attribute)
+        {
+            return Hid(device).GetFlashAttribute(ref attribute);
+        }
+
+        public static bool GetFlashTableAccess(ILcd device, byte tableId, ref TgUsbHidDevice.FlashTable table, int addressUnit)
+        {
+            return Hid(device).GetFlashTable(tableId, ref table, addressUnit);
+        }
+
+        /// <summary> Writes the table with activeId as the slot the screen shows. </summary>
+        public static bool SetFlashTableAccess(ILcd device, byte tableId, TgUsbHidDevice.FlashTable table, int activeId)
+        {
+            return Hid(device).SetFlashTable(tableId, table, (byte)activeId, device.FrameAddressUnit);
+        }
+
+        public static bool SetFlashMemoryAccess(ILcd device, bool open)
+        {
+            return Hid(device).SetFlashMemoryAccess(open);
+        }
+
+        public static bool EraseMemoryAccess(ILcd device, byte[] address)
+        {
+            return Hid(device).EraseMemory(address);
+        }
+
+        public static bool ProgramMemoryAccess(ILcd device, byte[] address, byte[] data)
+        {
+            return Hid(device).ProgramMemory(address, data);
+        }
+
+        public static bool GetVideoData(ILcd device, byte[] address, ref byte[] buf)
+        {
+            return Hid(device).ReadMemory(address, ref buf);
+        }
+
+        public static bool GetLcdBrightness(ILcd device, ref byte open, ref byte bright)
+        {
+            return Hid(device).GetLcdBrightness(ref open, ref bright);
+        }
+
+        public static bool SetLcdBrightness(ILcd device, byte open, byte bright)
+        {
+            return Hid(device).SetLcdBrightness(open, bright);
+        }
+        #endregion
     }
 }

@@ -1,7 +1,6 @@
 using CaldeLor.Dialogs;
 using LangLibrary;
 using Microsoft.Win32;
-using ProdContext;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -19,7 +18,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using System.Windows.Utility;
 using ToolLibrary;
 using UiLibrary;
 using UsbHidDevice;
@@ -50,7 +48,7 @@ namespace CaldeLor.Pages
         private PageColorPicker _pageColorPicker;
         private string _gifDirectory;
         private IniOperator _ini;
-        public TgUsbHidDevice.FlashTable CurrentTable;
+        public TgUsbHidDevice.FlashTable CurrentTable = new TgUsbHidDevice.FlashTable();
         /// <summary>
         /// Editor (preview) size in WPF units, and below it the device size in pixels; both are set
         /// in InitPage.
@@ -986,10 +984,10 @@ namespace CaldeLor.Pages
                 if (param != null)
                 {
                     int index = param.ID;
-                    CheckBox chkbox = param.ParamObject as CheckBox;
+                    CheckBox chkbox = param.Obj as CheckBox;
                     if (index == 0)
                     {
-                        CheckBox chk = param.ParamObject as CheckBox;
+                        CheckBox chk = param.Obj as CheckBox;
                         if (chk != null)
                         {
                             FontDlg ftDlg = new FontDlg(chk.FontFamily, chk.FontSize, chk.Content as string);
