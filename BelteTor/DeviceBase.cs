@@ -162,10 +162,7 @@ namespace BelteTor
         public virtual bool IsSupportThree { get { return false; } }
         public virtual bool IsSupport0Ms { get { return false; } }
 
-        #region ページが問う（リフト距離・AIキー）
-        /// <summary> リフト距離を設定できる（ILiftedJm / ILiftedThreeJm） </summary>
-        public bool IsSupportLifted { get { return this is ILiftedJm || this is ILiftedThreeJm; } }
-
+        #region ページが問う（AIキー）
         /// <summary>
         /// The site the AI key (function 0x5F) opens. No file gives it: read from the device's
         /// config.ini, [Function] AiWebsite.

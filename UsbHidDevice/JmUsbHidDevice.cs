@@ -201,6 +201,9 @@ namespace UsbHidDevice
             if (reply != null)
                 close = reply[0] == 1;
             return reply != null;
+        }
+        #endregion
+
         #region LCD
         // No file gives the Jm LCD commands: they take the free class 0x0B of TgHidUsb's table.
         private const byte CLASS_JM_LCD = 0x0B;

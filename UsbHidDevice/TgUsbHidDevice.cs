@@ -695,6 +695,9 @@ namespace UsbHidDevice
             if (reply != null)
                 time = reply[0] | reply[1] << 8;
             return reply != null;
+        }
+        #endregion
+
         #region LCD
         // No file gives the LCD commands: they take the free class 0x0B of TgHidUsb's table.
         private const byte CLASS_LCD = 0x0B;

@@ -26,9 +26,6 @@ namespace UiLibrary
             set { SetValue(PrefixProperty, value); }
         }
 
-        public static readonly DependencyProperty SuffixProperty =
-            DependencyProperty.Register("Suffix", typeof(string), typeof(LabelEx));
-
         /// <summary> Text shown after the content </summary>
         public string Suffix
         {

@@ -391,10 +391,6 @@ namespace BelteTor
         }
         #endregion
 
-        #region サイドLED・Win/Mac（デバイスからの通知）
-        /// <summary>
-        /// The side LED's effect id as read from the device, as the profile's ActiveEffect holds it.
-        /// No file gives a separate side-LED numbering: ReadLedParam keeps device ids, so it passes unchanged.
         #region LEDの読み込み
         /// <summary> プロファイルの各LED領域の設定をデバイスから読む（最初の失敗で止まる） </summary>
         public bool ReadLedParams(byte profileId, List<ProfileLedParam> ledParams)
@@ -410,11 +406,10 @@ namespace BelteTor
         }
         #endregion
 
-        #region サイドLED
+        #region サイドLED・Win/Mac（デバイスからの通知）
         /// <summary>
-        /// The side LED's effect (GetSideLedEffce) as the LED page's effect id. No file gives other
-        /// codes: ReadLedParam keeps the device's effect id as ActiveEffect for every region, the side
-        /// one too, so the id is the same.
+        /// The side LED's effect id as read from the device, as the profile's ActiveEffect holds it.
+        /// No file gives a separate side-LED numbering: ReadLedParam keeps device ids, so it passes unchanged.
         /// </summary>
         public static byte HySideLedEffectConvertToHyLedEffect(byte sideEffect)
         {
@@ -433,6 +428,9 @@ namespace BelteTor
             IsWinLock = winLock;
             IsMacMode = macMode;
             profile.IsMacMode = macMode;
+        }
+        #endregion
+
         #region キー割り当て（キー割り当てページ）
         /// <summary> ObscKeyButtons の中でキー番号 code のボタンの位置（ないときは -1） </summary>
         public int GetKeyIndex(int code)

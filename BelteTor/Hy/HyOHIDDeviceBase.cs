@@ -137,16 +137,5 @@ namespace BelteTor
             return DeviceMode == OHIDDeviceMode.Normal;
         }
         #endregion
-
-        #region サイドLED
-        /// <summary>
-        /// The strip side LED's effect (IsStripLed) as the LED page's effect id; the same id, as
-        /// HySideLedEffectConvertToHyLedEffect.
-        /// </summary>
-        public static byte HyOHIDSideLedEffectConvertToHyLedEffectV2(byte sideEffect)
-        {
-            return sideEffect;
-        }
-        #endregion
     }
 }
