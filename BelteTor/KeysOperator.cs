@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace BelteTor
@@ -14,8 +15,8 @@ namespace BelteTor
         /// <summary> キー名（表にない使用IDは16進） </summary>
         public static string GetKeyString(byte usageId)
         {
-            string name;
-            return _usageNames.TryGetValue(usageId, out name) ? name : string.Format("0x{0:X2}", usageId);
+            UsageIdStr name = usage_id_str_list.FirstOrDefault(k => k.usageId == usageId);
+            return name != null ? name.str : string.Format("0x{0:X2}", usageId);
         }
 
         private static readonly Dictionary<Keys, int> _usageIds = CreateUsageIds();
@@ -144,5 +145,43 @@ namespace BelteTor
                 names[0xE0 + i] = keys[i];
             return names;
         }
+
+        #region キー名の表（ページが言語で書き換える）
+        /// <summary> A key name (str) by HID usage id. </summary>
+        public class UsageIdStr
+        {
+            public UsageIdStr(int usageId, string str)
+            {
+                this.usageId = usageId;
+                this.str = str;
+            }
+
+            public int usageId;
+            public string str;
+        }
+
+        /// <summary> The key names GetKeyString gives; the keyboard page renames keys for the layout of the language. </summary>
+        public static List<UsageIdStr> usage_id_str_list = _usageNames.Select(n => new UsageIdStr(n.Key, n.Value)).ToList();
+
+        /// <summary> Shifted symbols of the symbol keys: most layouts, and Spanish/Portuguese. </summary>
+        public static List<UsageIdStr> usage_id_str_list_shift_Most = ShiftList("!@#$%^&*()", "_+{}|", ":\"~<>?");
+        public static List<UsageIdStr> usage_id_str_list_shift_SP = ShiftList("!\"·$%&/()=", "?¿^*Ç", "Ñ¨ª;:_");
+
+        /// <summary> The shift table of the current language, set by the key menus. </summary>
+        public static List<UsageIdStr> usage_id_str_list_shift = usage_id_str_list_shift_Most;
+
+        // digits: usages 0x1E-0x27; then 0x2D-0x31 and 0x33-0x38
+        private static List<UsageIdStr> ShiftList(string digits, string row, string rest)
+        {
+            List<UsageIdStr> list = new List<UsageIdStr>();
+            for (int i = 0; i < digits.Length; i++)
+                list.Add(new UsageIdStr(0x1E + i, digits[i].ToString()));
+            for (int i = 0; i < row.Length; i++)
+                list.Add(new UsageIdStr(0x2D + i, row[i].ToString()));
+            for (int i = 0; i < rest.Length; i++)
+                list.Add(new UsageIdStr(0x33 + i, rest[i].ToString()));
+            return list;
+        }
+        #endregion
     }
 }

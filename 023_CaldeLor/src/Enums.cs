@@ -27,7 +27,7 @@ namespace CaldeLor
 
     public enum FocusModeIndex
     {
-        Holddown = 0, SwitchMode
+        Holddown = 0, Switch
     }
 
     /// <summary>

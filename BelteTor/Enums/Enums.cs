@@ -180,9 +180,10 @@ namespace BelteTor
         SnipeMode,
         FunctionKeyCtrl,
         FunctionMctlAccurateLoop,
-        BUTTON_FUNCTION_KEYBOARD,
-        BUTTON_FUNCTION_MACRO,
-        DPI,
+        // The Hy key and macro ids (HyOHIDKeyboard.KeyDataToKeyCode: 6 key, 7 macro); DPI keeps its number.
+        BUTTON_FUNCTION_KEYBOARD = 6,
+        BUTTON_FUNCTION_MACRO = 7,
+        DPI = 12,
         DPI_UP,
         DPI_DOWN,
         DPI_CYCLE_UP,

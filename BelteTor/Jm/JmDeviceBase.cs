@@ -99,5 +99,17 @@ namespace BelteTor
             return macroDatas == null ? 0 : macroDatas.Count(md => md.EventId < 0x0A || md.EventId > 0x0E);
         }
         #endregion
+
+        #region 機能ページ
+        /// <summary>
+        /// Sends the sniper key again after the function page restored the profile's buttons: the
+        /// sniper key is one of a mouse's special keys (SetKeyButtonDefaultSpecial).
+        /// </summary>
+        public bool SetSnipAssign(DeviceBase device)
+        {
+            JmMouse mouse = device as JmMouse;
+            return mouse == null || !mouse.IsSupportSnipe || mouse.SetKeyButtonDefaultSpecial(mouse.CurrentProfile);
+        }
+        #endregion
     }
 }

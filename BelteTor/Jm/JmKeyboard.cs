@@ -90,5 +90,17 @@ namespace BelteTor
                 && HidDevice.GetLedBrightness(profileId, regionId, ref brightness);
         }
         #endregion
+
+        #region キーの機能
+        /// <summary>
+        /// Puts param into the current profile's layer and sends it with the Jm button command. No
+        /// file gives the keyboard's record: [function id, data 0-2] chosen.
+        /// </summary>
+        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
+        {
+            ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
+            return button != null && HidDevice.SetButtonAssign(CurrentProfile.ProfileId, button.KeyId, new byte[] { button.FunctionId, button.Data[0], button.Data[1], button.Data[2] });
+        }
+        #endregion
     }
 }

@@ -114,6 +114,90 @@ namespace BelteTor
         LinkageMacro = 0x05,
         OptimalActivation = 0x13,
         HollowOutAngleGear = 0x16,
+
+        // The names the Qf function page uses. Mouse*: the ids of the pressed-key check, as
+        // PageFunctionWelveren tests them in the same order; BanClick, Fn and Led: ids QfMouse
+        // sends (no function, 0x0B, 0x08 record; Led chosen).
+        MouseSingleClick = 0x01,
+        MouseHold = 0x03,
+        MouseAutoClick = 0x05,
+        MouseDoubleClick = 0x20,
+        MouseAdvanceDoubleClick = 0x26,
+        MouseKeyboardRepeat = 0x06,
+        MouseUp = 0x0B,
+        MouseDown = 0x2D,
+        MouseLeft = 0x0C,
+        MouseRight = 0x0D,
+        MouseScrollDown = 0x0E,
+        MouseScrollUp = 0x0F,
+        BanClick = 0x00,
+        Fn = 0x04,
+        Led = 0x1E,
+    }
+
+    /// <summary> Data[0] of an Fn button on the Qf mice (QfMouse sends 0xFF as the second Fn kind); chosen. </summary>
+    public enum MouseButtonValue
+    {
+        ConfigKey = 0x01,
+    }
+
+    /// <summary> Data[0] of an Fn key on the Qf keyboards; chosen. </summary>
+    public enum KeyButtonValue
+    {
+        Fn = 0xFF,
+    }
+
+    /// <summary> Function ids of the Jm function pages: the ids JmMouse sends (WelverenButtonToJm). </summary>
+    public enum KeyButtonFunctionId
+    {
+        Multimedia = 0x08,
+    }
+
+    public enum KeyButtonFunctionIdV2
+    {
+        MultiMedia = 0x08,
+    }
+
+    public static class InputFunction
+    {
+        public enum FunType
+        {
+            FUN_TYPE_FN = 0x04,
+            FUNC_TYPE_KEYBOARD = 0x06,
+            FUN_TYPE_CHANGELED = 0x1E,
+        }
+    }
+
+    /// <summary>
+    /// Function ids of the Jm keyboard page: those of the pressed-key check in the order
+    /// PageFunctionWelveren tests them; the others are the ids JmMouse sends (Fn 0x04, LED 0x1E,
+    /// none 0x00); Data[0] of an Fn key: 0xFF as JmMouse reads it, 0x01 otherwise.
+    /// </summary>
+    public enum ItemType
+    {
+        NO_MEANING = 0x00,
+        KB_BOARD = 0x01,
+        MOUSE_WHELL = 0x03,
+        MOUSE_CLICK = 0x05,
+        KEY_MACRO = 0x20,
+        HORIZONTAL_WHEEL = 0x26,
+        MACRO_LIST = 0x06,
+        CYCLE_MACRO = 0x0B,
+        WINDOWS_SYSTEM_FUNCTION = 0x2D,
+        PROGRAM_FULGENT = 0x0C,
+        MULTI_MEDIA_BUTTON = 0x0D,
+        TEXT_FUNCTION = 0x0E,
+        DIGITIZER_FUNCTION = 0x0F,
+        HIDDENFN_FUNC = 0x04,
+        SWITCH_LEDEFFECT_ONOFF = 0x1E,
+        MOUSE_NORMAL = 0x01,
+        KB_NORMAL = 0xFF,
+    }
+
+    /// <summary> Entries of the Jm keyboard's distribution (SOCD) list. </summary>
+    public enum DistributionId
+    {
+        DEFAULT = 0,
     }
 
     /// <summary>

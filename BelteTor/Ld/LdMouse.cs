@@ -81,5 +81,17 @@ namespace BelteTor
             profile.DpiParam.SensorParam.IsMotionSyncOn = on;
             return false;
         }
+
+        #region キーの機能
+        /// <summary>
+        /// Puts param into the current profile's layer and sends it with the Tg button command of
+        /// the Ld transport (TgUsbHidDevice), as the Tg mice do.
+        /// </summary>
+        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
+        {
+            ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
+            return button != null && HidDevice.SetButtonAssign(sel_profile, button.KeyId, sel_fn_layer, button.FunctionId, button.Data, button.Data.Length);
+        }
+        #endregion
     }
 }

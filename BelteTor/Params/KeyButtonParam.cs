@@ -1,4 +1,5 @@
 using System;
+using LangLibrary;
 using ToolLibrary;
 
 namespace BelteTor
@@ -156,7 +157,7 @@ namespace BelteTor
 
         public byte FunctionId { get; set; }
 
-        public byte[] Data { get; set; }
+        public byte[] Data;
 
         /// <summary>
         /// The parameter bytes under their older name.
@@ -244,6 +245,51 @@ namespace BelteTor
         {
             return param != null && ToKeyButtonParam().CompareFunction(param.ToKeyButtonParam());
         }
+
+        // Shortcut menus (MenuShortcut*): function ids, classes in the order of the class list, and the
+        // entries of each class in the order of its name list.
+        public const byte FUNCTIONID_SHORTKEY = 0x06;
+        public const byte FUNCTIONID_COMMON_EF = 0x07;
+        public const byte FUNCTIONID_COMMON_CC = 0x08;
+        public const byte FUNCTIONID_FOCUS_MODE = 0xD3;
+
+        // Key is the HID id (0x06) the shortcut menus also use; no file gives Turbo's id: chosen.
+        public enum KeyFunctionIndex { Key = 0x06, Turbo = 0x0E }
+
+        public enum ShortcutClass { Edit, Office, Windows, System, Assist, VirtualDesktop, LinkApp, Others }
+
+        public enum EditIndex { CTRLC, CTRLX, CTRLV, CTRLA, CTRLZ, CTRLY, CTRLS, CTRLF }
+
+        public enum OfficeIndex { Word, Excle, PowerPoint, FastForward, Backward, Remove, Print, Morefuntcions, Search, Save, Clicktocalltransfer }
+
+        public enum WindowsIndex { Keyboard, Explorer, Desktop, WindowsLock, BackDesktop, EMTopen }
+
+        public enum SystemIndex { TaskBar, TaskManager, Calculator, Sleep }
+
+        public enum AssistIndex { WindowsLeft, WindowsMax, WindowsMin, FouceMode }
+
+        public enum VirtualDesktopIndex { TaskView, PreviousDesktop, NextDesktop, CreateDesktop, CloseDesktop }
+
+        /// <summary>
+        /// The last class (LinkApp) is shown only on IMutiAppShortCut devices.
+        /// </summary>
+        public static readonly LangKey[] SHORTCUTCLASS_LANG_ID = { LangKey.EditOperation, LangKey.AdvanceOffice, LangKey.WindowOperation, LangKey.SystemManage, LangKey.SystemAssist, LangKey.VirtualDesktop, LangKey.LinkAPP };
+
+        public static readonly LangKey[] SHORTCUT_EDIT_LANG_ID = { LangKey.Copy, LangKey.Cut, LangKey.Paste, LangKey.SelectAll, LangKey.Undo, LangKey.Redo, LangKey.Save, LangKey.Search };
+
+        public static readonly LangKey[] SHORTCUT_OFFICE_LANG_ID = { LangKey.Word, LangKey.Excel, LangKey.PowerPoint, LangKey.Forward, LangKey.Backward, LangKey.Delete, LangKey.Print, LangKey.MoreFunctions, LangKey.Search, LangKey.Save, LangKey.CallTransfer };
+
+        public static readonly LangKey[] SHORTCUT_WINDOWS_LANG_ID = { LangKey.OnScreenKeyboard, LangKey.WindowsExplorer, LangKey.ShowDesktop, LangKey.LockPC, LangKey.TemporaryDesktop, LangKey.EmojiPanel };
+
+        public static readonly LangKey[] SHORTCUT_SYSTEM_LANG_ID = { LangKey.TaskBar, LangKey.TaskManager, LangKey.Calculator, LangKey.SystemSleep };
+
+        public static readonly LangKey[] SHORTCUT_ASSIST_LANG_ID = { LangKey.WindowLeft, LangKey.Maximize, LangKey.Minimize, LangKey.Focusing, LangKey.MB_MIDDLE_BUTTON };
+
+        public static readonly LangKey[] SHORTCUT_VIRTUAL_DESKTOP_LANG_ID = { LangKey.BrowseVirtualDesktop, LangKey.VirtualDesktopViewLeft, LangKey.VirtualDesktopViewRight, LangKey.CreateVirtualDesktop, LangKey.CloseVirtualDesktop };
+
+        public static readonly LangKey[] SHORTCUT_LINKAPP_LANG_ID = { LangKey.RunCommand, LangKey.Search, LangKey.ReadAloud, LangKey.Translate, LangKey.DownloadManager, LangKey.SnapShot, LangKey.ScreenshotText, LangKey.CtrlFunction1, LangKey.CtrlFunction2, LangKey.VolumeUp, LangKey.VolumeDown, LangKey.LockPC };
+
+        public static readonly LangKey[] SHORTCUT_OTHERS_LANG_ID = { LangKey.Others };
     }
 
     /// <summary>

@@ -132,6 +132,37 @@ namespace BelteTor
             get { return _showUnstorability; }
             set { SetValue(ref _showUnstorability, value); }
         }
+
+        #region 連射・カスタム・ジェスチャーの表示
+        private Visibility _showTurbo = Visibility.Hidden;
+        private Visibility _showCustomIcon = Visibility.Hidden;
+
+        public Visibility ShowTurbo
+        {
+            get { return _showTurbo; }
+            set { SetValue(ref _showTurbo, value); }
+        }
+
+        public string ToolTipTurbo { get; set; }
+
+        public Visibility ShowCustomIcon
+        {
+            get { return _showCustomIcon; }
+            set { SetValue(ref _showCustomIcon, value); }
+        }
+
+        /// <summary> Images of a gesture label: normal, pressed and checked (pack paths). </summary>
+        public string ImgPressed { get; set; }
+
+        public string ImgChecked { get; set; }
+
+        public void SetGestureImage(string normal, string pressed, string check)
+        {
+            ImgNormal = normal;
+            ImgPressed = pressed;
+            ImgChecked = check;
+        }
+        #endregion
     }
 
     /// <summary>
@@ -145,6 +176,9 @@ namespace BelteTor
         public string Description { get; set; }
 
         public string DisableTip { get; set; }
+
+        /// <summary> Parameter bytes of the key's assignment. </summary>
+        public byte[] Data { get; set; }
 
         public bool IsLockWin
         {
@@ -167,6 +201,7 @@ namespace BelteTor
         public void SetKeyLabelParam(int id, KeyButtonParamBase param, string keyString, DeviceBase device, double winLockImageSize, double margin, Rect position)
         {
             SetKeyLabelParam(id, param, keyString, device);
+            Data = param.Data;
             WinLockImageSize = winLockImageSize;
             PathData = null;
             SetPosition(position, margin);
@@ -178,6 +213,7 @@ namespace BelteTor
         public void SetKeyLabelParam(int id, KeyButtonParamBase param, string keyString, DeviceBase device, double margin, string pathData, Rect position)
         {
             SetKeyLabelParam(id, param, keyString, device);
+            Data = param.Data;
             PathData = pathData;
             SetPosition(position, margin);
         }

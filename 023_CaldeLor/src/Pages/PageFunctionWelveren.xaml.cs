@@ -537,7 +537,7 @@ namespace CaldeLor.Pages {
             } else {
                 // Same language: refresh texts and key info from the device, clear the key
                 // selection and close the function panel at once, without animation.
-                device.RefreshFunctionParam();
+                device.GetFunctionParam();
                 this.pageProduct.RefreshLabel<DeviceBase>(base.fm);
                 this.pageProduct.RefreshButtonInfo<DeviceBase>(base.fm);
                 this.lvDistribution.SelectedIndex = -1;

@@ -1191,11 +1191,11 @@ namespace CaldeLor.Pages
                 // pair. They are matched by Value to get each key's Id.
                 if (uniKey.Value == fm.CurrentButton.Data[1])
                 {
-                    Ids[0] = uniKey.Id;
+                    Ids[0] = (byte)uniKey.Id;
                 }
                 else if (uniKey.Value == fm.CurrentButton.Data[2])
                 {
-                    Ids[1] = uniKey.Id;
+                    Ids[1] = (byte)uniKey.Id;
                 }
             }
 

@@ -565,7 +565,7 @@ namespace CaldeLor.Pages.FunctionMenu
             newParam.Name = keyStr;
             newParam.IsCustom = true;
 
-            newParam.FunctionId = isFunction ? FunctionIndex.BUTTON_FUNCTION_MACRO : FunctionIndex.BUTTON_FUNCTION_KEYBOARD;
+            newParam.FunctionId = (byte)(isFunction ? FunctionIndex.BUTTON_FUNCTION_MACRO : FunctionIndex.BUTTON_FUNCTION_KEYBOARD);
 
             // Only on success is the change announced and Cancel enabled. The second argument to
             // KeyButtonFunctionChanged is the state from before this save.
@@ -665,7 +665,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             // Keyboard assignments use the Data[0] bits plus Data[1] and Data[2]. A zero id byte
             // means an empty slot.
-            if (param.FunctionId == FunctionIndex.BUTTON_FUNCTION_KEYBOARD)
+            if (param.FunctionId == (byte)FunctionIndex.BUTTON_FUNCTION_KEYBOARD)
             {
                 byte value = param.Data[0];
                 if (value != 0)
@@ -733,7 +733,7 @@ namespace CaldeLor.Pages.FunctionMenu
                     dictCurrentKeys.Add(param.Data[2], String.Format("{0}", KeysOperator.GetKeyString(param.Data[2])));    //param.Data 是 usageId
                 }
             }
-            else if (param.FunctionId == FunctionIndex.BUTTON_FUNCTION_MACRO)
+            else if (param.FunctionId == (byte)FunctionIndex.BUTTON_FUNCTION_MACRO)
             {
                 // Macro assignments decode the same modifier byte but read only Data[1]. Any other
                 // FunctionId leaves dictCurrentKeys empty and the text blank.

@@ -918,7 +918,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // elsewhere leave the combination as it is.
             if (source == 0 && tbKeyInput.IsFocused)
             {
-                if ((flags & InputProcessor.RI_KEY_BREAK) != InputProcessor.RI_KEY_BREAK)
+                if ((flags & KeyBoardFlag.FLAG_KEYDOWN) != KeyBoardFlag.FLAG_KEYDOWN)
                 {
                     // While any captured key is still held, further presses are ignored. A new
                     // press only counts after every earlier key has been released.
@@ -1011,7 +1011,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
                     CheckTurboIsEnabled();
                 }
-                else if ((flags & InputProcessor.RI_KEY_BREAK) != 0)
+                else if ((flags & KeyBoardFlag.FLAG_KEYDOWN) != 0)
                 {
                     foreach (var item in dictKeys)
                     {

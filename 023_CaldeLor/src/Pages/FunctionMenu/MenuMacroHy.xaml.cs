@@ -186,7 +186,7 @@ namespace CaldeLor.Pages.FunctionMenu
             newButtonParam.Name = $"{macroInfo.Name}";
             newButtonParam.Data[1] = 0x00;
             newButtonParam.Data[2] = 0x01;
-            newButtonParam.FunctionId = (byte)KeyType.MACRO;
+            newButtonParam.FunctionId = (byte)FunctionIndex.BUTTON_FUNCTION_MACRO;
             // An identical function is not sent to the device, yet the buttons flip as after a
             // save.
             if (_currentDevice.CurrentButton.CompareFunction(newButtonParam))

@@ -222,16 +222,16 @@ namespace CaldeLor.Pages.FunctionMenu
             // 拿到快捷键种类的语言标签数组
             var langKeys = value switch
             {
-                KeyButtonParamBase.ShortcutClass.EDIT => KeyButtonParamBase.SHORTCUT_EDIT_LANG_ID,
-                KeyButtonParamBase.ShortcutClass.OFFICE => KeyButtonParamBase.SHORTCUT_OFFICE_LANG_ID,
-                KeyButtonParamBase.ShortcutClass.WINDOW => KeyButtonParamBase.SHORTCUT_WINDOWS_LANG_ID,
-                KeyButtonParamBase.ShortcutClass.SYSTEM => KeyButtonParamBase.SHORTCUT_SYSTEM_LANG_ID,
-                KeyButtonParamBase.ShortcutClass.ASSIST => (_isExpandButton ? 
+                KeyButtonParamBase.ShortcutClass.Edit => KeyButtonParamBase.SHORTCUT_EDIT_LANG_ID,
+                KeyButtonParamBase.ShortcutClass.Office => KeyButtonParamBase.SHORTCUT_OFFICE_LANG_ID,
+                KeyButtonParamBase.ShortcutClass.Windows => KeyButtonParamBase.SHORTCUT_WINDOWS_LANG_ID,
+                KeyButtonParamBase.ShortcutClass.System => KeyButtonParamBase.SHORTCUT_SYSTEM_LANG_ID,
+                KeyButtonParamBase.ShortcutClass.Assist => (_isExpandButton ? 
                     new LangKey[] { KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID[0], KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID[1], KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID[2] } : 
                     KeyButtonParamBase.SHORTCUT_ASSIST_LANG_ID),
-                KeyButtonParamBase.ShortcutClass.VIRTUAL_DESKTOP => KeyButtonParamBase.SHORTCUT_VIRTUAL_DESKTOP_LANG_ID,
-                KeyButtonParamBase.ShortcutClass.LINKAPP => KeyButtonParamBase.SHORTCUT_LINKAPP_LANG_ID,
-                KeyButtonParamBase.ShortcutClass.OTHERS => KeyButtonParamBase.SHORTCUT_OTHERS_LANG_ID,
+                KeyButtonParamBase.ShortcutClass.VirtualDesktop => KeyButtonParamBase.SHORTCUT_VIRTUAL_DESKTOP_LANG_ID,
+                KeyButtonParamBase.ShortcutClass.LinkApp => KeyButtonParamBase.SHORTCUT_LINKAPP_LANG_ID,
+                KeyButtonParamBase.ShortcutClass.Others => KeyButtonParamBase.SHORTCUT_OTHERS_LANG_ID,
                 _ => KeyButtonParamBase.SHORTCUT_EDIT_LANG_ID,
             };
             // On keyboards, keys 10 to 13 and 16 to 19 drop the last assist entry. These ranges do
@@ -248,7 +248,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 var flag2 = _currentDevice.CurrentButton.KeyId >= 16 && _currentDevice.CurrentButton.KeyId <= 19;
 
                 // 如果是辅助类的键值，并且在上面或左右选中键：不支持聚焦几个属性
-                if (value == KeyButtonParamBase.ShortcutClass.ASSIST && (flag1 || flag2)) { nameCount -= 1; }
+                if (value == KeyButtonParamBase.ShortcutClass.Assist && (flag1 || flag2)) { nameCount -= 1; }
             }
 
             // 返回数组

@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using BelteTor;
 using LangLibrary;
-using static MapKeySetting;
 
 namespace CaldeLor.Pages.FunctionMenu
 {
