@@ -677,10 +677,6 @@ namespace BelteTor
         }
         #endregion
 
-        #region 機能ページ
-        /// <summary> The page the AI key (function 0x5F) opens; a product sets it. </summary>
-        public virtual string Ai_Website { get; set; }
-        #endregion
 
         #region プロテクト メソッド
         /// <summary> 初期化（画像とデフォルト、商品が実装） </summary>
