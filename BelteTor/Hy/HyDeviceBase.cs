@@ -160,7 +160,11 @@ namespace BelteTor
                 AddLayoutRow(list, row, data1);
                 AddLayoutRow(list, row + 1, data2);
             }
-            keyParams = list;
+            // Keys already read keep their objects and travel values; only the function is new.
+            if (keyParams.Count == list.Count)
+                for (int i = 0; i < list.Count; i++) keyParams[i].FunctionId = list[i].FunctionId;
+            else
+                keyParams = list;
             return true;
         }
 
@@ -388,6 +392,174 @@ namespace BelteTor
         private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
         {
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
+        }
+        #endregion
+
+        #region 行程ページ（PageStrokeHy / PageStrokeHyOHID / PageVirtualKeyboard* / PageTravelKeyboard）
+        /// <summary> 機能切替キーのモード（0: 通常, 1: 移動量モード）。デバイスの通知でページが更新する </summary>
+        public int TravelMode { get; set; }
+
+        /// <summary> Winキーロック中 / Macモード（デバイスの通知で更新） </summary>
+        public bool IsWinLock { get; set; }
+        public bool IsMacMode { get; set; }
+
+        /// <summary> Win lock と Mac モードを持ち、profileのMacモードを合わせる </summary>
+        public void SetWinMacStatus(bool winLock, bool macMode, ref ProfileBase profile)
+        {
+            IsWinLock = winLock;
+            IsMacMode = macMode;
+            profile.IsMacMode = macMode;
+        }
+
+        /// <summary> 移動量ページのキーの文字の大きさ </summary>
+        public virtual int TravelFontSize { get { return 12; } }
+
+        /// <summary>
+        /// Competitive (quick) mode: bit BITMAP_QUICK (0x10) of the control byte of LED region ledIndex
+        /// of the current profile (HyLedParam.ControlByte, CMD_PRGB), as the device holds it. The Hy
+        /// keyboards keep one profile, so profileIndex does not change the region.
+        /// </summary>
+        public bool GetCompetitiveFlag(int ledIndex = 0)
+        {
+            ProfileLedParam param = CurrentProfile.LedParams[ledIndex];
+            return ReadLedParam(CurrentProfile.ProfileId, param) && (param.HyLed.ControlByte & 0x10) != 0;
+        }
+
+        public bool SetCompetitiveFlag(int profileIndex, int ledIndex, bool isOn)
+        {
+            ProfileLedParam param = CurrentProfile.LedParams[ledIndex];
+            param.HyLed.ControlByte = (byte)(isOn ? param.HyLed.ControlByte | 0x10 : param.HyLed.ControlByte & ~0x10);
+            return SendLedParam(CurrentProfile.ProfileId, param);
+        }
+
+        public bool SetCompetitiveFlag(bool isOn)
+        {
+            return SetCompetitiveFlag(0, 0, isOn);
+        }
+
+        /// <summary>
+        /// Game preset of the travel page: kept in HyTravelProfileParam and sent in the spare byte Db1 of
+        /// the key sensitivity (CMD_dB), which GetDeviceSensitivity reads back. No file gives where the
+        /// device keeps the game type: Db1 is chosen.
+        /// </summary>
+        public bool SetGameMode(ProfileType type)
+        {
+            HyTravelProfileParam.GmType = type;
+            KeySensitivities.Db1 = (byte)type;
+            return SetDeviceSensitivity();
+        }
+
+        /// <summary> キーの移動量（LAYOUT_DB0-DB2）を読んだ </summary>
+        private bool _isTravelRead;
+
+        /// <summary>
+        /// Labels of the travel page, one per key of the layout (HyKeyParams), showing the travel of the
+        /// page (0: normal, 1: single trigger, 2: quick trigger press) in mm; BChecked marks the keys on
+        /// quick trigger. Until a read succeeds, a call first reads the keys from the device. No file
+        /// gives the Hy key places: keys stand on the 6 x 21 layout grid.
+        /// </summary>
+        public virtual List<KeyTravelLabelParam> KeyTravelToLabelParam(int pageIndex = 0)
+        {
+            List<KeyTravelLabelParam> labels = new List<KeyTravelLabelParam>();
+            ReadTravelOnce();
+            foreach (HyKeyParam param in HyKeyParams)
+            {
+                param.Global_Travel = KeySensitivities.Dbi;
+                short steps = pageIndex == 2 ? param.QuickTriggerPressTravel : param.SingleTriggerTravel != 0 ? param.SingleTriggerTravel : param.Global_Travel;
+                labels.Add(new KeyTravelLabelParam
+                {
+                    ID = labels.Count, KeyId = param.KeyId, Content = GetKeyString(param.KeyId), _deviceBase = this,
+                    Left = param.KeyId % LAYOUT_ROW_SIZE * 38 + 16, Top = param.KeyId / LAYOUT_ROW_SIZE * 40 + 60, Width = 34, Height = 34,
+                    HyKeyTravelParam = param, BindingType = param.FunctionId, TravelValue = steps * TravelStep,
+                    BChecked = param.QuickTriggerPressTravel != 0,
+                });
+            }
+            return labels;
+        }
+
+        /// <summary> 全体と違う単独トリガーを持つキーの文字 </summary>
+        public List<string> GetAllChangeKeyString()
+        {
+            ReadTravelOnce();
+            return HyKeyParams.FindAll(p => p.SingleTriggerTravel != 0 && p.SingleTriggerTravel != KeySensitivities.Dbi).ConvertAll(p => GetKeyString(p.KeyId));
+        }
+
+        private void ReadTravelOnce()
+        {
+            _isTravelRead = _isTravelRead || ReloadModeLayout();
+        }
+
+        /// <summary> キーの機能（LAYOUT_MODE）と移動量（LAYOUT_DB0-DB2）をデバイスから読み直す </summary>
+        public bool ReloadModeLayout()
+        {
+            bool ret = ReadLayoutInfo(ref HyKeyParams);
+            for (int n = 0; n < 3 && ret; n++)
+            {
+                int layout = (int)HyUsbHidDevice.LayoutIndex.LAYOUT_DB0 + n;
+                ret = ReadLayout((byte)layout, (key, value) => StoreKeyLayout(key, layout, value));
+            }
+            return ret;
+        }
+
+        /// <summary> レイアウト layout の全行を読み、キー位置ごとに set を呼ぶ </summary>
+        protected bool ReadLayout(byte layout, Action<int, byte> set)
+        {
+            for (int row = 0; row < LAYOUT_ROWS; row += 2)
+            {
+                byte[] data1 = new byte[LAYOUT_ROW_SIZE];
+                byte[] data2 = new byte[LAYOUT_ROW_SIZE];
+                if (!_hidDevice.GetLayout(layout, (byte)row, ref data1, layout, (byte)(row + 1), ref data2))
+                {
+                    return false;
+                }
+                for (int i = 0; i < LAYOUT_ROW_SIZE; i++)
+                {
+                    set(row * LAYOUT_ROW_SIZE + i, data1[i]);
+                    set((row + 1) * LAYOUT_ROW_SIZE + i, data2[i]);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// SetSingleKey in packets: 4 bytes a key (key, layout, value) after the read/write byte and
+        /// before the end mark, so DATA_SIZE holds (DATA_SIZE - 2) / 4 keys a command. What the device
+        /// took is kept in HyKeyParams.
+        /// </summary>
+        protected bool SetKeyLayouts(List<byte> keys, List<byte> layouts, List<short> values)
+        {
+            int count = (int)(HyUsbHidDevice.DATA_SIZE - 2) / 4;
+            for (int i = 0; i < keys.Count; i += count)
+            {
+                int n = Math.Min(count, keys.Count - i);
+                if (!_hidDevice.SetSingleKey(keys.GetRange(i, n).ToArray(), layouts.GetRange(i, n).ToArray(), values.GetRange(i, n).ToArray()))
+                {
+                    return false;
+                }
+                for (int k = i; k < i + n; k++)
+                {
+                    StoreKeyLayout(keys[k], layouts[k], values[k]);
+                }
+            }
+            return true;
+        }
+
+        /// <summary> キー key のレイアウト LAYOUT_DB0-DB2 の値を HyKeyParams に持つ </summary>
+        private void StoreKeyLayout(int key, int layout, short value)
+        {
+            HyKeyParam param = HyKeyParams.Find(p => p.KeyId == key);
+            if (param == null)
+            {
+                return;
+            }
+            int n = layout - (int)HyUsbHidDevice.LayoutIndex.LAYOUT_DB0;
+            if (n == 0)
+                param.SingleTriggerTravel = param.InitTriggerTravel = value;
+            else if (n == 1)
+                param.QuickTriggerPressTravel = value;
+            else if (n == 2)
+                param.QuickTriggerReleaseTravel = value;
+            param.WorkMode = (byte)(param.QuickTriggerPressTravel != 0 ? 0x11 : param.SingleTriggerTravel != 0 ? 0x10 : 0);
         }
         #endregion
     }

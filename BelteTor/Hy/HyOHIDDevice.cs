@@ -14,5 +14,17 @@ namespace BelteTor
         {
         }
         #endregion
+
+        #region 対応フラグ・プロファイル（商品が実装）
+        public virtual bool IsSupportMultiProfiles { get { return false; } }
+        public virtual bool IsSupportQueryMode { get { return false; } }
+        public virtual bool IsSupportReport { get { return false; } }
+
+        /// <summary> デバイスの有効なプロファイルを切り替える </summary>
+        public bool SetProfileId(byte profileId)
+        {
+            return HidDevice.SetProfileId(profileId);
+        }
+        #endregion
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UsbHidDevice;
 
@@ -23,7 +24,6 @@ namespace BelteTor
 
         #region 対応フラグ
         public virtual Dictionary<int, int> DictHighSpeed { get { return null; } }
-        public virtual bool IsSupportReport { get { return false; } }
 
         /// <summary> 報告率（リストの位置）。OHIDの転送に報告率のコマンドはなく、falseになる </summary>
         public bool GetReportRate(out byte rate)
@@ -36,8 +36,6 @@ namespace BelteTor
         {
             return HidDevice.SetDevicePollingRate(0, 0, rate);
         }
-        public virtual bool IsSupportMultiProfiles { get { return false; } }
-        public virtual bool IsSupportQueryMode { get { return false; } }
         public virtual bool IsSupportFBtnEnabled { get { return true; } }
         public virtual bool IsSupportSwitchGameMode { get { return false; } }
         public virtual bool IsCompetitiveMode { get { return false; } }
@@ -196,6 +194,53 @@ namespace BelteTor
         }
         #endregion
 
+        #region 行程ページ（PageStrokeHyOHID / PageVirtualKeyboardOHID* / PageTravelKeyboard / PageCalibration）
+        /// <summary> キーの文字: デバイスのキーの並び（KeyboardLayout）にあるキーコードの名前 </summary>
+        public override string GetKeyString(int keyId)
+        {
+            return KeyboardLayout != null && keyId >= 0 && keyId < KeyboardLayout.Length ? KeysOperator.GetKeyString((byte)KeyboardLayout[keyId]) : base.GetKeyString(keyId);
+        }
+
+        /// <summary> キーコード（usage id）のデバイスのキー位置（KeyboardLayoutの位置、なければ -1） </summary>
+        public int KeyUsageIdToKeyId(short usageId)
+        {
+            return KeyboardLayout == null ? -1 : Array.IndexOf(KeyboardLayout, usageId);
+        }
+
+        /// <summary> 選んだキーのRTの押し（travelの下位バイト → LAYOUT_DB1）と戻し（上位バイト → LAYOUT_DB2） </summary>
+        public bool SaveDTTrigger(List<byte> keys, short travel)
+        {
+            List<byte> keyList = new List<byte>(keys);
+            keyList.AddRange(keys);
+            List<byte> layouts = keys.ConvertAll(k => (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB1);
+            layouts.AddRange(keys.ConvertAll(k => (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB2));
+            List<short> values = keys.ConvertAll(k => (short)(travel & 0xFF));
+            values.AddRange(keys.ConvertAll(k => (short)((travel >> 8) & 0xFF)));
+            return SetKeyLayouts(keyList, layouts, values);
+        }
+
+        /// <summary>
+        /// Calibration state during SetTravelCalibrationMode(1): one int per layout row, bit N for
+        /// column N, of the keys pressed to the bottom and of those back at the top. No file gives the
+        /// read: taken as the per-key layout LAYOUT_DB3, bit 0 bottom reached, bit 1 top reached.
+        /// </summary>
+        public bool GetTravelCalibrationData(ref int[] bottom, ref int[] top)
+        {
+            int[] b = new int[LAYOUT_ROWS], t = new int[LAYOUT_ROWS];
+            bool ret = ReadLayout((byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB3, (key, value) =>
+            {
+                b[key / LAYOUT_ROW_SIZE] |= (value & 1) << (key % LAYOUT_ROW_SIZE);
+                t[key / LAYOUT_ROW_SIZE] |= ((value >> 1) & 1) << (key % LAYOUT_ROW_SIZE);
+            });
+            if (ret)
+            {
+                bottom = b;
+                top = t;
+            }
+            return ret;
+        }
+        #endregion
+
         #region プロテクト メソッド
         /// <summary>
         /// Device key code of a key function: function 6 is a key (data[0] 0: the HID usage in
@@ -219,24 +264,6 @@ namespace BelteTor
                 }
             }
             return HID_INVALID;
-        }
-
-        /// <summary>
-        /// SetSingleKey in packets: 4 bytes a key (key, layout, value) after the read/write byte and
-        /// before the end mark, so DATA_SIZE holds (DATA_SIZE - 2) / 4 keys a command.
-        /// </summary>
-        private bool SetKeyLayouts(List<byte> keys, List<byte> layouts, List<short> values)
-        {
-            int count = (int)(HyUsbHidDevice.DATA_SIZE - 2) / 4;
-            for (int i = 0; i < keys.Count; i += count)
-            {
-                int n = System.Math.Min(count, keys.Count - i);
-                if (!HidDevice.SetSingleKey(keys.GetRange(i, n).ToArray(), layouts.GetRange(i, n).ToArray(), values.GetRange(i, n).ToArray()))
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         private bool SetKeys(ProfileBase profile, List<ProfileKeyButtonParam> keys, HyUsbHidDevice.LayoutIndex layout)

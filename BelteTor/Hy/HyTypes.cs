@@ -12,6 +12,9 @@ namespace BelteTor
         MT = 2,
         TGL = 3,
         Macro = 4,
+
+        /// <summary> SOCD (ST) キー。値はどのファイルにもなく、選んだもの </summary>
+        SOCD = 5,
     }
 
     /// <summary>
@@ -25,6 +28,16 @@ namespace BelteTor
 
         /// <summary> 機能 </summary>
         public HyKeyTravelFunctionIndex FunctionId { get; set; }
+
+        /// <summary> 移動量（デバイスの刻み数）: 全体、単独トリガー（LAYOUT_DB0）、RTの開始・押し・戻し（LAYOUT_DB0-DB2） </summary>
+        public short Global_Travel { get; set; }
+        public short SingleTriggerTravel { get; set; }
+        public short InitTriggerTravel { get; set; }
+        public short QuickTriggerPressTravel { get; set; }
+        public short QuickTriggerReleaseTravel { get; set; }
+
+        /// <summary> キーの動作（0: 全体の移動量, 0x10: 単独トリガー, 0x11: RT）。キーの移動量から決まる </summary>
+        public byte WorkMode { get; set; }
     }
 
     /// <summary>

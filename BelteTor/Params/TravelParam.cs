@@ -34,11 +34,6 @@ namespace BelteTor
     {
         public TgKeyTravelFunctionIndex TgFunctionIndex { get; set; }
 
-        public short Global_Travel { get; set; }
-        public short SingleTriggerTravel { get; set; }
-        public short InitTriggerTravel { get; set; }
-        public short QuickTriggerPressTravel { get; set; }
-        public short QuickTriggerReleaseTravel { get; set; }
         public int Short_Global_Travel { get; set; }
         public int Short_SingleTriggerTravel { get; set; }
         public int Short_InitTriggerTravel { get; set; }

@@ -28,7 +28,7 @@ namespace BelteTor
         }
 
         /// <summary> 行程ページのキーのラベル（行程を持つ商品が実装） </summary>
-        public virtual List<KeyTravelLabelParam> KeyTravelToLabelParam(int pageIndex)
+        public virtual List<KeyTravelLabelParam> KeyTravelToLabelParam(int pageIndex = 0)
         {
             return new List<KeyTravelLabelParam>();
         }

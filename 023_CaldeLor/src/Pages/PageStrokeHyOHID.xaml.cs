@@ -427,7 +427,7 @@ namespace CaldeLor.Pages
             _keyboard.KeySensitivities.Dt_dB = (byte)(sldPressStroke.Value * 10);
             _keyboard.SetDeviceSensitivity();
             _keyboard.SaveProfiles();
-            HyKeyboard hyKbd = fm as HyKeyboard;
+            HyOHIDKeyboard hyKbd = fm as HyOHIDKeyboard;
             // The layout is re-read after the write, so the rebuilt keyboard page shows the
             // device's current state.
             hyKbd.ReadLayoutInfo(ref hyKbd.HyKeyParams);
@@ -442,7 +442,7 @@ namespace CaldeLor.Pages
             _keyboard.KeySensitivities.Dt_RdB = (byte)(sldReleaseStroke.Value * 10);
             _keyboard.SetDeviceSensitivity();
             _keyboard.SaveProfiles();
-            HyKeyboard hyKbd = fm as HyKeyboard;
+            HyOHIDKeyboard hyKbd = fm as HyOHIDKeyboard;
             hyKbd.ReadLayoutInfo(ref hyKbd.HyKeyParams);
             Open_Type = PageStroke.OpenType.Normal;
             _currentKeyboard = new PageVirtualKeyboardOHID(hyKbd, (int)Open_Type, this);
@@ -744,7 +744,7 @@ namespace CaldeLor.Pages
                 _keyboard.SetGameMode(ProfileType.PT_Simvalley);
                 PageHy.PageGameRecommend gameProfilePage = new PageHy.PageGameRecommend(fm, _keyboard.HyTravelProfileParam.GmType, this);
                 frameGameRecommend.Navigate(gameProfilePage);
-                HyKeyboard hyKbd = fm as HyKeyboard;
+                HyOHIDKeyboard hyKbd = fm as HyOHIDKeyboard;
                 hyKbd.ReadLayoutInfo(ref hyKbd.HyKeyParams);
                 Open_Type = PageStroke.OpenType.Normal;
                 _currentKeyboard = new PageVirtualKeyboardOHID(hyKbd, (int)Open_Type, this);
@@ -797,7 +797,7 @@ namespace CaldeLor.Pages
             _keyboard.KeySensitivities.Dt_RdB = (byte)(sldSensitivity.Value * 10);
             _keyboard.SetDeviceSensitivity();
             _keyboard.SaveProfiles();
-            HyKeyboard hyKbd = fm as HyKeyboard;
+            HyOHIDKeyboard hyKbd = fm as HyOHIDKeyboard;
             hyKbd.ReadLayoutInfo(ref hyKbd.HyKeyParams);
             Open_Type = PageStroke.OpenType.Normal;
             _currentKeyboard = new PageVirtualKeyboardOHID(hyKbd, (int)Open_Type, this);
@@ -836,7 +836,7 @@ namespace CaldeLor.Pages
             // This applies the chosen preset to the device, then re-reads the layout and rebuilds
             // the keyboard view to reflect it.
             _keyboard.SetGameMode(type);
-            HyKeyboard hyKbd = fm as HyKeyboard;
+            HyOHIDKeyboard hyKbd = fm as HyOHIDKeyboard;
             hyKbd.ReadLayoutInfo(ref hyKbd.HyKeyParams);
             Open_Type = PageStroke.OpenType.Normal;
             _currentKeyboard = new PageVirtualKeyboardOHID(hyKbd, (int)Open_Type, this);

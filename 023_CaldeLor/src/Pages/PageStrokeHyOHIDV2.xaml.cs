@@ -46,10 +46,10 @@ namespace CaldeLor.Pages
             _currentKeyboard.ReLoadKeyboardInformation();
         }
 
-        /// <summary> 游戏推荐配置: 记下方案并刷新键盘 </summary>
+        /// <summary> 游戏推荐配置: 送出方案并刷新键盘 </summary>
         public void SetGameProfileView(ProfileType type)
         {
-            _keyboard.HyTravelProfileParam.GmType = type;
+            _keyboard.SetGameMode(type);
             _keyboard.ReadLayoutInfo(ref _keyboard.HyKeyParams);
             ReloadKeyboardInformation();
         }

@@ -404,7 +404,7 @@ namespace CaldeLor.Pages
             {
                 if (keyParams.TgFunctionIndex != 0)
                 {
-                    keyIDs.Add(keyParams.KeyId);
+                    keyIDs.Add((byte)keyParams.KeyId);
                 }
             }
 

@@ -17,7 +17,8 @@ namespace CaldeLor.Pages
             Performance = 0,//性能设置
             AxialBody,//轴体
             KeyCalibration,//键程校准
-            RecommendCfg//推荐配置
+            RecommendCfg,//推荐配置
+            None = -1//未选择（PageTravelKeyboard 的初值）
         }
         /// <summary>
         /// 触发开关类型

@@ -122,7 +122,7 @@ namespace CaldeLor.Pages
             }
             // German and French labels need wider buttons, 80 instead of 60. The reset button and
             // tips therefore start further left, at 85 or 65 instead of 110.
-            if (Language.LangId == LanguageIndex.German || Language.LangId == LanguageIndex.French)
+            if (LangLibrary.Language.LangId == LanguageIndex.German || LangLibrary.Language.LangId == LanguageIndex.French)
             {
                 btnUnSelect.Width = btnCancelSelect.Width = btnSelectAll.Width = 80;
                 if (Device.RtSelectTipsMargin == new Thickness(0))
@@ -277,8 +277,8 @@ namespace CaldeLor.Pages
                             // DataContext, so they can never enter SelectKeyKeyParams.
                             if (param.FunctionId == HyKeyTravelFunctionIndex.DKS || param.FunctionId == HyKeyTravelFunctionIndex.MT
                                 || param.FunctionId == HyKeyTravelFunctionIndex.TGL
-                                || param.FunctionId == HyKeyTravelFunctionIndex.MACRO
-                                || param.FunctionId == HyKeyTravelFunctionIndex.Arr)
+                                || param.FunctionId == HyKeyTravelFunctionIndex.Macro
+                                || param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
                             {
                                 chkb.Style = (Style)FindResource("VirtualKeyStyle_Binded");
                                 wrDevice.KeyUsageIdToKeyId((short)(dev.ListTravelParams[i] as TravelLabelParam).KeyId);
@@ -294,11 +294,11 @@ namespace CaldeLor.Pages
                                 {
                                     chkb.Tag = "/Images/KeyTravel/Tgl_Purple.png";
                                 }
-                                else if (param.FunctionId == HyKeyTravelFunctionIndex.MACRO)
+                                else if (param.FunctionId == HyKeyTravelFunctionIndex.Macro)
                                 {
                                     chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
                                 }
-                                else if (param.FunctionId == HyKeyTravelFunctionIndex.Arr)
+                                else if (param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
                                 {
                                     chkb.Tag = "/Images/KeyTravel/ST_Purple.png";
                                 }
@@ -370,8 +370,8 @@ namespace CaldeLor.Pages
                         {
                             if (param.FunctionId == HyKeyTravelFunctionIndex.DKS || param.FunctionId == HyKeyTravelFunctionIndex.MT
                                 || param.FunctionId == HyKeyTravelFunctionIndex.TGL
-                                || param.FunctionId == HyKeyTravelFunctionIndex.MACRO
-                                || param.FunctionId == HyKeyTravelFunctionIndex.Arr)
+                                || param.FunctionId == HyKeyTravelFunctionIndex.Macro
+                                || param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
                             {
                                 chkb.Style = (Style)FindResource("VirtualKeyStyle_Binded");
 
@@ -387,11 +387,11 @@ namespace CaldeLor.Pages
                                 {
                                     chkb.Tag = "/Images/KeyTravel/Tgl_Purple.png";
                                 }
-                                else if (param.FunctionId == HyKeyTravelFunctionIndex.MACRO)
+                                else if (param.FunctionId == HyKeyTravelFunctionIndex.Macro)
                                 {
                                     chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
                                 }
-                                else if (param.FunctionId == HyKeyTravelFunctionIndex.Arr)
+                                else if (param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
                                 {
                                     // TG devices show the SOCD icon for Arr, where HY devices show
                                     // the ST icon.
@@ -1533,7 +1533,7 @@ namespace CaldeLor.Pages
         {
 
             MsgBoxDlg dlg = new MsgBoxDlg(string.Format("{0}", LangLibrary.Language.GetText(LangKey.Reset_To_Default_Setting))
-                , Device.ProductName, MsgBoxType.YesNo);
+                , Device.ProductName, (int)MsgButton.YesNo);
             // Owning the dialog by the main window keeps it in front of that window while
             // ShowDialog blocks.
             dlg.Owner = Global.MainWndHadle;

@@ -142,7 +142,7 @@ namespace CaldeLor.Pages
 
                 ckbRT.IsChecked = true;
             }
-            else if (keyParam.TriggerType == TriggerType.Disable)
+            else if (keyParam.TriggerType == TriggerType.Normal)
             {
                 ckbRT.IsChecked = false;
             }

@@ -176,34 +176,34 @@ namespace CaldeLor.Pages
                     HyKeyParam hykey = drHy.HyKeyParams.First(p => p.KeyId == (byte)dev.ListTravelParams[i].KeyId);
 
                     // Any of these five functions marks the key as already bound.
-                    if (hykey != null && (hykey.FunctionId == HyKeyTravelFunctionIndex.rapid_star
-                        || hykey.FunctionId == HyKeyTravelFunctionIndex.mt
-                        || hykey.FunctionId == HyKeyTravelFunctionIndex.tggl
-                        || hykey.FunctionId == HyKeyTravelFunctionIndex.key_macro
-                        || hykey.FunctionId == HyKeyTravelFunctionIndex.t_club))
+                    if (hykey != null && (hykey.FunctionId == HyKeyTravelFunctionIndex.DKS
+                        || hykey.FunctionId == HyKeyTravelFunctionIndex.MT
+                        || hykey.FunctionId == HyKeyTravelFunctionIndex.TGL
+                        || hykey.FunctionId == HyKeyTravelFunctionIndex.Macro
+                        || hykey.FunctionId == HyKeyTravelFunctionIndex.SOCD))
                     {
                         // Bound keys get only a style, an icon path in Tag and a position. They
                         // have no DataContext and no handlers, so checking one never changes
                         // _newSelectedKeys.
                         btnTemp.Style = (Style)this.FindResource("VirtualKeyStyle_Binded");
                         drHy.KeyUsageIdToKeyId((short)dev.ListTravelParams[i].KeyId);
-                        if (hykey.FunctionId == HyKeyTravelFunctionIndex.rapid_star)
+                        if (hykey.FunctionId == HyKeyTravelFunctionIndex.DKS)
                         {
                             btnTemp.Tag = "/Images/KeyTravel/Dks_Purple.png";
                         }
-                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.mt)
+                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.MT)
                         {
                             btnTemp.Tag = "/Images/KeyTravel/Mt_Purple.png";
                         }
-                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.tggl)
+                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.TGL)
                         {
                             btnTemp.Tag = "/Images/KeyTravel/Tgl_Purple.png";
                         }
-                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.key_macro)
+                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.Macro)
                         {
                             btnTemp.Tag = "/Images/KeyTravel/Macro_Purple.png";
                         }
-                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.t_club)
+                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.SOCD)
                         {
                             btnTemp.Tag = "/Images/KeyTravel/ST_Purple.png";
                         }

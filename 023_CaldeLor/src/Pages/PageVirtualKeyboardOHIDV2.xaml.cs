@@ -140,23 +140,23 @@ namespace CaldeLor.Pages
                     // Keys that already have one of these five functions get a display-only box.
                     // Its Tag holds an icon path, and it has no Checked, Unchecked or drag
                     // handlers, so it never enters _newSelectedKeys.
-                    if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.MechanicalKey || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.SingleTrigger || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.QuickTrigger
-                        || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.DiyLayer || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                    if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.DKS || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.MT || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.TGL
+                        || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD)
                     {
 
                         chkb.Style = this.FindResource("VirtualKeyStyle_Binded") as Style;
                         var currentKeyId = MyKeyDevice.KeyUsageIdToKeyId((short)dev.ListTravelParams[i].KeyId);
-                        if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.MechanicalKey)
+                        if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.DKS)
                         { chkb.Tag = "/Images/KeyTravel/Dks_Purple.png"; }
-                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.SingleTrigger)
+                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.MT)
                         {
                             chkb.Tag = "/Images/KeyTravel/Mt_Purple.png";
                         }
-                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.QuickTrigger)
+                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.TGL)
                         {
                             chkb.Tag = "/Images/KeyTravel/Tgl_Purple.png";
                         }
-                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.DiyLayer)
+                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro)
                         {
                             chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
                         }

@@ -135,21 +135,21 @@ namespace CaldeLor.Pages {
                     // Keys bound to one of these five functions get the bound style and an icon
                     // path in Tag. No Checked or Unchecked handlers are attached, so they never
                     // enter _newSelectedKeys.
-                    if (travelKeyParam != null && (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Snappy
-                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.CollaborativeSt
-                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Tgl
-                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Marco
-                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.LinearSt)) {
+                    if (travelKeyParam != null && (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.DKS
+                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.MT
+                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.TGL
+                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro
+                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD)) {
                         chkb.Style = (Style)FindResource("VirtualKeyStyle_Binded");
-                        if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Snappy) {
+                        if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.DKS) {
                             chkb.Tag = "/Images/KeyTravel/Dks_Purple.png";
-                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.CollaborativeSt) {
+                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.MT) {
                             chkb.Tag = "/Images/KeyTravel/Mt_Purple.png";
-                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Tgl) {
+                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.TGL) {
                             chkb.Tag = "/Images/KeyTravel/Tgl_Purple.png";
-                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Marco) {
+                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro) {
                             chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
-                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.LinearSt) {
+                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD) {
                             chkb.Tag = "/Images/KeyTravel/ST_Purple.png";
                         }
                         chkb.Width = ((TravelLabelParam)(dev.ListTravelParams[i])).Width;

@@ -82,6 +82,30 @@ namespace CaldeLor.Pages.Keyboard
             }
         }
 
+        /// <summary>
+        /// Picks the keys whose boxes meet the rectangle from the press point to here (a click on the
+        /// picture picks the key under it); without Ctrl the earlier choice is dropped. The choice is
+        /// shown on the boxes and handed to CanvasMouseLeftButtonUp.
+        /// </summary>
+        private void CvButtons_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            Rect area = new Rect(_mouseDownPoint, e.GetPosition(cvButtons));
+            if (!_isCtrlKeyDown)
+            {
+                _selectKeys.Clear();
+            }
+            foreach (CheckBox chk in cvButtons.Children)
+            {
+                int keyId = (int)chk.Tag;
+                if (new Rect(Canvas.GetLeft(chk), Canvas.GetTop(chk), chk.Width, chk.Height).IntersectsWith(area) && !_selectKeys.Contains(keyId))
+                {
+                    _selectKeys.Add(keyId);
+                }
+                chk.IsChecked = _selectKeys.Contains(keyId);
+            }
+            CanvasMouseLeftButtonUp?.Invoke(_selectKeys);
+        }
+
         public void InitPage(MainWindow mainWindow, DeviceBase device)
         {
             _currentDevice = device;

@@ -52,7 +52,7 @@ namespace CaldeLor.Pages.PageHyOHIDV2
             BelteTor.HyOHIDDevice device = this._device as BelteTor.HyOHIDDevice;
             // Assumes the device is an HyOHIDDevice; any other type makes the cast null and this
             // line throws.
-            this.CurrentMode = device.DeviceMode;
+            this.CurrentMode = (ModeIndex)device.DeviceMode;
             this.lbModeTips.Visibility = System.Windows.Visibility.Hidden;
         }
 
