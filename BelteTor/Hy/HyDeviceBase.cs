@@ -424,12 +424,6 @@ namespace BelteTor
         public bool IsWinLock { get; set; }
 
         /// <summary> Macモード </summary>
-        #region 行程ページ（PageStrokeHy / PageStrokeHyOHID / PageVirtualKeyboard* / PageTravelKeyboard）
-        /// <summary> 機能切替キーのモード（0: 通常, 1: 移動量モード）。デバイスの通知でページが更新する </summary>
-        public int TravelMode { get; set; }
-
-        /// <summary> Winキーロック中 / Macモード（デバイスの通知で更新） </summary>
-        public bool IsWinLock { get; set; }
         public bool IsMacMode { get; set; }
 
         /// <summary> Win lock と Mac モードを持ち、profileのMacモードを合わせる </summary>
@@ -469,6 +463,12 @@ namespace BelteTor
                     key.MacroAddress = MacroIndexToAddress(ObscKeyButtons[index].Data[0]);
                 }
             }
+        }
+        #endregion
+
+        #region 行程ページ（PageStrokeHy / PageStrokeHyOHID / PageVirtualKeyboard* / PageTravelKeyboard）
+        /// <summary> 機能切替キーのモード（0: 通常, 1: 移動量モード）。デバイスの通知でページが更新する </summary>
+        public int TravelMode { get; set; }
 
         /// <summary> 移動量ページのキーの文字の大きさ </summary>
         public virtual int TravelFontSize { get { return 12; } }

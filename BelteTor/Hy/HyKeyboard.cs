@@ -42,6 +42,9 @@ namespace BelteTor
             HyUsbHidDevice.LayoutIndex layout = sel_fn_layer == 0 ? HyUsbHidDevice.LayoutIndex.LAYOUT_FN0 : HyUsbHidDevice.LayoutIndex.LAYOUT_FN1;
             bool ret = HidDevice.SetKeyAssign(CurrentProfile.ProfileId, (byte)button.KeyId, (byte)layout, code);
             return isSave ? ret && HidDevice.SaveMemorryConfig() : ret;
+        }
+        #endregion
+
         #region 行程（PageStrokeHy）
         /// <summary> 選んだキーそれぞれの単独トリガー（values[i]、TravelStep の刻み）を LAYOUT_DB0 に書く </summary>
         public bool SaveSingleKeyTriggerParam(List<byte> keys, List<byte> values)

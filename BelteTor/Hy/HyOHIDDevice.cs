@@ -22,10 +22,6 @@ namespace BelteTor
 
         /// <summary> モード切替の後、ドライバーでの作り直しを済ませた </summary>
         public bool IsFirstInSupportDriver { get; set; }
-        #region 対応フラグ・プロファイル（商品が実装）
-        public virtual bool IsSupportMultiProfiles { get { return false; } }
-        public virtual bool IsSupportQueryMode { get { return false; } }
-        public virtual bool IsSupportReport { get { return false; } }
 
         /// <summary> デバイスの有効なプロファイルを切り替える </summary>
         public bool SetProfileId(byte profileId)

@@ -15,8 +15,6 @@ namespace BelteTor
 
         /// <summary> ST (SOCD) key; no file gives its layout value, 5 follows the others. </summary>
         ST = 5,
-        /// <summary> SOCD (ST) キー。値はどのファイルにもなく、選んだもの </summary>
-        SOCD = 5,
     }
 
     /// <summary>
@@ -54,7 +52,6 @@ namespace BelteTor
         public byte MacroId { get; set; }
         public string MacroName { get; set; }
 
-        /// <summary> Trigger mode of the key (0: the keyboard's global trigger) </summary>
         /// <summary> 移動量（デバイスの刻み数）: 全体、単独トリガー（LAYOUT_DB0）、RTの開始・押し・戻し（LAYOUT_DB0-DB2） </summary>
         public short Global_Travel { get; set; }
         public short SingleTriggerTravel { get; set; }

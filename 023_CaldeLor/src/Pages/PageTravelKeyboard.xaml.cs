@@ -278,7 +278,7 @@ namespace CaldeLor.Pages
                             if (param.FunctionId == HyKeyTravelFunctionIndex.DKS || param.FunctionId == HyKeyTravelFunctionIndex.MT
                                 || param.FunctionId == HyKeyTravelFunctionIndex.TGL
                                 || param.FunctionId == HyKeyTravelFunctionIndex.Macro
-                                || param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                                || param.FunctionId == HyKeyTravelFunctionIndex.ST)
                             {
                                 chkb.Style = (Style)FindResource("VirtualKeyStyle_Binded");
                                 wrDevice.KeyUsageIdToKeyId((short)(dev.ListTravelParams[i] as TravelLabelParam).KeyId);
@@ -298,7 +298,7 @@ namespace CaldeLor.Pages
                                 {
                                     chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
                                 }
-                                else if (param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                                else if (param.FunctionId == HyKeyTravelFunctionIndex.ST)
                                 {
                                     chkb.Tag = "/Images/KeyTravel/ST_Purple.png";
                                 }
@@ -371,7 +371,7 @@ namespace CaldeLor.Pages
                             if (param.FunctionId == HyKeyTravelFunctionIndex.DKS || param.FunctionId == HyKeyTravelFunctionIndex.MT
                                 || param.FunctionId == HyKeyTravelFunctionIndex.TGL
                                 || param.FunctionId == HyKeyTravelFunctionIndex.Macro
-                                || param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                                || param.FunctionId == HyKeyTravelFunctionIndex.ST)
                             {
                                 chkb.Style = (Style)FindResource("VirtualKeyStyle_Binded");
 
@@ -391,7 +391,7 @@ namespace CaldeLor.Pages
                                 {
                                     chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
                                 }
-                                else if (param.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                                else if (param.FunctionId == HyKeyTravelFunctionIndex.ST)
                                 {
                                     // TG devices show the SOCD icon for Arr, where HY devices show
                                     // the ST icon.

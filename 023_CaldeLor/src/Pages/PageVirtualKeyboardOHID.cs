@@ -180,7 +180,7 @@ namespace CaldeLor.Pages
                         || hykey.FunctionId == HyKeyTravelFunctionIndex.MT
                         || hykey.FunctionId == HyKeyTravelFunctionIndex.TGL
                         || hykey.FunctionId == HyKeyTravelFunctionIndex.Macro
-                        || hykey.FunctionId == HyKeyTravelFunctionIndex.SOCD))
+                        || hykey.FunctionId == HyKeyTravelFunctionIndex.ST))
                     {
                         // Bound keys get only a style, an icon path in Tag and a position. They
                         // have no DataContext and no handlers, so checking one never changes
@@ -203,7 +203,7 @@ namespace CaldeLor.Pages
                         {
                             btnTemp.Tag = "/Images/KeyTravel/Macro_Purple.png";
                         }
-                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                        else if (hykey.FunctionId == HyKeyTravelFunctionIndex.ST)
                         {
                             btnTemp.Tag = "/Images/KeyTravel/ST_Purple.png";
                         }

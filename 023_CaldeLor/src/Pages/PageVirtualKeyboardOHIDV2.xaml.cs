@@ -141,7 +141,7 @@ namespace CaldeLor.Pages
                     // Its Tag holds an icon path, and it has no Checked, Unchecked or drag
                     // handlers, so it never enters _newSelectedKeys.
                     if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.DKS || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.MT || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.TGL
-                        || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                        || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro || BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.ST)
                     {
 
                         chkb.Style = this.FindResource("VirtualKeyStyle_Binded") as Style;
@@ -160,7 +160,7 @@ namespace CaldeLor.Pages
                         {
                             chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
                         }
-                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD)
+                        else if (BindKeyParam.FunctionId == HyKeyTravelFunctionIndex.ST)
                         {
                             chkb.Tag = "/Images/KeyTravel/ST_Purple.png";
                         }

@@ -139,7 +139,7 @@ namespace CaldeLor.Pages {
                         || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.MT
                         || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.TGL
                         || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro
-                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD)) {
+                        || travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.ST)) {
                         chkb.Style = (Style)FindResource("VirtualKeyStyle_Binded");
                         if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.DKS) {
                             chkb.Tag = "/Images/KeyTravel/Dks_Purple.png";
@@ -149,7 +149,7 @@ namespace CaldeLor.Pages {
                             chkb.Tag = "/Images/KeyTravel/Tgl_Purple.png";
                         } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.Macro) {
                             chkb.Tag = "/Images/KeyTravel/Macro_Purple.png";
-                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.SOCD) {
+                        } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.ST) {
                             chkb.Tag = "/Images/KeyTravel/ST_Purple.png";
                         }
                         chkb.Width = ((TravelLabelParam)(dev.ListTravelParams[i])).Width;
