@@ -1460,10 +1460,10 @@ namespace CaldeLor
                 if (param != null)
                 {
                     int status = param.ID;
-                    CheckBox chkbox = param.Obj as CheckBox;
+                    CheckBox chkbox = param.ParamObject as CheckBox;
                     if (status == 0) //设置
                     {
-                        CheckBox cb = param.Obj as CheckBox;
+                        CheckBox cb = param.ParamObject as CheckBox;
                         if (cb != null)
                         {
                             // The font dialog opens with the text's current font. On OK the new

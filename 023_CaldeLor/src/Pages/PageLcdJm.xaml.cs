@@ -984,10 +984,10 @@ namespace CaldeLor.Pages
                 if (param != null)
                 {
                     int index = param.ID;
-                    CheckBox chkbox = param.Obj as CheckBox;
+                    CheckBox chkbox = param.ParamObject as CheckBox;
                     if (index == 0)
                     {
-                        CheckBox chk = param.Obj as CheckBox;
+                        CheckBox chk = param.ParamObject as CheckBox;
                         if (chk != null)
                         {
                             FontDlg ftDlg = new FontDlg(chk.FontFamily, chk.FontSize, chk.Content as string);

@@ -11,9 +11,14 @@ namespace CaldeLor.Pages
         public byte Travel { get; private set; }
 
         public SetDksTravelDlg(HyDeviceBase device, byte travel)
+            : this(device?.TravelArray ?? new double[] { 0.1, 4.0 }, travel)
+        {
+        }
+
+        /// <summary> range: the lowest and highest travel, mm </summary>
+        protected SetDksTravelDlg(double[] range, byte travel)
         {
             InitializeComponent();
-            double[] range = device?.TravelArray ?? new double[] { 0.1, 4.0 };
             sldTravel.Minimum = range[0] * 10;
             sldTravel.Maximum = range[1] * 10;
             sldTravel.Value = travel;
