@@ -461,5 +461,51 @@ namespace BelteTor
             }
         }
         #endregion
+
+        #region IKeyboard（HyKeyboard・HyOHIDKeyboardが実装する）
+        /// <summary> 押されているキー（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        public bool[] IsPressed { get; } = new bool[256];
+
+        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        public bool[] KeyFnState { get; } = new bool[256];
+
+        /// <summary> 最初の押下を受けた（繰り返しと区別する） </summary>
+        public bool[] KeyFirstDown { get; } = new bool[256];
+
+        /// <summary> A Hy key id is its place in the layout (row * LAYOUT_ROW_SIZE + column, as ReadLayoutInfo numbers it) </summary>
+        public int GetMatrixId(int keyId)
+        {
+            return keyId;
+        }
+
+        /// <summary> 編集用のキー（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        public void GetFunctionParam()
+        {
+            if (CurrentProfile == null)
+            {
+                return;
+            }
+            ObscKeyButtons = KeyboardKeys.NewKeys(this, false);
+            ObscFnKeyButtons = KeyboardKeys.NewKeys(this, true);
+            ListLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscKeyButtons));
+            ListFnLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscFnKeyButtons));
+        }
+
+        public void RefreshFunctionParam()
+        {
+            GetFunctionParam();
+        }
+
+        public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
+        {
+            return KeyboardKeys.DefaultFunction(this, keyId, layer);
+        }
+
+        /// <summary> キーごとのラベル（同じ順、KeyUnitArrayの位置に） </summary>
+        public List<LabelParamBase> KeyParamToKeyLabelParam(List<KeyButtonParamBase> keyParams)
+        {
+            return KeyboardKeys.KeyLabels(this, keyParams, KeyUnitArray);
+        }
+        #endregion
     }
 }

@@ -6,7 +6,7 @@ namespace BelteTor
     /// Base of the Hy keyboards: the product overrides the key and LED tables of HyDeviceBase,
     /// its images and its profile class.
     /// </summary>
-    public abstract class HyKeyboard : HyDevice
+    public abstract class HyKeyboard : HyDevice, IKeyboard
     {
         #region コンストラクタ
         protected HyKeyboard()

@@ -9,7 +9,7 @@ namespace BelteTor
     /// device key code of a function) and region by region for the LEDs, then is saved to the
     /// device memory.
     /// </summary>
-    public abstract class HyOHIDKeyboard : HyOHIDDevice
+    public abstract class HyOHIDKeyboard : HyOHIDDevice, IKeyboard
     {
         #region コンストラクタ
         protected HyOHIDKeyboard()

@@ -10,7 +10,7 @@ namespace BelteTor
     /// report rate (DictHighSpeed: rate index to Hz, in the order the page lists it), the LED
     /// effect read back from the keyboard, and the key table.
     /// </summary>
-    public abstract class JmKeyboard : JmDevice
+    public abstract class JmKeyboard : JmDevice, IKeyboard
     {
         #region イベント
         /// <summary> キーのラベルを描き直す </summary>
@@ -100,6 +100,62 @@ namespace BelteTor
         {
             ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
             return button != null && HidDevice.SetButtonAssign(CurrentProfile.ProfileId, button.KeyId, new byte[] { button.FunctionId, button.Data[0], button.Data[1], button.Data[2] });
+        }
+        #endregion
+
+        #region IKeyboard
+        /// <summary> 押されているキー（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        public bool[] IsPressed { get; } = new bool[256];
+
+        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        public bool[] KeyFnState { get; } = new bool[256];
+
+        /// <summary> 最初の押下を受けた（繰り返しと区別する） </summary>
+        public bool[] KeyFirstDown { get; } = new bool[256];
+
+        /// <summary> Winキーロック中 / Macモード </summary>
+        public bool IsWinLock { get; set; }
+        public bool IsMacMode { get; set; }
+
+        /// <summary> 選択中のプロファイルのButtonsParamでキー番号codeのキーの位置（ないときは -1） </summary>
+        public int GetKeyIndex(int code)
+        {
+            return CurrentProfile == null ? -1 : CurrentProfile.ButtonsParam.FindIndex(p => p.KeyId == code);
+        }
+
+        /// <summary> No file gives the Jm key matrix: a key's place in KeyUnitArray, 0 when the table lacks it </summary>
+        public int GetMatrixId(int keyId)
+        {
+            return KeyUnitArray == null ? 0 : Math.Max(0, Array.FindIndex(KeyUnitArray, u => u.Id == keyId));
+        }
+
+        /// <summary> 編集用のキー（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        public void GetFunctionParam()
+        {
+            if (CurrentProfile == null)
+            {
+                return;
+            }
+            ObscKeyButtons = KeyboardKeys.NewKeys(this, false);
+            ObscFnKeyButtons = KeyboardKeys.NewKeys(this, true);
+            ListLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscKeyButtons));
+            ListFnLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscFnKeyButtons));
+        }
+
+        public void RefreshFunctionParam()
+        {
+            GetFunctionParam();
+        }
+
+        public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
+        {
+            return KeyboardKeys.DefaultFunction(this, keyId, layer);
+        }
+
+        /// <summary> キーごとのラベル（同じ順、KeyUnitArrayの位置に） </summary>
+        public List<LabelParamBase> KeyParamToKeyLabelParam(List<KeyButtonParamBase> keyParams)
+        {
+            return KeyboardKeys.KeyLabels(this, keyParams, KeyUnitArray);
         }
         #endregion
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using ToolLibrary;
 
@@ -93,8 +94,8 @@ namespace BelteTor
         {
             Left = position.Left + margin;
             Top = position.Top + margin;
-            Width = position.Width - 2 * margin;
-            Height = position.Height - 2 * margin;
+            Width = Math.Max(0, position.Width - 2 * margin);
+            Height = Math.Max(0, position.Height - 2 * margin);
         }
     }
 

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+
+namespace BelteTor
+{
+    /// <summary>
+    /// Work the keyboard families' IKeyboard members share: the editor keys of a layer of the
+    /// current profile, a key's default function, and the key labels placed on the product picture.
+    /// </summary>
+    public static class KeyboardKeys
+    {
+        /// <summary>
+        /// The editor keys (KeyParam) of one layer of the current profile, marked custom where they
+        /// differ from the default profile's key at the same place.
+        /// </summary>
+        public static ObservableCollection<KeyButtonParamBase> NewKeys(DeviceBase device, bool fnLayer)
+        {
+            List<ProfileKeyButtonParam> keys = fnLayer ? device.CurrentProfile.FnButtonsParam : device.CurrentProfile.ButtonsParam;
+            List<ProfileKeyButtonParam> defaults = fnLayer ? device.ProfileDefalut.FnButtonsParam : device.ProfileDefalut.ButtonsParam;
+            ObservableCollection<KeyButtonParamBase> list = new ObservableCollection<KeyButtonParamBase>();
+            for (int i = 0; i < keys.Count; i++)
+            {
+                ProfileKeyButtonParam param = keys[i];
+                KeyParam key = new KeyParam(i, param.KeyId, param.FunctionId, param.Data, device, i >= defaults.Count || !param.Compare(defaults[i]), fnLayer);
+                key.Context = param.Context;
+                list.Add(key);
+            }
+            return list;
+        }
+
+        /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, その他: Fn）。なければnull </summary>
+        public static KeyButtonUnit DefaultFunction(DeviceBase device, int keyId, int layer)
+        {
+            ProfileKeyButtonParam item = (layer == 0 ? device.ProfileDefalut.ButtonsParam : device.ProfileDefalut.FnButtonsParam).Find(p => p.KeyId == keyId);
+            return item == null ? null : new KeyButtonUnit(item.KeyId, item.FunctionId, item.Data);
+        }
+
+        /// <summary>
+        /// One plain key label per key param (same order, ID its place in keyParams), 3 inside the
+        /// rectangle spanned by the key's PositionPoints in table (empty when the table lacks it).
+        /// </summary>
+        public static List<LabelParamBase> KeyLabels(DeviceBase device, List<KeyButtonParamBase> keyParams, KeyUnit[] table)
+        {
+            List<LabelParamBase> labels = new List<LabelParamBase>();
+            for (int i = 0; i < keyParams.Count; i++)
+            {
+                int keyId = keyParams[i].KeyId;
+                KeyUnit unit = table == null ? null : Array.Find(table, u => u.Id == keyId);
+                Rect rect = new Rect();
+                if (unit != null && unit.PositionPoints.Count > 0)
+                {
+                    rect = new Rect(unit.PositionPoints[0], unit.PositionPoints[0]);
+                    foreach (Point point in unit.PositionPoints)
+                    {
+                        rect.Union(point);
+                    }
+                }
+                KeyLabelParam label = new KeyLabelParam();
+                label.SetKeyLabelParam(i, keyParams[i], device.GetKeyString(keyId), device, 0, 3, rect);
+                labels.Add(label);
+            }
+            return labels;
+        }
+    }
+}
