@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CaldeLor.Tests
 {
-    // The Tg and Jm transports over HidControl.TgHidUsb, against the device stand-in stubs/hid.c (handles 7, 10-14,
+    // The Tg and Jm transports over HidControl.TgHidUsb, against the device stand-in stubs/hid.c (handles 4, 7, 10-14,
     // one per test). Commands run off managed thread 1, where TgHidUsb pumps Windows Forms messages.
     public class UsbHidDeviceTgJmTests
     {
@@ -41,6 +41,21 @@ namespace CaldeLor.Tests
                 Assert.Equal(new byte[] { 1, 3 }, new[] { speed, rate });
                 Assert.Equal(300, deadZone);
                 Assert.Equal(new byte[] { 6, 6 }, types);
+            }
+            finally { tg.HidUsb.Free(); }
+        }
+
+        [Fact]
+        public void TgKeyBinding_KeyFunctionSetOnAKey_ReadsBackItsTriggerAndFunction()
+        {
+            // TgKeyboard.SetKeyMAFunction: a key without DKS/MT/TGL gets Key Function (trigger, function).
+            var tg = Open(new TgUsbHidDevice(), 4);
+            try
+            {
+                byte trigger = 0, function = 0;
+                Assert.True(Run(() => tg.SetKeyFunction(1, HidCommandID.CMD_KEY_FUNCTION, 0x20, 2, 1)));
+                Assert.True(Run(() => tg.GetKeyFunction(1, 0x20, ref trigger, ref function)));
+                Assert.Equal(new byte[] { 2, 1 }, new[] { trigger, function });
             }
             finally { tg.HidUsb.Free(); }
         }
