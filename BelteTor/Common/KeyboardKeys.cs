@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 
 namespace BelteTor
@@ -28,6 +29,29 @@ namespace BelteTor
                 list.Add(key);
             }
             return list;
+        }
+
+        /// <summary>
+        /// GetFunctionParam of the keyboards: the editor keys of both layers of the current profile
+        /// (lockKey, when given, lets the product lock its uneditable keys) and their labels (KeyParamToKeyLabelParam).
+        /// </summary>
+        public static void FillFunctionParam(DeviceBase keyboard, Func<List<KeyButtonParamBase>, List<LabelParamBase>> labels, Action<KeyButtonParamBase> lockKey = null)
+        {
+            if (keyboard.CurrentProfile == null)
+            {
+                return;
+            }
+            keyboard.ObscKeyButtons = NewKeys(keyboard, false);
+            keyboard.ObscFnKeyButtons = NewKeys(keyboard, true);
+            if (lockKey != null)
+            {
+                foreach (KeyButtonParamBase key in keyboard.ObscKeyButtons.Concat(keyboard.ObscFnKeyButtons))
+                {
+                    lockKey(key);
+                }
+            }
+            keyboard.ListLabelParams = labels(new List<KeyButtonParamBase>(keyboard.ObscKeyButtons));
+            keyboard.ListFnLabelParams = labels(new List<KeyButtonParamBase>(keyboard.ObscFnKeyButtons));
         }
 
         /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, その他: Fn）。なければnull </summary>

@@ -641,14 +641,7 @@ namespace BelteTor
         /// <summary> 編集用のキー（両方の層）とラベルを選択中のプロファイルから作る </summary>
         public void GetFunctionParam()
         {
-            if (CurrentProfile == null)
-            {
-                return;
-            }
-            ObscKeyButtons = KeyboardKeys.NewKeys(this, false);
-            ObscFnKeyButtons = KeyboardKeys.NewKeys(this, true);
-            ListLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscKeyButtons));
-            ListFnLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscFnKeyButtons));
+            KeyboardKeys.FillFunctionParam(this, KeyParamToKeyLabelParam);
         }
 
         public void RefreshFunctionParam()

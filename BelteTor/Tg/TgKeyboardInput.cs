@@ -47,22 +47,7 @@ namespace BelteTor
         /// </summary>
         public void GetFunctionParam()
         {
-            if (CurrentProfile == null)
-            {
-                return;
-            }
-            ObscKeyButtons = KeyboardKeys.NewKeys(this, false);
-            ObscFnKeyButtons = KeyboardKeys.NewKeys(this, true);
-            foreach (KeyButtonParamBase key in ObscKeyButtons)
-            {
-                SetUneditableKey(key.KeyId, key);
-            }
-            foreach (KeyButtonParamBase key in ObscFnKeyButtons)
-            {
-                SetUneditableKey(key.KeyId, key);
-            }
-            ListLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscKeyButtons));
-            ListFnLabelParams = KeyParamToKeyLabelParam(new List<KeyButtonParamBase>(ObscFnKeyButtons));
+            KeyboardKeys.FillFunctionParam(this, KeyParamToKeyLabelParam, key => SetUneditableKey(key.KeyId, key));
         }
 
         /// <summary> キーと表示を選択中のプロファイルから作り直す </summary>
