@@ -2,6 +2,7 @@
  * Stand-in for the keyboard or mouse behind hid.dll (see README.md). It answers the two calls that
  * HidControl.TgHidUsb makes through ToolLibrary.UsbControl, as a device of this protocol does:
  * [1] status, [3]/[4] class and command echoed, [6] sequence nibble | CRC4, payload from [7].
+ * It also answers the kernel32 reads and writes of the Hy keyboards' reports (HyUsbHidDevice).
  */
 #include <string.h>
 
@@ -93,3 +94,53 @@ unsigned char HidD_GetFeature(int handle, unsigned char *report, unsigned length
         report[6] ^= 0x10;
     return 1;
 }
+
+/*
+ * The Hy keyboards (HyUsbHidDevice): 65-byte reports written and read on the handle (kernel32
+ * WriteFile/ReadFile, which the test build maps here). [3] is the command, [5] the first data byte:
+ * 1 writes, 0 reads. A write is kept per command; the reply to a read is the last write of the same
+ * command, to anything else the report itself, with [5] = 0 (done).
+ */
+#define HY_REPORT 65
+
+typedef struct
+{
+    unsigned char last[HY_REPORT];
+    unsigned char store[256][HY_REPORT];
+    unsigned char stored[256];
+} HyDevice;
+
+static HyDevice hyDevices[MAX_HANDLES];
+
+int WriteFile(int handle, unsigned char *report, unsigned length, unsigned *written, void *overlapped)
+{
+    if (handle <= 0 || handle >= MAX_HANDLES || length != HY_REPORT)
+        return 0;
+    HyDevice *d = &hyDevices[handle];
+    memcpy(d->last, report, HY_REPORT);
+    if (report[5] == 1)
+    {
+        memcpy(d->store[report[3]], report, HY_REPORT);
+        d->stored[report[3]] = 1;
+    }
+    *written = length;
+    return 1;
+}
+
+int ReadFile(int handle, unsigned char *report, unsigned length, unsigned *read, void *overlapped)
+{
+    if (handle <= 0 || handle >= MAX_HANDLES || length != HY_REPORT)
+        return 0;
+    HyDevice *d = &hyDevices[handle];
+    int cmd = d->last[3];
+    memcpy(report, d->last[5] == 0 && d->stored[cmd] ? d->store[cmd] : d->last, HY_REPORT);
+    report[5] = 0;
+    *read = length;
+    return 1;
+}
+
+void *CreateEvent(void *attributes, int manualReset, int initialState, const char *name) { return (void *)1; }
+int GetOverlappedResult(int handle, void *overlapped, unsigned *transferred, int wait) { return 1; }
+int WaitForSingleObject(int handle, int milliseconds) { return 0; }
+unsigned GetLastError(void) { return 0; }
+int CloseHandle(int handle) { return 1; }

@@ -53,6 +53,21 @@ namespace BelteTor
     private int[] _regionNameLangId;
 
     /// <summary>
+    /// 0x260D/0x0100: no file gives the PID and the name holds no number; chosen, free among the products.
+    /// </summary>
+    public TK51GU()
+    {
+      Vid = 0x260D;
+      Pid = 0x0100;
+    }
+
+    public TK51GU(object deviceObject) : base(deviceObject)
+    {
+      Vid = 0x260D;
+      Pid = 0x0100;
+    }
+
+    /// <summary>
     /// ProductName
     /// </summary>
     public override string ProductName => "EK75 RT";

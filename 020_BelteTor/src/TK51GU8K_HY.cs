@@ -55,6 +55,21 @@ namespace BelteTor
 
         private KeyUnit[] _keyUnitArray;
 
+        /// <summary>
+        /// 0x260D/0x0102: no file gives the PID and the name holds no number; chosen, free among the products.
+        /// </summary>
+        public TK51GU8K_HY()
+        {
+            Vid = 0x260D;
+            Pid = 0x0102;
+        }
+
+        public TK51GU8K_HY(object deviceObject) : base(deviceObject)
+        {
+            Vid = 0x260D;
+            Pid = 0x0102;
+        }
+
         public override string ProductName => "EK75 RT 8K";
 
         public override string FwProductName => "EK75 RT 8K";      
@@ -221,11 +236,12 @@ namespace BelteTor
         public override bool IsSupportMultiProfiles => FwVersion >= 65801;
 
         //RT等产品使用
-        private double[] _travelArray;
+        // No file gives this keyboard's ranges: the family's (HyDeviceBase).
+        private double[] _travelArray = DEFAULT_TRAVEL;
         public override double TravelStep => 0.02;
         public override double[] TravelArray => _travelArray;
 
-        private double[] _rtTravel;
+        private double[] _rtTravel = DEFAULT_RT_TRAVEL;
         public override double RTTravelStep => 0.02;
         public override double[] RTTravel => _rtTravel;
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using LangLibrary;
 using UsbHidDevice;
 
 namespace BelteTor
@@ -80,6 +81,12 @@ namespace BelteTor
             base.Free();
             IsActive = false;
         }
+
+        /// <summary> Puts the keyboard back in driver mode (the family's order, HyUsbHidDevice.SetDriverMode) </summary>
+        public override bool SetDeviceMode(DeviceMode mode)
+        {
+            return _hidDevice.SetDriverMode();
+        }
         #endregion
 
         #region 対応フラグ
@@ -110,13 +117,25 @@ namespace BelteTor
         /// <summary> 移動量の刻み（mm） </summary>
         public virtual double TravelStep { get { return 0.1; } }
 
-        /// <summary> 移動量の範囲 [min, max]（mm） </summary>
-        public virtual double[] TravelArray { get { return null; } }
-        public virtual double[] PressTravel { get { return null; } }
-        public virtual double[] ReleaseTravel { get { return null; } }
+        /// <summary>
+        /// No file gives the Hy travel ranges: the trigger range is the one SetDksTravelDlg falls back
+        /// on (0.1-4.0 mm), the RT range (press, release) the 0.1-2.0 mm pageTravelPerformance
+        /// describes; chosen.
+        /// </summary>
+        protected static readonly double[] DEFAULT_TRAVEL = { 0.1, 4.0 };
+        protected static readonly double[] DEFAULT_RT_TRAVEL = { 0.1, 2.0 };
 
-        /// <summary> 移動量の既定値（mm）: 移動量ページのリセットが使う </summary>
-        public virtual double[] DefaultSensitivities { get { return null; } }
+        /// <summary> 移動量の範囲 [min, max]（mm） </summary>
+        public virtual double[] TravelArray { get { return DEFAULT_TRAVEL; } }
+        public virtual double[] PressTravel { get { return DEFAULT_RT_TRAVEL; } }
+        public virtual double[] ReleaseTravel { get { return DEFAULT_RT_TRAVEL; } }
+
+        /// <summary>
+        /// Default travel (mm) in the order PageRTOHIDV2 reads it: trigger, RT press, RT release.
+        /// No file gives it: the trigger is the Tg keyboards' 1.2 mm (TK5990117RT), the RT the
+        /// 0.5 mm pageTravelPerformance describes; chosen.
+        /// </summary>
+        public virtual double[] DefaultSensitivities { get { return new double[] { 1.2, 0.5, 0.5 }; } }
 
         /// <summary> キー感度をデバイスから読む </summary>
         public bool GetDeviceSensitivity()
@@ -307,6 +326,12 @@ namespace BelteTor
             if (colorList != null)
             {
                 param.ColorList = new List<byte>(colorList);
+                // The device takes the palette (HyLed.Colors, four bytes a colour). No file gives
+                // its byte order: each colour's R, G, B (ColorList) fills the first three bytes.
+                for (int i = 0; i < colorList.Count / 3 && i * 4 + 3 <= param.HyLed.Colors.Length; i++)
+                {
+                    colorList.CopyTo(i * 3, param.HyLed.Colors, i * 4, 3);
+                }
             }
             return !setCmd || SendLedParam(CurrentProfile.ProfileId, param);
         }
@@ -408,6 +433,21 @@ namespace BelteTor
             }
             return true;
         }
+
+        /// <summary>
+        /// The LED regions (RegionList) are the default profile's LED params, in their order, so
+        /// RegionList[i] stands for LedParams[i] (RegionIdToSelectedId). No file gives a Hy region's
+        /// effect list or name: the list stays empty and the region is named Backlight.
+        /// </summary>
+        public override bool GetHardWare()
+        {
+            RegionList.Clear();
+            foreach (ProfileLedParam param in ProfileDefalut.LedParams)
+            {
+                RegionList.Add(new TgLedRegion { ID = RegionList.Count, LedId = param.RegionId, NameId = (int)LangKey.Backlight });
+            }
+            return true;
+        }
         #endregion
 
         #region サイドLED・Win/Mac（デバイスからの通知）
@@ -463,6 +503,125 @@ namespace BelteTor
                     key.MacroAddress = MacroIndexToAddress(ObscKeyButtons[index].Data[0]);
                 }
             }
+        }
+        #endregion
+
+        #region キーの機能（HyKeyboard・HyOHIDKeyboard）
+        /// <summary>
+        /// Puts param into the current profile's layer (sel_fn_layer) at param.ID, keeps the
+        /// profile on disk and sends the key to the device's layer (LAYOUT_FN0 / LAYOUT_FN1); a key
+        /// bound to a macro (CUSTOMROUTE, the macro number in Data[0]) gets the macro layouts
+        /// instead. isSave then saves the device memory.
+        /// </summary>
+        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
+        {
+            ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
+            if (button == null)
+            {
+                return false;
+            }
+            HyUsbHidDevice.LayoutIndex layout = sel_fn_layer == 0 ? HyUsbHidDevice.LayoutIndex.LAYOUT_FN0 : HyUsbHidDevice.LayoutIndex.LAYOUT_FN1;
+            bool ret = button.FunctionId == (byte)HyKeyFunctionIndex.CUSTOMROUTE ? SetKeyMacro((byte)button.KeyId, button.Data[0])
+                : _hidDevice.SetKeyAssign(CurrentProfile.ProfileId, (byte)button.KeyId, (byte)layout, KeyDataToKeyCode(button.FunctionId, button.Data));
+            return isSave ? ret && _hidDevice.SaveMemorryConfig() : ret;
+        }
+
+        /// <summary>
+        /// Writes a profile to the device: every key of both layers (LAYOUT_FN0 / LAYOUT_FN1), every
+        /// LED region, then saves the device memory. Stops at the first failed command.
+        /// </summary>
+        public bool SetAllConfigByProfile(ProfileBase profile)
+        {
+            bool ret = SetKeys(profile, profile.ButtonsParam, HyUsbHidDevice.LayoutIndex.LAYOUT_FN0)
+                && SetKeys(profile, profile.FnButtonsParam, HyUsbHidDevice.LayoutIndex.LAYOUT_FN1);
+            foreach (ProfileLedParam param in profile.LedParams)
+            {
+                ret = ret && SendLedParam(profile.ProfileId, param);
+            }
+            return ret && _hidDevice.SaveMemorryConfig();
+        }
+
+        /// <summary>
+        /// Default key mode: the current profile takes the default profile's functions, is kept on
+        /// disk (ObscProfileBackup keeps the custom keys for SetFunctionBackup) and is written to the
+        /// device.
+        /// </summary>
+        public override bool SetFunctionDefault()
+        {
+            return SetFunctionParam(ProfileDefalut);
+        }
+
+        /// <summary> Custom key mode: the current profile takes back the functions of its ObscProfileBackup entry </summary>
+        public override bool SetFunctionBackup()
+        {
+            return SetFunctionParam(ObscProfileBackup[sel_profile_id]);
+        }
+
+        /// <summary>
+        /// Profile switch. The Hy command table has no command that selects a profile
+        /// (SetProfileActive sends nothing), so the selected profile is written to the keyboard, as
+        /// GetProfiles does with a stored profile that differs from the device.
+        /// </summary>
+        protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
+        {
+            SetAllConfigByProfile(ObscProfiles[selectedId]);
+            base.ProfileSelectedChangedFunc(profileId, selectedId, oldSelId);
+        }
+
+        /// <summary>
+        /// Device key code of a key function: function 6 is a key (data[0] 0: the HID usage in
+        /// data[1]; else one modifier bit: 0xE0-0xE7); any other is no key (0). Products add the
+        /// other functions.
+        /// </summary>
+        protected virtual short KeyDataToKeyCode(byte functionId, byte[] data)
+        {
+            if (functionId != 6)
+            {
+                return 0;
+            }
+            if (data[0] == 0)
+            {
+                return (short)(data[1] & 0xFF);
+            }
+            for (int bit = 0; bit < 8; bit++)
+            {
+                if (data[0] == (1 << bit))
+                {
+                    return (short)(0xE0 + bit);
+                }
+            }
+            return 0;
+        }
+
+        private bool SetKeys(ProfileBase profile, List<ProfileKeyButtonParam> keys, HyUsbHidDevice.LayoutIndex layout)
+        {
+            foreach (ProfileKeyButtonParam key in keys)
+            {
+                if (!_hidDevice.SetKeyAssign(profile.ProfileId, (byte)key.KeyId, (byte)layout, KeyDataToKeyCode(key.FunctionId, key.Data)))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Binds key to the macro macroIndex: its LAYOUT_MODE takes Macro (which ReadLayoutInfo
+        /// reads) and its LAYOUT_MACROA the macro's address (MacroIndexToAddress).
+        /// </summary>
+        private bool SetKeyMacro(byte key, int macroIndex)
+        {
+            List<byte> layouts = new List<byte> { (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MODE, (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MACROA };
+            return SetKeyLayouts(new List<byte> { key, key }, layouts, new List<short> { (short)HyKeyTravelFunctionIndex.Macro, MacroIndexToAddress(macroIndex) });
+        }
+
+        /// <summary> The current profile takes source's functions, is kept on disk and is written to the device </summary>
+        private bool SetFunctionParam(ProfileBase source)
+        {
+            ProfileBase profile = CurrentProfile;
+            profile.CopyFunctionParam(source);
+            BackupHarddiskProfile(sel_profile_id, profile);
+            return SetAllConfigByProfile(profile);
         }
         #endregion
 

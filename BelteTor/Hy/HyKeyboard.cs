@@ -19,32 +19,6 @@ namespace BelteTor
         }
         #endregion
 
-        #region キーの機能
-        /// <summary>
-        /// Puts param into the current profile's layer and sends the key to the device's layer with
-        /// the HyOHID keyboards' command; isSave then saves the device memory. A keyboard function
-        /// (MenuKeyboardHy) is sent as its key: data[0] 0 the HID usage in data[1], else one
-        /// modifier bit (0xE0-0xE7); any other function as no key (0).
-        /// </summary>
-        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
-        {
-            ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
-            if (button == null)
-            {
-                return false;
-            }
-            short code = 0;
-            if (button.FunctionId == (byte)FunctionIndex.BUTTON_FUNCTION_KEYBOARD)
-            {
-                int bit = System.Array.IndexOf(new byte[] { 0x01, 0x02, 0x04, 0x08, 0x10, 0x20, 0x40, 0x80 }, button.Data[0]);
-                code = (short)(button.Data[0] == 0 ? button.Data[1] : bit < 0 ? 0 : 0xE0 + bit);
-            }
-            HyUsbHidDevice.LayoutIndex layout = sel_fn_layer == 0 ? HyUsbHidDevice.LayoutIndex.LAYOUT_FN0 : HyUsbHidDevice.LayoutIndex.LAYOUT_FN1;
-            bool ret = HidDevice.SetKeyAssign(CurrentProfile.ProfileId, (byte)button.KeyId, (byte)layout, code);
-            return isSave ? ret && HidDevice.SaveMemorryConfig() : ret;
-        }
-        #endregion
-
         #region 行程（PageStrokeHy）
         /// <summary> 選んだキーそれぞれの単独トリガー（values[i]、TravelStep の刻み）を LAYOUT_DB0 に書く </summary>
         public bool SaveSingleKeyTriggerParam(List<byte> keys, List<byte> values)

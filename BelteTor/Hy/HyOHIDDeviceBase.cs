@@ -13,15 +13,21 @@ namespace BelteTor
     public abstract class HyOHIDDeviceBase : HyDeviceBase
     {
         #region 定数
-        /// <summary> デバイスのモード </summary>
+        /// <summary>
+        /// The device's mode. A running keyboard is in one of the layout modes its notification
+        /// reports (data[5] &amp; 0x0C: 0x00 Japan, 0x04 NinthSystemLayout, 0x08 MacSystemLayout);
+        /// HyPhysicModeWorker, PageOHIDMode and PageLedHyOHID read them as 0, 1 and 2 (driver
+        /// functions on, off, on). No file gives the numbers: the layout bits shifted down are
+        /// chosen. Normal, Boot and Upgrade follow them, so a running keyboard is never Normal.
+        /// </summary>
         public enum OHIDDeviceMode
         {
+            Japan = 0,
+            NinthSystemLayout = 1,
+            MacSystemLayout = 2,
             Normal,
             Boot,
             Upgrade,
-            Japan,
-            MacSystemLayout,
-            NinthSystemLayout,
         }
 
         public const short HID_INVALID = 0x0000;
@@ -109,10 +115,10 @@ namespace BelteTor
 
         #region パブリック メソッド
         /// <summary>
-        /// Reads the device information: run mode 0 is the application (Normal), 1 the keyboard's
-        /// boot loader (Boot), any other an upgrade through the receiver (Upgrade). Also takes the
-        /// serial number and the firmware version (major &lt;&lt; 16 | minor &lt;&lt; 8 | patch).
-        /// A failed read gives Boot.
+        /// Reads the device information: run mode 0 is the application, in the layout mode last
+        /// reported (DeviceMode; Japan before any), 1 the keyboard's boot loader (Boot), any other an
+        /// upgrade through the receiver (Upgrade). Also takes the serial number and the firmware
+        /// version (major &lt;&lt; 16 | minor &lt;&lt; 8 | patch). A failed read gives Boot.
         /// </summary>
         public OHIDDeviceMode QueryOHIDDeviceMode()
         {
@@ -127,14 +133,14 @@ namespace BelteTor
             _hidDevice.AnalyzeInformationData(data, out bootId, out fwVer, out sn, out mode);
             SerialNumber = BitConverter.ToString(sn).Replace("-", string.Empty);
             FwVersion = (fwVer[0] << 16) | (fwVer[1] << 8) | fwVer[2];
-            return mode == 0 ? OHIDDeviceMode.Normal : mode == 1 ? OHIDDeviceMode.Boot : OHIDDeviceMode.Upgrade;
+            return mode == 0 ? (DeviceMode < OHIDDeviceMode.Normal ? DeviceMode : OHIDDeviceMode.Japan) : mode == 1 ? OHIDDeviceMode.Boot : OHIDDeviceMode.Upgrade;
         }
 
-        /// <summary> デバイスの情報を読む </summary>
+        /// <summary> Reads the device information and the LED regions; true when the application runs </summary>
         public override bool GetHardWare()
         {
             DeviceMode = QueryOHIDDeviceMode();
-            return DeviceMode == OHIDDeviceMode.Normal;
+            return base.GetHardWare() && DeviceMode < OHIDDeviceMode.Normal;
         }
         #endregion
     }

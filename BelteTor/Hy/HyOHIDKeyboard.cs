@@ -45,7 +45,7 @@ namespace BelteTor
 
         #region 移動量
         /// <summary> RTの移動量の範囲 [min, max] と刻み（mm） </summary>
-        public virtual double[] RTTravel { get { return null; } }
+        public virtual double[] RTTravel { get { return DEFAULT_RT_TRAVEL; } }
         public virtual double RTTravelStep { get { return TravelStep; } }
 
         /// <summary> デバイスのキーの並び（キーコード） </summary>
@@ -162,35 +162,12 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Writes a profile to the device: every key of both layers (LAYOUT_FN0 / LAYOUT_FN1), every
-        /// LED region, then saves the device memory. Stops at the first failed command.
+        /// Resets the device's settings (the family's profile-reset order, KB2_ORDER_FACTORY) and
+        /// has the device read them again, as TK52L0078 does; the caller then reads the profiles.
         /// </summary>
-        public bool SetAllConfigByProfile(ProfileBase profile)
+        public override bool ResetProfile(byte profileId)
         {
-            bool ret = SetKeys(profile, profile.ButtonsParam, HyUsbHidDevice.LayoutIndex.LAYOUT_FN0)
-                && SetKeys(profile, profile.FnButtonsParam, HyUsbHidDevice.LayoutIndex.LAYOUT_FN1);
-            foreach (ProfileLedParam param in profile.LedParams)
-            {
-                ret = ret && SendLedParam(profile.ProfileId, param);
-            }
-            return ret && HidDevice.SaveMemorryConfig();
-        }
-
-        /// <summary>
-        /// Puts param into the current profile's layer (sel_fn_layer) at param.ID, keeps the
-        /// profile on disk and sends the key to the device's layer (LAYOUT_FN0 / LAYOUT_FN1);
-        /// isSave then saves the device memory.
-        /// </summary>
-        public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
-        {
-            ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
-            if (button == null)
-            {
-                return false;
-            }
-            HyUsbHidDevice.LayoutIndex layout = sel_fn_layer == 0 ? HyUsbHidDevice.LayoutIndex.LAYOUT_FN0 : HyUsbHidDevice.LayoutIndex.LAYOUT_FN1;
-            bool ret = HidDevice.SetKeyAssign(CurrentProfile.ProfileId, (byte)button.KeyId, (byte)layout, KeyDataToKeyCode(button.FunctionId, button.Data));
-            return isSave ? ret && HidDevice.SaveMemorryConfig() : ret;
+            return HidDevice.SetProfileReset(profileId) && HidDevice.ReloadProfile();
         }
         #endregion
 
@@ -238,44 +215,6 @@ namespace BelteTor
                 top = t;
             }
             return ret;
-        }
-        #endregion
-
-        #region プロテクト メソッド
-        /// <summary>
-        /// Device key code of a key function: function 6 is a key (data[0] 0: the HID usage in
-        /// data[1]; else one modifier bit: 0xE0-0xE7). Products add the other functions.
-        /// </summary>
-        protected virtual short KeyDataToKeyCode(byte functionId, byte[] data)
-        {
-            if (functionId != 6)
-            {
-                return HID_INVALID;
-            }
-            if (data[0] == 0)
-            {
-                return (short)(data[1] & 0xFF);
-            }
-            for (int bit = 0; bit < 8; bit++)
-            {
-                if (data[0] == (1 << bit))
-                {
-                    return (short)(0xE0 + bit);
-                }
-            }
-            return HID_INVALID;
-        }
-
-        private bool SetKeys(ProfileBase profile, List<ProfileKeyButtonParam> keys, HyUsbHidDevice.LayoutIndex layout)
-        {
-            foreach (ProfileKeyButtonParam key in keys)
-            {
-                if (!HidDevice.SetKeyAssign(profile.ProfileId, (byte)key.KeyId, (byte)layout, KeyDataToKeyCode(key.FunctionId, key.Data)))
-                {
-                    return false;
-                }
-            }
-            return true;
         }
         #endregion
 

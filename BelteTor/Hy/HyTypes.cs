@@ -18,6 +18,16 @@ namespace BelteTor
     }
 
     /// <summary>
+    /// Key functions (ProfileKeyButtonParam.FunctionId) the Hy key-binding pages set. CUSTOMROUTE binds
+    /// a macro, its number in Data[0]; no file gives its value: 12, the first of the macro functions
+    /// DeviceBase.CheckMacroFunction counts and the one PageKeyBindingHy writes.
+    /// </summary>
+    public enum HyKeyFunctionIndex : byte
+    {
+        CUSTOMROUTE = 12,
+    }
+
+    /// <summary>
     /// Hyキーボードの一つのキーの移動量機能（ReadLayoutInfo が作る）
     /// </summary>
     [Serializable]

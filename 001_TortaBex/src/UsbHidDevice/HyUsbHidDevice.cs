@@ -570,6 +570,12 @@ namespace UsbHidDevice
             bool ret = CmdProcess(ref buffer, REPORT_SIZE, 0);
             if (ret)
                 ret = (buffer[IDX_DATA] == 0);
+            // The reply holds the rows where the request put them, as GetSingleKey reads its keys.
+            if (ret)
+            {
+                Array.Copy(buffer, IDX_DATA + 3, data1, 0, 21);
+                Array.Copy(buffer, IDX_DATA + 26, data2, 0, 21);
+            }
 
             return ret;
         }
@@ -717,7 +723,9 @@ namespace UsbHidDevice
 
         public bool GetTdksFunction(byte key, out byte[] paramData)
         {
-            paramData = new byte[10];
+            // 13 bytes: the DKS of PageKeyBindingHyOHID (keys in two-byte slots, conditions,
+            // travel), whose first 9 bytes the Hy pages use.
+            paramData = new byte[13];
             InitCmd(CommandIndex.CMD_TDKS);
             this._package.Data = new byte[10];
             this._package.Data[0] = 0;
@@ -742,7 +750,7 @@ namespace UsbHidDevice
         public bool SetTdksFunction(byte key, byte[] paramData)
         {
             InitCmd(CommandIndex.CMD_TDKS);
-            this._package.Data = new byte[11];
+            this._package.Data = new byte[2 + paramData.Length];
             this._package.Data[0] = 1;
             this._package.Data[1] = key;
             this._package.Data[2] = paramData[0];
@@ -754,6 +762,8 @@ namespace UsbHidDevice
             this._package.Data[8] = paramData[6];
             this._package.Data[9] = paramData[7];
             this._package.Data[10] = paramData[8];
+            // The rest of a longer DKS (the 13 bytes of PageKeyBindingHyOHID).
+            Array.Copy(paramData, 9, this._package.Data, 11, paramData.Length - 9);
 
             this._package.Len = (Byte)(this._package.Data.Length);
 
@@ -1025,6 +1035,15 @@ namespace UsbHidDevice
         public bool SaveMemorryConfig()
         {
             return SetOrder(OrderIndex.ORDER_SAVE_USER);
+        }
+
+        /// <summary>
+        /// Driver mode (DeviceBase.SetDeviceMode). No file names the order for it: ORDER_VIEW_OPEN,
+        /// the keyboard showing its state to the driver, is chosen.
+        /// </summary>
+        public bool SetDriverMode()
+        {
+            return SetOrder(OrderIndex.ORDER_VIEW_OPEN);
         }
 
         //*******************************************************************
@@ -1390,6 +1409,7 @@ namespace UsbHidDevice
             return true;
         }
 
+        // The command table has no command that selects a profile (README), so nothing is sent.
         public override bool SetProfileActive(byte profileId)
         {
             return true;

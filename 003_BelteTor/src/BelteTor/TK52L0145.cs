@@ -141,13 +141,14 @@ namespace BelteTor
 
         public override bool IsSupportQueryMode => true;
 
-        private double[] _travelArray;
+        // No file gives this keyboard's ranges: the family's (HyDeviceBase).
+        private double[] _travelArray = DEFAULT_TRAVEL;
         public override double[] TravelArray => _travelArray;
 
-        private double[] _pressedArray;
+        private double[] _pressedArray = DEFAULT_RT_TRAVEL;
         public override double[] PressTravel => _pressedArray;
 
-        private double[] _releaseArray;
+        private double[] _releaseArray = DEFAULT_RT_TRAVEL;
         public override double[] ReleaseTravel => _releaseArray;
 
         /// <summary>

@@ -49,6 +49,21 @@ namespace BelteTor
         private static Version s_version = Assembly.GetName().Version;
         private static int s_swVersion = s_version.Major << 24 | s_version.Minor << 16 | s_version.Build << 8 | s_version.Revision;
 
+        /// <summary>
+        /// 0x260D/0x0101: no file gives the PID and the name holds no number; chosen, free among the products.
+        /// </summary>
+        public TK51GU_NewIxrolin()
+        {
+            Vid = 0x260D;
+            Pid = 0x0101;
+        }
+
+        public TK51GU_NewIxrolin(object deviceObject) : base(deviceObject)
+        {
+            Vid = 0x260D;
+            Pid = 0x0101;
+        }
+
         public override string ProductName => "EK75 RT";
 
         public override string FwProductName => "EK75 RT V2";

@@ -684,16 +684,18 @@ namespace BelteTor
         }
         
 
-        private double[] _travelArray;
+        // No file gives this keyboard's ranges: the family's (HyDeviceBase).
+        private double[] _travelArray = DEFAULT_TRAVEL;
         public override double[] TravelArray => _travelArray;
 
-        private double[] _pressedArray;
+        private double[] _pressedArray = DEFAULT_RT_TRAVEL;
         public override double[] PressTravel => _pressedArray;
 
-        private double[] _releaseArray;
+        private double[] _releaseArray = DEFAULT_RT_TRAVEL;
         public override double[] ReleaseTravel => _releaseArray;
 
-		private short[] _keyboardLayout;
+		// No file gives the places of the key codes (README): the layout is empty.
+		private short[] _keyboardLayout = new short[0];
 
         public override short[] KeyboardLayout => _keyboardLayout;
 

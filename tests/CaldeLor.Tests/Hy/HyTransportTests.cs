@@ -1,0 +1,36 @@
+using UsbHidDevice;
+using Xunit;
+
+namespace CaldeLor.Tests
+{
+    // The HyOHID transport against the device stand-in stubs/hid.c (its kernel32 reports, handles 5 and 6).
+    public class HyTransportTests
+    {
+        [Fact]
+        public void Layout_WrittenRows_ReadBack()
+        {
+            // HyDeviceBase.ReadLayoutInfo / ReadLayout and GetTravelCalibrationData read the rows so.
+            var hy = new HyOHIDUsbHidDevice { Handle = 5 };
+            byte[] row0 = new byte[21], row1 = new byte[21], read0 = new byte[21], read1 = new byte[21];
+            row0[3] = (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MODE;
+            row1[20] = 3;
+            byte mode = (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MODE;
+            Assert.True(hy.SetLayout(mode, 0, row0, mode, 1, row1));
+            Assert.True(hy.GetLayout(mode, 0, ref read0, mode, 1, ref read1));
+            Assert.Equal(row0, read0);
+            Assert.Equal(row1, read1);
+        }
+
+        [Fact]
+        public void Dks_ThirteenBytesOfTheKeyBindingPage_ReadBack()
+        {
+            // PageKeyBindingHyOHID writes 13 bytes and reads the trigger conditions and travel at 8-12.
+            var hy = new HyOHIDUsbHidDevice { Handle = 6 };
+            byte[] dks = { 4, 0, 5, 0, 6, 0, 7, 0, 1, 2, 4, 8, 10 };
+            byte[] read;
+            Assert.True(hy.SetTdksFunction(30, dks));
+            Assert.True(hy.GetTdksFunction(30, out read));
+            Assert.Equal(dks, read);
+        }
+    }
+}
