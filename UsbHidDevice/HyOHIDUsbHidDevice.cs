@@ -11,33 +11,6 @@ namespace UsbHidDevice
     /// </summary>
     public class HyOHIDUsbHidDevice : HyUsbHidDevice
     {
-        #region Order
-        // HyUsbHidDevice.OrderIndex の値
-        private const byte ORDER_RELOAD = 3;
-        private const byte ORDER_CALIBRATE_OPEN = 12;
-        private const byte ORDER_CALIBRATE_CLOSE = 13;
-
-        /// <summary>
-        /// Sends an order (CMD_ORDER, data: order id, 0xFF, 0xFF). The device answers 0 in the
-        /// first data byte on success.
-        /// </summary>
-        private bool SendOrder(byte orderId)
-        {
-            Package package = new Package();
-            package.InitCmd(CommandIndex.CMD_ORDER);
-            package.Data = new byte[] { orderId, 0xFF, 0xFF };
-            package.Len = 3;
-            package.CheckSum = GetCheckSum(package);
-            byte[] buffer = package.ComboReportData();
-
-            bool ret = CmdProcess(ref buffer, REPORT_SIZE, 0);
-            if (ret)
-                ret = (buffer[IDX_DATA] == 0);
-
-            return ret;
-        }
-        #endregion
-
         #region Profile
         public bool GetProfileId(ref byte profileId)
         {
@@ -52,7 +25,7 @@ namespace UsbHidDevice
         /// <summary> デバイスに設定を読み直させる </summary>
         public bool ReloadProfile()
         {
-            return SendOrder(ORDER_RELOAD);
+            return SetOrder(OrderIndex.ORDER_RELOAD);
         }
         #endregion
 
@@ -82,7 +55,7 @@ namespace UsbHidDevice
         /// <summary> キー移動量の校正を開始/終了する </summary>
         public override bool SetTravelCalibration(bool start)
         {
-            return SendOrder(start ? ORDER_CALIBRATE_OPEN : ORDER_CALIBRATE_CLOSE);
+            return SetOrder(start ? OrderIndex.ORDER_CALIBRATE_OPEN : OrderIndex.ORDER_CALIBRATE_CLOSE);
         }
         #endregion
     }

@@ -966,7 +966,7 @@ namespace UsbHidDevice
         }
 
         //******************************************************************
-        private bool SetOrder(OrderIndex orderId)
+        internal bool SetOrder(OrderIndex orderId)
         {
             InitCmd(CommandIndex.CMD_ORDER);
             this._package.Data = new byte[3];
@@ -1567,7 +1567,7 @@ namespace UsbHidDevice
         LAYOUT_K68 = 6
     };
 
-    enum OrderIndex
+    internal enum OrderIndex
     {
         ORDER_SAVE_USER = 2,
         ORDER_RELOAD = 3,

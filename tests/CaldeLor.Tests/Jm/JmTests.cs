@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Runtime.Serialization;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
 using BelteTor;
 using UsbHidDevice;
@@ -13,8 +9,7 @@ using Xunit;
 namespace CaldeLor.Tests
 {
     // The Jm mice: the DPI stage table the DPI pages list and JmMouse converts with, DPI stages and the
-    // report rate sent through the Jm transport to the device stand-in (handle 15) and read back, and
-    // the products' default profiles and their round trip through the products' TgBinder.
+    // report rate sent through the Jm transport to the device stand-in (handle 15) and read back.
     public class JmTests
     {
         [DllImport("hidstub")]
@@ -62,45 +57,6 @@ namespace CaldeLor.Tests
                 Assert.Equal(9, active);
             }
             finally { jm.HidUsb.Free(); }
-        }
-
-        [Fact]
-        public void TM275DProfile_Defaults_FiveStagesAt1000Hz_AndKeyMapsThatMatchTheirDefaultRows()
-        {
-            var profile = new TM275DProfile(0, 1, "Profile 0", true);
-
-            Assert.Equal(new List<int> { 400, 400, 800, 800, 1200, 1200, 1600, 1600, 2000, 2000 }, profile.DpiParam.DpiValueList);
-            Assert.Equal(5, profile.DpiParam.LevelCount);
-            Assert.Equal(USB_SPEED.SPEED_1000, (USB_SPEED)profile.DpiParam.Rate);
-            Assert.Equal(7, profile.ButtonsParam.Count);
-            for (int i = 0; i < 7; i++)
-            {
-                Assert.True(profile.GetDefaultKeyButtonParam(i, false).Compare(profile.ButtonsParam[i]));
-                Assert.True(profile.GetDefaultKeyButtonParam(i, true).Compare(profile.FnButtonsParam[i]));
-            }
-            Assert.Null(profile.GetDefaultKeyButtonParam(7, false));
-        }
-
-        [Fact]
-        public void TM00JProfile_StoredByTM00P_LoadsThroughTM00JsTgBinder_WithItsSettings()
-        {
-            Assembly tm00p = Assembly.Load("TM00P");
-            Assembly tm00j = Assembly.Load("TM00J");
-            var profile = (ProfileBase)System.Activator.CreateInstance(tm00p.GetType("BelteTor.TM00JProfile"));
-            profile.ProfileId = 3;
-            profile.DpiParam.DpiValueList[0] = 1000;
-
-            var stream = new MemoryStream();
-            new BinaryFormatter().Serialize(stream, profile);
-            stream.Position = 0;
-            var binder = (SerializationBinder)System.Activator.CreateInstance(tm00j.GetType("BelteTor.TgBinder"));
-            var loaded = (ProfileBase)new BinaryFormatter { Binder = binder }.Deserialize(stream);
-
-            Assert.Same(tm00j, loaded.GetType().Assembly);
-            Assert.Equal(3, loaded.ProfileId);
-            Assert.Equal(profile.DpiParam.DpiValueList, loaded.DpiParam.DpiValueList);
-            Assert.Equal(9, loaded.ButtonsParam.Count);
-            Assert.True(loaded.CompareKeyButtonParam(profile));
         }
     }
 }

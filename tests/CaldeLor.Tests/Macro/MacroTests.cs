@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.IO;
@@ -21,28 +20,12 @@ namespace CaldeLor.Tests
             0x04, 0x04, 0x0B, 0x01, 0x2C, 0x05, 0x04, 0x01, 0x01, 0x01, 0x00, 0x0A, 0x0A, 0x0D, 0x00, 0x0A, 0x00, 0x64, 0x00,
         };
 
-        // The pages' step from recorded bytes to rows (PageMacroJm btnRecord up).
+        // Recorded bytes as rows, read the way a macro file is (MacroPackage after its head).
         private static ObservableCollection<MacroData> ToRows(byte[] bytes)
         {
-            MacroBase macro = new MacroBase(0, (uint)bytes.Length);
-            Buffer.BlockCopy(bytes, 0, macro.Data, 0, bytes.Length);
-            macro.parse_macro_data();
-            var rows = new ObservableCollection<MacroData>();
-            int mouseState = 0;
-            var links = new Dictionary<int, int>();
-            var presses = new Dictionary<int, int>();
-            for (int i = 0; i < macro.EventList.Count; i++)
-            {
-                MacroData md = MacroBase.MacroItem2MacroData(macro.EventList[i], 0, rows, rows.Count, ref mouseState, ref links, ref presses, null);
-                if (md != null)
-                    rows.Add(md);
-            }
-            foreach (var link in links)
-            {
-                rows[link.Key].LinkId = link.Value;
-                rows[link.Value].LinkId = link.Key;
-            }
-            return rows;
+            MacroPackage package = null;
+            MacroPackage.ByteToMacroPackage(new byte[MacroPackage.HEAD_SIZE].Concat(bytes).ToArray(), ref package, null);
+            return package.macroData;
         }
 
         [Fact]

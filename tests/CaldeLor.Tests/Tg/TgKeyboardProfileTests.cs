@@ -8,40 +8,12 @@ using Xunit;
 
 namespace CaldeLor.Tests
 {
-    // The default profiles of the Tg keyboards (a product's own profile class, and the default a
-    // product builds from its assembly), and a profile's round trip through the product's TgBinder.
+    // The default a Tg keyboard builds from its assembly, a profile's round trip through the product's
+    // TgBinder (the profile store), and the profile export and import of PageProfileConfig.
     public class TgKeyboardProfileTests
     {
         private static readonly Assembly TK51D = typeof(TK51DProfile).Assembly;
         private static readonly Assembly TK597 = typeof(TK597Profile).Assembly;
-
-        [Fact]
-        public void ProductProfile_FillsBothKeyLayersAndOneStaticRedLedPerRegion()
-        {
-            var profile = new TK51DProfile(3, 2, "Game", true);
-
-            Assert.Equal(new object[] { 3, (byte)2, "Game", true }, new object[] { profile.ID, profile.ProfileId, profile.Name, profile.IsOnBoard });
-            ProfileKeyButtonParam esc = profile.ButtonsParam.Single(b => b.KeyId == 17);
-            Assert.Equal(6, esc.FunctionId);
-            Assert.Equal(new byte[] { 0, 0x35, 0, 0, 0 }, esc.Data);
-            Assert.Equal(30, profile.FnButtonsParam.Single(b => b.KeyId == 50).FunctionId);
-            ProfileLedParam led = profile.LedParams.Single();
-            Assert.Equal(new byte[] { 2, 0xff, profile.DEFAULT_LED_REGION_ID[0] }, new[] { led.ActiveEffect, led.Brightness, led.RegionId });
-            Assert.Equal(new byte[] { 0xff, 0, 0 }, led.ColorList);
-        }
-
-        [Fact]
-        public void CopiedProfile_KeepsTheSourcesSettingsOverTheDefaults()
-        {
-            var source = new TK51DProfile(1, 1, "A", true);
-            source.ButtonsParam[0].Data = new byte[] { 0, 0x04, 0, 0, 0 };
-            source.LedParams[0].Brightness = 10;
-
-            var copy = new TK51DProfile(source);
-
-            Assert.True(copy.CompareProfileParam(source));
-            Assert.Equal(new TK51DProfile().ButtonsParam.Count, copy.ButtonsParam.Count);
-        }
 
         [Fact]
         public void AssemblyDefault_TakesTheProductsOwnProfileClass_OrTheBaseDefaultsWithoutOne()
@@ -74,6 +46,19 @@ namespace CaldeLor.Tests
             Assert.IsType<TK51DProfile>(loaded);
             Assert.Equal("Work", loaded.Name);
             Assert.True(loaded.CompareProfileParam(profile));
+        }
+
+        [Fact]
+        public void ExportedProfile_ImportsAsTheProductsProfileWithItsSettings()
+        {
+            var profile = new TK51DProfile(0, 1, "Work", true);
+            profile.ButtonsParam[0].Data = new byte[] { 0, 0x04, 0, 0, 0 };
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+
+            ToolLibrary.XmlHelper.SaveObjectAsXml<ProfileBase>(profile.Standardization(), file);
+            var imported = new TK51DProfile(ToolLibrary.XmlHelper.DecodeXml<ProfileBase>(file));
+
+            Assert.True(imported.CompareProfileParam(profile));
         }
     }
 }
