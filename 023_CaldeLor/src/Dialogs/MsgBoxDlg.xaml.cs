@@ -22,6 +22,12 @@ namespace CaldeLor.Dialogs
         private string _title;
         private int _mode;
 
+        /// <summary> The modes the callers name (0: the plain message box). </summary>
+        public static class MsgType
+        {
+            public const int Normal = 0;
+        }
+
         public MsgBoxDlg(string info,string title,int mode=0)
         {
             InitializeComponent();

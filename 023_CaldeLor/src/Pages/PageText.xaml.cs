@@ -238,7 +238,7 @@ namespace CaldeLor.Pages
             {
                 Dispatcher.Invoke(() =>
                 {
-                    new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Text_Too_Long), "", 0)
+                    new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Text_Too_Long), "", MsgBoxDlg.MsgType.Normal)
                     {
                         Topmost = true,
                         Owner = Global.MainWndHadle
@@ -268,7 +268,7 @@ namespace CaldeLor.Pages
             {
                 Dispatcher.Invoke(() =>
                 {
-                    new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Text_Too_Long), "", 0)
+                    new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Text_Too_Long), "", MsgBoxDlg.MsgType.Normal)
                     {
                         Topmost = true,
                         Owner = Global.MainWndHadle
