@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
@@ -112,8 +113,35 @@ namespace BelteTor
         public int FwVersion { get; protected set; }
 
         public DeviceType DevType { get; protected set; }
-        public string DevicePath { get; protected set; }
+        /// <summary> The opened interface's path; setting it also takes the serial number </summary>
+        public string DevicePath
+        {
+            get { return _devicePath; }
+            protected set
+            {
+                _devicePath = value;
+                SerialNumber = ReadSerialNumber(value);
+            }
+        }
+        private string _devicePath;
+
         public string SerialNumber { get; protected set; }
+
+        /// <summary>
+        /// The HID serial string of the interface at path, or the path where the device has none.
+        /// </summary>
+        private static string ReadSerialNumber(string path)
+        {
+            try
+            {
+                string serial = HidSharp.DeviceList.Local.GetHidDevices().FirstOrDefault(d => d.DevicePath == path)?.GetSerialNumber();
+                return string.IsNullOrEmpty(serial) ? path : serial;
+            }
+            catch (Exception)
+            {
+                return path;
+            }
+        }
 
         /// <summary> デバイスが使える状態 </summary>
         public bool IsActive { get; protected set; }

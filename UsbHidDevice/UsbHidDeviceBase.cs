@@ -24,7 +24,8 @@ namespace UsbHidDevice
 
         /// <summary>
         /// Opens the interface for read and write and takes its feature report length. A handle
-        /// whose caps cannot be read is closed again.
+        /// whose caps cannot be read, or an interface without feature reports (a keyboard's or
+        /// mouse's boot interface, not the one the commands go to), is closed again.
         /// </summary>
         public bool OpenDevice(string devicePath)
         {
@@ -35,7 +36,8 @@ namespace UsbHidDevice
             IntPtr preparsedData;
             Win32Usb.HidCaps caps = new Win32Usb.HidCaps();
             bool ret = Win32Usb.HidD_GetPreparsedData(handle, out preparsedData)
-                && Win32Usb.HidP_GetCaps(preparsedData, out caps) == Win32Usb.GetHidCode(0, 0);
+                && Win32Usb.HidP_GetCaps(preparsedData, out caps) == Win32Usb.GetHidCode(0, 0)
+                && caps.FeatureReportByteLength > 0;
 
             if (preparsedData != IntPtr.Zero)
                 Win32Usb.HidD_FreePreparsedData(ref preparsedData);
