@@ -41,10 +41,10 @@ namespace CaldeLor
         #region 产品表
         /// <summary>
         /// Wired products and receivers by vid &lt;&lt; 16 | pid, and the wireless products (IWireless)
-        /// reached through a receiver, by the same key.
+        /// reached through a receiver, by the same key; each key with every class that names it.
         /// </summary>
-        private static Dictionary<uint, Type> _products;
-        private static Dictionary<uint, Type> _wirelessProducts;
+        private static Dictionary<uint, List<Type>> _products;
+        private static Dictionary<uint, List<Type>> _wirelessProducts;
 
         private static uint VidPid(uint vid, uint pid)
         {
@@ -60,17 +60,27 @@ namespace CaldeLor
         }
 
         /// <summary>
+        /// The state of the products a receiver pairs with (TgDongle, TgRTDongle, JmDongle: the
+        /// receiver's own array, filled when it opens); null for a device that keeps none.
+        /// </summary>
+        private static ConnectParameter[] ConnectParam(DeviceBase device)
+        {
+            return device.GetType().GetProperty("ConnectParam")?.GetValue(device) as ConnectParameter[];
+        }
+
+        /// <summary>
         /// Builds the product table once from the product assemblies beside the program: every
         /// class of BelteTor.DeviceBase there with a () and an (object deviceObject) constructor.
         /// A () instance gives its vid and pid, and a receiver's ConnectablePid adds the products
-        /// it pairs with to AllVidPid. Where two classes share a key, the first found is kept.
+        /// it pairs with to AllVidPid. Where several classes share a key, all are kept in the
+        /// order found (the receiver classes of one receiver id each name other products).
         /// </summary>
         private static void LoadProductTable()
         {
             if (_products != null)
                 return;
-            _products = new Dictionary<uint, Type>();
-            _wirelessProducts = new Dictionary<uint, Type>();
+            _products = new Dictionary<uint, List<Type>>();
+            _wirelessProducts = new Dictionary<uint, List<Type>>();
             string belteTor = typeof(DeviceBase).Assembly.GetName().Name;
             foreach (var file in Directory.GetFiles(AppDirectory, "*.dll"))
             {
@@ -99,7 +109,8 @@ namespace CaldeLor
                         uint key = VidPid(product.Vid, product.Pid);
                         var table = product is IWireless ? _wirelessProducts : _products;
                         if (!table.ContainsKey(key))
-                            table.Add(key, type);
+                            table.Add(key, new List<Type>());
+                        table[key].Add(type);
                         if (!AllVidPid.Contains(key))
                             AllVidPid.Add(key);
                         foreach (var pid in ConnectablePid(product) ?? new ushort[0])
@@ -118,14 +129,11 @@ namespace CaldeLor
         }
 
         /// <summary>
-        /// Creates the product of the table on each HID interface of vid/pid in turn and keeps the
-        /// first that opens; null when none does.
+        /// Creates the class on each HID interface in turn (the family's transport opens only the
+        /// interface it speaks) and keeps the first that opens; null when none does.
         /// </summary>
-        private static DeviceBase CreateDevice(Dictionary<uint, Type> table, uint vid, uint pid, IEnumerable<string> paths)
+        private static DeviceBase CreateDevice(Type type, IEnumerable<string> paths)
         {
-            Type type;
-            if (!table.TryGetValue(VidPid(vid, pid), out type))
-                return null;
             foreach (var path in paths)
             {
                 var device = (DeviceBase)Activator.CreateInstance(type, path);
@@ -163,32 +171,39 @@ namespace CaldeLor
 
             foreach (var hid in DeviceList.Local.GetHidDevices().GroupBy(d => VidPid((uint)d.VendorID, (uint)d.ProductID)))
             {
-                uint vid = hid.Key >> 16, pid = hid.Key & 0xFFFF;
                 var paths = hid.Select(d => d.DevicePath).ToList();
-                var device = old.FirstOrDefault(d => d.IsActive && !(d is IWireless) && VidPid(d.Vid, d.Pid) == hid.Key && paths.Contains(d.DevicePath))
-                    ?? CreateDevice(_products, vid, pid, paths);
-                old.Remove(device);
-                if (device == null)
+                List<Type> types;
+                if (!_products.TryGetValue(hid.Key, out types))
                     continue;
-                if (ConnectablePid(device) == null)
+                // A product keeps the first of its classes that opens; a receiver id stands once
+                // for each receiver class that names it, each pairing the products it names.
+                foreach (var type in types)
                 {
-                    AllDevices.Add(device);
-                    continue;
-                }
-                WirelessDongles.Add(device);
-                foreach (var param in (device as TgDongle)?.ConnectParam ?? new ConnectParameter[0])
-                {
-                    if (param.Status == 0)
+                    var device = old.FirstOrDefault(d => d.IsActive && d.GetType() == type && paths.Contains(d.DevicePath))
+                        ?? CreateDevice(type, paths);
+                    old.Remove(device);
+                    if (device == null)
                         continue;
-                    var wireless = old.FirstOrDefault(d => d.IsActive && d is IWireless && d.Vid == param.Vid && d.Pid == param.Pid && ((IWireless)d).DonglePath == device.DevicePath);
-                    if (wireless != null)
+                    if (ConnectablePid(device) == null)
                     {
-                        old.Remove(wireless);
-                        AllDevices.Add(wireless);
+                        AllDevices.Add(device);
+                        break;
                     }
-                    else
+                    WirelessDongles.Add(device);
+                    foreach (var param in ConnectParam(device) ?? new ConnectParameter[0])
                     {
-                        AddWirelessDevice(device, param.Vid, param.Pid);
+                        if (param.Status == 0)
+                            continue;
+                        var wireless = old.FirstOrDefault(d => d.IsActive && d is IWireless && d.Vid == param.Vid && d.Pid == param.Pid && ((IWireless)d).DonglePath == device.DevicePath);
+                        if (wireless != null)
+                        {
+                            old.Remove(wireless);
+                            AllDevices.Add(wireless);
+                        }
+                        else
+                        {
+                            AddWirelessDevice(device, param.Vid, param.Pid);
+                        }
                     }
                 }
             }
@@ -210,7 +225,8 @@ namespace CaldeLor
         /// </summary>
         private static bool AddWirelessDevice(DeviceBase dongle, uint vid, uint pid)
         {
-            var device = CreateDevice(_wirelessProducts, vid, pid, new[] { dongle.DevicePath });
+            List<Type> types;
+            var device = _wirelessProducts.TryGetValue(VidPid(vid, pid), out types) ? CreateDevice(types[0], new[] { dongle.DevicePath }) : null;
             if (device == null)
                 return false;
             ((IWireless)device).DongleName = dongle.ProductName;
@@ -231,14 +247,14 @@ namespace CaldeLor
             PreviousDevices = AllDevices.ToList();
             foreach (var dongle in WirelessDongles)
             {
-                var tgDongle = dongle as TgDongle;
-                int index = tgDongle == null ? -1 : Array.FindIndex(tgDongle.ConnectParam, p => p.Pid == pid);
+                var connect = ConnectParam(dongle);
+                int index = connect == null ? -1 : Array.FindIndex(connect, p => p.Pid == pid);
                 if ((index >= 0 || Array.IndexOf(ConnectablePid(dongle), (ushort)pid) >= 0)
                     && !AllDevices.Any(d => d.Vid == vid && d.Pid == pid && d is IWireless)
                     && AddWirelessDevice(dongle, vid, pid))
                 {
                     if (index >= 0)
-                        tgDongle.ConnectParam[index].Status = 1;
+                        connect[index].Status = 1;
                     break;
                 }
             }

@@ -211,6 +211,7 @@ namespace CaldeLor
                 LoadMacros();
                 BelteTor.LedController.InitLedEffectBackgroundWorker();
                 BelteTor.DataSource.Devices = AllDevices;
+                BelteTor.DataSource.Dongles = WirelessDongles;
                 return true;
             }
             catch (Exception ex)

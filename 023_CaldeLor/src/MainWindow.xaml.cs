@@ -2188,7 +2188,8 @@ namespace CaldeLor
                     // The result is compared against literals equal to HidDataType's values: 1
                     // Vendor, 2 Notification, 3 JmNotification, 4 HyNotification, 5
                     // AlexsaNotification, 6 and 7 keyboard and mouse input, 8 HyOHIDNotification,
-                    // 9 QfNotification. Codes 6, 7 and 8 get no handling here.
+                    // 9 QfNotification. Codes 6 and 7 get no handling here; HyOHID's notifications
+                    // go to HyNotificationProc with the Hy ones.
                     var u = DataSource.ParseRawInputHidData(lParam, (int)&riDevice);
                     if (u == 1)
                     {
@@ -2209,7 +2210,7 @@ namespace CaldeLor
                     }
                     else if (u == 8)
                     {
-
+                        this.HyNotificationProc(riDevice);
                     }
                     else if (u == 5)
                     {

@@ -27,7 +27,14 @@ namespace BelteTor
         public static IList<DeviceBase> Devices;
 
         /// <summary>
-        /// The mask dialog is up and takes the wheel (FocusMaskDlg).
+        /// The attached receivers, in the order whose index is RIDevice.devId of a receiver's
+        /// connection report.
+        /// </summary>
+        public static IList<DeviceBase> Dongles;
+
+        /// <summary>
+        /// A dialog takes the mouse (cursor pick, sensor calibration, focus mask): its buttons and
+        /// wheel don't reach the other windows meanwhile.
         /// </summary>
         public static bool MouseFilter { get; private set; }
 
@@ -43,6 +50,10 @@ namespace BelteTor
         private const int MOUSEEVENTF_WHEEL = 0x0800;
         private const int WHEEL_DELTA = 120;
         private const int WH_KEYBOARD_LL = 13;
+        private const int WH_MOUSE_LL = 14;
+        private const int WM_MOUSEMOVE = 0x0200;
+        /// <summary> NotificationProc's report type of a receiver's connection change </summary>
+        private const byte WIRELESS_NOTIFICATION = 7;
         private const int VK_LWIN = 0x5B;
         private const int VK_RWIN = 0x5C;
         private const int VK_APPS = 0x5D;
@@ -105,7 +116,9 @@ namespace BelteTor
 
         private static IntPtr _hookWindow = IntPtr.Zero;
         private static IntPtr _keyboardHook = IntPtr.Zero;
-        private static LowLevelKeyboardProc _keyboardProc;
+        private static readonly LowLevelKeyboardProc _keyboardProc = KeyboardHookProc;
+        private static IntPtr _mouseHook = IntPtr.Zero;
+        private static readonly LowLevelKeyboardProc _mouseProc = MouseHookProc;
         /// <summary>
         /// Keys pressed while their Fn function was taken (0 mouse, 1 keyboard); they keep the Fn
         /// table until released.
@@ -139,7 +152,10 @@ namespace BelteTor
         /// Fills the RIDevice at pRiDevice from the WM_INPUT lParam and tells what it is: 6 keyboard,
         /// 7 mouse; a HID report gets the code of its device's family (3 Jm, 4 Hy, 8 HyOHID, 5 Alexsa,
         /// 9 Qf), and for the others 2 (notification) when its report id is the device's ReportId,
-        /// else 1 (key report). 0: nothing usable.
+        /// else 1 (key report). A receiver's connection report (byte 1 the connection type, on the
+        /// receiver's report id) is 2 with devId the index in Dongles of the receiver that pairs the
+        /// product it names; its other reports belong to the product connected through it. 0:
+        /// nothing usable.
         /// </summary>
         public static int ParseRawInputHidData(IntPtr lParam, int pRiDevice)
         {
@@ -201,6 +217,39 @@ namespace BelteTor
                     }
                 }
             }
+            // No file gives a receiver's report ids: the connection report is taken on the
+            // receiver's ReportId, as a wired Tg device's notifications are. The receiver classes
+            // of one receiver id each pair the products they name: the report goes to the one that
+            // pairs the product it names (bytes 4-5, high byte first, as WirelessNotificationProc
+            // reads them).
+            int pairedPid = riDevice->HidData.data[4] << 8 | riDevice->HidData.data[5];
+            for (int i = 0; device == null && Dongles != null && i < Dongles.Count; i++)
+            {
+                var dongle = Dongles[i] as TgDeviceBase;
+                if (dongle != null && dongle.Vid == riDevice->vid && dongle.Pid == riDevice->pid && riDevice->HidData.data[0] == dongle.ReportId
+                    && riDevice->HidData.data[1] == WIRELESS_NOTIFICATION && Array.IndexOf(ConnectablePid(dongle), (ushort)pairedPid) >= 0)
+                {
+                    riDevice->devId = i;
+                    return 2;
+                }
+            }
+            for (int i = 0; device == null && Dongles != null && i < Dongles.Count; i++)
+            {
+                if (Dongles[i].Vid == riDevice->vid && Dongles[i].Pid == riDevice->pid)
+                {
+                    for (int j = 0; Devices != null && j < Devices.Count; j++)
+                    {
+                        var wireless = Devices[j] as IWireless;
+                        if (wireless != null && wireless.DonglePath == Dongles[i].DevicePath)
+                        {
+                            riDevice->devId = j;
+                            device = Devices[j];
+                            break;
+                        }
+                    }
+                    break;
+                }
+            }
             if (device == null)
             {
                 return 0;
@@ -227,6 +276,14 @@ namespace BelteTor
             }
             var tg = device as TgDeviceBase;
             return tg != null && tg.ReportId != 0 && riDevice->HidData.data[0] == tg.ReportId ? 2 : 1;
+        }
+
+        /// <summary>
+        /// The products a Tg receiver pairs with; none for any other device.
+        /// </summary>
+        private static ushort[] ConnectablePid(DeviceBase dongle)
+        {
+            return (dongle as TgDongle)?.ConnectablePid ?? (dongle as TgRTDongle)?.ConnectablePid ?? new ushort[0];
         }
 
         /// <summary>
@@ -322,15 +379,22 @@ namespace BelteTor
         /// </summary>
         public static void BlockHotKeys(IntPtr hwnd, bool block)
         {
-            if (block && _keyboardHook == IntPtr.Zero)
+            SetHook(ref _keyboardHook, WH_KEYBOARD_LL, _keyboardProc, block);
+        }
+
+        /// <summary>
+        /// Installs the low-level hook idHook with proc (on) or removes it (off); hook keeps it.
+        /// </summary>
+        private static void SetHook(ref IntPtr hook, int idHook, LowLevelKeyboardProc proc, bool on)
+        {
+            if (on && hook == IntPtr.Zero)
             {
-                _keyboardProc = KeyboardHookProc;
-                _keyboardHook = SetWindowsHookEx(WH_KEYBOARD_LL, _keyboardProc, GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
+                hook = SetWindowsHookEx(idHook, proc, GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
             }
-            else if (!block && _keyboardHook != IntPtr.Zero)
+            else if (!on && hook != IntPtr.Zero)
             {
-                UnhookWindowsHookEx(_keyboardHook);
-                _keyboardHook = IntPtr.Zero;
+                UnhookWindowsHookEx(hook);
+                hook = IntPtr.Zero;
             }
         }
 
@@ -347,9 +411,23 @@ namespace BelteTor
             return CallNextHookEx(_keyboardHook, nCode, wParam, lParam);
         }
 
+        /// <summary>
+        /// Holds back the mouse's buttons and wheel from every window while enable (the dialogs
+        /// read them from the device reports); the cursor still moves.
+        /// </summary>
         public static void SetMouseFileter(bool enable)
         {
             MouseFilter = enable;
+            SetHook(ref _mouseHook, WH_MOUSE_LL, _mouseProc, enable);
+        }
+
+        private static IntPtr MouseHookProc(int nCode, IntPtr wParam, IntPtr lParam)
+        {
+            if (nCode >= 0 && (int)wParam != WM_MOUSEMOVE)
+            {
+                return (IntPtr)1;
+            }
+            return CallNextHookEx(_mouseHook, nCode, wParam, lParam);
         }
     }
 }
