@@ -33,6 +33,22 @@ namespace CaldeLor.Pages.FunctionMenu
         }
 
         /// <summary>
+        /// Puts paramNew on the current button through the device and tells the page, with the
+        /// button as it was; false when the device refuses it.
+        /// </summary>
+        protected bool SetFunction(KeyButtonParamBase paramNew)
+        {
+            KeyButtonParamBase paramOld = new KeyButtonParamBase(_currentDevice);
+            paramOld.Copy(_currentDevice.CurrentButton);
+            if (!_currentDevice.SetKeyButtonFunction(paramNew, false))
+            {
+                return false;
+            }
+            KeyButtonFunctionChanged?.Invoke(paramNew, paramOld);
+            return true;
+        }
+
+        /// <summary>
         /// Shows the device's current button; the page calls it after navigating to the menu.
         /// </summary>
         public virtual void ReLoad()
