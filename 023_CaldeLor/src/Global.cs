@@ -86,11 +86,28 @@ namespace CaldeLor
                     {
                         _mode = value;
                         NotifyPropertyChanged("Mode");
+                        NotifyPropertyChanged("IsDark");
+                        NotifyPropertyChanged("IsLight");
                         ApplyTheme();
                         Ini?.SetValue("System", "Theme", value.ToString());
                         ThemeChanged?.Invoke();
                     }
                 }
+            }
+
+            /// <summary>
+            /// The radios' state as their EmptyStringToBoolEx binding reads it: the mode's name while
+            /// it is the mode, else empty.
+            /// </summary>
+            public string IsDark { get { return _mode == ThemeColorIndex.Dark ? _mode.ToString() : string.Empty; } }
+            public string IsLight { get { return _mode == ThemeColorIndex.Light ? _mode.ToString() : string.Empty; } }
+
+            /// <summary> Sets Mode from a radio's CommandParameter (Dark or Light) </summary>
+            public ModeCommand Command { get; }
+
+            public ThemeMode()
+            {
+                Command = new ModeCommand(mode => Mode = (ThemeColorIndex)Enum.Parse(typeof(ThemeColorIndex), mode));
             }
         }
 
