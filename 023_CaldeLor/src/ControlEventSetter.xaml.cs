@@ -197,9 +197,9 @@ namespace CaldeLor
 
         private void Listview_MouseLeave(object sender, MouseEventArgs e)
         {
-            if (mouseMove != null)
+            if (mouseLeave != null)
             {
-                mouseMove(sender, e);
+                mouseLeave(sender, e);
             }
         }
 
