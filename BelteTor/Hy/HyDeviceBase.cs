@@ -326,11 +326,12 @@ namespace BelteTor
             if (colorList != null)
             {
                 param.ColorList = new List<byte>(colorList);
-                // The device takes the palette (HyLed.Colors, four bytes a colour). No file gives
-                // its byte order: each colour's R, G, B (ColorList) fills the first three bytes.
-                for (int i = 0; i < colorList.Count / 3 && i * 4 + 3 <= param.HyLed.Colors.Length; i++)
+                // The device takes the palette (HyLed.Colors, four bytes a colour). Each colour's
+                // R, G, B (ColorList) fills bytes 1-3 of its four, the bytes PageLedHy and
+                // PageLedHyOHID read back into ColorList (they drop byte 0).
+                for (int i = 0; i < colorList.Count / 3 && i * 4 + 4 <= param.HyLed.Colors.Length; i++)
                 {
-                    colorList.CopyTo(i * 3, param.HyLed.Colors, i * 4, 3);
+                    colorList.CopyTo(i * 3, param.HyLed.Colors, i * 4 + 1, 3);
                 }
             }
             return !setCmd || SendLedParam(CurrentProfile.ProfileId, param);
@@ -510,7 +511,7 @@ namespace BelteTor
         /// <summary>
         /// Puts param into the current profile's layer (sel_fn_layer) at param.ID, keeps the
         /// profile on disk and sends the key to the device's layer (LAYOUT_FN0 / LAYOUT_FN1); a key
-        /// bound to a macro (CUSTOMROUTE, the macro number in Data[0]) gets the macro layouts
+        /// bound to a macro (function 12, the macro number in Data[0]) gets the macro layouts
         /// instead. isSave then saves the device memory.
         /// </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
@@ -521,8 +522,7 @@ namespace BelteTor
                 return false;
             }
             HyUsbHidDevice.LayoutIndex layout = sel_fn_layer == 0 ? HyUsbHidDevice.LayoutIndex.LAYOUT_FN0 : HyUsbHidDevice.LayoutIndex.LAYOUT_FN1;
-            bool ret = button.FunctionId == (byte)HyKeyFunctionIndex.CUSTOMROUTE ? SetKeyMacro((byte)button.KeyId, button.Data[0])
-                : _hidDevice.SetKeyAssign(CurrentProfile.ProfileId, (byte)button.KeyId, (byte)layout, KeyDataToKeyCode(button.FunctionId, button.Data));
+            bool ret = SendKey(CurrentProfile, button, layout);
             return isSave ? ret && _hidDevice.SaveMemorryConfig() : ret;
         }
 
@@ -597,12 +597,19 @@ namespace BelteTor
         {
             foreach (ProfileKeyButtonParam key in keys)
             {
-                if (!_hidDevice.SetKeyAssign(profile.ProfileId, (byte)key.KeyId, (byte)layout, KeyDataToKeyCode(key.FunctionId, key.Data)))
+                if (!SendKey(profile, key, layout))
                 {
                     return false;
                 }
             }
             return true;
+        }
+
+        /// <summary> Sends one key of profile to the device's layer; a key bound to a macro (function 12) gets the macro layouts </summary>
+        private bool SendKey(ProfileBase profile, ProfileKeyButtonParam key, HyUsbHidDevice.LayoutIndex layout)
+        {
+            return key.FunctionId == (byte)HyKeyFunctionIndex.Macro ? SetKeyMacro((byte)key.KeyId, key.Data[0])
+                : _hidDevice.SetKeyAssign(profile.ProfileId, (byte)key.KeyId, (byte)layout, KeyDataToKeyCode(key.FunctionId, key.Data));
         }
 
         /// <summary>

@@ -18,13 +18,13 @@ namespace BelteTor
     }
 
     /// <summary>
-    /// Key functions (ProfileKeyButtonParam.FunctionId) the Hy key-binding pages set. CUSTOMROUTE binds
-    /// a macro, its number in Data[0]; no file gives its value: 12, the first of the macro functions
-    /// DeviceBase.CheckMacroFunction counts and the one PageKeyBindingHy writes.
+    /// Key functions (ProfileKeyButtonParam.FunctionId) the Hy key-binding pages set. Macro binds
+    /// a macro, its number in Data[0]: 12, which PageKeyBindingHy and PageKeyBindingHyOHID write and
+    /// the first of the macro functions DeviceBase.CheckMacroFunction counts.
     /// </summary>
     public enum HyKeyFunctionIndex : byte
     {
-        CUSTOMROUTE = 12,
+        Macro = 12,
     }
 
     /// <summary>

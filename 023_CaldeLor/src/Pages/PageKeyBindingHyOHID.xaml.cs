@@ -859,7 +859,7 @@ namespace CaldeLor.Pages
                             buttonParam.Name = string.Format("{0}", item.Name);
                             buttonParam.Data[1] = 0;
                             buttonParam.Data[2] = 1;
-                            buttonParam.FunctionId = (byte)HyKeyFunctionIndex.CUSTOMROUTE;
+                            buttonParam.FunctionId = (byte)12;
                             int num = 0;
                             // Up to three tries, with a 100 ms pause after each attempt, including
                             // a successful one. This blocks the UI thread for 100 to 300 ms. ret
