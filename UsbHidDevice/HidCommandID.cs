@@ -9,8 +9,10 @@ namespace UsbHidDevice
         public const byte CMD_GET = 0x80;
 
         public const byte CLASS_DEVICE = 0x00;
+        public const byte CMD_FIRMWARE_VERSION = 0x00;
         public const byte CMD_DEVICE_MODE = 0x03;
         public const byte CMD_DEVICE_POLLING = 0x04;
+        public const byte CMD_WIRELESS_STATUS = 0x20;
 
         public const byte CLASS_KEY = 0x01;
         public const byte CMD_KEY_ID_LIST = 0x00;
@@ -20,6 +22,7 @@ namespace UsbHidDevice
         public const byte CMD_KEY_SOCD = 0x07; // no name in TgHidUsb's table: the free id between 0x06 and 0x08
 
         public const byte CLASS_BUTTON = 0x02;
+        public const byte CMD_BUTTON_ID_LIST = 0x00;
         public const byte CMD_BUTTON_ASSIGNMENT = 0x03;
 
         public const byte CLASS_LED = 0x03;

@@ -129,6 +129,14 @@ namespace UsbHidDevice
         }
 
         /// <summary>
+        /// Button ID List: the buttons of a mouse.
+        /// </summary>
+        public uint GetButtonIdList(ref byte[] buf, int size)
+        {
+            return GetIdList(CLASS_BUTTON, CMD_BUTTON_ID_LIST, ref buf, size);
+        }
+
+        /// <summary>
         /// Profile ID List: the profile slots on the device.
         /// </summary>
         public uint GetProfileIdList(ref byte[] buf, int size)
@@ -183,6 +191,34 @@ namespace UsbHidDevice
         public override bool GetPerformaceStatus(ref byte status)
         {
             return GetValue(CLASS_DEVICE, CMD_DEVICE_MODE, 0, ref status);
+        }
+
+        /// <summary>
+        /// Firmware Version. Reply: [0] major, [1] minor, [2] patch; no file gives this layout: it
+        /// is the one the settings page shows (major &lt;&lt; 16 | minor &lt;&lt; 8 | patch).
+        /// </summary>
+        public bool GetFirmwareVersion(ref int version)
+        {
+            byte[] reply = Command(CLASS_DEVICE, CMD_GET | CMD_FIRMWARE_VERSION, 0);
+            if (reply != null)
+                version = reply[0] << 16 | reply[1] << 8 | reply[2];
+            return reply != null;
+        }
+
+        /// <summary>
+        /// Device wireless connection Status of a receiver. Reply: [0] status (1 connected, 2
+        /// disconnected), [2..3] the product's PID, high byte first; no file gives this layout: it
+        /// is the one of the receiver's connect notice from its status byte on.
+        /// </summary>
+        public bool GetWirelessConnectStatus(ref byte status, ref ushort pid)
+        {
+            byte[] reply = Command(CLASS_DEVICE, CMD_GET | CMD_WIRELESS_STATUS, 0);
+            if (reply != null)
+            {
+                status = reply[0];
+                pid = (ushort)(reply[2] << 8 | reply[3]);
+            }
+            return reply != null;
         }
 
         public override bool SetTravelCalibration(bool start)
@@ -593,6 +629,18 @@ namespace UsbHidDevice
             payload[0] = keyId;
             data.CopyTo(payload, 1);
             return Command(CLASS_MAGNETIC_AXIS, cmdId, profileId, payload) != null;
+        }
+
+        /// <summary>
+        /// Reads a key's advanced function (MT, TGL, DKS or ST Function). Request: [0] key id.
+        /// Reply: laid out as SetKeyFunction's payload; data.Length bytes of it go into data.
+        /// </summary>
+        public bool GetKeyFunctionData(byte profileId, byte cmdId, byte keyId, byte[] data)
+        {
+            byte[] reply = Command(CLASS_MAGNETIC_AXIS, (byte)(CMD_GET | cmdId), profileId, keyId);
+            if (reply != null)
+                Array.Copy(reply, 1, data, 0, data.Length);
+            return reply != null;
         }
 
         /// <summary>

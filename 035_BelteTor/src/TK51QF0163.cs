@@ -25,7 +25,7 @@ namespace BelteTor
         public KeyUnit[] _keyUnitArray;
         private HidKeyParameter[] _hidKeyMap;
 
-        private System.Collections.Generic.List<byte> _ledRegionType;
+        private System.Collections.Generic.List<byte> _ledRegionType = MatrixRegionTypes();
         private int[] _matrixIds;
         private System.Collections.Generic.List<string[,]> _pathData;
         private LedEffectIndex[] _avsEffect;

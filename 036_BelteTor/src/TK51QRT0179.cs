@@ -14,7 +14,7 @@ namespace BelteTor
         /// CreateProfile(int, ...) and GetHardWare read it, so it must be assigned before either is
         /// called.
         /// </summary>
-        static ProfileBase s_profileDefault = null;
+        static ProfileBase s_profileDefault = new TgLedKeyboardProfile(System.Reflection.Assembly.GetExecutingAssembly());
 
         #region 产品位置坐标（键盘下面空白部分）
 
@@ -216,14 +216,15 @@ namespace BelteTor
 
         #region 设备参数数据
         private HidKeyParameter[] _hidKeyMap;
-        private List<byte> _ledRegionType;
+        private List<byte> _ledRegionType = MatrixRegionTypes();
         private List<Color> _ledColor;
         private List<Color[]> _ledShowColor;
         private int[] _matrixIds;
         private List<string[,]> _pathData;
         private List<Color[]> _raindropColorTabel;
         private List<Effect> _pathEffect;
-        private int[] _regionNameLangId;
+        // No file gives the region names: TgKeyboard's default 0 for each region.
+        private int[] _regionNameLangId = new int[256];
         private LedEffectIndex[] _avsEffect;
         private byte[] _brightnessLevel;
         private const int VA1 = 20;

@@ -28,7 +28,7 @@ namespace BelteTor
         private const double ROW6 = 253;
         public new KeyUnit[] _keyUnitArray;
         private HidKeyParameter[] _hidKeyMap;
-        private List<byte> _ledRegionType;
+        private List<byte> _ledRegionType = MatrixRegionTypes();
         private int[] _matrixIds;
         private LedEffectIndex[] _avsEffect;
         private byte[] _brightnessLevel;

@@ -139,7 +139,7 @@ namespace BelteTor
                 return _hidKeyMap;
             }
         }
-        private List<byte> _ledRegionType;
+        private List<byte> _ledRegionType = MatrixRegionTypes();
         public override List<byte> LedRegionType
         {
             get
@@ -151,7 +151,8 @@ namespace BelteTor
                 _ledRegionType = value;
             }
         }
-        private int[] _regionNameLangId;
+        // No file gives the region names: TgKeyboard's default 0 for each region.
+        private int[] _regionNameLangId = new int[256];
         public override int[] RegionNameLangId
         {
             get

@@ -45,7 +45,7 @@ namespace BelteTor
 
         private HidKeyParameter[] _hidKeyMap;
 
-        private List<byte> _ledRegionType;
+        private List<byte> _ledRegionType = MatrixRegionTypes();
         private int[] _matrixIds;
         private List<string[,]> _pathData;
 

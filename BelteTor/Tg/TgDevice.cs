@@ -1,9 +1,14 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Media;
 
 namespace BelteTor
 {
     /// <summary>
-    /// Base of the Tg products (TgKeyboard, TgMouse, TgDongle): the on-board profile switch and the
+    /// Base of the Tg products (TgKeyboard, TgMouse, TgDongle): the profiles read from the device,
+    /// the Default/Custom key mode and the reset, the on-board profile switch and the
     /// profile-change notice of the DPI page (the LED regions are DeviceBase's). The class is partial: the keyboard side adds its
     /// travel and custom LED members in its own file.
     /// </summary>
@@ -92,6 +97,36 @@ namespace BelteTor
             return RegionList[selectedId].LedId;
         }
 
+        /// <summary>
+        /// Reads the LED regions of a device with LEDs (ILed) into RegionList: their ids, then each
+        /// one's type, frame rate, matrix and effects. A device without LEDs has nothing to read.
+        /// </summary>
+        protected bool GetLedRegions()
+        {
+            if (!(this is ILed))
+            {
+                return true;
+            }
+            byte[] ids = new byte[256];
+            uint count = HidDevice.GetLedIdList(ref ids, ids.Length);
+            RegionList.Clear();
+            for (int i = 0; i < count; i++)
+            {
+                TgLedRegion region = new TgLedRegion();
+                region.ID = i;
+                region.LedId = ids[i];
+                List<byte> effects;
+                if (!HidDevice.GetLedAttribute(region.LedId, out region.LedType, out region.Fps, out region.MatrixX, out region.MatrixY, out effects))
+                {
+                    return false;
+                }
+                region.EffectList = effects;
+                region.InitLedDynamicParam();
+                RegionList.Add(region);
+            }
+            return count > 0;
+        }
+
         /// <summary> 全領域の効果の状態を初期化する </summary>
         public void InitLedDynamicParam()
         {
@@ -99,6 +134,120 @@ namespace BelteTor
             {
                 region.InitLedDynamicParam();
             }
+        }
+        #endregion
+
+        #region プロファイル
+        /// <summary> 商品がキーの既定値を持たないとき、デバイスから最初に読んだキー（ReadMemorryProfile） </summary>
+        private string DefaultKeysFile
+        {
+            get { return Path.Combine(profileDirectory, "Default.key"); }
+        }
+
+        /// <summary>
+        /// With no stored profile, reads the device's profiles (GetMemorryProfile) and stores them;
+        /// then loads the stored ones as DeviceBase does (the defaults when none could be read).
+        /// A default profile without keys first takes the keys kept in DefaultKeysFile.
+        /// </summary>
+        public override bool GetProfiles()
+        {
+            ObservableCollection<ProfileBase> stored;
+            GetHardDiskProfile(out stored);
+            if (ProfileDefalut != null && ProfileDefalut.ButtonsParam.Count == 0 && File.Exists(DefaultKeysFile))
+            {
+                using (FileStream stream = File.OpenRead(DefaultKeysFile))
+                {
+                    CopyKeyFunctions(ProfileDefalut, (ProfileBase)new BinaryFormatter { Binder = newBinder() }.Deserialize(stream));
+                }
+            }
+            for (int i = 0; stored.Count == 0 && i < MAX_MEMORY_PROFILE; i++)
+            {
+                ProfileBase profile;
+                if (GetMemorryProfile(i, out profile))
+                {
+                    BackupHarddiskProfile(i, profile);
+                }
+            }
+            return base.GetProfiles();
+        }
+
+        /// <summary>
+        /// Reads profile selId (the device's slot selId + 1): the functions of the first count keys
+        /// of keyIds in both layers and each LED region's effect. A default profile without keys
+        /// (no file gives the product's key table) takes the keys read, kept in DefaultKeysFile
+        /// for later runs.
+        /// </summary>
+        protected bool ReadMemorryProfile(int selId, int count, byte[] keyIds, out ProfileBase profile)
+        {
+            byte profileId = (byte)(selId + 1);
+            profile = CreateProfile(selId, profileId, string.Format("Profile {0}", selId), true);
+            bool ret = count > 0 && GetKeyFunctionParamList(count, keyIds, profileId, ref profile.ButtonsParam, ref profile.FnButtonsParam)
+                && (!(this is ILed) || this.GetLedParam(profileId, ref profile.LedParams));
+            if (ret && ProfileDefalut.ButtonsParam.Count == 0)
+            {
+                CopyKeyFunctions(ProfileDefalut, profile);
+                Directory.CreateDirectory(profileDirectory);
+                using (FileStream stream = File.Create(DefaultKeysFile))
+                {
+                    new BinaryFormatter().Serialize(stream, profile);
+                }
+            }
+            return ret;
+        }
+
+        /// <summary> 工場出荷時の設定に戻す（Profile Reset） </summary>
+        public override bool ResetProfile(byte profileId)
+        {
+            return HidDevice.SetProfileReset(profileId);
+        }
+
+        /// <summary>
+        /// Default key mode: the current profile takes the default profile's key functions, is
+        /// stored (ObscProfileBackup keeps the custom keys) and sent to the device.
+        /// </summary>
+        public override bool SetFunctionDefault()
+        {
+            return SetKeyFunctions(ProfileDefalut);
+        }
+
+        /// <summary>
+        /// Custom key mode: the current profile takes back the key functions of its entry in
+        /// ObscProfileBackup, is stored and sent to the device.
+        /// </summary>
+        public override bool SetFunctionBackup()
+        {
+            return SetKeyFunctions(ObscProfileBackup[sel_profile_id]);
+        }
+
+        /// <summary>
+        /// Puts the key functions of source into the current profile, stores it and, for an
+        /// on-board profile, sends every key to its layer (Button Assignment).
+        /// </summary>
+        private bool SetKeyFunctions(ProfileBase source)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null)
+            {
+                return false;
+            }
+            CopyKeyFunctions(profile, source);
+            BackupHarddiskProfile(sel_profile_id, profile);
+            bool result = true;
+            for (int layer = 0; profile.IsOnBoard && layer < 2; layer++)
+            {
+                foreach (ProfileKeyButtonParam param in layer == 0 ? profile.ButtonsParam : profile.FnButtonsParam)
+                {
+                    result &= HidDevice.SetButtonAssign(profile.ProfileId, param.KeyId, layer, param.FunctionId, param.Data, param.Data.Length);
+                }
+            }
+            return result;
+        }
+
+        /// <summary> キーの機能（両レイヤー）だけを写す </summary>
+        private static void CopyKeyFunctions(ProfileBase target, ProfileBase source)
+        {
+            target.ButtonsParam = source.ButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
+            target.FnButtonsParam = source.FnButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
         }
         #endregion
 

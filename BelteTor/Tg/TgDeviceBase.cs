@@ -63,13 +63,18 @@ namespace BelteTor
 
         /// <summary>
         /// Opens the device at devicePath and starts the command worker with this product's
-        /// report id and timing.
+        /// report id and timing, then reads its firmware version (FwVersion).
         /// </summary>
         public bool Open(string devicePath)
         {
             DevicePath = devicePath;
             _hidDevice.ReportId = (byte)ReportId;
             IsActive = _hidDevice.Open(devicePath, CmdDelay, BusyGetCounts, SetCounts, this is ICheckCRC);
+            int version = 0;
+            if (IsActive && _hidDevice.GetFirmwareVersion(ref version))
+            {
+                FwVersion = version;
+            }
             return IsActive;
         }
 

@@ -12,8 +12,8 @@ namespace BelteTor
 
     /// <summary>
     /// A Tg 2.4G receiver. ConnectablePid lists the product ids it pairs with; ConnectParam holds
-    /// one entry per paired product (vendor id of the receiver), which the program updates from
-    /// the receiver's connect/disconnect reports.
+    /// one entry per paired product (vendor id of the receiver), read when the receiver opens and
+    /// updated by the program from the receiver's connect/disconnect reports.
     /// </summary>
     public class TgDongle : TgDevice
     {
@@ -27,6 +27,7 @@ namespace BelteTor
         public TgDongle(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
         {
             DevType = DeviceType.Dongle;
+            ReadConnectStatus(this, ConnectParam);
         }
 
         /// <summary> 接続できる製品のPID </summary>
@@ -45,6 +46,27 @@ namespace BelteTor
                     _connectParam = NewConnectParam(Vid, ConnectablePid);
                 }
                 return _connectParam;
+            }
+        }
+
+        /// <summary>
+        /// Asks the opened receiver what is connected (Device wireless connection Status) and gives
+        /// the entry of the product it reports connected Status 1.
+        /// </summary>
+        internal static void ReadConnectStatus(TgDevice dongle, ConnectParameter[] list)
+        {
+            byte status = 0;
+            ushort pid = 0;
+            if (!dongle.IsActive || !dongle.HidDevice.GetWirelessConnectStatus(ref status, ref pid) || status != 1)
+            {
+                return;
+            }
+            for (int i = 0; i < list.Length; i++)
+            {
+                if (list[i].Pid == pid)
+                {
+                    list[i].Status = 1;
+                }
             }
         }
 

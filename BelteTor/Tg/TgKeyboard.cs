@@ -67,6 +67,30 @@ namespace BelteTor
         /// <summary> WindowsLock対応 </summary>
         public virtual bool IsSuportWinLock { get { return false; } }
 
+        /// <summary>
+        /// Reads the key ids (Key ID List) into KeyButtonIdList and the LED regions (GetLedRegions);
+        /// the products that read more override it.
+        /// </summary>
+        public override bool GetHardWare()
+        {
+            byte[] ids = new byte[256];
+            HidDevice.GetKeyIdList(ref ids, ids.Length);
+            KeyButtonIdList = ids;
+            KeyButtonCount = Array.FindAll(ids, id => id != 0).Length;
+            if (KeyButtonCount == 0)
+            {
+                return false;
+            }
+            AddVirtualKey();
+            return GetLedRegions();
+        }
+
+        /// <summary> プロファイルselIdをデバイスから読む（KeyButtonIdListのキー、ReadMemorryProfile） </summary>
+        public override bool GetMemorryProfile(int selId, out ProfileBase profile)
+        {
+            return ReadMemorryProfile(selId, KeyButtonCount, KeyButtonIdList, out profile);
+        }
+
         /// <summary> キーの既定のHIDコード（既定プロファイルのキー、なければ0） </summary>
         public int GetKeyValue(int keyId)
         {
@@ -167,6 +191,15 @@ namespace BelteTor
             profile.IsMacMode = macMode;
         }
 
+        /// <summary> 保存したLED設定をプロファイルのスロットに送る（プロファイル切替で） </summary>
+        public override void CheckAndSetLed(ProfileBase profile)
+        {
+            if (this is ILed)
+            {
+                SetLedEffectByProfile(ObscProfiles.IndexOf(profile));
+            }
+        }
+
         /// <summary> デバイスのプロファイル番号を読む（Profile / Profile ID List）、数を返す </summary>
         public uint GetProfileIdList(out byte[] profileIds)
         {
@@ -209,6 +242,16 @@ namespace BelteTor
         #region LED
         /// <summary> LED領域の種類 </summary>
         public virtual List<byte> LedRegionType { get; set; }
+
+        /// <summary>
+        /// LedRegionType of the products whose GetHardWare puts it in place of the type the device
+        /// reports. No file gives the types (chosen): every region is an RGB matrix (the keys, and
+        /// the side strip 044 and 045 draw as one), for each region a LED ID List can report.
+        /// </summary>
+        protected static List<byte> MatrixRegionTypes()
+        {
+            return new List<byte>(System.Linq.Enumerable.Repeat((byte)DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED, 256));
+        }
 
         /// <summary> マトリクスID </summary>
         public virtual int[] MatrixIds { get { return null; } }
@@ -364,20 +407,34 @@ namespace BelteTor
         public bool SetMultiLedFrame(DeviceBase device, int regionSortId, int interval, object obj)
         {
             TgLedRegion region = RegionList[regionSortId];
-            return DrawLedFrame(device, region, interval)
+            return DrawLedFrame(device, region, interval, obj)
                 && SetHidLedFrame(region.LedId, region.LedFramMatrix, region.MatrixX, region.MatrixY);
         }
 
         /// <summary>
         /// Draws the effect with the MultiLedEffect* method named like the effect
-        /// (LedEffectIndex). Returns true when the frame changed.
+        /// (LedEffectIndex), the audio effects from LedController's levels and the desktop effect
+        /// from its screen picture (obj). Returns true when the frame changed.
         /// </summary>
-        private bool DrawLedFrame(DeviceBase device, TgLedRegion region, int interval)
+        private bool DrawLedFrame(DeviceBase device, TgLedRegion region, int interval, object obj)
         {
             ProfileLedParam ledParam = FindLedParam(device.CurrentProfile, region.LedId);
             if (ledParam == null)
             {
                 return false;
+            }
+            switch (ledParam.ActiveEffect)
+            {
+                // LedController's audio effects (full, 1 to 4, RGB + audio) and desktop effect
+                case 0x80:
+                case 0x93:
+                case 0x94:
+                case 0x95:
+                case 0x96:
+                case 0x98:
+                    return MultiLedEffectAudio(region, ledParam, obj as double[]);
+                case 0x81:
+                    return MultiLedEffectDesktop(region, obj as System.Drawing.Bitmap);
             }
             switch ((LedEffectIndex)ledParam.ActiveEffect)
             {
@@ -436,6 +493,62 @@ namespace BelteTor
         public virtual bool MultiLedEffectKeyboardReactive(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
         public virtual bool MultiLedEffectRaindrop(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
         public virtual bool MultiLedEffectStarlit(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam) { return false; }
+
+        /// <summary>
+        /// Audio spectrum: no file gives its drawing. The levels are split into AudioParam.Step
+        /// bands across the columns; a band's mean times AudioParam.Ratio (cut to 1) lights its
+        /// columns from the last row up, in AudioParam.Level steps. The colour follows the
+        /// profile's AvsMode entry of AvsEffect: Static the region's first colour, any other the
+        /// colour wheel across the columns. A product without AudioParam draws nothing.
+        /// </summary>
+        private bool MultiLedEffectAudio(TgLedRegion region, ProfileLedParam ledParam, double[] levels)
+        {
+            AudiovisualDataParam audio = AudioParam;
+            if (audio == null || levels == null || levels.Length == 0 || audio.Step <= 0 || audio.Level <= 0)
+            {
+                return false;
+            }
+            bool isStatic = AvsEffect != null && ledParam.AvsMode < AvsEffect.Length && AvsEffect[ledParam.AvsMode] == LedEffectIndex.Static && ledParam.ColorList.Count >= 3;
+            for (int y = 0; y < region.MatrixY; y++)
+            {
+                int band = y * audio.Step / region.MatrixY;
+                int first = band * levels.Length / audio.Step;
+                int last = Math.Max(first + 1, (band + 1) * levels.Length / audio.Step);
+                double mean = 0;
+                for (int i = first; i < last; i++)
+                {
+                    mean += levels[i] / (last - first);
+                }
+                double height = Math.Floor(Math.Min(1, mean * audio.Ratio) * audio.Level) / audio.Level;
+                Color colour = isStatic ? Color.FromRgb(ledParam.ColorList[0], ledParam.ColorList[1], ledParam.ColorList[2]) : Calculate_rgb(region.MatrixY, y * 3);
+                for (int x = 0; x < region.MatrixX; x++)
+                {
+                    region.LedFramMatrix[x, y] = region.MatrixX - x <= Math.Round(height * region.MatrixX) ? colour : Colors.Black;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Desktop colours: each LED takes the colour of the screen picture at its place, the
+        /// matrix laid over the whole screen.
+        /// </summary>
+        private static bool MultiLedEffectDesktop(TgLedRegion region, System.Drawing.Bitmap screen)
+        {
+            if (screen == null)
+            {
+                return false;
+            }
+            for (int x = 0; x < region.MatrixX; x++)
+            {
+                for (int y = 0; y < region.MatrixY; y++)
+                {
+                    System.Drawing.Color pixel = screen.GetPixel((2 * y + 1) * screen.Width / (2 * region.MatrixY), (2 * x + 1) * screen.Height / (2 * region.MatrixX));
+                    region.LedFramMatrix[x, y] = Color.FromRgb(pixel.R, pixel.G, pixel.B);
+                }
+            }
+            return true;
+        }
 
         /// <summary>
         /// Colour at value on a colour wheel of three gradientValue-long segments (red to green,

@@ -15,16 +15,34 @@ namespace BelteTor
         /// <summary> 行程の範囲と現在値（ReadTravelInformationが設定） </summary>
         public TgTravelInformation TgTravelParam { get; set; } = new TgTravelInformation();
 
-        /// <summary> 行程の範囲（ITgTravelの商品が実装） </summary>
+        /// <summary>
+        /// Travel ranges of an ITgTravel keyboard (a product may give its own). No file gives them
+        /// for the others: the ones of TK51QRT0179, the other ITgTravel keyboard.
+        /// </summary>
         public virtual TgTravelInformation InitTgTravelInformation()
         {
-            return new TgTravelInformation();
+            return new TgTravelInformation
+            {
+                Global_Min = 0.2, Single_Min = 0.2, RT_Min = 0.02,
+                Global_Max = 3.3, Single_Max = 3.3, RT_Max = 3.3,
+                Global_Step = 0.02, Single_Step = 0.02, RT_Step = 0.02,
+                DefaultRtTravel_Pressed = 0.6, DefaultRtTravel_Release = 0.6, DefaultGlobalTravel = 1.4,
+            };
         }
 
-        /// <summary> 行程の範囲（ITgTravelV2/V3の商品が実装） </summary>
+        /// <summary>
+        /// Travel ranges of an ITgTravelV2/V3 keyboard (a product may give its own). No file gives
+        /// them for the others: the ones of TK5990117RT, the V2 keyboard.
+        /// </summary>
         public virtual TgTravelInformation InitTgTravelInformationV2()
         {
-            return new TgTravelInformation();
+            return new TgTravelInformation
+            {
+                Global_Min = 0.2, Single_Min = 0.2, RT_Min = 0.01,
+                Global_Max = 3.3, Single_Max = 3.3, RT_Max = 2.8,
+                Global_Step = 0.01, Single_Step = 0.01, RT_Step = 0.01,
+                DefaultRtTravel_Pressed = 0.3, DefaultRtTravel_Release = 0.3, DefaultGlobalTravel = 1.2,
+            };
         }
 
         /// <summary> 行程ページのキーのラベル（行程を持つ商品が実装） </summary>
@@ -71,6 +89,7 @@ namespace BelteTor
                 {
                     param.TgFunctionIndex = (TgKeyTravelFunctionIndex)trigger;
                     param.FunctionId = (HyKeyTravelFunctionIndex)function;
+                    keyboard.GetKeyMAFunction(param);
                 }
                 if (param.TgFunctionIndex == TgKeyTravelFunctionIndex.SingleTrigger && HidDevice.GetSingleTrigger(sel_profile, keyId, ref init))
                 {
@@ -147,12 +166,28 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Game-recommended travel (PageGameRecommendTg's profile types). No file gives the
-        /// travel of any preset, so nothing is sent and false is returned.
+        /// Global trigger height in mm of each game preset of PageGameRecommendTg. No file gives
+        /// them: chosen from deep (basic) to shallow (fast advanced) within every keyboard's range.
+        /// </summary>
+        private static readonly Dictionary<ProfileType, double> s_recommendTravel = new Dictionary<ProfileType, double>
+        {
+            { ProfileType.GameRecommend8KP, 1.2 },
+            { ProfileType.GameRecommend1KP, 1.5 },
+            { ProfileType.GameRecommend2K, 1.0 },
+            { ProfileType.GameRecommend4K, 0.8 },
+            { ProfileType.GameRecommend6KBothTrr, 0.6 },
+            { ProfileType.GameRecommend8K, 0.4 },
+        };
+
+        /// <summary>
+        /// Game-recommended travel: sets the preset's global trigger height (SetGlobalTravel);
+        /// keys with their own trigger keep it. Other types send nothing and return false.
         /// </summary>
         public bool SetRecomendTravel(ProfileType type)
         {
-            return false;
+            double travel;
+            return s_recommendTravel.TryGetValue(type, out travel) && TgTravelParam.Global_Step > 0
+                && SetGlobalTravel((ushort)Math.Round(travel / TgTravelParam.Global_Step));
         }
 
         /// <summary> キーIDの行程設定 </summary>
@@ -213,7 +248,7 @@ namespace BelteTor
     {
         #region 行程
         /// <summary>
-        /// Sends a key's advanced function (FunctionId) with its settings: DKS, MT and TGL through
+        /// Sends a key's advanced function (FunctionId) with its settings: DKS, MT, TGL and ST through
         /// their Magnetic Axis commands, any other function (none, macro) through Key Function
         /// with the key's trigger. The data layouts are given by no file: each function's fields
         /// in the order TgTravelKeyParam declares them, 16-bit delays little-endian.
@@ -233,8 +268,64 @@ namespace BelteTor
                 case HyKeyTravelFunctionIndex.TGL:
                     return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_TGL_FUNCTION, keyId,
                         (byte)param.DKS_Key1, (byte)param.Delay_TGL, (byte)(param.Delay_TGL >> 8));
+                case HyKeyTravelFunctionIndex.ST:
+                    return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_ST_FUNCTION, keyId, param.STMode, param.STKey);
             }
             return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_KEY_FUNCTION, keyId, (byte)param.TgFunctionIndex, (byte)param.FunctionId);
+        }
+
+        /// <summary>
+        /// Reads back the settings of a key's advanced function (DKS, MT, TGL or ST, as
+        /// param.FunctionId names it) in the layout SetKeyMAFunction sends them.
+        /// </summary>
+        public bool GetKeyMAFunction(TgTravelKeyParam param)
+        {
+            byte[] data = new byte[9];
+            Func<byte, bool> read = cmdId => HidDevice.GetKeyFunctionData(sel_profile, cmdId, (byte)param.KeyId, data);
+            switch (param.FunctionId)
+            {
+                case HyKeyTravelFunctionIndex.DKS:
+                    if (!read(HidCommandID.CMD_DKS_FUNCTION))
+                    {
+                        return false;
+                    }
+                    param.DKS_Key1 = data[0];
+                    param.DKS_Key2 = data[1];
+                    param.DKS_Key3 = data[2];
+                    param.DKS_Key4 = data[3];
+                    param.TriggerCondition1 = data[4];
+                    param.TriggerCondition2 = data[5];
+                    param.TriggerCondition3 = data[6];
+                    param.TriggerCondition4 = data[7];
+                    param.Sensitivity_DKS = data[8];
+                    break;
+                case HyKeyTravelFunctionIndex.MT:
+                    if (!read(HidCommandID.CMD_MT_FUNCTION))
+                    {
+                        return false;
+                    }
+                    param.DKS_Key1 = data[0];
+                    param.DKS_Key2 = data[1];
+                    param.Delay_MT = (short)(data[2] | data[3] << 8);
+                    break;
+                case HyKeyTravelFunctionIndex.TGL:
+                    if (!read(HidCommandID.CMD_TGL_FUNCTION))
+                    {
+                        return false;
+                    }
+                    param.DKS_Key1 = data[0];
+                    param.Delay_TGL = (short)(data[1] | data[2] << 8);
+                    break;
+                case HyKeyTravelFunctionIndex.ST:
+                    if (!read(HidCommandID.CMD_ST_FUNCTION))
+                    {
+                        return false;
+                    }
+                    param.STMode = data[0];
+                    param.STKey = data[1];
+                    break;
+            }
+            return true;
         }
 
         /// <summary> 全キーをグローバルトリガーに戻す（Normal Trigger） </summary>

@@ -50,11 +50,14 @@ namespace BelteTor
         LedSide = 1,
     }
 
-    /// <summary> 領域の種類（TgLedRegion.LedType、LED Attributeの種類。値はどのファイルにもない） </summary>
+    /// <summary>
+    /// Kind of a region as the LED page names it (TgLedRegion.LedType), in the values of
+    /// TgKeyboard.DeviceDefineLedType: a group of LEDs is an RGB matrix, a single one a single LED.
+    /// </summary>
     public enum ledType : byte
     {
         Normal = 0,
-        AVSGroup,
-        AVSSingle,
+        AVSGroup = TgKeyboard.DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED,
+        AVSSingle = TgKeyboard.DeviceDefineLedType.DEVICE_LED_TYPE_SINGLE_LED,
     }
 }

@@ -544,34 +544,35 @@ namespace BelteTor
             return SetHidLedFrame(region.LedId, region.LedFramMatrix, region.MatrixX, region.MatrixY);
         }
 
-        /// <summary>
-        /// Reads the LED regions of a mouse with LEDs (ILed) into RegionList: their ids, then each
-        /// one's type, frame rate, matrix and effects. A mouse without LEDs has nothing to read.
-        /// </summary>
+        /// <summary> LEDの領域を読む（TgDevice.GetLedRegions） </summary>
         public override bool GetHardWare()
         {
-            if (!(this is ILed))
-            {
-                return true;
-            }
+            return GetLedRegions();
+        }
+
+        /// <summary>
+        /// Reads profile selId from the device: its buttons (Button ID List) as ReadMemorryProfile
+        /// does, and the DPI stages of a mouse with DPI (IDpi).
+        /// </summary>
+        public override bool GetMemorryProfile(int selId, out ProfileBase profile)
+        {
             byte[] ids = new byte[256];
-            uint count = HidDevice.GetLedIdList(ref ids, ids.Length);
-            RegionList.Clear();
-            for (int i = 0; i < count; i++)
+            uint count = HidDevice.GetButtonIdList(ref ids, ids.Length);
+            bool ret = ReadMemorryProfile(selId, (int)count, ids, out profile);
+            if (!ret || !(this is IDpi))
             {
-                TgLedRegion region = new TgLedRegion();
-                region.ID = i;
-                region.LedId = ids[i];
-                List<byte> effects;
-                if (!HidDevice.GetLedAttribute(region.LedId, out region.LedType, out region.Fps, out region.MatrixX, out region.MatrixY, out effects))
-                {
-                    return false;
-                }
-                region.EffectList = effects;
-                region.InitLedDynamicParam();
-                RegionList.Add(region);
+                return ret;
             }
-            return count > 0;
+            byte stage = 0;
+            List<int> dpiList = new List<int>();
+            ret = GetSensorDpi(profile.ProfileId, SensorParam.Id, ref stage, ref dpiList);
+            if (ret)
+            {
+                profile.DpiParam.ActiveStage = stage;
+                profile.DpiParam.LevelCount = dpiList.Count / 2;
+                profile.DpiParam.DpiValueList = dpiList;
+            }
+            return ret;
         }
         #endregion
     }

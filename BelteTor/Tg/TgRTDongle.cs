@@ -16,6 +16,7 @@ namespace BelteTor
         public TgRTDongle(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
         {
             DevType = DeviceType.Dongle;
+            TgDongle.ReadConnectStatus(this, ConnectParam);
         }
 
         /// <summary> 接続できる製品のPID </summary>

@@ -199,14 +199,15 @@ namespace BelteTor
           
          public KeyUnit[] _keyUnitArray;
          private HidKeyParameter[] _hidKeyMap;
-         private List<byte> _ledRegionType;
+         private List<byte> _ledRegionType = MatrixRegionTypes();
          private List<Color> _ledColor;
          private List<Color[]> _ledShowColor;
          private int[] _matrixIds;
          private List<string[,]> _pathData;
          private List<Color[]> _raindropColorTabel;
          private List<Effect> _pathEffect;
-         private int[] _regionNameLangId;
+         // No file gives the region names: TgKeyboard's default 0 for each region.
+         private int[] _regionNameLangId = new int[256];
          private LedEffectIndex[] _avsEffect;
          private byte[] _brightnessLevel;
 
