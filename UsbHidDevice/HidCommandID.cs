@@ -38,7 +38,6 @@ namespace UsbHidDevice
         public const byte CMD_DPI_ACTIVE = 0x04;
         public const byte CMD_SENSOR_FN_MODE = 0x05;
         public const byte CMD_SENSOR_LIFTED_V2 = 0x08;
-        public const byte CMD_SENSOR_LIFTED = 0x06;
         public const byte CMD_SENSOR_MANUAL_CALIBRATION = 0x07;
 
         public const byte CLASS_PROFILE = 0x05;

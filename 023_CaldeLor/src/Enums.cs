@@ -16,6 +16,14 @@ namespace CaldeLor
     {
         None = 0, Realtime = 1, Custom = 2, Random = 3
     }
+    /// <summary>
+    /// Virtual-key codes of the keyboard hook that name no key. No file gives them: the Fn key is taken
+    /// as 0xFF and a report without a key as 0.
+    /// </summary>
+    public enum VirutalKeyIndex
+    {
+        KEY_NOEVENT = 0, KEY_FUNCTION = 0xFF
+    }
     public enum ExitModeIndex
     {
         Minimised = 0, Exit = 1

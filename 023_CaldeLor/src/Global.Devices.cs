@@ -147,11 +147,6 @@ namespace CaldeLor
             }
             return null;
         }
-
-        private static IEnumerable<string> HidPaths(uint vid, uint pid)
-        {
-            return DeviceList.Local.GetHidDevices((int)vid, (int)pid).Select(d => d.DevicePath);
-        }
         #endregion
 
         #region 设备扫描

@@ -73,16 +73,21 @@ namespace BelteTor
         /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>
         public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
         {
-            foreach (ProfileBase profile in ObscProfiles)
+            return StoreBrightness(profileId, regionId, level);
+        }
+
+        /// <summary> 各領域の新しいフレームをVirtualLedEffectFrameFuncに渡す </summary>
+        public void SetVirtualLedEffectEventTriger(DeviceBase device)
+        {
+            LedInterface.OnSetVirtualLedEffect(device);
+            if (VirtualLedEffectFrameFunc == null)
             {
-                ProfileLedParam param = profile.ProfileId == profileId ? profile.LedParams.Find(p => p.RegionId == regionId) : null;
-                if (param != null)
-                {
-                    param.Brightness = level;
-                    return true;
-                }
+                return;
             }
-            return false;
+            foreach (TgLedRegion region in RegionList)
+            {
+                VirtualLedEffectFrameFunc(region.ID, region.LedFramMatrix);
+            }
         }
 
         /// <summary> 領域ID→RegionListの番号（なければ-1） </summary>

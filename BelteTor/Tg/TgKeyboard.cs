@@ -356,20 +356,6 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 各領域の新しいフレームをVirtualLedEffectFrameFuncに渡す </summary>
-        public void SetVirtualLedEffectEventTriger(DeviceBase device)
-        {
-            LedInterface.OnSetVirtualLedEffect(device);
-            if (VirtualLedEffectFrameFunc == null)
-            {
-                return;
-            }
-            foreach (TgLedRegion region in RegionList)
-            {
-                VirtualLedEffectFrameFunc(region.ID, region.LedFramMatrix);
-            }
-        }
-
         /// <summary> 画面のLEDの絵にフレームを映す（商品が実装） </summary>
         public virtual void SetVirtualLedEffectFrame(int regionId, object obj)
         {

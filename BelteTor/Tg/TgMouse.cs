@@ -516,20 +516,6 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> 各領域のフレームをVirtualLedEffectFrameFuncに渡す </summary>
-        public void SetVirtualLedEffectEventTriger(DeviceBase device)
-        {
-            LedInterface.OnSetVirtualLedEffect(device);
-            if (VirtualLedEffectFrameFunc == null)
-            {
-                return;
-            }
-            foreach (TgLedRegion region in RegionList)
-            {
-                VirtualLedEffectFrameFunc(region.ID, region.LedFramMatrix);
-            }
-        }
-
         /// <summary>
         /// LedController's frame: a mouse with a virtual LED sends the region's frame
         /// (SetHidLedFrame); one without draws nothing.

@@ -351,8 +351,8 @@ namespace CaldeLor.Pages
         protected override void ParseKeyboardData(int correctedVKey, int usageId, ushort flags)
         {
             // Function and no-event keys are ignored.
-            if (correctedVKey != 0 &&
-                correctedVKey != 0xFF &&
+            if (correctedVKey != (int)VirutalKeyIndex.KEY_FUNCTION &&
+                correctedVKey != (int)VirutalKeyIndex.KEY_NOEVENT &&
                 _selectedButton != null)
             {
                 // Focus must leave the checkbox first. Otherwise the uncheck below would reach
