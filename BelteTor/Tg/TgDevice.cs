@@ -153,13 +153,7 @@ namespace BelteTor
         {
             ObservableCollection<ProfileBase> stored;
             GetHardDiskProfile(out stored);
-            if (ProfileDefalut != null && ProfileDefalut.ButtonsParam.Count == 0 && File.Exists(DefaultKeysFile))
-            {
-                using (FileStream stream = File.OpenRead(DefaultKeysFile))
-                {
-                    CopyKeyFunctions(ProfileDefalut, (ProfileBase)new BinaryFormatter { Binder = newBinder() }.Deserialize(stream));
-                }
-            }
+            TakeDefaultKeys(null);
             for (int i = 0; stored.Count == 0 && i < MAX_MEMORY_PROFILE; i++)
             {
                 ProfileBase profile;
@@ -183,16 +177,39 @@ namespace BelteTor
             profile = CreateProfile(selId, profileId, string.Format("Profile {0}", selId), true);
             bool ret = count > 0 && GetKeyFunctionParamList(count, keyIds, profileId, ref profile.ButtonsParam, ref profile.FnButtonsParam)
                 && (!(this is ILed) || this.GetLedParam(profileId, ref profile.LedParams));
-            if (ret && ProfileDefalut.ButtonsParam.Count == 0)
+            if (ret)
             {
-                CopyKeyFunctions(ProfileDefalut, profile);
+                TakeDefaultKeys(profile);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// A default profile without keys takes those kept in DefaultKeysFile or, the first time,
+        /// those of read (then kept there); one with keys, or a device without a default, stays.
+        /// </summary>
+        private void TakeDefaultKeys(ProfileBase read)
+        {
+            if (ProfileDefalut == null || ProfileDefalut.ButtonsParam.Count > 0)
+            {
+                return;
+            }
+            if (File.Exists(DefaultKeysFile))
+            {
+                using (FileStream stream = File.OpenRead(DefaultKeysFile))
+                {
+                    CopyKeyFunctions(ProfileDefalut, (ProfileBase)new BinaryFormatter { Binder = newBinder() }.Deserialize(stream));
+                }
+            }
+            else if (read != null)
+            {
+                CopyKeyFunctions(ProfileDefalut, read);
                 Directory.CreateDirectory(profileDirectory);
                 using (FileStream stream = File.Create(DefaultKeysFile))
                 {
-                    new BinaryFormatter().Serialize(stream, profile);
+                    new BinaryFormatter().Serialize(stream, read);
                 }
             }
-            return ret;
         }
 
         /// <summary> 工場出荷時の設定に戻す（Profile Reset） </summary>
