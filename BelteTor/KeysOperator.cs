@@ -12,7 +12,7 @@ namespace BelteTor
     {
         private static readonly Dictionary<int, string> _usageNames = CreateUsageNames();
 
-        /// <summary> キー名（表にない使用IDは16進） </summary>
+        /// <summary> Key name (hex for usage ids not in the table) </summary>
         public static string GetKeyString(byte usageId)
         {
             UsageIdStr name = usage_id_str_list.FirstOrDefault(k => k.usageId == usageId);
@@ -72,7 +72,7 @@ namespace BelteTor
         private const ushort KEY_E0 = 0x02;
         private const ushort KEY_E1 = 0x04;
 
-        /// <summary> スキャンコード0x47～0x53（E0なし）のテンキー </summary>
+        /// <summary> Keypad keys of scan codes 0x47-0x53 (without E0) </summary>
         private static readonly Keys[] _keypadKeys =
         {
             Keys.NumPad7, Keys.NumPad8, Keys.NumPad9, Keys.Subtract, Keys.NumPad4, Keys.NumPad5, Keys.NumPad6, Keys.Add,
@@ -146,7 +146,7 @@ namespace BelteTor
             return names;
         }
 
-        #region キー名の表（ページが言語で書き換える）
+        #region Key name table (the pages rewrite it for the language)
         /// <summary> A key name (str) by HID usage id. </summary>
         public class UsageIdStr
         {

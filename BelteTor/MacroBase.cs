@@ -15,10 +15,10 @@ namespace BelteTor
     [Serializable]
     public class MacroBase
     {
-        /// <summary> マクロファイルの拡張子 </summary>
+        /// <summary> Extension of macro files </summary>
         public const string FILE_EXT = "mac";
 
-        /// <summary> マウスボタン（ビット番号順：左、右、中、戻る、進む）の言語キー </summary>
+        /// <summary> Language keys of the mouse buttons (in bit order: left, right, middle, back, forward) </summary>
         public static readonly LangKey[] MouseButtonLangKey =
         {
             LangKey.MB_LEFT_BUTTON,
@@ -28,14 +28,14 @@ namespace BelteTor
             LangKey.MB_FORWARD_BUTTON,
         };
 
-        /// <summary> イベントIDごとのバイト数（IDを含む、0は終わり） </summary>
+        /// <summary> Bytes of each event ID (ID included; 0 is the end) </summary>
         public static readonly Dictionary<int, int> EVENT_SIZES = new Dictionary<int, int>
         {
             { 0x01, 2 }, { 0x02, 2 }, { 0x03, 5 }, { 0x04, 2 }, { 0x05, 2 }, { 0x06, 2 }, { 0x07, 2 }, { 0x08, 3 },
             { 0x09, 3 }, { 0x0A, 2 }, { 0x0B, 3 }, { 0x0C, 4 }, { 0x0D, 5 }, { 0x0E, 6 }, { 0x0F, 2 }, { 0x10, 2 },
         };
 
-        /// <summary> 一つのイベント（evt_id と、IDを含むバイト列） </summary>
+        /// <summary> One event (evt_id and its bytes, ID included) </summary>
         [Serializable]
         public class MacroItem
         {
@@ -53,14 +53,14 @@ namespace BelteTor
         public byte[] Data;
         public List<MacroItem> EventList = new List<MacroItem>();
 
-        /// <summary> コンストラクタ（size: Dataのバイト数） </summary>
+        /// <summary> Constructor (size: bytes of Data) </summary>
         public MacroBase(byte id, uint size)
         {
             Id = id;
             Data = new byte[size];
         }
 
-        /// <summary> Dataをイベントに分ける（不完全な最後のイベントは捨てる） </summary>
+        /// <summary> Splits Data into events (an incomplete last event is dropped) </summary>
         public void parse_macro_data()
         {
             EventList.Clear();
@@ -179,13 +179,13 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 表示用の行のコピー（Jm） </summary>
+        /// <summary> Copy of the displayed rows (Jm) </summary>
         public static ObservableCollection<MacroData> CopyJmMacro(ObservableCollection<MacroData> datas)
         {
             return ObjectOperator.Clone(datas ?? new ObservableCollection<MacroData>());
         }
 
-        /// <summary> 表示用の行のコピー（Ld） </summary>
+        /// <summary> Copy of the displayed rows (Ld) </summary>
         public static ObservableCollection<MacroData> CopyLdMacro(ObservableCollection<MacroData> datas)
         {
             return CopyJmMacro(datas);

@@ -14,7 +14,7 @@ namespace BelteTor
     [Serializable]
     public class MacroData : NotificationBase
     {
-        /// <summary> 遅延の値（DelayParam(値, 0)、ランダム遅延はDelayParam(最小, 最大)） </summary>
+        /// <summary> Delay value (DelayParam(value, 0); a random delay is DelayParam(min, max)) </summary>
         [Serializable]
         public class DelayParam
         {
@@ -39,7 +39,7 @@ namespace BelteTor
 
         public List<DelayParam> listDelay = new List<DelayParam>();
 
-        /// <summary> コンストラクタ（theme: Global.theme） </summary>
+        /// <summary> Constructor (theme: Global.theme) </summary>
         public MacroData(object theme, int eventId, string name)
         {
             EventId = eventId;

@@ -17,7 +17,7 @@ namespace BelteTor
         private string _bindingKey;
         private string _itemKey;
 
-        /// <summary> コンストラクタ（index: 表示番号（1から）, id: 一覧の位置（0から）, theId: マクロID） </summary>
+        /// <summary> Constructor (index: display number, from 1; id: position in the list, from 0; theId: macro ID) </summary>
         public MacroInfo(string index, string name, int id, int theId)
         {
             _index = index;
@@ -26,7 +26,7 @@ namespace BelteTor
             TheId = (byte)theId;
         }
 
-        /// <summary> 表示番号 </summary>
+        /// <summary> Display number </summary>
         public string Index
         {
             get { return _index; }
@@ -43,28 +43,28 @@ namespace BelteTor
             set { SetValue(ref _name, value); }
         }
 
-        /// <summary> 動作の数 </summary>
+        /// <summary> Number of actions </summary>
         public int ItemCount
         {
             get { return _itemCount; }
             set { SetValue(ref _itemCount, value); }
         }
 
-        /// <summary> 割り当てられたキーの数 </summary>
+        /// <summary> Number of assigned keys </summary>
         public int Binding
         {
             get { return _binding; }
             set { SetValue(ref _binding, value); }
         }
 
-        /// <summary> 割り当て数の見出し（言語） </summary>
+        /// <summary> Heading of the assignment count (language) </summary>
         public string BindingKey
         {
             get { return _bindingKey; }
             set { SetValue(ref _bindingKey, value); }
         }
 
-        /// <summary> 動作数の見出し（言語） </summary>
+        /// <summary> Heading of the action count (language) </summary>
         public string ItemKey
         {
             get { return _itemKey; }

@@ -15,7 +15,7 @@ namespace BelteTor
     [Serializable]
     public class MacroPackage : ICloneable
     {
-        /// <summary> ファイル先頭のマクロ情報のバイト数 </summary>
+        /// <summary> Bytes of macro information at the start of the file </summary>
         public const int HEAD_SIZE = 256;
 
         public MacroInfo macroInfo;
@@ -26,7 +26,7 @@ namespace BelteTor
             return ObjectOperator.Clone(this);
         }
 
-        /// <summary> マクロのファイルの中身 </summary>
+        /// <summary> Contents of the macro file </summary>
         public static byte[] MacroPackageToByte(MacroPackage macroPackage, FirmwareType fwType)
         {
             List<byte> data = new List<byte>(new byte[HEAD_SIZE]);

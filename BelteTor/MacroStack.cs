@@ -15,7 +15,7 @@ namespace BelteTor
         private readonly Stack<ObservableCollection<MacroData>> _redo = new Stack<ObservableCollection<MacroData>>();
         private ObservableCollection<MacroData> _origin;
 
-        /// <summary> 変更前の行を記録する </summary>
+        /// <summary> Records the rows before a change </summary>
         public void MacroRecord(ObservableCollection<MacroData> datas)
         {
             if (datas == null)
@@ -43,7 +43,7 @@ namespace BelteTor
             return _redo.Pop();
         }
 
-        /// <summary> 最初の記録の状態に戻す（それ自体も元に戻せる） </summary>
+        /// <summary> Goes back to the state of the first record (this can be undone too) </summary>
         public ObservableCollection<MacroData> Reload(ObservableCollection<MacroData> current)
         {
             if (_origin == null)

@@ -17,25 +17,25 @@ namespace BelteTor
     [Serializable]
     public class ProfileBase : NotificationBase
     {
-        #region 定数
-        /// <summary> プロファイルファイルの拡張子 </summary>
+        #region Constants
+        /// <summary> Extension of profile files </summary>
         public const string FILE_EXT = "prf";
         #endregion
 
-        #region プライベートメンバ変数
+        #region Private member variables
         private string _name = string.Empty;
         private string _hoverColorString;
         private string _borderColorString;
         private string _toolTip;
         #endregion
 
-        #region コンストラクタ
-        /// <summary> コンストラクタ </summary>
+        #region Constructors
+        /// <summary> Constructor </summary>
         public ProfileBase()
         {
         }
 
-        /// <summary> コンストラクタ </summary>
+        /// <summary> Constructor </summary>
         public ProfileBase(int id, byte profileId, string name, bool isOnBoard)
         {
             ID = id;
@@ -44,77 +44,77 @@ namespace BelteTor
             IsOnBoard = isOnBoard;
         }
 
-        /// <summary> コンストラクタ（コピー用） </summary>
+        /// <summary> Constructor (for copying) </summary>
         public ProfileBase(ProfileBase profile)
         {
             Copy(profile);
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> リスト上の番号（ObscProfilesの添字） </summary>
+        #region Properties
+        /// <summary> Number in the list (index in ObscProfiles) </summary>
         public int ID { get; set; }
 
-        /// <summary> デバイス上のプロファイル番号 </summary>
+        /// <summary> Profile number on the device </summary>
         public byte ProfileId { get; set; }
 
-        /// <summary> 名前 </summary>
+        /// <summary> Name </summary>
         public string Name
         {
             get { return _name; }
             set { SetValue(ref _name, value); }
         }
 
-        /// <summary> オンボードプロファイル </summary>
+        /// <summary> Onboard profile </summary>
         public bool IsOnBoard { get; set; }
 
-        /// <summary> リンクしたプログラムのパス </summary>
+        /// <summary> Path of the linked program </summary>
         public string LinkPath { get; set; }
 
-        /// <summary> プログラムにリンクしている </summary>
+        /// <summary> Linked to a program </summary>
         public bool IsLink { get; set; }
 
-        /// <summary> キー応答時間 </summary>
+        /// <summary> Key response time </summary>
         public byte KeyResponseTime { get; set; }
 
-        /// <summary> Macモード </summary>
+        /// <summary> Mac mode </summary>
         public bool IsMacMode { get; set; }
 
-        /// <summary> 一覧表示のホバー色 </summary>
+        /// <summary> Hover colour in the list </summary>
         public string HoverColorString
         {
             get { return _hoverColorString; }
             set { SetValue(ref _hoverColorString, value); }
         }
 
-        /// <summary> 一覧表示の枠色 </summary>
+        /// <summary> Border colour in the list </summary>
         public string BorderColorString
         {
             get { return _borderColorString; }
             set { SetValue(ref _borderColorString, value); }
         }
 
-        /// <summary> 一覧表示のツールチップ </summary>
+        /// <summary> Tooltip in the list </summary>
         public string ToolTip
         {
             get { return _toolTip; }
             set { SetValue(ref _toolTip, value); }
         }
 
-        /// <summary> キー／ボタン（通常レイヤー） </summary>
+        /// <summary> Keys/buttons (normal layer) </summary>
         public List<ProfileKeyButtonParam> ButtonsParam = new List<ProfileKeyButtonParam>();
 
-        /// <summary> キー／ボタン（Fnレイヤー） </summary>
+        /// <summary> Keys/buttons (Fn layer) </summary>
         public List<ProfileKeyButtonParam> FnButtonsParam = new List<ProfileKeyButtonParam>();
 
-        /// <summary> LED領域ごとのパラメータ </summary>
+        /// <summary> Parameters of each LED region </summary>
         public List<ProfileLedParam> LedParams = new List<ProfileLedParam>();
 
-        /// <summary> DPIパラメータ </summary>
+        /// <summary> DPI parameters </summary>
         public ProfileDpiParam DpiParam { get; set; } = new ProfileDpiParam();
         #endregion
 
-        #region パブリック メソッド
+        #region Public methods
         /// <summary>
         /// Takes identity and function parameters from profile. The lists are copied, so later
         /// edits of either profile leave the other alone.
@@ -154,19 +154,19 @@ namespace BelteTor
             return Id >= 0 && Id < list.Count ? new ProfileKeyButtonParam(list[Id]) : null;
         }
 
-        /// <summary> キー設定（両レイヤー）が同じか。応答時間は比べない </summary>
+        /// <summary> Whether the key settings (both layers) are the same; the response time is not compared </summary>
         public bool CompareKeyButtonParamWithoutResponseTime(ProfileBase profile)
         {
             return CompareButtons(ButtonsParam, profile.ButtonsParam) && CompareButtons(FnButtonsParam, profile.FnButtonsParam);
         }
 
-        /// <summary> キー設定（両レイヤー）と応答時間が同じか </summary>
+        /// <summary> Whether the key settings (both layers) and the response time are the same </summary>
         public bool CompareKeyButtonParam(ProfileBase profile)
         {
             return KeyResponseTime == profile.KeyResponseTime && CompareKeyButtonParamWithoutResponseTime(profile);
         }
 
-        /// <summary> キー・LED・DPIの設定がすべて同じか（名前とIDは比べない） </summary>
+        /// <summary> Whether the key, LED and DPI settings are all the same (name and ID are not compared) </summary>
         public bool CompareProfileParam(ProfileBase profile)
         {
             return CompareKeyButtonParam(profile)
@@ -175,7 +175,7 @@ namespace BelteTor
                 && SameContent(DpiParam, profile.DpiParam);
         }
 
-        /// <summary> ツールチップ：名前、リンクしていればそのプログラム </summary>
+        /// <summary> Tooltip: the name, and the linked program when linked </summary>
         public void SetToolTip()
         {
             ToolTip = IsLink ? string.Format("{0}\n{1}", Name, LinkPath) : Name;
@@ -202,7 +202,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロテクト メソッド
+        #region Protected methods
         /// <summary>
         /// For the (Assembly) constructors: takes the defaults of the product's own profile class
         /// (the class in assembly that derives directly from this type) when the assembly holds one.
@@ -220,7 +220,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region プライベート メソッド
+        #region Private methods
         private static List<ProfileKeyButtonParam> CopyButtons(List<ProfileKeyButtonParam> source)
         {
             List<ProfileKeyButtonParam> list = new List<ProfileKeyButtonParam>();

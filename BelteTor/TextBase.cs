@@ -17,7 +17,7 @@ namespace BelteTor
         private string _bindingKey;
         private string _lengthKey;
 
-        /// <summary> コンストラクタ </summary>
+        /// <summary> Constructor </summary>
         public TextBase(int id, string name)
         {
             ID = id;
@@ -26,7 +26,7 @@ namespace BelteTor
 
         public int ID { get; set; }
 
-        /// <summary> キーのData[1]に書く送信フラグ </summary>
+        /// <summary> Send flag written to the key's Data[1] </summary>
         public bool SendText { get; set; }
 
         public string Name
@@ -45,14 +45,14 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 文字数 </summary>
+        /// <summary> Number of characters </summary>
         public int Length
         {
             get { return _length; }
             set { SetValue(ref _length, value); }
         }
 
-        /// <summary> 割り当てられたキーの数 </summary>
+        /// <summary> Number of assigned keys </summary>
         public int Binding
         {
             get { return _binding; }

@@ -22,7 +22,7 @@ namespace UsbHidDevice
             return SetProfileActive(profileId);
         }
 
-        /// <summary> デバイスに設定を読み直させる </summary>
+        /// <summary> Makes the device reload its settings </summary>
         public bool ReloadProfile()
         {
             return SetOrder(OrderIndex.ORDER_RELOAD);
@@ -52,7 +52,7 @@ namespace UsbHidDevice
         #endregion
 
         #region Calibration
-        /// <summary> キー移動量の校正を開始/終了する </summary>
+        /// <summary> Starts/ends the key travel calibration </summary>
         public override bool SetTravelCalibration(bool start)
         {
             return SetOrder(start ? OrderIndex.ORDER_CALIBRATE_OPEN : OrderIndex.ORDER_CALIBRATE_CLOSE);

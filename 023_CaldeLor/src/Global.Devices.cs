@@ -22,7 +22,7 @@ namespace CaldeLor
     /// </summary>
     public static partial class Global
     {
-        #region 设备列表
+        #region Device lists
         public static ObservableCollection<DeviceBase> AllDevices = new ObservableCollection<DeviceBase>();
         /// <summary>
         /// AllDevices as it was before the last scan; MainWindow.UpdateDeviceStatus compares the two.
@@ -38,7 +38,7 @@ namespace CaldeLor
         public static bool IsResetting;
         #endregion
 
-        #region 产品表
+        #region Product table
         /// <summary>
         /// Wired products and receivers by vid &lt;&lt; 16 | pid, and the wireless products (IWireless)
         /// reached through a receiver, by the same key; each key with every class that names it.
@@ -149,7 +149,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 设备扫描
+        #region Device scan
         /// <summary>
         /// Scans the HID devices: each product of the table that is attached goes into AllDevices,
         /// each receiver into WirelessDongles, and each product a receiver reports connected goes
@@ -311,7 +311,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 电池
+        #region Battery
         /// <summary>
         /// (device, status 0 discharge / 1 charge / 2 full, level) from the battery poll.
         /// </summary>
@@ -359,7 +359,7 @@ namespace CaldeLor
                 DebugString($"DFU device {device.FilePath}");
         }
 
-        #region 文本
+        #region Texts
         /// <summary>
         /// A text is the file {dir}\{ID}.txt: its name on the first line, 1 or 0 for SendText on
         /// the second, the text after.

@@ -22,7 +22,7 @@ namespace CaldeLor
     {
         public static MainWindow MainWndHadle;
 
-        #region 设备变化
+        #region Device changes
         /// <summary>
         /// A device arrived (type 0 a product or receiver of the table, 1 a product reported by a
         /// receiver, 2 any other USB device). A new USB device needs a moment before its HID
@@ -129,7 +129,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 重置与保存
+        #region Reset and save
         /// <summary>
         /// Resets the profiles of AllDevices[devId]: the device's own on-board profiles unless it
         /// has already reset itself (isDeviceReset), the stored copies when clearStored, then reads
@@ -172,7 +172,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 固件升级
+        #region Firmware update
         /// <summary>
         /// Starts the firmware updater TortaBex.exe beside the program for the device and waits
         /// for it to end, with the arguments LANG DEVICE THEME AUTOUPDATE DEVPATH. DEVICE names the

@@ -19,7 +19,7 @@ namespace CaldeLor
     /// </summary>
     public static partial class Global
     {
-        #region 启动参数与目录
+        #region Startup parameters and directories
         public static string[] CmdLine;
         public static IniOperator Ini;
 
@@ -47,7 +47,7 @@ namespace CaldeLor
         public static UpdateInfo updateInfo = new UpdateInfo();
         #endregion
 
-        #region 事件
+        #region Events
         public delegate void LanguageSelectChangedEvent();
         public delegate void ThemeChangedEvent();
         public delegate void KeyboardModeChangedEvent(int mode);
@@ -60,7 +60,7 @@ namespace CaldeLor
         public static Action JmDeviceReset;
         #endregion
 
-        #region 颜色与主题
+        #region Colours and theme
         public static readonly Color COLOR_WHITE = Colors.White;
         public static readonly Color COLOR_BLACK = Colors.Black;
         public static readonly Color COLOR_GRAY = Color.FromRgb(0x80, 0x80, 0x80);
@@ -134,7 +134,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 语言
+        #region Language
         public static LangString CurrentLang = new LangString();
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 初始化
+        #region Initialization
         /// <summary>
         /// Reads the settings from the Ini file in DataDirectory, creating the user's directories
         /// the first time, then applies the language and theme. False ends the program.
@@ -239,7 +239,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 日志与提示
+        #region Logs and messages
         public enum ExceptionType
         {
             DispatcherUnhandledException,
@@ -277,7 +277,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 通知
+        #region Notifications
         /// <summary>
         /// One bit per NotificationIndex (bit 0 Dpi ... bit 6 UpdateNotice); a set bit shows the notice.
         /// </summary>
@@ -298,7 +298,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 软件更新
+        #region Software update
         /// <summary>
         /// Starts TgService.exe beside the program, with the program's name, unless it runs already;
         /// the service reports to the main window with the UM_SERVER_* and UM_LAST_SW_VER messages.
@@ -358,7 +358,7 @@ namespace CaldeLor
         }
         #endregion
 
-        #region 工具
+        #region Utilities
         public const string ASSEMBLY_PACK = "pack://application:,,,/CaldeLor";
         /// <summary>
         /// Cursor step, in device units, of the cursor-move key functions.
@@ -396,7 +396,7 @@ namespace CaldeLor
         }
 
         /// <summary>
-        /// 获取可用的ID: the smallest id from 0 up that is not in use.
+        /// The smallest id from 0 up that is not in use.
         /// </summary>
         public static int AutoAssignId(List<int> idsInUse)
         {

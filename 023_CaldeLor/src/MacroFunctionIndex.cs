@@ -14,7 +14,7 @@ namespace CaldeLor
     /// </summary>
     public static class RegexString
     {
-        /// <summary> 1から255までの整数 </summary>
+        /// <summary> An integer from 1 to 255 </summary>
         public const string Regex1_255 = @"^([1-9]\d?|1\d\d|2[0-4]\d|25[0-5])$";
     }
 }

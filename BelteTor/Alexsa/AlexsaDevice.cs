@@ -17,7 +17,7 @@ namespace BelteTor
         {
         }
 
-        #region キーの機能
+        #region Key functions
         /// <summary>
         /// Keeps the assignment in the selected profile (layer, backup and file); the tree holds no
         /// Alexsa transport to send it with.
@@ -28,20 +28,20 @@ namespace BelteTor
         }
         #endregion
 
-        #region IKeyboard（ページはキーボードとして扱う：PageFunctionAlexsaのPageKeyboard、PageKeyTravelAlexsa）
-        /// <summary> キー配列（商品が実装） </summary>
+        #region IKeyboard (the pages treat it as a keyboard: PageKeyboard of PageFunctionAlexsa, PageKeyTravelAlexsa)
+        /// <summary> Key array (given by the product) </summary>
         public virtual KeyUnit[] KeyUnitArray { get { return null; } }
 
-        /// <summary> 押されているキー・押したときのFnの状態・最初の押下（ButtonsParamの添字） </summary>
+        /// <summary> Pressed keys, Fn state at the press, first press (indices of ButtonsParam) </summary>
         public bool[] IsPressed { get; } = new bool[256];
         public bool[] KeyFnState { get; } = new bool[256];
         public bool[] KeyFirstDown { get; } = new bool[256];
 
-        /// <summary> Winキーロック中 / Macモード </summary>
+        /// <summary> Win key locked / Mac mode </summary>
         public bool IsWinLock { get; set; }
         public bool IsMacMode { get; set; }
 
-        /// <summary> 選択中のプロファイルのButtonsParamでキー番号codeのキーの位置（ないときは -1） </summary>
+        /// <summary> Index of the key with key number code in the selected profile's ButtonsParam (-1 when absent) </summary>
         public int GetKeyIndex(int code)
         {
             return CurrentProfile == null ? -1 : CurrentProfile.ButtonsParam.FindIndex(p => p.KeyId == code);
@@ -53,7 +53,7 @@ namespace BelteTor
             return Math.Max(0, GetKeyIndex(keyId));
         }
 
-        /// <summary> 編集用のキー（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        /// <summary> Builds the keys for editing (both layers) and their labels from the selected profile </summary>
         public void GetFunctionParam()
         {
             KeyboardKeys.FillFunctionParam(this, KeyParamToKeyLabelParam);
@@ -69,7 +69,7 @@ namespace BelteTor
             return KeyboardKeys.DefaultFunction(this, keyId, layer);
         }
 
-        /// <summary> キーごとのラベル（同じ順、KeyUnitArrayの位置に） </summary>
+        /// <summary> Label of each key (same order, at the KeyUnitArray positions) </summary>
         public List<LabelParamBase> KeyParamToKeyLabelParam(List<KeyButtonParamBase> keyParams)
         {
             return KeyboardKeys.KeyLabels(this, keyParams, KeyUnitArray);

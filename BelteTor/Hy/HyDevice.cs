@@ -6,7 +6,7 @@ namespace BelteTor
     /// </summary>
     public abstract class HyDevice : HyDeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected HyDevice()
         {
         }

@@ -13,29 +13,29 @@ namespace BelteTor
     /// </summary>
     public abstract class HyDeviceBase : DeviceBase
     {
-        #region 定数
-        /// <summary> マクロ領域の先頭アドレス </summary>
+        #region Constants
+        /// <summary> Start address of the macro area </summary>
         public const short MACRO_START_ADDRESS = 0;
 
-        /// <summary> 一つのマクロの大きさ（バイト） </summary>
+        /// <summary> Size of one macro (bytes) </summary>
         public const short MACRO_SIZE = 0x100;
 
-        /// <summary> レイアウトの行数 / 1行のキー数 </summary>
+        /// <summary> Layout rows / keys per row </summary>
         protected const int LAYOUT_ROWS = 6;
         protected const int LAYOUT_ROW_SIZE = 21;
         #endregion
 
-        #region メンバ変数
-        /// <summary> キーの移動量機能（ReadLayoutInfoが読む） </summary>
+        #region Member variables
+        /// <summary> Travel function of each key (read by ReadLayoutInfo) </summary>
         public List<HyKeyParam> HyKeyParams = new List<HyKeyParam>();
 
-        /// <summary> 移動量の設定（ゲームの種類、感度） </summary>
+        /// <summary> Travel settings (game type, sensitivity) </summary>
         public HyOHIDTravelProfile HyTravelProfileParam = new HyOHIDTravelProfile();
 
         private readonly HyUsbHidDevice _hidDevice;
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected HyDeviceBase() : this(new HyUsbHidDevice(), null)
         {
         }
@@ -60,14 +60,14 @@ namespace BelteTor
         }
         #endregion
 
-        #region 通信
-        /// <summary> Hyの通信。DeviceBase.HidDeviceと同じもの </summary>
+        #region Communication
+        /// <summary> The Hy transport; the same object as DeviceBase.HidDevice </summary>
         public new HyUsbHidDevice HidDevice
         {
             get { return _hidDevice; }
         }
 
-        /// <summary> デバイスのパスを開く </summary>
+        /// <summary> Opens the device path </summary>
         public bool Open(string devicePath)
         {
             DevicePath = devicePath;
@@ -75,7 +75,7 @@ namespace BelteTor
             return IsActive;
         }
 
-        /// <summary> 通信を閉じる </summary>
+        /// <summary> Closes the connection </summary>
         public override void Free()
         {
             base.Free();
@@ -89,12 +89,12 @@ namespace BelteTor
         }
         #endregion
 
-        #region 対応フラグ
-        /// <summary> Winキーロック対応 </summary>
+        #region Support flags
+        /// <summary> Supports the Win key lock </summary>
         public virtual bool IsSuportWinLock { get { return false; } }
         #endregion
 
-        #region キー・LEDの表（商品が実装）
+        #region Key and LED tables (given by the product)
         public virtual KeyUnit[] KeyUnitArray { get { return null; } }
         public virtual HidKeyParameter[] HidKeyMap { get { return null; } }
         public virtual byte[] RegionIds { get { return null; } }
@@ -110,11 +110,11 @@ namespace BelteTor
         public virtual int[] RegionNameLangId { get { return null; } }
         #endregion
 
-        #region 移動量
-        /// <summary> キー感度（GetDeviceSensitivityが読む） </summary>
+        #region Travel
+        /// <summary> Key sensitivity (read by GetDeviceSensitivity) </summary>
         public HyKeySensitivity KeySensitivities { get; set; } = new HyKeySensitivity();
 
-        /// <summary> 移動量の刻み（mm） </summary>
+        /// <summary> Travel step (mm) </summary>
         public virtual double TravelStep { get { return 0.1; } }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace BelteTor
         protected static readonly double[] DEFAULT_TRAVEL = { 0.1, 4.0 };
         protected static readonly double[] DEFAULT_RT_TRAVEL = { 0.1, 2.0 };
 
-        /// <summary> 移動量の範囲 [min, max]（mm） </summary>
+        /// <summary> Travel range [min, max] (mm) </summary>
         public virtual double[] TravelArray { get { return DEFAULT_TRAVEL; } }
         public virtual double[] PressTravel { get { return DEFAULT_RT_TRAVEL; } }
         public virtual double[] ReleaseTravel { get { return DEFAULT_RT_TRAVEL; } }
@@ -137,7 +137,7 @@ namespace BelteTor
         /// </summary>
         public virtual double[] DefaultSensitivities { get { return new double[] { 1.2, 0.5, 0.5 }; } }
 
-        /// <summary> キー感度をデバイスから読む </summary>
+        /// <summary> Reads the key sensitivity from the device </summary>
         public bool GetDeviceSensitivity()
         {
             short ticks = 0;
@@ -153,7 +153,7 @@ namespace BelteTor
             return ret;
         }
 
-        /// <summary> キー感度をデバイスに書く </summary>
+        /// <summary> Writes the key sensitivity to the device </summary>
         public bool SetDeviceSensitivity()
         {
             HyKeySensitivity s = KeySensitivities;
@@ -187,7 +187,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> キーの機能（2バイト）をデバイスに書く </summary>
+        /// <summary> Writes a key's function (2 bytes) to the device </summary>
         public bool SetKeyFunction(byte key, byte[] paramData)
         {
             return _hidDevice.SetKeyFunction(key, paramData);
@@ -232,20 +232,20 @@ namespace BelteTor
         }
         #endregion
 
-        #region マクロ
-        /// <summary> マクロのアドレスからマクロ番号 </summary>
+        #region Macros
+        /// <summary> Macro number from a macro address </summary>
         public int MacroAdreesToIndex(short address)
         {
             return (address - MACRO_START_ADDRESS) / MACRO_SIZE;
         }
 
-        /// <summary> マクロ番号からアドレス </summary>
+        /// <summary> Address from a macro number </summary>
         public short MacroIndexToAddress(int index)
         {
             return (short)(MACRO_START_ADDRESS + index * MACRO_SIZE);
         }
 
-        /// <summary> マクロのアドレスからマクロ名（ObscMacroInfoのTheIdで引く、なければ空） </summary>
+        /// <summary> Macro name from a macro address (looked up by TheId in ObscMacroInfo, empty when none) </summary>
         public string MacroAdreesToName(short address)
         {
             int theId = MacroAdreesToIndex(address);
@@ -337,7 +337,7 @@ namespace BelteTor
             return !setCmd || SendLedParam(CurrentProfile.ProfileId, param);
         }
 
-        /// <summary> 選択中のプロファイルのLED領域 selectedId をデバイスに送る </summary>
+        /// <summary> Sends LED region selectedId of the selected profile to the device </summary>
         public bool SetLedEffectByProfile(int selectedId)
         {
             ProfileBase profile = CurrentProfile;
@@ -348,13 +348,13 @@ namespace BelteTor
             return SendLedParam(profile.ProfileId, profile.LedParams[selectedId]);
         }
 
-        /// <summary> 明るさを設定してデバイスに送る </summary>
+        /// <summary> Sets the brightness and sends it to the device </summary>
         public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
         {
             return SaveBrightnessParam(profileId, ledId, level) && SendLedParam(profileId, FindLedParam(CurrentProfile, ledId));
         }
 
-        /// <summary> 明るさを選択中のプロファイルに保存する </summary>
+        /// <summary> Saves the brightness in the selected profile </summary>
         public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
         {
             ProfileLedParam param = FindLedParam(CurrentProfile, regionId);
@@ -366,27 +366,27 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 領域IDから選択番号（プロファイルのLedParamsの順） </summary>
+        /// <summary> Selection index of a region ID (order of the profile's LedParams) </summary>
         public int RegionIdToSelectedId(byte regionId)
         {
             ProfileBase profile = CurrentProfile;
             return profile == null ? -1 : profile.LedParams.FindIndex(p => p.RegionId == regionId);
         }
 
-        /// <summary> 選択番号から領域ID </summary>
+        /// <summary> Region ID of a selection index </summary>
         public byte SelectedIdToRegionId(int selectedId)
         {
             return CurrentProfile.LedParams[selectedId].RegionId;
         }
 
-        /// <summary> LED領域の設定を CMD_PRGB で送る </summary>
+        /// <summary> Sends an LED region's settings with CMD_PRGB </summary>
         protected bool SendLedParam(byte profileId, ProfileLedParam param)
         {
             HyLedParam led = param.HyLed;
             return _hidDevice.SetLedEffect(profileId, param.RegionId, param.ActiveEffect, led.ControlByte, param.Brightness, param.Speed, led.SleepTime, led.BackColor, led.Colors);
         }
 
-        /// <summary> LED（サイドLEDなど ledId）の効果と明るさをデバイスから読む </summary>
+        /// <summary> Reads the effect and brightness of an LED (ledId, e.g. the side LED) from the device </summary>
         public bool GetSideLedEffce(byte profileId, byte ledId, ref byte effectId, ref byte brightness)
         {
             byte control = 0, speed = 0, sleepTime = 0;
@@ -395,7 +395,7 @@ namespace BelteTor
             return _hidDevice.GetLedEffect(profileId, ledId, ref effectId, ref control, ref brightness, ref speed, ref sleepTime, ref backColor, ref colors);
         }
 
-        /// <summary> LED領域の設定をデバイスから読む </summary>
+        /// <summary> Reads an LED region's settings from the device </summary>
         protected bool ReadLedParam(byte profileId, ProfileLedParam param)
         {
             byte efxId = 0, control = 0, brightness = 0, speed = 0, sleepTime = 0;
@@ -421,8 +421,8 @@ namespace BelteTor
         }
         #endregion
 
-        #region LEDの読み込み
-        /// <summary> プロファイルの各LED領域の設定をデバイスから読む（最初の失敗で止まる） </summary>
+        #region Reading the LEDs
+        /// <summary> Reads the settings of each LED region of a profile from the device (stops at the first failure) </summary>
         public bool ReadLedParams(byte profileId, List<ProfileLedParam> ledParams)
         {
             foreach (ProfileLedParam param in ledParams)
@@ -451,7 +451,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region サイドLED・Win/Mac（デバイスからの通知）
+        #region Side LED and Win/Mac (device notifications)
         /// <summary>
         /// The side LED's effect id as read from the device, as the profile's ActiveEffect holds it.
         /// No file gives a separate side-LED numbering: ReadLedParam keeps device ids, so it passes unchanged.
@@ -461,13 +461,13 @@ namespace BelteTor
             return sideEffect;
         }
 
-        /// <summary> Winキーロック中 </summary>
+        /// <summary> Win key locked </summary>
         public bool IsWinLock { get; set; }
 
-        /// <summary> Macモード </summary>
+        /// <summary> Mac mode </summary>
         public bool IsMacMode { get; set; }
 
-        /// <summary> Win lock と Mac モードを持ち、profileのMacモードを合わせる </summary>
+        /// <summary> Keeps the Win lock and Mac mode and sets the profile's Mac mode to match </summary>
         public void SetWinMacStatus(bool winLock, bool macMode, ref ProfileBase profile)
         {
             IsWinLock = winLock;
@@ -476,8 +476,8 @@ namespace BelteTor
         }
         #endregion
 
-        #region キー割り当て（キー割り当てページ）
-        /// <summary> ObscKeyButtons の中でキー番号 code のボタンの位置（ないときは -1） </summary>
+        #region Key assignment (key-assignment page)
+        /// <summary> Index of the button with key number code in ObscKeyButtons (-1 when absent) </summary>
         public int GetKeyIndex(int code)
         {
             for (int i = 0; i < ObscKeyButtons.Count; i++)
@@ -507,7 +507,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region キーの機能（HyKeyboard・HyOHIDKeyboard）
+        #region Key functions (HyKeyboard, HyOHIDKeyboard)
         /// <summary>
         /// Puts param into the current profile's layer (sel_fn_layer) at param.ID, keeps the
         /// profile on disk and sends the key to the device's layer (LAYOUT_FN0 / LAYOUT_FN1); a key
@@ -632,11 +632,11 @@ namespace BelteTor
         }
         #endregion
 
-        #region 行程ページ（PageStrokeHy / PageStrokeHyOHID / PageVirtualKeyboard* / PageTravelKeyboard）
-        /// <summary> 機能切替キーのモード（0: 通常, 1: 移動量モード）。デバイスの通知でページが更新する </summary>
+        #region Travel pages (PageStrokeHy / PageStrokeHyOHID / PageVirtualKeyboard* / PageTravelKeyboard)
+        /// <summary> Mode of the function-switch key (0: normal, 1: travel mode); the pages update it on device notifications </summary>
         public int TravelMode { get; set; }
 
-        /// <summary> 移動量ページのキーの文字の大きさ </summary>
+        /// <summary> Font size of the key text on the travel page </summary>
         public virtual int TravelFontSize { get { return 12; } }
 
         /// <summary>
@@ -674,7 +674,7 @@ namespace BelteTor
             return SetDeviceSensitivity();
         }
 
-        /// <summary> キーの移動量（LAYOUT_DB0-DB2）を読んだ </summary>
+        /// <summary> The key travel (LAYOUT_DB0-DB2) has been read </summary>
         private bool _isTravelRead;
 
         /// <summary>
@@ -702,7 +702,7 @@ namespace BelteTor
             return labels;
         }
 
-        /// <summary> 全体と違う単独トリガーを持つキーの文字 </summary>
+        /// <summary> Text of the keys whose single trigger differs from the global travel </summary>
         public List<string> GetAllChangeKeyString()
         {
             ReadTravelOnce();
@@ -714,7 +714,7 @@ namespace BelteTor
             _isTravelRead = _isTravelRead || ReloadModeLayout();
         }
 
-        /// <summary> キーの機能（LAYOUT_MODE）と移動量（LAYOUT_DB0-DB2）をデバイスから読み直す </summary>
+        /// <summary> Reads the key functions (LAYOUT_MODE) and travel (LAYOUT_DB0-DB2) from the device again </summary>
         public bool ReloadModeLayout()
         {
             bool ret = ReadLayoutInfo(ref HyKeyParams);
@@ -726,7 +726,7 @@ namespace BelteTor
             return ret;
         }
 
-        /// <summary> レイアウト layout の全行を読み、キー位置ごとに set を呼ぶ </summary>
+        /// <summary> Reads every row of layout and calls set for each key position </summary>
         protected bool ReadLayout(byte layout, Action<int, byte> set)
         {
             for (int row = 0; row < LAYOUT_ROWS; row += 2)
@@ -769,7 +769,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> キー key のレイアウト LAYOUT_DB0-DB2 の値を HyKeyParams に持つ </summary>
+        /// <summary> Stores key's value of layout LAYOUT_DB0-DB2 in HyKeyParams </summary>
         private void StoreKeyLayout(int key, int layout, short value)
         {
             HyKeyParam param = HyKeyParams.Find(p => p.KeyId == key);
@@ -788,14 +788,14 @@ namespace BelteTor
         }
         #endregion
 
-        #region IKeyboard（HyKeyboard・HyOHIDKeyboardが実装する）
-        /// <summary> 押されているキー（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        #region IKeyboard (implemented by HyKeyboard and HyOHIDKeyboard)
+        /// <summary> Pressed keys (indices of ButtonsParam, set by MainWindow's input hook) </summary>
         public bool[] IsPressed { get; } = new bool[256];
 
-        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        /// <summary> Fn state at the press (indices of ButtonsParam) </summary>
         public bool[] KeyFnState { get; } = new bool[256];
 
-        /// <summary> 最初の押下を受けた（繰り返しと区別する） </summary>
+        /// <summary> First press received (to tell it from repeats) </summary>
         public bool[] KeyFirstDown { get; } = new bool[256];
 
         /// <summary> A Hy key id is its place in the layout (row * LAYOUT_ROW_SIZE + column, as ReadLayoutInfo numbers it) </summary>
@@ -804,7 +804,7 @@ namespace BelteTor
             return keyId;
         }
 
-        /// <summary> 編集用のキー（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        /// <summary> Builds the keys for editing (both layers) and their labels from the selected profile </summary>
         public void GetFunctionParam()
         {
             KeyboardKeys.FillFunctionParam(this, KeyParamToKeyLabelParam);
@@ -820,7 +820,7 @@ namespace BelteTor
             return KeyboardKeys.DefaultFunction(this, keyId, layer);
         }
 
-        /// <summary> キーごとのラベル（同じ順、KeyUnitArrayの位置に） </summary>
+        /// <summary> Label of each key (same order, at the KeyUnitArray positions) </summary>
         public List<LabelParamBase> KeyParamToKeyLabelParam(List<KeyButtonParamBase> keyParams)
         {
             return KeyboardKeys.KeyLabels(this, keyParams, KeyUnitArray);

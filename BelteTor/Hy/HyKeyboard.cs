@@ -9,7 +9,7 @@ namespace BelteTor
     /// </summary>
     public abstract class HyKeyboard : HyDevice, IKeyboard
     {
-        #region コンストラクタ
+        #region Constructors
         protected HyKeyboard()
         {
         }
@@ -19,27 +19,27 @@ namespace BelteTor
         }
         #endregion
 
-        #region 行程（PageStrokeHy）
-        /// <summary> 選んだキーそれぞれの単独トリガー（values[i]、TravelStep の刻み）を LAYOUT_DB0 に書く </summary>
+        #region Travel (PageStrokeHy)
+        /// <summary> Writes each selected key's single trigger (values[i], in TravelStep steps) to LAYOUT_DB0 </summary>
         public bool SaveSingleKeyTriggerParam(List<byte> keys, List<byte> values)
         {
             return SetKeyLayouts(keys, keys.ConvertAll(k => (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB0), values.ConvertAll(v => (short)v));
         }
 
-        /// <summary> 選んだキーを双区触发（RT）にする: 押し・戻し（LAYOUT_DB1/DB2）に全体の Dt_dB / Dt_RdB </summary>
+        /// <summary> Sets the selected keys to RT: press and release (LAYOUT_DB1/DB2) get the global Dt_dB / Dt_RdB </summary>
         public bool SaveSingleKeyQuickTrigger(List<byte> keys)
         {
             return SetKeysLayout(keys, HyUsbHidDevice.LayoutIndex.LAYOUT_DB1, KeySensitivities.Dt_dB)
                 && SetKeysLayout(keys, HyUsbHidDevice.LayoutIndex.LAYOUT_DB2, KeySensitivities.Dt_RdB);
         }
 
-        /// <summary> 選んだキーのRTを外す（LAYOUT_DB1/DB2 を 0: 通常のトリガー） </summary>
+        /// <summary> Takes RT off the selected keys (LAYOUT_DB1/DB2 to 0: normal trigger) </summary>
         public bool SaveKeysNormalTrigger(List<byte> keys)
         {
             return SetKeysLayout(keys, HyUsbHidDevice.LayoutIndex.LAYOUT_DB1, 0) && SetKeysLayout(keys, HyUsbHidDevice.LayoutIndex.LAYOUT_DB2, 0);
         }
 
-        /// <summary> すべてのキーの単独トリガーを外す（LAYOUT_DB0 を 0: 全体の移動量に従う） </summary>
+        /// <summary> Takes the single trigger off all keys (LAYOUT_DB0 to 0: they follow the global travel) </summary>
         public bool ResetAllSingKeyTriggerParam()
         {
             return SetKeysLayout(HyKeyParams.ConvertAll(p => (byte)p.KeyId), HyUsbHidDevice.LayoutIndex.LAYOUT_DB0, 0);

@@ -5,7 +5,7 @@ namespace BelteTor
     /// </summary>
     public abstract class HyOHIDDevice : HyOHIDDeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected HyOHIDDevice()
         {
         }
@@ -15,15 +15,15 @@ namespace BelteTor
         }
         #endregion
 
-        #region 対応フラグ（ページが HyOHIDDevice で問う）
+        #region Support flags (the pages ask through HyOHIDDevice)
         public virtual bool IsSupportReport { get { return false; } }
         public virtual bool IsSupportMultiProfiles { get { return false; } }
         public virtual bool IsSupportQueryMode { get { return false; } }
 
-        /// <summary> モード切替の後、ドライバーでの作り直しを済ませた </summary>
+        /// <summary> The rebuild after a switch to driver mode has been done </summary>
         public bool IsFirstInSupportDriver { get; set; }
 
-        /// <summary> デバイスの有効なプロファイルを切り替える </summary>
+        /// <summary> Switches the device's active profile </summary>
         public bool SetProfileId(byte profileId)
         {
             return HidDevice.SetProfileId(profileId);

@@ -12,7 +12,7 @@ namespace BelteTor
     /// </summary>
     public abstract class HyOHIDDeviceBase : HyDeviceBase
     {
-        #region 定数
+        #region Constants
         /// <summary>
         /// The device's mode. A running keyboard is in one of the layout modes its notification
         /// reports (data[5] &amp; 0x0C: 0x00 Japan, 0x04 NinthSystemLayout, 0x08 MacSystemLayout);
@@ -69,11 +69,11 @@ namespace BelteTor
         public const short HID_FK_QUICK_SCAN = 0x1036;
         #endregion
 
-        #region メンバ変数
+        #region Member variables
         private readonly HyOHIDUsbHidDevice _hidDevice;
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected HyOHIDDeviceBase() : this(new HyOHIDUsbHidDevice(), null)
         {
         }
@@ -88,21 +88,21 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> HyOHIDの通信。DeviceBase.HidDeviceと同じもの </summary>
+        #region Properties
+        /// <summary> The HyOHID transport; the same object as DeviceBase.HidDevice </summary>
         public new HyOHIDUsbHidDevice HidDevice
         {
             get { return _hidDevice; }
         }
 
-        /// <summary> デバイスのモード（QueryOHIDDeviceModeが読む） </summary>
+        /// <summary> Device mode (read by QueryOHIDDeviceMode) </summary>
         public OHIDDeviceMode DeviceMode { get; set; }
 
-        /// <summary> ライトバーのLED </summary>
+        /// <summary> Has a light-bar LED </summary>
         public virtual bool IsStripLed { get { return false; } }
         #endregion
 
-        #region ライトバーのLED効果（デバイスからの通知）
+        #region Light-bar LED effect (device notifications)
         /// <summary>
         /// A light bar's effect id as read from the device, as the profile's ActiveEffect holds it
         /// (no file gives another numbering for the bar; ReadLedParam keeps device ids).
@@ -113,7 +113,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region パブリック メソッド
+        #region Public methods
         /// <summary>
         /// Reads the device information: run mode 0 is the application, in the layout mode last
         /// reported (DeviceMode; Japan before any), 1 the keyboard's boot loader (Boot), any other an

@@ -12,7 +12,7 @@ namespace BelteTor
     /// </summary>
     public abstract class HyOHIDKeyboard : HyOHIDDevice, IKeyboard
     {
-        #region コンストラクタ
+        #region Constructors
         protected HyOHIDKeyboard()
         {
         }
@@ -22,10 +22,10 @@ namespace BelteTor
         }
         #endregion
 
-        #region 対応フラグ
+        #region Support flags
         public virtual Dictionary<int, int> DictHighSpeed { get { return null; } }
 
-        /// <summary> 報告率（リストの位置）。OHIDの転送に報告率のコマンドはなく、falseになる </summary>
+        /// <summary> Report rate (index in the list). The OHID transport has no report-rate command, so this gives false </summary>
         public bool GetReportRate(out byte rate)
         {
             rate = 0;
@@ -43,18 +43,18 @@ namespace BelteTor
         public virtual bool IsRTTriggerV2 { get { return false; } }
         #endregion
 
-        #region 移動量
-        /// <summary> RTの移動量の範囲 [min, max] と刻み（mm） </summary>
+        #region Travel
+        /// <summary> RT travel range [min, max] and step (mm) </summary>
         public virtual double[] RTTravel { get { return DEFAULT_RT_TRAVEL; } }
         public virtual double RTTravelStep { get { return TravelStep; } }
 
-        /// <summary> デバイスのキーの並び（キーコード） </summary>
+        /// <summary> The device's key order (key codes) </summary>
         public virtual short[] KeyboardLayout { get { return null; } }
 
-        /// <summary> SOCDに設定したキー </summary>
+        /// <summary> Keys set for SOCD </summary>
         public List<int> SettingSOCDNums { get; set; } = new List<int>();
 
-        /// <summary> 移動量の設定とキー感度をデバイスから読む </summary>
+        /// <summary> Reads the travel settings and the key sensitivity from the device </summary>
         public bool GetTravelProfile(out HyOHIDTravelProfile travelProfile)
         {
             travelProfile = new HyOHIDTravelProfile();
@@ -74,7 +74,7 @@ namespace BelteTor
             return reload ? ret && HidDevice.ReloadProfile() : ret;
         }
 
-        /// <summary> 選んだキーすべてに同じトリガー移動量（TravelStep の刻み）を書く </summary>
+        /// <summary> Writes the same trigger travel (in TravelStep steps) to all selected keys </summary>
         public bool SaveKeysSingleTrigger(List<byte> keys, short travel)
         {
             List<byte> layouts = keys.ConvertAll(k => (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_DB0);
@@ -91,13 +91,13 @@ namespace BelteTor
             return SaveRTTrigger(keys, val);
         }
 
-        /// <summary> すべてのキー（HyKeyParams）をキーボード全体の移動量に戻す </summary>
+        /// <summary> Puts all keys (HyKeyParams) back on the keyboard-wide travel </summary>
         public bool ResetAllSingKeyTriggerParam()
         {
             return SaveKeysGlobalTrigger(HyKeyParams.ConvertAll(p => (byte)p.KeyId));
         }
 
-        /// <summary> 選んだキーすべてに同じRT移動量（SaveRTTrigger の詰め方）を書く </summary>
+        /// <summary> Writes the same RT travel (packed as for SaveRTTrigger) to all selected keys </summary>
         public bool SaveRTTrigger(List<byte> keys, int travel)
         {
             return SaveRTTrigger(keys, keys.ConvertAll(k => travel));
@@ -125,14 +125,14 @@ namespace BelteTor
             return SetKeyLayouts(keyList, layouts, values);
         }
 
-        /// <summary> 移動量の校正（1: 開始, 0: 終了） </summary>
+        /// <summary> Travel calibration (1: start, 0: end) </summary>
         public bool SetTravelCalibrationMode(byte mode)
         {
             return HidDevice.SetTravelCalibration(mode != 0);
         }
         #endregion
 
-        #region 電池（無線の製品）
+        #region Battery (wireless products)
         public byte BatteryLevel { get; set; }
         public byte BatteryStatus { get; set; }
         public virtual byte LowLevel { get { return 20; } }
@@ -145,7 +145,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロファイル
+        #region Profiles
         /// <summary>
         /// Reads profile selId from the device: the product's default profile with the LED regions
         /// as the device holds them.
@@ -171,20 +171,20 @@ namespace BelteTor
         }
         #endregion
 
-        #region 行程ページ（PageStrokeHyOHID / PageVirtualKeyboardOHID* / PageTravelKeyboard / PageCalibration）
-        /// <summary> キーの文字: デバイスのキーの並び（KeyboardLayout）にあるキーコードの名前 </summary>
+        #region Travel pages (PageStrokeHyOHID / PageVirtualKeyboardOHID* / PageTravelKeyboard / PageCalibration)
+        /// <summary> Key text: the name of the key code in the device's key order (KeyboardLayout) </summary>
         public override string GetKeyString(int keyId)
         {
             return KeyboardLayout != null && keyId >= 0 && keyId < KeyboardLayout.Length ? KeysOperator.GetKeyString((byte)KeyboardLayout[keyId]) : base.GetKeyString(keyId);
         }
 
-        /// <summary> キーコード（usage id）のデバイスのキー位置（KeyboardLayoutの位置、なければ -1） </summary>
+        /// <summary> The device's key position of a key code (usage id): its index in KeyboardLayout, -1 when absent </summary>
         public int KeyUsageIdToKeyId(short usageId)
         {
             return KeyboardLayout == null ? -1 : Array.IndexOf(KeyboardLayout, usageId);
         }
 
-        /// <summary> 選んだキーのRTの押し（travelの下位バイト → LAYOUT_DB1）と戻し（上位バイト → LAYOUT_DB2） </summary>
+        /// <summary> Writes the RT press (low byte of travel -> LAYOUT_DB1) and release (high byte -> LAYOUT_DB2) of the selected keys </summary>
         public bool SaveDTTrigger(List<byte> keys, short travel)
         {
             List<byte> keyList = new List<byte>(keys);
@@ -218,7 +218,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region ST（キー割り当てページ）
+        #region ST (key-assignment page)
         /// <summary> A full-size board (with the number pad: more than 100 keys) </summary>
         public virtual bool IsBigKeyBoard { get { return ObscKeyButtons.Count > 100; } }
 

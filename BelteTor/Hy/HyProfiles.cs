@@ -11,7 +11,7 @@ namespace BelteTor
     [Serializable]
     public class HyKeyboardProfile : ProfileBase
     {
-        #region コンストラクタ
+        #region Constructors
         public HyKeyboardProfile()
         {
         }
@@ -25,15 +25,15 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> Macレイアウトのキー（通常レイヤー） </summary>
+        #region Properties
+        /// <summary> Mac layout keys (normal layer) </summary>
         public List<ProfileKeyButtonParam> MacButtonsParam { get; set; } = new List<ProfileKeyButtonParam>();
 
-        /// <summary> Macレイアウトのキー（Fnレイヤー） </summary>
+        /// <summary> Mac layout keys (Fn layer) </summary>
         public List<ProfileKeyButtonParam> MacFnButtonsParam { get; set; } = new List<ProfileKeyButtonParam>();
         #endregion
 
-        #region パブリック メソッド
+        #region Public methods
         public override void CopyFunctionParam(ProfileBase profile)
         {
             base.CopyFunctionParam(profile);
@@ -55,8 +55,8 @@ namespace BelteTor
     [Serializable]
     public class HyKeyboardTravelProfile : HyKeyboardProfile
     {
-        #region 定数
-        /// <summary> キー機能の種類（ProfileKeyButtonParam.FunctionId） </summary>
+        #region Constants
+        /// <summary> Kinds of key function (ProfileKeyButtonParam.FunctionId) </summary>
         public enum KeyMacroType : byte
         {
             KeyMain = 6,
@@ -75,7 +75,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         public HyKeyboardTravelProfile()
         {
         }
@@ -89,15 +89,15 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> LED領域の数 </summary>
+        #region Properties
+        /// <summary> Number of LED regions </summary>
         [XmlIgnore]
         public virtual int DEFAULT_LED_REGION_COUNT
         {
             get { return 1; }
         }
 
-        /// <summary> LED領域のID </summary>
+        /// <summary> LED region IDs </summary>
         [XmlIgnore]
         public virtual byte[] DEFAULT_LED_REGION_ID
         {
@@ -105,7 +105,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region パブリック メソッド
+        #region Public methods
         /// <summary>
         /// Key and LED defaults. Products with key tables override it; this base gives one LED
         /// region per DEFAULT_LED_REGION_ID with the family's factory values (region 0 KeyBlackWave,
@@ -154,10 +154,10 @@ namespace BelteTor
     [Serializable]
     public class HyOHIDTravelProfile
     {
-        /// <summary> ゲームの種類 </summary>
+        /// <summary> Game type </summary>
         public ProfileType GmType { get; set; }
 
-        /// <summary> キー感度 </summary>
+        /// <summary> Key sensitivity </summary>
         public HyKeySensitivity Sensitivity { get; set; } = new HyKeySensitivity();
     }
 }

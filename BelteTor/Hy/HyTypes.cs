@@ -3,7 +3,7 @@ using System;
 namespace BelteTor
 {
     /// <summary>
-    /// キーの移動量機能（レイアウト LAYOUT_MODE の値）
+    /// Travel function of a key (value of layout LAYOUT_MODE)
     /// </summary>
     public enum HyKeyTravelFunctionIndex : byte
     {
@@ -28,15 +28,15 @@ namespace BelteTor
     }
 
     /// <summary>
-    /// Hyキーボードの一つのキーの移動量機能（ReadLayoutInfo が作る）
+    /// Travel function of one key of a Hy keyboard (made by ReadLayoutInfo)
     /// </summary>
     [Serializable]
     public class HyKeyParam
     {
-        /// <summary> キー番号（デバイスのキー位置） </summary>
+        /// <summary> Key number (the key's position on the device) </summary>
         public byte KeyId { get; set; }
 
-        /// <summary> 機能 </summary>
+        /// <summary> Function </summary>
         public HyKeyTravelFunctionIndex FunctionId { get; set; }
 
         /// <summary> DKS: keys (usage ids) and their trigger conditions (one bit a stage), travel in 0.1 mm; MT and TGL use DKS_Key1/2 </summary>
@@ -62,19 +62,19 @@ namespace BelteTor
         public byte MacroId { get; set; }
         public string MacroName { get; set; }
 
-        /// <summary> 移動量（デバイスの刻み数）: 全体、単独トリガー（LAYOUT_DB0）、RTの開始・押し・戻し（LAYOUT_DB0-DB2） </summary>
+        /// <summary> Travel (in device steps): global, single trigger (LAYOUT_DB0), RT start, press and release (LAYOUT_DB0-DB2) </summary>
         public short Global_Travel { get; set; }
         public short SingleTriggerTravel { get; set; }
         public short InitTriggerTravel { get; set; }
         public short QuickTriggerPressTravel { get; set; }
         public short QuickTriggerReleaseTravel { get; set; }
 
-        /// <summary> キーの動作（0: 全体の移動量, 0x10: 単独トリガー, 0x11: RT）。キーの移動量から決まる </summary>
+        /// <summary> Key behaviour (0: global travel, 0x10: single trigger, 0x11: RT), set from the key's travel </summary>
         public byte WorkMode { get; set; }
     }
 
     /// <summary>
-    /// Hyキーボードのキー感度（CMD_dB の値: dBi, dt_dB, dt_RdB）
+    /// Key sensitivity of a Hy keyboard (CMD_dB values: dBi, dt_dB, dt_RdB)
     /// </summary>
     [Serializable]
     public class HyKeySensitivity
@@ -89,7 +89,7 @@ namespace BelteTor
     }
 
     /// <summary>
-    /// キーボードLEDのモード（プロファイルの ActiveEffect）
+    /// Keyboard LED mode (the profile's ActiveEffect)
     /// </summary>
     public enum drDeviceKeyLedMode : byte
     {
@@ -98,7 +98,7 @@ namespace BelteTor
     }
 
     /// <summary>
-    /// HyOHIDキーボードの効果（ActiveEffect）。値はPageLedHyの同じ判定（2, 11, 12）から
+    /// Effects of the HyOHID keyboards (ActiveEffect); the values come from the same checks in PageLedHy (2, 11, 12)
     /// </summary>
     public enum KeyboardColorWayIndex : byte
     {

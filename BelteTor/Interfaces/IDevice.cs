@@ -77,7 +77,7 @@ namespace BelteTor
         int ParamLength { get; }
         List<CalibrationParam> CalibrationParams { get; set; }
         byte DistanceRange { get; }
-        /// <summary> 校正の保存先（SensorCalibrateInterfaceが決める） </summary>
+        /// <summary> Where the calibration is saved (set by SensorCalibrateInterface) </summary>
         string SensorParameterPath { get; set; }
     }
 

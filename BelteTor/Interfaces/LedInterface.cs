@@ -3,15 +3,15 @@ using System.Windows;
 
 namespace BelteTor
 {
-    /// <summary> ソフトウェア効果の新しいフレームの通知（LED画面が描き直す） </summary>
+    /// <summary> Notice of a new software-effect frame (the LED page redraws) </summary>
     public delegate void SetVirtualLedEffectEvent(DeviceBase device);
 
     public static partial class LedInterface
     {
-        /// <summary> 各デバイスのSetVirtualLedEffectEventTrigerが出す </summary>
+        /// <summary> Raised by each device's SetVirtualLedEffectEventTriger </summary>
         public static event SetVirtualLedEffectEvent SetVirtualLedEffect;
 
-        /// <summary> LedControllerの作業スレッドから呼ばれるので、画面のスレッドで知らせる </summary>
+        /// <summary> Called from LedController's worker thread, so it notifies on the UI thread </summary>
         public static void OnSetVirtualLedEffect(DeviceBase device)
         {
             SetVirtualLedEffectEvent handler = SetVirtualLedEffect;
@@ -21,7 +21,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> Hyのプロファイルの各LED領域の設定をデバイスから読む </summary>
+        /// <summary> Reads the settings of each LED region of a Hy profile from the device </summary>
         public static bool GetLedParam(HyDeviceBase device, byte profileId, ref List<ProfileLedParam> ledParams)
         {
             return device.ReadLedParams(profileId, ledParams);

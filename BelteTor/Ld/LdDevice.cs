@@ -5,7 +5,7 @@ namespace BelteTor
     /// </summary>
     public abstract class LdDevice : LdDeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected LdDevice(ushort vid, ushort pid) : base(vid, pid)
         {
         }

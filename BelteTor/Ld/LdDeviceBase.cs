@@ -8,7 +8,7 @@ namespace BelteTor
     /// </summary>
     public abstract class LdDeviceBase : DeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected LdDeviceBase(ushort vid, ushort pid) : base(vid, pid)
         {
             base.HidDevice = _hidDevice;
@@ -29,16 +29,16 @@ namespace BelteTor
         }
         #endregion
 
-        #region 通信
+        #region Communication
         private readonly TgUsbHidDevice _hidDevice = new TgUsbHidDevice();
 
-        /// <summary> Ldの通信。DeviceBase.HidDeviceと同じもの </summary>
+        /// <summary> The Ld transport; the same object as DeviceBase.HidDevice </summary>
         public new TgUsbHidDevice HidDevice
         {
             get { return _hidDevice; }
         }
 
-        /// <summary> 通信を閉じる </summary>
+        /// <summary> Closes the connection </summary>
         public override void Free()
         {
             base.Free();

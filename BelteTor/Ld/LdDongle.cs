@@ -15,7 +15,7 @@ namespace BelteTor
             DevType = DeviceType.Dongle;
         }
 
-        /// <summary> 接続できる製品のPID </summary>
+        /// <summary> PIDs of the products it can connect to </summary>
         public virtual ushort[] ConnectablePid
         {
             get { return new ushort[0]; }

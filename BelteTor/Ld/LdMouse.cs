@@ -8,7 +8,7 @@ namespace BelteTor
     /// </summary>
     public abstract class LdMouse : LdDevice
     {
-        #region コンストラクタ
+        #region Constructors
         protected LdMouse(ushort vid, ushort pid) : base(vid, pid)
         {
             DevType = DeviceType.Mouse;
@@ -20,7 +20,7 @@ namespace BelteTor
         }
         #endregion
 
-        /// <summary> センサーの範囲と対応 </summary>
+        /// <summary> Sensor ranges and supported features </summary>
         public SensorParameter SensorParam { get; set; } = new SensorParameter();
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace BelteTor
             return false;
         }
 
-        #region キーの機能
+        #region Key functions
         /// <summary>
         /// Puts param into the current profile's layer and sends it with the Tg button command of
         /// the Ld transport (TgUsbHidDevice), as the Tg mice do.

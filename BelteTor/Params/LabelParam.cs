@@ -134,7 +134,7 @@ namespace BelteTor
             set { SetValue(ref _showUnstorability, value); }
         }
 
-        #region 連射・カスタム・ジェスチャーの表示
+        #region Turbo, custom and gesture display
         private Visibility _showTurbo = Visibility.Hidden;
         private Visibility _showCustomIcon = Visibility.Hidden;
 

@@ -55,7 +55,7 @@ namespace CaldeLor.Pages
             }
         }
 
-        /// <summary> キーの色（三バイトずつ）を映す </summary>
+        /// <summary> Shows the key colours (three bytes each) </summary>
         public void ShowCustomKeyColor(List<byte> colors)
         {
             for (int i = 0; i < _keys.Count && i * 3 + 2 < colors.Count; i++)
@@ -64,7 +64,7 @@ namespace CaldeLor.Pages
             }
         }
 
-        /// <summary> 主な領域のフレーム（行ごと）をキーに映す </summary>
+        /// <summary> Shows the main region's frame on the keys, row by row </summary>
         public override void SetVirtualLedEffect(DeviceBase device)
         {
             TgLedRegion region = device.MainRegion;

@@ -36,7 +36,7 @@ namespace CaldeLor.Pages
             Unloaded += PageLed_Unloaded;
         }
 
-        /// <summary> 領域ページを作る（PageLedJmは自分のものを作る） </summary>
+        /// <summary> Makes the region page (PageLedJm makes its own) </summary>
         protected virtual PageLedRegion NewRegionPage(MainWindow mainWindow, int id)
         {
             return new PageAlexsaLedRegion(mainWindow, fm, this, id);
@@ -82,7 +82,7 @@ namespace CaldeLor.Pages
             SetCustomColorController();
         }
 
-        /// <summary> 現在の領域の効果の色をボタンにする </summary>
+        /// <summary> Makes buttons of the colours of the current region's effect </summary>
         public void SetCustomColorController()
         {
             List<byte> colors = _currentProfile.LedParams[_currentRegionId].ColorList;
@@ -105,7 +105,7 @@ namespace CaldeLor.Pages
             _pageColorPicker.SetColor(_obscCustomColor[_currentColorId]);
         }
 
-        /// <summary> 選んだ色を置き換えて効果を送る </summary>
+        /// <summary> Replaces the chosen colour and sends the effect </summary>
         private void ColorConfirm(Color color)
         {
             ProfileLedParam param = _currentProfile.LedParams[_currentRegionId];

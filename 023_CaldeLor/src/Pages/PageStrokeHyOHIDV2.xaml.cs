@@ -14,10 +14,10 @@ namespace CaldeLor.Pages
         private HyOHIDKeyboard _keyboard;
         private PageVirtualKeyboardOHIDV2 _currentKeyboard;
 
-        /// <summary> 快速触发的按键（PageVirtualKeyboardOHIDV2.GetQuickTriggerKeys が入れる） </summary>
+        /// <summary> Quick-trigger keys (set by PageVirtualKeyboardOHIDV2.GetQuickTriggerKeys) </summary>
         public List<byte> QuickTriggerKeys;
 
-        /// <summary> 单键触发行程（mm, SetSingleKeyDlgOHIDV2 が入れる） </summary>
+        /// <summary> Single-key trigger travel (mm, set by SetSingleKeyDlgOHIDV2) </summary>
         public double SingTriggerTravel;
 
         public MainWindow _mainWindow { get { return _mainWnd as MainWindow; } }
@@ -46,7 +46,7 @@ namespace CaldeLor.Pages
             _currentKeyboard.ReLoadKeyboardInformation();
         }
 
-        /// <summary> 游戏推荐配置: 送出方案并刷新键盘 </summary>
+        /// <summary> Game-recommended settings: sends the preset and refreshes the keyboard </summary>
         public void SetGameProfileView(ProfileType type)
         {
             _keyboard.SetGameMode(type);
@@ -54,7 +54,7 @@ namespace CaldeLor.Pages
             ReloadKeyboardInformation();
         }
 
-        /// <summary> 所有按键恢复全局行程 </summary>
+        /// <summary> Puts all keys back on the global travel </summary>
         public void ResetAllKeyTravel()
         {
             _keyboard.ResetAllSingKeyTriggerParam();
@@ -62,7 +62,7 @@ namespace CaldeLor.Pages
             ReloadKeyboardInformation();
         }
 
-        /// <summary> 选中的快速触发按键恢复全局行程 </summary>
+        /// <summary> Puts the selected quick-trigger keys back on the global travel </summary>
         public void ResetSelectedKeyGlobal()
         {
             if (QuickTriggerKeys != null && QuickTriggerKeys.Count != 0)

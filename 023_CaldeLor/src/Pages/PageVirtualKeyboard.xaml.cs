@@ -59,7 +59,7 @@ namespace CaldeLor.Pages
             InitButtonInfo(_currentDevice);
         }
 
-        /// <summary> 产品图片底部的屏幕坐标（对话框放在其下） </summary>
+        /// <summary> Screen Y of the bottom of the product image (dialogs go below it) </summary>
         public double GetProductImageBottom()
         {
             double y = imgProduct.TransformToAncestor(scvProduct).Transform(Global.MainWndHadle.PointToScreen(new Point(0, 0))).Y;
@@ -130,7 +130,7 @@ namespace CaldeLor.Pages
             }
         }
 
-        /// <summary> 选中的单键触发按键交给行程页面 </summary>
+        /// <summary> Hands the selected single-trigger keys to the travel page </summary>
         public void GetAllCheckKeyAndTravel()
         {
             foreach (CheckBox chkb in cvButtons.Children)
@@ -142,7 +142,7 @@ namespace CaldeLor.Pages
             }
         }
 
-        /// <summary> 选中的快速触发按键交给行程页面 </summary>
+        /// <summary> Hands the selected quick-trigger keys to the travel page </summary>
         public void GetQuickTriggerKeys()
         {
             _hyTravelPage.QuickTriggerKeys = new List<byte>(_newSelectedKeys);

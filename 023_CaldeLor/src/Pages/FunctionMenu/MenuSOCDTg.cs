@@ -28,7 +28,7 @@ namespace CaldeLor.Pages.FunctionMenu
             Content = panel;
         }
 
-        /// <summary> キーボードのSOCDの状態を表示する </summary>
+        /// <summary> Shows the keyboard's SOCD state </summary>
         public override void ReLoad()
         {
             byte status = 0;
