@@ -22,60 +22,60 @@ namespace BelteTor
     /// </summary>
     public abstract class DeviceBase
     {
-        #region デリゲート
-        /// <summary> プロファイル選択変更の通知 </summary>
+        #region Delegates
+        /// <summary> Notice of a change of the selected profile </summary>
         public delegate void ProfileSelectedChangedEvent(byte profileId, int selectedId, int oldSelId);
 
-        /// <summary> プロファイル切替の通知 </summary>
+        /// <summary> Notice of a profile switch </summary>
         public delegate void SwicthProfilesNotifyEvent();
         #endregion
 
-        #region イベント
-        /// <summary> プロファイル選択変更（ページが足したり外したりする） </summary>
+        #region Events
+        /// <summary> Selected profile changed (the pages add and remove their handlers) </summary>
         public ProfileSelectedChangedEvent ProfileSelectedChanged;
 
-        /// <summary> プロファイル切替開始 </summary>
+        /// <summary> Profile switch started </summary>
         public SwicthProfilesNotifyEvent SwicthProfilesNotifty;
 
-        /// <summary> Jmキーボードが外された </summary>
+        /// <summary> A Jm keyboard was removed </summary>
         public static Action JmKeyboardRemove;
         #endregion
 
-        #region 共通リスト（全デバイス共有）
+        #region Common lists (shared by all devices)
 
-        /// <summary> マクロ情報 </summary>
+        /// <summary> Macro information </summary>
         public static ObservableCollection<MacroInfo> ObscMacroInfo = new ObservableCollection<MacroInfo>();
 
-        /// <summary> マクロ（情報と行）。ファイルはGlobal.MacroDirectoryに一つずつ </summary>
+        /// <summary> Macros (information and lines); one file each in Global.MacroDirectory </summary>
         public static ObservableCollection<MacroPackage> ObscMacroPkg = new ObservableCollection<MacroPackage>();
 
-        /// <summary> テキスト </summary>
+        /// <summary> Texts </summary>
         public static ObservableCollection<TextBase> ObscTexts = new ObservableCollection<TextBase>();
         #endregion
 
-        #region プロテクトメンバ変数
-        /// <summary> プロファイル一覧 </summary>
+        #region Protected member variables
+        /// <summary> Profile list </summary>
         protected ObservableCollection<ProfileBase> _obscProfiles = new ObservableCollection<ProfileBase>();
 
-        /// <summary> 選択中のプロファイル番号 </summary>
+        /// <summary> Index of the selected profile </summary>
         protected int _sel_profile_id;
 
-        /// <summary> デバイス側から切り替えられたプロファイル番号 </summary>
+        /// <summary> Index of the profile switched to from the device </summary>
         protected int _proactiveSelProfileId;
         #endregion
 
-        #region プライベートメンバ変数
+        #region Private member variables
         private IniOperator _ini;
         #endregion
 
-        #region コンストラクタ
-        /// <summary> コンストラクタ </summary>
+        #region Constructors
+        /// <summary> Constructor </summary>
         protected DeviceBase()
         {
             Initialize();
         }
 
-        /// <summary> コンストラクタ </summary>
+        /// <summary> Constructor </summary>
         protected DeviceBase(ushort vid, ushort pid)
         {
             Vid = vid;
@@ -83,7 +83,7 @@ namespace BelteTor
             Initialize();
         }
 
-        /// <summary> コンストラクタ（deviceObject: 見つかったデバイスの情報） </summary>
+        /// <summary> Constructor (deviceObject: information of the found device) </summary>
         protected DeviceBase(ushort vid, ushort pid, object deviceObject)
         {
             Vid = vid;
@@ -93,23 +93,23 @@ namespace BelteTor
         }
         #endregion
 
-        #region 識別
+        #region Identity
         public ushort Vid { get; protected set; }
         public ushort Pid { get; protected set; }
 
-        /// <summary> 見つかったデバイスの情報（コンストラクタに渡されたもの） </summary>
+        /// <summary> Information of the found device (as passed to the constructor) </summary>
         public object DeviceObject { get; protected set; }
 
-        /// <summary> 商品名 </summary>
+        /// <summary> Product name </summary>
         public virtual string ProductName { get { return string.Empty; } }
 
-        /// <summary> swのバージョン </summary>
+        /// <summary> Software version </summary>
         public virtual int SwVersion { get { return 0; } }
 
-        /// <summary> ファームウェア上の商品名 </summary>
+        /// <summary> Product name in the firmware </summary>
         public virtual string FwProductName { get { return ProductName; } }
 
-        /// <summary> fwのバージョン </summary>
+        /// <summary> Firmware version </summary>
         public int FwVersion { get; protected set; }
 
         public DeviceType DevType { get; protected set; }
@@ -143,20 +143,20 @@ namespace BelteTor
             }
         }
 
-        /// <summary> デバイスが使える状態 </summary>
+        /// <summary> The device is ready for use </summary>
         public bool IsActive { get; protected set; }
 
-        /// <summary> 通信（ファミリーが自分の型で開く） </summary>
+        /// <summary> Transport (each family opens its own type) </summary>
         public UsbHidDevice.UsbHidDeviceBase HidDevice { get; protected set; }
 
-        /// <summary> ファームウェアの種類（通信から） </summary>
+        /// <summary> Firmware type (from the transport) </summary>
         public virtual FirmwareType FwType
         {
             get { return HidDevice != null ? HidDevice.FwType : default(FirmwareType); }
         }
         #endregion
 
-        #region 対応フラグ
+        #region Support flags
         public bool IsSupportLed { get { return this is ILed; } }
         public bool IsLedDevice { get { return this is ILed; } }
         public bool IsSupportDpi { get { return this is IDpi; } }
@@ -167,22 +167,22 @@ namespace BelteTor
         public bool IsSupportSensorCalibrate { get { return this is ISensorCalibrate; } }
         public bool IsBtDevice { get; protected set; }
 
-        /// <summary> リフト距離を設定できる </summary>
+        /// <summary> The lift-off distance can be set </summary>
         public bool IsSupportLifted { get { return this is ILiftedJm || this is ILiftedThreeJm; } }
 
-        /// <summary> 通知を出すデバイス（Initializeで設定） </summary>
+        /// <summary> The device shows notifications (set in Initialize) </summary>
         public bool IsSupportNotification { get; set; }
 
-        /// <summary> ドライバ機能が使える（プログラムが設定） </summary>
+        /// <summary> Driver functions are available (set by the program) </summary>
         public bool IsSupportDriverFunc { get; set; } = true;
 
-        /// <summary> Tgの命令（Welveren）で話すデバイス </summary>
+        /// <summary> The device speaks the Tg commands (Welveren) </summary>
         public bool IsWelverenDevice { get { return this is TgDeviceBase; } }
 
-        /// <summary> キー応答時間を設定できる（Initializeで設定） </summary>
+        /// <summary> The key response time can be set (set in Initialize) </summary>
         public bool IsSupportResponseTime { get; protected set; }
 
-        /// <summary> 遠距離モードを設定できる（Initializeで設定） </summary>
+        /// <summary> Long-distance mode can be set (set in Initialize) </summary>
         public bool IsSupprotLongDistanceMode { get; protected set; }
         public virtual bool IsJxFirmware { get { return false; } }
         public virtual bool IsEnableReportRateEdit { get { return true; } }
@@ -190,7 +190,7 @@ namespace BelteTor
         public virtual bool IsSupportThree { get { return false; } }
         public virtual bool IsSupport0Ms { get { return false; } }
 
-        #region ページが問う（AIキー）
+        #region Asked by the pages (AI key)
         /// <summary>
         /// The site the AI key (function 0x5F) opens. No file gives it: read from the device's
         /// config.ini, [Function] AiWebsite.
@@ -198,31 +198,31 @@ namespace BelteTor
         public string Ai_Website { get { return Ini.GetValue("Function", "AiWebsite", ""); } }
         #endregion
 
-        /// <summary> 手動で変更中（デバイスからの通知を無視する） </summary>
+        /// <summary> Being changed by hand (notifications from the device are ignored) </summary>
         public bool IsManualSetDpi { get; set; }
         public bool IsManualSetProfile { get; set; }
         public bool IsManualSetLed { get; set; }
 
-        /// <summary> プロファイル切替が終わった </summary>
+        /// <summary> The profile switch has finished </summary>
         public bool IsSwitchProfileFinished { get; protected set; } = true;
 
-        /// <summary> Fnキーが押されている </summary>
+        /// <summary> The Fn key is pressed </summary>
         public bool IsFnButtonPressed { get; set; }
 
-        /// <summary> 前回のHIDボタン状態 </summary>
+        /// <summary> Previous HID button state </summary>
         public int PreHidButtonFlag { get; set; }
 
-        /// <summary> デバイス上の名前の長さ </summary>
+        /// <summary> Length of the name on the device </summary>
         public virtual int NameSize { get { return 0; } }
 
-        /// <summary> 板載プロファイルの数 </summary>
+        /// <summary> Number of on-board profiles </summary>
         public virtual uint MAX_MEMORY_PROFILE { get { return 1; } }
 
-        /// <summary> リフト距離の表示名 </summary>
+        /// <summary> Display names of the lift-off distances </summary>
         public List<string> LiftedModels { get; } = new List<string>();
         #endregion
 
-        #region 画像
+        #region Images
         public BitmapImage ProductImage { get; set; }
         public BitmapImage ImgMask { get; set; }
         public BitmapImage ImgLedOff { get; set; }
@@ -231,47 +231,47 @@ namespace BelteTor
         public BitmapImage ImgReserved { get; set; }
         public BitmapImage ImgTravel { get; set; }
 
-        /// <summary> 正面／側面の画像の大きさ（ImgLedOff／ImgSideLedOffから） </summary>
+        /// <summary> Size of the front / side images (from ImgLedOff / ImgSideLedOff) </summary>
         public double PicWidthFront { get { return ImgLedOff != null ? ImgLedOff.PixelWidth : 0; } }
         public double PicHeightFront { get { return ImgLedOff != null ? ImgLedOff.PixelHeight : 0; } }
         public double PicWidthSide { get { return ImgSideLedOff != null ? ImgSideLedOff.PixelWidth : 0; } }
         public double PicHeightSide { get { return ImgSideLedOff != null ? ImgSideLedOff.PixelHeight : 0; } }
 
-        /// <summary> RT設定画面の商品画像の位置 </summary>
+        /// <summary> Position of the product image on the RT settings page </summary>
         public virtual Thickness RTProductMargin { get { return new Thickness(0); } }
 
-        /// <summary> RT設定画面のヒントの位置 </summary>
+        /// <summary> Position of the hint on the RT settings page </summary>
         public virtual Thickness RtSelectTipsMargin { get { return new Thickness(0); } }
         #endregion
 
         #region LED
-        /// <summary> LEDの領域（ILedの機器、RegionIdToSelectedIdの番号順） </summary>
+        /// <summary> LED regions (ILed devices, in RegionIdToSelectedId index order) </summary>
         public List<TgLedRegion> RegionList { get; set; } = new List<TgLedRegion>();
 
-        /// <summary> 主な領域（先頭、領域がなければnull） </summary>
+        /// <summary> Main region (the first; null when there is no region) </summary>
         public TgLedRegion MainRegion
         {
             get { return RegionList.Count > 0 ? RegionList[0] : null; }
         }
 
-        /// <summary> ソフトウェア効果のフレームを受け取る </summary>
+        /// <summary> Receives the frames of the software effects </summary>
         public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
         #endregion
 
-        #region ページ・ラベル
-        /// <summary> ページ（ボタン/ページ番号で引く、無いページはnull） </summary>
+        #region Pages and labels
+        /// <summary> Pages (looked up by button/page number; null for a missing page) </summary>
         public ObservableCollection<UiLibrary.FrameSubPage> ObscPages { get; } = new ObservableCollection<UiLibrary.FrameSubPage>();
 
-        /// <summary> キー／ボタン（通常レイヤー） </summary>
+        /// <summary> Keys / buttons (normal layer) </summary>
         public ObservableCollection<KeyButtonParamBase> ObscKeyButtons { get; set; } = new ObservableCollection<KeyButtonParamBase>();
 
-        /// <summary> キー／ボタン（Fnレイヤー） </summary>
+        /// <summary> Keys / buttons (Fn layer) </summary>
         public ObservableCollection<KeyButtonParamBase> ObscFnKeyButtons { get; set; } = new ObservableCollection<KeyButtonParamBase>();
 
-        /// <summary> 選択中のキー </summary>
+        /// <summary> Selected key </summary>
         public KeyButtonParamBase CurrentButton { get; set; }
 
-        /// <summary> 選択中のレイヤー（0: 通常, 1: Fn） </summary>
+        /// <summary> Selected layer (0: normal, 1: Fn) </summary>
         public byte sel_fn_layer { get; set; }
 
         public List<LabelParamBase> ListLabelParams { get; set; } = new List<LabelParamBase>();
@@ -279,21 +279,21 @@ namespace BelteTor
         public List<KeyTravelLabelParam> ListTravelParams { get; set; } = new List<KeyTravelLabelParam>();
         #endregion
 
-        #region プロファイル
-        /// <summary> プロファイル一覧 </summary>
+        #region Profiles
+        /// <summary> Profile list </summary>
         public ObservableCollection<ProfileBase> ObscProfiles
         {
             get { return _obscProfiles; }
             set { _obscProfiles = value; }
         }
 
-        /// <summary> 最後に保存したプロファイル（変更の比較用） </summary>
+        /// <summary> Profiles as last saved (to compare for changes) </summary>
         public ObservableCollection<ProfileBase> ObscProfileBackup { get; set; } = new ObservableCollection<ProfileBase>();
 
-        /// <summary> プロファイル一覧の表示用情報 </summary>
+        /// <summary> Display information of the profile list </summary>
         public ObservableCollection<ProfileInfomation> ObscProfileInfo { get; set; } = new ObservableCollection<ProfileInfomation>();
 
-        /// <summary> デフォルトプロファイル </summary>
+        /// <summary> Default profile </summary>
         public virtual ProfileBase ProfileDefalut { get; set; }
 
         /// <summary>
@@ -318,25 +318,25 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 選択中のプロファイルのデバイス上の番号 </summary>
+        /// <summary> On-device number of the selected profile </summary>
         public byte sel_profile
         {
             get { return CurrentProfile == null ? (byte)0 : CurrentProfile.ProfileId; }
         }
 
-        /// <summary> 選択中のプロファイル（範囲外ならnull） </summary>
+        /// <summary> Selected profile (null when out of range) </summary>
         public ProfileBase CurrentProfile
         {
             get { return _sel_profile_id >= 0 && _sel_profile_id < ObscProfiles.Count ? ObscProfiles[_sel_profile_id] : null; }
         }
 
-        /// <summary> プロファイルの保存先 </summary>
+        /// <summary> Folder the profiles are stored in </summary>
         public string profileDirectory
         {
             get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Profiles", ProductName); }
         }
 
-        /// <summary> デバイスの設定ファイル（profileDirectory\config.ini） </summary>
+        /// <summary> The device's settings file (profileDirectory\config.ini) </summary>
         public IniOperator Ini
         {
             get
@@ -351,20 +351,20 @@ namespace BelteTor
         }
         #endregion
 
-        #region パブリック メソッド
-        /// <summary> プロファイルを生成する </summary>
+        #region Public methods
+        /// <summary> Creates a profile </summary>
         public virtual ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
         {
             return new ProfileBase(id, profileId, name, isOnBoard);
         }
 
-        /// <summary> プロファイルを生成する（コピー用） </summary>
+        /// <summary> Creates a profile (for copying) </summary>
         public virtual ProfileBase CreateProfile(ProfileBase profile)
         {
             return new ProfileBase(profile);
         }
 
-        /// <summary> UBinderを生成する </summary>
+        /// <summary> Creates a UBinder </summary>
         public virtual SerializationBinder newBinder()
         {
             return new UBinder();
@@ -420,7 +420,7 @@ namespace BelteTor
             profiles = new ObservableCollection<ProfileBase>(list);
         }
 
-        /// <summary> 選択中のプロファイルにDPI段階を保存する（IDpiのマウス） </summary>
+        /// <summary> Saves the DPI stages in the selected profile (IDpi mice) </summary>
         public bool SaveSensorDpiParam(byte activeStage, List<int> dpiList, int dpiCount)
         {
             ProfileBase profile = CurrentProfile;
@@ -435,7 +435,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 現在のプロファイルにレポートレートを保存する </summary>
+        /// <summary> Saves the report rate in the current profile </summary>
         public bool SaveReportrateParam(byte usb_speed, byte rate)
         {
             ProfileBase profile = CurrentProfile;
@@ -449,7 +449,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> プロファイルをファイルに保存する（id: ファイル名の番号） </summary>
+        /// <summary> Saves a profile to its file (id: the number in the file name) </summary>
         public void BackupHarddiskProfile(int id, ProfileBase profile)
         {
             Directory.CreateDirectory(profileDirectory);
@@ -459,7 +459,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> すべてのプロファイルをファイルに保存する </summary>
+        /// <summary> Saves all profiles to their files </summary>
         public void BackupHarddiskProfiles(ObservableCollection<ProfileBase> profiles)
         {
             foreach (ProfileBase profile in profiles)
@@ -468,7 +468,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> directoryのプロファイルファイルをすべて削除する </summary>
+        /// <summary> Deletes all profile files in directory </summary>
         public void DeleteAllHarddiskProfile(string directory)
         {
             if (!Directory.Exists(directory))
@@ -481,14 +481,14 @@ namespace BelteTor
             }
         }
 
-        /// <summary> プロファイル一覧をファイルに保存し、比較用の控えを取り直す </summary>
+        /// <summary> Saves the profile list to files and takes the comparison copy again </summary>
         public void SaveProfiles()
         {
             BackupHarddiskProfiles(ObscProfiles);
             ObscProfileBackup = Clone(ObscProfiles);
         }
 
-        /// <summary> デバイスのメモリからプロファイルを読む（メモリを持たないデバイスはfalse） </summary>
+        /// <summary> Reads a profile from the device's memory (false for devices without memory) </summary>
         public virtual bool GetMemorryProfile(int selId, out ProfileBase profile)
         {
             profile = null;
@@ -527,94 +527,94 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> プロファイルを初期値に戻す（デバイスに命令があるファミリーが実装） </summary>
+        /// <summary> Resets a profile to its defaults (implemented by the families with a device command for it) </summary>
         public virtual bool ResetProfile(byte profileId)
         {
             return false;
         }
 
-        /// <summary> デバイスの情報を読む </summary>
+        /// <summary> Reads the device information </summary>
         public virtual bool GetHardWare()
         {
             return true;
         }
 
-        /// <summary> 別の接続（有線/無線）の同じデバイスから情報を写す </summary>
+        /// <summary> Copies the information from the same device on its other connection (wired/wireless) </summary>
         public virtual bool CopyHardWare(DeviceBase device)
         {
             return true;
         }
 
-        /// <summary> キーの機能を設定する（デバイスに命令があるファミリーが実装） </summary>
+        /// <summary> Sets a key's function (implemented by the families with a device command for it) </summary>
         public virtual bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
             return false;
         }
 
-        /// <summary> 選択中のプロファイルのキーをデフォルトに戻してデバイスに書く（ファミリーが実装） </summary>
+        /// <summary> Resets the selected profile's keys to the defaults and writes them to the device (implemented by the families) </summary>
         public virtual bool SetFunctionDefault()
         {
             return false;
         }
 
-        /// <summary> 選択中のプロファイルのキーを控えからデバイスに戻す（ファミリーが実装） </summary>
+        /// <summary> Restores the selected profile's keys from the backup to the device (implemented by the families) </summary>
         public virtual bool SetFunctionBackup()
         {
             return false;
         }
 
-        /// <summary> キー応答時間を読む </summary>
+        /// <summary> Reads the key response time </summary>
         public virtual bool GetKeyResponseTime(ProfileBase profile, ref byte responseTime)
         {
             return false;
         }
 
-        /// <summary> キー応答時間を設定する </summary>
+        /// <summary> Sets the key response time </summary>
         public virtual bool SetKeyResponseTime(ProfileBase profile, byte responseTime)
         {
             return false;
         }
 
-        /// <summary> キーの名前 </summary>
+        /// <summary> Name of a key </summary>
         public virtual string GetKeyString(int keyId)
         {
             return string.Empty;
         }
 
-        /// <summary> 言語文字列（id: LangKeyの値） </summary>
+        /// <summary> Language string (id: a LangKey value) </summary>
         public string GetLanguageString(int id)
         {
             return Language.GetText(id);
         }
 
-        /// <summary> キーの機能が板載メモリに保存できないか（できないものがあるファミリーが実装） </summary>
+        /// <summary> Whether the key's function cannot be stored in on-board memory (implemented by the families with such functions) </summary>
         public virtual bool IsUnstorability(ProfileKeyButtonParam param, ProfileBase profile)
         {
             return false;
         }
 
-        /// <summary> プロファイルのセンサー設定をデバイスと合わせる（センサーを持つファミリーが実装） </summary>
+        /// <summary> Matches the profile's sensor settings with the device (implemented by the families with a sensor) </summary>
         public virtual void CheckAndSetSensor(ProfileBase profile)
         {
         }
 
-        /// <summary> プロファイルのLED設定をデバイスと合わせる（LEDを持つファミリーが実装） </summary>
+        /// <summary> Matches the profile's LED settings with the device (implemented by the families with LEDs) </summary>
         public virtual void CheckAndSetLed(ProfileBase profile)
         {
         }
 
-        /// <summary> デバイスの動作モードを設定する（モード命令のあるファミリーが実装） </summary>
+        /// <summary> Sets the device's operating mode (implemented by the families with a mode command) </summary>
         public virtual bool SetDeviceMode(DeviceMode mode)
         {
             return false;
         }
 
-        /// <summary> プロファイルの監視を止める（監視するファミリーが実装） </summary>
+        /// <summary> Stops the profile monitoring (implemented by the families that monitor) </summary>
         public virtual void StopProfileMonitor()
         {
         }
 
-        /// <summary> 通信を閉じる </summary>
+        /// <summary> Closes the transport </summary>
         public virtual void Free()
         {
             if (HidDevice != null)
@@ -623,25 +623,25 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 生のHID入力レポートからキーを引く（KeyIdが負なら該当なし、キーを報告するファミリーが実装） </summary>
+        /// <summary> Looks up the key of a raw HID input report (a negative KeyId means none; implemented by the families that report keys) </summary>
         public virtual HidKeyParameter GetHidKeyParam(byte[] data)
         {
             return new HidKeyParameter(-1, false, 0);
         }
 
-        /// <summary> TgMouseとして（それ以外はnull） </summary>
+        /// <summary> This device as a TgMouse (null otherwise) </summary>
         public TgMouse toTgMouse()
         {
             return this as TgMouse;
         }
 
-        /// <summary> デバッグ出力 </summary>
+        /// <summary> Debug output </summary>
         public static void DebugString(string text)
         {
             DebugEx.DebugString(text);
         }
 
-        /// <summary> 全デバイスのマクロの割り当て数を0にする </summary>
+        /// <summary> Sets the binding count of every macro (shared by all devices) to 0 </summary>
         public static void ClearMacroBindingCount()
         {
             foreach (MacroInfo info in ObscMacroInfo)
@@ -650,7 +650,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 全デバイスのテキストの割り当て数を0にする </summary>
+        /// <summary> Sets the binding count of every text (shared by all devices) to 0 </summary>
         public static void ClearTextBindingCount()
         {
             foreach (TextBase text in ObscTexts)
@@ -683,7 +683,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> テキストの割り当て数を数える（機能 210、データ先頭がテキストID） </summary>
+        /// <summary> Counts the keys bound to each text (function 210, the text ID in the first data byte) </summary>
         public void CheckTextFunction()
         {
             foreach (ProfileBase profile in ObscProfiles)
@@ -706,8 +706,8 @@ namespace BelteTor
         #endregion
 
 
-        #region プロテクト メソッド
-        /// <summary> 初期化（画像とデフォルト、商品が実装） </summary>
+        #region Protected methods
+        /// <summary> Initialization (images and defaults; implemented by the product) </summary>
         protected virtual void Initialize()
         {
         }
@@ -737,7 +737,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 明るさをprofileIdのプロファイルのLED設定（regionId）に入れる </summary>
+        /// <summary> Stores the brightness in the LED setting of regionId in profile profileId </summary>
         protected bool StoreBrightness(byte profileId, byte regionId, byte level)
         {
             bool result = false;
@@ -795,7 +795,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region プライベート メソッド
+        #region Private methods
         private static IEnumerable<ProfileKeyButtonParam> AllButtons(ProfileBase profile)
         {
             foreach (ProfileKeyButtonParam param in profile.ButtonsParam)

@@ -14,7 +14,7 @@ namespace BelteTor
     /// </summary>
     public static class SensorCalibrateInterface
     {
-        /// <summary> 組み込みの校正の数 </summary>
+        /// <summary> Number of built-in calibrations </summary>
         private const int DEFAULT_COUNT = 5;
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace BelteTor
             return GetCalibrationParam(device, device.SensorCalibritionSelectedId);
         }
 
-        /// <summary> idを選んで保存し、マウスに送る </summary>
+        /// <summary> Selects id, saves it and sends it to the mouse </summary>
         public static bool SensorCalibrationParamSelcetChange(ISensorCalibrate device, int id)
         {
             device.SensorCalibritionSelectedId = id;
@@ -84,7 +84,7 @@ namespace BelteTor
             return SendCalibration(device);
         }
 
-        /// <summary> 新しい校正をidに入れて選ぶ </summary>
+        /// <summary> Inserts a new calibration at id and selects it </summary>
         public static bool AddSensorCalibrationParam(ISensorCalibrate device, int id, string name, byte liftedDistance, byte landingDistance, byte[] caliData)
         {
             device.CalibrationParams.Insert(id, new CalibrationParam(name, liftedDistance, landingDistance, caliData, false));
@@ -105,7 +105,7 @@ namespace BelteTor
             return SendCalibration(device);
         }
 
-        /// <summary> idの校正データを変える（選択中ならマウスにも送る） </summary>
+        /// <summary> Changes the calibration data of id (also sent to the mouse when it is selected) </summary>
         public static bool SensorCalibrationParamDataChange(ISensorCalibrate device, int id, byte[] caliData)
         {
             GetCalibrationParam(device, id).CaliData = caliData;

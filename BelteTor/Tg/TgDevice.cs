@@ -14,12 +14,12 @@ namespace BelteTor
     /// </summary>
     public abstract partial class TgDevice : TgDeviceBase
     {
-        #region イベント
-        /// <summary> プロファイル選択変更（DPIページ用） </summary>
+        #region Events
+        /// <summary> Selected profile changed (for the DPI page) </summary>
         public ProfileSelectedChangedEvent profileChangedDpiPage;
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected TgDevice()
         {
         }
@@ -55,7 +55,7 @@ namespace BelteTor
             return HidDevice.SetLedFrame(regionId, colors);
         }
 
-        /// <summary> 音声可視化の設定をプロファイルに入れる </summary>
+        /// <summary> Puts the audio visualizer settings into the profile </summary>
         public void SetAudiovisualizerParam(int profile_sel, int regionSelId, byte asvMode, bool avsSyncedBg)
         {
             ProfileLedParam param = ObscProfiles[profile_sel].LedParams[regionSelId];
@@ -63,20 +63,20 @@ namespace BelteTor
             param.IsAvsBgSynced = avsSyncedBg;
         }
 
-        /// <summary> 明るさをプロファイルに入れて送る </summary>
+        /// <summary> Stores the brightness in the profile and sends it </summary>
         public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
         {
             SaveBrightnessParam(profileId, ledId, level);
             return HidDevice.SetLedBrightness(profileId, ledId, level);
         }
 
-        /// <summary> 明るさをプロファイルに入れる（デバイスはもう変えた） </summary>
+        /// <summary> Stores the brightness in the profile (the device has already changed it) </summary>
         public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
         {
             return StoreBrightness(profileId, regionId, level);
         }
 
-        /// <summary> 各領域の新しいフレームをVirtualLedEffectFrameFuncに渡す </summary>
+        /// <summary> Passes each region's new frame to VirtualLedEffectFrameFunc </summary>
         public void SetVirtualLedEffectEventTriger(DeviceBase device)
         {
             LedInterface.OnSetVirtualLedEffect(device);
@@ -90,13 +90,13 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 領域ID→RegionListの番号（なければ-1） </summary>
+        /// <summary> Region ID to RegionList index (-1 when absent) </summary>
         public int RegionIdToSelectedId(byte regionId)
         {
             return RegionList.FindIndex(r => r.LedId == regionId);
         }
 
-        /// <summary> RegionListの番号→領域ID </summary>
+        /// <summary> RegionList index to region ID </summary>
         public byte SelectedIdToRegionId(int selectedId)
         {
             return RegionList[selectedId].LedId;
@@ -132,7 +132,7 @@ namespace BelteTor
             return count > 0;
         }
 
-        /// <summary> 全領域の効果の状態を初期化する </summary>
+        /// <summary> Initializes the effect state of all regions </summary>
         public void InitLedDynamicParam()
         {
             foreach (TgLedRegion region in RegionList)
@@ -142,8 +142,8 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロファイル
-        /// <summary> 商品がキーの既定値を持たないとき、デバイスから最初に読んだキー（ReadMemorryProfile） </summary>
+        #region Profiles
+        /// <summary> When the product has no default keys: the keys first read from the device (ReadMemorryProfile) </summary>
         private string DefaultKeysFile
         {
             get { return Path.Combine(profileDirectory, "Default.key"); }
@@ -217,7 +217,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 工場出荷時の設定に戻す（Profile Reset） </summary>
+        /// <summary> Resets to the factory settings (Profile Reset) </summary>
         public override bool ResetProfile(byte profileId)
         {
             return HidDevice.SetProfileReset(profileId);
@@ -265,7 +265,7 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> キーの機能（両レイヤー）だけを写す </summary>
+        /// <summary> Copies only the key functions (both layers) </summary>
         private static void CopyKeyFunctions(ProfileBase target, ProfileBase source)
         {
             target.ButtonsParam = source.ButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
@@ -273,8 +273,8 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロテクト メソッド
-        /// <summary> 板載プロファイルならデバイスでも切り替え、選択の変更をDPIページにも知らせる </summary>
+        #region Protected methods
+        /// <summary> For an on-board profile also switches it on the device; tells the DPI page of the change too </summary>
         protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
         {
             if (ObscProfiles[selectedId].IsOnBoard)
@@ -289,7 +289,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region カスタムLED
+        #region Custom LED
         /// <summary>
         /// Keeps the current profile (its region param's per-key colours) and sends the colours as
         /// the region's frame (LED Frame).

@@ -12,7 +12,7 @@ namespace BelteTor
     /// </summary>
     public abstract partial class TgDeviceBase : DeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected TgDeviceBase()
         {
             base.HidDevice = _hidDevice;
@@ -37,28 +37,28 @@ namespace BelteTor
         }
         #endregion
 
-        #region 通信
+        #region Communication
         private readonly TgUsbHidDevice _hidDevice = new TgUsbHidDevice();
 
-        /// <summary> Tgの通信（フィーチャーレポート）。DeviceBase.HidDeviceと同じもの </summary>
+        /// <summary> The Tg transport (feature reports); the same object as DeviceBase.HidDevice </summary>
         public new TgUsbHidDevice HidDevice
         {
             get { return _hidDevice; }
         }
 
-        /// <summary> HIDレポートID（0x1131の受信機とそのマウスは0x0A） </summary>
+        /// <summary> HID report ID (0x0A for the 0x1131 receiver and its mice) </summary>
         public virtual int ReportId { get { return 0; } }
 
-        /// <summary> 命令の間隔（ms） </summary>
+        /// <summary> Interval between commands (ms) </summary>
         public virtual int CmdDelay { get { return 0; } }
 
-        /// <summary> busy応答を読み直す回数 </summary>
+        /// <summary> Times a busy reply is read again </summary>
         public virtual int BusyGetCounts { get { return 30; } }
 
-        /// <summary> 命令を送り直す回数 </summary>
+        /// <summary> Times a command is sent again </summary>
         public virtual int SetCounts { get { return 1; } }
 
-        /// <summary> ファームウェア更新に使う別のプログラム（空ならTortaBex） </summary>
+        /// <summary> Separate program used for firmware updates (TortaBex when empty) </summary>
         public virtual string FwUpdateTool { get { return string.Empty; } }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace BelteTor
             return _hidDevice.SetKeyFnStatus(status);
         }
 
-        /// <summary> 通信を閉じる </summary>
+        /// <summary> Closes the transport </summary>
         public override void Free()
         {
             base.Free();
@@ -94,7 +94,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region 対応フラグ
+        #region Support flags
         public virtual bool IsSupportAddProfile { get { return true; } }
         public virtual bool IsSupportLink { get { return true; } }
         public virtual bool IsSwicthProfilesEnabel { get { return true; } }
@@ -105,7 +105,7 @@ namespace BelteTor
         public virtual bool IsWaveDirectionAdjust { get { return false; } }
         public virtual bool IsSuppportAdjustSleepTime { get { return false; } }
 
-        /// <summary> DKSプリセットの位置 </summary>
+        /// <summary> Position of the DKS presets </summary>
         public virtual Thickness PresetDksMargin { get { return new Thickness(0); } }
         #endregion
     }

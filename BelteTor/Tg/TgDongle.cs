@@ -30,13 +30,13 @@ namespace BelteTor
             ReadConnectStatus(this, ConnectParam);
         }
 
-        /// <summary> 接続できる製品のPID </summary>
+        /// <summary> PIDs of the products it can connect to </summary>
         public virtual ushort[] ConnectablePid
         {
             get { return new ushort[0]; }
         }
 
-        /// <summary> 接続できる製品の状態（ConnectablePidの順） </summary>
+        /// <summary> Status of the connectable products (in ConnectablePid order) </summary>
         public ConnectParameter[] ConnectParam
         {
             get
@@ -70,7 +70,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 各PIDの状態（未接続）を作る </summary>
+        /// <summary> Makes the status of each PID (not connected) </summary>
         internal static ConnectParameter[] NewConnectParam(ushort vid, ushort[] pids)
         {
             ConnectParameter[] list = new ConnectParameter[pids.Length];

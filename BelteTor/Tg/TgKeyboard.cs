@@ -16,8 +16,8 @@ namespace BelteTor
     /// </summary>
     public abstract partial class TgKeyboard : TgDevice
     {
-        #region 列挙
-        /// <summary> LED領域の種類（TgLedRegion.LedType） </summary>
+        #region Enums
+        /// <summary> LED region type (TgLedRegion.LedType) </summary>
         public enum DeviceDefineLedType : byte
         {
             DEVICE_LED_TYPE_SINGLE_LED = 1,
@@ -25,7 +25,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected TgKeyboard()
         {
             DevType = DeviceType.Keyboard;
@@ -42,29 +42,29 @@ namespace BelteTor
         }
         #endregion
 
-        #region キー
-        /// <summary> デバイスから読んだキーID（0: 空き） </summary>
+        #region Keys
+        /// <summary> Key IDs read from the device (0: empty) </summary>
         public byte[] KeyButtonIdList { get; set; } = new byte[256];
 
-        /// <summary> KeyButtonIdListのキーの数 </summary>
+        /// <summary> Number of keys in KeyButtonIdList </summary>
         public int KeyButtonCount { get; set; }
 
-        /// <summary> 仮想キー（デバイスにないキー、AddVirtualKeyが立てる） </summary>
+        /// <summary> Virtual keys (keys the device does not have; set by AddVirtualKey) </summary>
         public bool[] IsVirtual { get; set; } = new bool[256];
 
-        /// <summary> キー配列（画面上の位置順） </summary>
+        /// <summary> Key layout (in on-screen position order) </summary>
         public virtual KeyUnit[] KeyUnitArray { get { return null; } }
 
-        /// <summary> HIDレポートのキー </summary>
+        /// <summary> Keys of the HID report </summary>
         public virtual HidKeyParameter[] HidKeyMap { get { return null; } }
 
-        /// <summary> キーボードレポート（キーID→HIDコード） </summary>
+        /// <summary> Keyboard report (key ID to HID code) </summary>
         public virtual Dictionary<int, int> KeyboardReport { get { return null; } }
 
-        /// <summary> キーボードレポートに対応 </summary>
+        /// <summary> Supports the keyboard report </summary>
         public virtual bool IsSupportReport { get { return false; } }
 
-        /// <summary> WindowsLock対応 </summary>
+        /// <summary> Supports Windows lock </summary>
         public virtual bool IsSuportWinLock { get { return false; } }
 
         /// <summary>
@@ -85,43 +85,43 @@ namespace BelteTor
             return GetLedRegions();
         }
 
-        /// <summary> プロファイルselIdをデバイスから読む（KeyButtonIdListのキー、ReadMemorryProfile） </summary>
+        /// <summary> Reads profile selId from the device (the keys of KeyButtonIdList, ReadMemorryProfile) </summary>
         public override bool GetMemorryProfile(int selId, out ProfileBase profile)
         {
             return ReadMemorryProfile(selId, KeyButtonCount, KeyButtonIdList, out profile);
         }
 
-        /// <summary> キーの既定のHIDコード（既定プロファイルのキー、なければ0） </summary>
+        /// <summary> Default HID code of a key (the default profile's key; 0 when none) </summary>
         public int GetKeyValue(int keyId)
         {
             ProfileKeyButtonParam param = ProfileDefalut == null ? null : ProfileDefalut.ButtonsParam.Find(p => p.KeyId == keyId);
             return param == null ? 0 : param.Data[1];
         }
 
-        /// <summary> 最初の列・中央・最後の列のキー（ラベルの置き方を変えるキー、商品が設定） </summary>
+        /// <summary> Keys of the first column, the middle and the last column (keys whose labels are placed differently; set by the product) </summary>
         public virtual List<int> FirstColumnKeys { get { return null; } }
         public virtual List<int> MiddleKeyCode { get { return null; } }
         public virtual List<int> LastColumnKeys { get { return null; } }
 
-        /// <summary> 行程ページの文字の大きさ </summary>
+        /// <summary> Font size of the travel page </summary>
         public virtual int TravelFontSize { get { return 12; } }
 
-        /// <summary> デバイス側のプロファイル切替を監視する（無線の商品が実装） </summary>
+        /// <summary> Monitors profile switches made on the device (implemented by the wireless products) </summary>
         public virtual void InitProfileMonitor()
         {
         }
 
-        /// <summary> 仮想キーを足す（デバイスにないキーを持つ商品が実装） </summary>
+        /// <summary> Adds the virtual keys (implemented by the products with keys the device does not have) </summary>
         public virtual void AddVirtualKey()
         {
         }
 
-        /// <summary> 変更できないキー（商品が実装） </summary>
+        /// <summary> Uneditable keys (implemented by the product) </summary>
         public virtual void SetUneditableKey(int keyId, KeyButtonParamBase keyButton)
         {
         }
 
-        /// <summary> キーのラベルを設定する（普通のキーの形で、キーの位置に） </summary>
+        /// <summary> Sets a key's label (normal key shape, at the key's position) </summary>
         public virtual void SetKeyLabelParam(List<KeyButtonParamBase> listButtons, KeyLabelParam keyLabelParam, int id, int keyId)
         {
             keyLabelParam.SetKeyLabelParam(id, listButtons[id], GetKeyString(keyId), this, 0, 3, GetKeyPosition(keyId));
@@ -146,7 +146,7 @@ namespace BelteTor
             return rect;
         }
 
-        /// <summary> キーの形（キーの矩形を描くパス、位置が分からなければ空） </summary>
+        /// <summary> Key shape (a path drawing the key's rectangle; empty when its position is unknown) </summary>
         public string GetKeyShapesData(int keyId)
         {
             Rect rect = GetKeyPosition(keyId);
@@ -163,14 +163,14 @@ namespace BelteTor
         }
         #endregion
 
-        #region Win/Mac・プロファイル
-        /// <summary> Winキーロック中 </summary>
+        #region Win/Mac and profiles
+        /// <summary> The Win key is locked </summary>
         public bool IsWinLock { get; set; }
 
-        /// <summary> Macモード </summary>
+        /// <summary> Mac mode </summary>
         public bool IsMacMode { get; set; }
 
-        /// <summary> Win lock と Mac モードを読む（Key / Win Lock and Mac Status、1がオン） </summary>
+        /// <summary> Reads Win lock and Mac mode (Key / Win Lock and Mac Status, 1 is on) </summary>
         public bool GetWinMacStatus(ref bool winLock, ref bool macMode)
         {
             byte win = 0, mac = 0;
@@ -183,7 +183,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> Win lock と Mac モードを持ち、profileのMacモードを合わせる </summary>
+        /// <summary> Keeps Win lock and Mac mode and sets the profile's Mac mode to match </summary>
         public void SetWinMacStatus(bool winLock, bool macMode, ref ProfileBase profile)
         {
             IsWinLock = winLock;
@@ -191,7 +191,7 @@ namespace BelteTor
             profile.IsMacMode = macMode;
         }
 
-        /// <summary> 保存したLED設定をプロファイルのスロットに送る（プロファイル切替で） </summary>
+        /// <summary> Sends the saved LED settings to the profile's slot (on a profile switch) </summary>
         public override void CheckAndSetLed(ProfileBase profile)
         {
             if (this is ILed)
@@ -200,7 +200,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> デバイスのプロファイル番号を読む（Profile / Profile ID List）、数を返す </summary>
+        /// <summary> Reads the device's profile IDs (Profile / Profile ID List) and returns their count </summary>
         public uint GetProfileIdList(out byte[] profileIds)
         {
             byte[] buf = new byte[256];
@@ -212,27 +212,27 @@ namespace BelteTor
         #endregion
 
         #region SOCD
-        /// <summary> SOCDが有効 </summary>
+        /// <summary> SOCD is on </summary>
         public bool IsSocdMode { get; set; }
 
-        /// <summary> SOCDの組ごとの設定済みキーの数 </summary>
+        /// <summary> Number of keys set in each SOCD group </summary>
         public List<int> SettingSOCDNums { get; set; } = new List<int> { 0, 0, 0, 0 };
 
         /// <summary> Keys one ST mode may hold (SettingSOCDNums counts them); no file gives it: a pair of opposite keys </summary>
         public virtual int SOCDNums { get { return 2; } }
         #endregion
 
-        #region バッテリー
+        #region Battery
         public byte BatteryLevel { get; set; }
         public byte BatteryStatus { get; set; }
 
-        /// <summary> これ以下で残量が少ない </summary>
+        /// <summary> At or below this level the battery is low </summary>
         public virtual byte LowLevel
         {
             get { return 20; }
         }
 
-        /// <summary> 電池の状態を読む（Power Management / Battery Status） </summary>
+        /// <summary> Reads the battery state (Power Management / Battery Status) </summary>
         public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
         {
             return HidDevice.GetBattery(ref level, ref status, ref reserved1, ref reserved2);
@@ -240,7 +240,7 @@ namespace BelteTor
         #endregion
 
         #region LED
-        /// <summary> LED領域の種類 </summary>
+        /// <summary> LED region types </summary>
         public virtual List<byte> LedRegionType { get; set; }
 
         /// <summary>
@@ -253,31 +253,31 @@ namespace BelteTor
             return new List<byte>(System.Linq.Enumerable.Repeat((byte)DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED, 256));
         }
 
-        /// <summary> マトリクスID </summary>
+        /// <summary> Matrix IDs </summary>
         public virtual int[] MatrixIds { get { return null; } }
 
-        /// <summary> 音声可視化の効果 </summary>
+        /// <summary> Audio visualizer effects </summary>
         public virtual LedEffectIndex[] AvsEffect { get { return null; } }
 
-        /// <summary> 明るさの段階 </summary>
+        /// <summary> Brightness levels </summary>
         public virtual byte[] BrightnessLevel { get { return null; } }
 
-        /// <summary> LED拡張エフェクト　パス </summary>
+        /// <summary> Paths of the extended LED effects </summary>
         public virtual List<string[,]> LedPathData { get { return null; } }
 
-        /// <summary> 拡張エフェクトの効果 </summary>
+        /// <summary> Visual effects of the extended effects </summary>
         public virtual List<Effect> PathEffect { get { return null; } }
 
-        /// <summary> 波紋サイズリスト </summary>
+        /// <summary> Ripple size list </summary>
         public virtual List<byte[]> WaveLevelList { get { return null; } }
 
-        /// <summary> 滝リスト </summary>
+        /// <summary> Waterfall list </summary>
         public virtual List<byte[]> WaterfalllList { get { return null; } }
 
-        /// <summary> Lapマトリック </summary>
+        /// <summary> Lap matrix </summary>
         public virtual int[] LapMatrix { get { return null; } }
 
-        /// <summary> 領域名の言語ID </summary>
+        /// <summary> Language IDs of the region names </summary>
         public virtual int[] RegionNameLangId { get { return new int[] { 0 }; } }
 
         public virtual List<Color[]> WaveColorTabel { get { return null; } }
@@ -288,10 +288,10 @@ namespace BelteTor
         public virtual uint[] LightWaveArray { get { return null; } }
         public virtual AudiovisualDataParam AudioParam { get { return null; } }
 
-        /// <summary> 星の効果で同時に光る数 </summary>
+        /// <summary> Number of LEDs lit at once in the starlit effect </summary>
         public virtual int MaxStarlitCount { get { return 10; } }
 
-        /// <summary> LEDを持つ（領域を読む） </summary>
+        /// <summary> Has LEDs (its regions are read) </summary>
         public bool IsLedDevice { get { return this is ILed; } }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> 全領域のフレームを黒にする </summary>
+        /// <summary> Sets every region's frame to black </summary>
         public virtual bool TurnAllLedOff()
         {
             foreach (TgLedRegion region in RegionList)
@@ -356,7 +356,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 画面のLEDの絵にフレームを映す（商品が実装） </summary>
+        /// <summary> Shows the frame on the on-screen LED picture (implemented by the product) </summary>
         public virtual void SetVirtualLedEffectFrame(int regionId, object obj)
         {
         }
@@ -379,7 +379,7 @@ namespace BelteTor
             return false;
         }
 
-        /// <summary> 単色LEDのフレーム（明るさだけが変わる効果） </summary>
+        /// <summary> Frame of a single-colour LED (effects that change only the brightness) </summary>
         public bool SetSingleLedFrame(DeviceBase device, int regionSortId, int interval, object obj)
         {
             return SetMultiLedFrame(device, regionSortId, interval, obj);
@@ -450,7 +450,7 @@ namespace BelteTor
             return false;
         }
 
-        /// <summary> 固定色：全LEDを1色目にする（最初のフレームだけ） </summary>
+        /// <summary> Static: sets every LED to the first colour (first frame only) </summary>
         public virtual bool MultiLedEffectStatic(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam)
         {
             if (region.LedDynamic.LedTimer != 0 || ledParam.ColorList.Count < 3)
@@ -469,7 +469,7 @@ namespace BelteTor
             return true;
         }
 
-        // ソフトウェア効果：描く商品が実装する（描かない効果はfalse）
+        // Software effects: implemented by the products that draw them (false for an effect not drawn)
         public virtual bool MultiLedEffectBreathing(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
         public virtual bool MultiLedEffectRainbowW(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
         public virtual bool MultiLedEffectLightWave(DeviceBase device, TgLedRegion region, ProfileLedParam ledParam, int interval) { return false; }
@@ -561,15 +561,15 @@ namespace BelteTor
             }
         }
 
-        /// <summary> プロファイルの領域regionIdのLED設定（なければnull） </summary>
+        /// <summary> The profile's LED setting of region regionId (null when none) </summary>
         private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
         {
             return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
         #endregion
 
-        #region 効果の速さ
-        /// <summary> 効果の速さを変えられる（変えられない商品が実装） </summary>
+        #region Effect speed
+        /// <summary> The effect speed can be changed (the products where it cannot override these) </summary>
         public virtual bool IsLedSpeedAdjust { get { return true; } }
         public virtual bool IsWaveSpeedAdjust { get { return true; } }
         public virtual bool IsNeaoSpeedAdjust { get { return true; } }

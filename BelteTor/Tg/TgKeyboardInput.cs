@@ -6,13 +6,13 @@ namespace BelteTor
     public abstract partial class TgKeyboard : IKeyboard
     {
         #region IKeyboard
-        /// <summary> 押されているキー（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        /// <summary> Keys being pressed (indexed like ButtonsParam; set by MainWindow's input hook) </summary>
         public bool[] IsPressed { get; } = new bool[256];
 
-        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        /// <summary> Fn state at the press (indexed like ButtonsParam) </summary>
         public bool[] KeyFnState { get; } = new bool[256];
 
-        /// <summary> 最初の押下を受けた（繰り返しと区別する、ButtonsParamの添字） </summary>
+        /// <summary> The first press was received (to tell it from repeats; indexed like ButtonsParam) </summary>
         public bool[] KeyFirstDown { get; } = new bool[256];
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace BelteTor
             KeyboardKeys.FillFunctionParam(this, KeyParamToKeyLabelParam, key => SetUneditableKey(key.KeyId, key));
         }
 
-        /// <summary> キーと表示を選択中のプロファイルから作り直す </summary>
+        /// <summary> Rebuilds the keys and their display from the selected profile </summary>
         public void RefreshFunctionParam()
         {
             GetFunctionParam();
@@ -61,7 +61,7 @@ namespace BelteTor
             return KeyboardKeys.DefaultFunction(this, keyId, layer);
         }
 
-        /// <summary> キーごとのラベル（同じ順、商品のSetKeyLabelParamが置く） </summary>
+        /// <summary> One label per key (same order; placed by the product's SetKeyLabelParam) </summary>
         public List<LabelParamBase> KeyParamToKeyLabelParam(List<KeyButtonParamBase> keyParams)
         {
             List<LabelParamBase> labels = new List<LabelParamBase>();

@@ -9,7 +9,7 @@ namespace BelteTor
     /// </summary>
     public static partial class LedInterface
     {
-        /// <summary> R,G,Bのバイト列→色（3バイトごとに1色） </summary>
+        /// <summary> R,G,B bytes to colours (one colour every 3 bytes) </summary>
         public static List<Color> DataToColorArray(List<byte> data)
         {
             List<Color> colors = new List<Color>();
@@ -51,7 +51,7 @@ namespace BelteTor
             offset = (offset + 1) % columns;
         }
 
-        /// <summary> 雨滴の効果の一滴（RaindropTrigger が始め、RaindropRun が広げる） </summary>
+        /// <summary> One drop of the raindrop effect (started by RaindropTrigger, spread by RaindropRun) </summary>
         public struct RaindropInfo
         {
             public int Row;
@@ -61,7 +61,7 @@ namespace BelteTor
             public bool IsActive;
         }
 
-        /// <summary> 領域の効果を番号順に並べる（ソフトウェア効果はこの後に足される） </summary>
+        /// <summary> Sorts the region's effects by id (the software effects are added after this) </summary>
         public static void SortLedEffect<T>(this T device, int regionId, ref List<byte> effectList) where T : ILed
         {
             effectList.Sort();

@@ -9,7 +9,7 @@ namespace BelteTor
     /// </summary>
     public abstract partial class TgKeyboard
     {
-        #region 列挙
+        #region Enums
         /// <summary>
         /// Key ids named by the products (035). No file gives their values: they are numbered in
         /// order from 1 (0 is the empty key).
@@ -129,7 +129,7 @@ namespace BelteTor
             new KeyUnit(89) { KeyString = "/" },
         };
 
-        /// <summary> profileIdをキーボードの有効なプロファイルにする（saveProfileIdは今のもの） </summary>
+        /// <summary> Makes profileId the keyboard's active profile (saveProfileId is the current one) </summary>
         public bool SetProfileActive(byte profileId, byte saveProfileId)
         {
             return profileId == saveProfileId || HidDevice.SetProfileActive(profileId);

@@ -11,7 +11,7 @@ namespace BelteTor
     [Serializable]
     public class TgKeyboardProfile : ProfileBase
     {
-        #region コンストラクタ
+        #region Constructors
         public TgKeyboardProfile()
         {
         }
@@ -27,22 +27,22 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> 通常レイヤーの既定のキー </summary>
+        #region Properties
+        /// <summary> Default keys of the normal layer </summary>
         public virtual ProfileKeyButtonParam[] KeyMap
         {
             get { return new ProfileKeyButtonParam[0]; }
         }
 
-        /// <summary> Fnレイヤーの既定のキー </summary>
+        /// <summary> Default keys of the Fn layer </summary>
         public virtual ProfileKeyButtonParam[] FnKeyMap
         {
             get { return new ProfileKeyButtonParam[0]; }
         }
         #endregion
 
-        #region パブリック メソッド
-        /// <summary> 既定値にする（キーはKeyMap/FnKeyMapから） </summary>
+        #region Public methods
+        /// <summary> Sets the defaults (keys from KeyMap/FnKeyMap) </summary>
         public virtual void SetDefaultParam()
         {
             ButtonsParam.Clear();
@@ -66,7 +66,7 @@ namespace BelteTor
     [Serializable]
     public class TgLedKeyboardProfile : TgKeyboardProfile
     {
-        #region コンストラクタ
+        #region Constructors
         public TgLedKeyboardProfile()
         {
         }
@@ -93,22 +93,22 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> LEDの領域の数 </summary>
+        #region Properties
+        /// <summary> Number of LED regions </summary>
         public virtual int DEFAULT_LED_REGION_COUNT
         {
             get { return 1; }
         }
 
-        /// <summary> 各領域のID（DEFAULT_LED_REGION_COUNT個） </summary>
+        /// <summary> ID of each region (DEFAULT_LED_REGION_COUNT of them) </summary>
         public virtual byte[] DEFAULT_LED_REGION_ID
         {
             get { return new byte[] { 0 }; }
         }
         #endregion
 
-        #region パブリック メソッド
-        /// <summary> 既定値にする（LEDは各領域ひとつ、固定の赤） </summary>
+        #region Public methods
+        /// <summary> Sets the defaults (one LED setting per region, static red) </summary>
         public override void SetDefaultParam()
         {
             base.SetDefaultParam();

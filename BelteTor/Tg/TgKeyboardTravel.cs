@@ -11,8 +11,8 @@ namespace BelteTor
     /// </summary>
     public abstract partial class TgDeviceBase
     {
-        #region 行程
-        /// <summary> 行程の範囲と現在値（ReadTravelInformationが設定） </summary>
+        #region Travel
+        /// <summary> Travel ranges and current values (set by ReadTravelInformation) </summary>
         public TgTravelInformation TgTravelParam { get; set; } = new TgTravelInformation();
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace BelteTor
             };
         }
 
-        /// <summary> 行程ページのキーのラベル（行程を持つ商品が実装） </summary>
+        /// <summary> Key labels of the travel page (implemented by the products with travel) </summary>
         public virtual List<KeyTravelLabelParam> KeyTravelToLabelParam(int pageIndex = 0)
         {
             return new List<KeyTravelLabelParam>();
@@ -125,7 +125,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 選んだキーを単点トリガーにする（行程はステップ数） </summary>
+        /// <summary> Sets the selected keys to single trigger (travel in steps) </summary>
         public bool SetMultiKeySingleFunction(byte[] keyIds, ushort travel)
         {
             if (!HidDevice.SetSingleTrigger(sel_profile, keyIds, travel))
@@ -150,7 +150,7 @@ namespace BelteTor
             return SetMultiKeyRTFunction(keyIds, new ushort[] { (ushort)(value & 0xff), (ushort)((value >> 8) & 0xff), (ushort)((value >> 16) & 0xff) });
         }
 
-        /// <summary> 選んだキーをRTトリガーにする（values: 初期、押下、解放のステップ数） </summary>
+        /// <summary> Sets the selected keys to RT trigger (values: initial, press and release, in steps) </summary>
         public bool SetMultiKeyRTFunction(byte[] keyIds, ushort[] values)
         {
             if (!HidDevice.SetRapidTrigger(sel_profile, keyIds, values[0], values[1], values[2]))
@@ -190,7 +190,7 @@ namespace BelteTor
                 && SetGlobalTravel((ushort)Math.Round(travel / TgTravelParam.Global_Step));
         }
 
-        /// <summary> キーIDの行程設定 </summary>
+        /// <summary> Travel settings of the key IDs </summary>
         protected List<TgTravelKeyParam> FindTravelKeyParams(byte[] keyIds)
         {
             return TgTravelParam.TgTravelKeyParams.FindAll(p => Array.IndexOf(keyIds, (byte)p.KeyId) >= 0);
@@ -207,7 +207,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region キー割り当て
+        #region Key assignment
         /// <summary>
         /// Reads the assignment of the first count keys of keyIdList in each layer (0 base, 1 Fn)
         /// from profile profileId into buttons and fnButtons: an entry with the key's id is
@@ -246,7 +246,7 @@ namespace BelteTor
 
     public abstract partial class TgKeyboard
     {
-        #region 行程
+        #region Travel
         /// <summary>
         /// Sends a key's advanced function (FunctionId) with its settings: DKS, MT, TGL and ST through
         /// their Magnetic Axis commands, any other function (none, macro) through Key Function
@@ -328,7 +328,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 全キーをグローバルトリガーに戻す（Normal Trigger） </summary>
+        /// <summary> Puts every key back to the global trigger (Normal Trigger) </summary>
         public bool SetAllKeyGlobalTrigger()
         {
             byte[] keyIds = TgTravelParam.TgTravelKeyParams.ConvertAll(p => (byte)p.KeyId).ToArray();
@@ -379,7 +379,7 @@ namespace BelteTor
         public int GlobalTravel { get; set; }
         public int Short_GlobalTravel { get; set; }
 
-        /// <summary> キーごとの行程設定 </summary>
+        /// <summary> Travel setting of each key </summary>
         public List<TgTravelKeyParam> TgTravelKeyParams { get; set; } = new List<TgTravelKeyParam>();
     }
 }

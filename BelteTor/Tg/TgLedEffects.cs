@@ -12,13 +12,13 @@ namespace BelteTor
     {
         private static readonly Random s_random = new Random();
 
-        /// <summary> 色の中から一つを無作為に選ぶ </summary>
+        /// <summary> Picks one of the colours at random </summary>
         public static Color GetRandColor(Color[] colors)
         {
             return colors[s_random.Next(colors.Length)];
         }
 
-        #region 雨滴
+        #region Raindrops
         /// <summary>
         /// One step of the raindrops: each active drop draws its ring (the LEDs radius away from
         /// its key) in its colour and grows by one; a drop whose ring has left the matrix ends.
@@ -79,7 +79,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region 光波
+        #region Light wave
         private const int LIGHT_WAVE_LENGTH = 4;
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region 流水
+        #region Steady stream
         private const int MAX_RUN_LED = 10;
         private const int DECAY_RATE = 100 / MAX_RUN_LED;
         private const int DIFF_LED_NUM = MAX_RUN_LED / 2;
@@ -168,7 +168,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 流れのi番目のLEDの列（行の外なら-1）: 行きは0からY-1へ、帰りはY-1から0へ </summary>
+        /// <summary> Column of the stream's i-th LED (-1 outside the row): 0 to Y-1 going, Y-1 to 0 coming back </summary>
         private static int SteadyStreamColumn(int timer, int i, int y)
         {
             if (timer < y)

@@ -43,7 +43,7 @@ namespace BelteTor
         Flame,
     }
 
-    /// <summary> Tgの領域ID（どのファイルにもない：キーの領域が0、側面が1） </summary>
+    /// <summary> Tg region IDs (no file gives them: the key region is 0, the side 1) </summary>
     public enum LedRegionId : byte
     {
         LedKeys = 0,

@@ -12,7 +12,7 @@ namespace BelteTor
     [Serializable]
     public class TgDpiMouseProfile : ProfileBase
     {
-        #region 列挙
+        #region Enums
         /// <summary>
         /// Button functions of the older profiles: the mouse button (data0: the button), the
         /// back/forward key (data0: 1 or 0xFF), the Fn layer's DPI key (data2: the step) and Fn
@@ -49,7 +49,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         public TgDpiMouseProfile()
         {
         }
@@ -76,31 +76,31 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> ボタンの数（SetDefaultParamが設定） </summary>
+        #region Properties
+        /// <summary> Number of buttons (set by SetDefaultParam) </summary>
         public int KeyButtonCount { get; set; }
 
-        /// <summary> 通常レイヤーの既定のボタン </summary>
+        /// <summary> Default buttons of the normal layer </summary>
         public virtual ProfileKeyButtonParam[] KeyMap
         {
             get { return new ProfileKeyButtonParam[0]; }
         }
 
-        /// <summary> Fnレイヤーの既定のボタン </summary>
+        /// <summary> Default buttons of the Fn layer </summary>
         public virtual ProfileKeyButtonParam[] FnKeyMap
         {
             get { return new ProfileKeyButtonParam[0]; }
         }
 
-        /// <summary> ファームウェアの種類 </summary>
+        /// <summary> Firmware type </summary>
         public virtual FirmwareType FwType
         {
             get { return FirmwareType.Mouse; }
         }
         #endregion
 
-        #region パブリック メソッド
-        /// <summary> 既定値にする（ボタンはKeyMap/FnKeyMapから） </summary>
+        #region Public methods
+        /// <summary> Sets the defaults (buttons from KeyMap/FnKeyMap) </summary>
         public virtual void SetDefaultParam()
         {
             ButtonsParam.Clear();
@@ -116,7 +116,7 @@ namespace BelteTor
             KeyButtonCount = ButtonsParam.Count;
         }
 
-        /// <summary> Id番目のボタンの既定値（なければnull） </summary>
+        /// <summary> Default of button Id (null when none) </summary>
         public override ProfileKeyButtonParam GetDefaultKeyButtonParam(int Id, bool fnLayer)
         {
             ProfileKeyButtonParam[] map = fnLayer ? FnKeyMap : KeyMap;
@@ -135,7 +135,7 @@ namespace BelteTor
     [Serializable]
     public class TgLedDpiMouseProfile : TgDpiMouseProfile
     {
-        #region コンストラクタ
+        #region Constructors
         public TgLedDpiMouseProfile()
         {
         }
@@ -156,22 +156,22 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> LEDの領域の数 </summary>
+        #region Properties
+        /// <summary> Number of LED regions </summary>
         public virtual int DEFAULT_LED_REGION_COUNT
         {
             get { return 1; }
         }
 
-        /// <summary> 各領域のID（DEFAULT_LED_REGION_COUNT個） </summary>
+        /// <summary> ID of each region (DEFAULT_LED_REGION_COUNT of them) </summary>
         public virtual byte[] DEFAULT_LED_REGION_ID
         {
             get { return new byte[] { 0 }; }
         }
         #endregion
 
-        #region パブリック メソッド
-        /// <summary> 既定値にする（LEDは各領域ひとつ） </summary>
+        #region Public methods
+        /// <summary> Sets the defaults (one LED setting per region) </summary>
         public override void SetDefaultParam()
         {
             base.SetDefaultParam();

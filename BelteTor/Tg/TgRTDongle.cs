@@ -19,13 +19,13 @@ namespace BelteTor
             TgDongle.ReadConnectStatus(this, ConnectParam);
         }
 
-        /// <summary> 接続できる製品のPID </summary>
+        /// <summary> PIDs of the products it can connect to </summary>
         public virtual ushort[] ConnectablePid
         {
             get { return new ushort[0]; }
         }
 
-        /// <summary> 接続できる製品の状態（ConnectablePidの順） </summary>
+        /// <summary> Status of the connectable products (in ConnectablePid order) </summary>
         public ConnectParameter[] ConnectParam
         {
             get
