@@ -139,6 +139,17 @@ namespace UsbHidDevice
             return Command(CLASS_BUTTON, CMD_BUTTON_DEBOUNCE, profileId, time) != null;
         }
 
+        /// <summary>
+        /// Reply: laid out as SetResponseTime's payload.
+        /// </summary>
+        public bool GetResponseTime(byte profileId, ref byte time)
+        {
+            byte[] reply = Command(CLASS_BUTTON, CMD_GET | CMD_BUTTON_DEBOUNCE, profileId);
+            if (reply != null)
+                time = reply[0];
+            return reply != null;
+        }
+
         public bool SetLongDistanceMode(byte profileId, bool isOn)
         {
             return Command(CLASS_SENSOR, CMD_SENSOR_LIFTED_V2, profileId, (byte)(isOn ? 1 : 0)) != null;
@@ -166,6 +177,35 @@ namespace UsbHidDevice
         public bool SetPcDriverState(bool isOn)
         {
             return Command(CLASS_DEVICE, CMD_DEVICE_MODE, 0, (byte)(isOn ? 1 : 0)) != null;
+        }
+
+        // Device Information ids of TgHidUsb's table.
+        private const byte CMD_FIRMWARE_VERSION = 0x00;
+        private const byte CMD_WIRELESS_STATUS = 0x20;
+
+        /// <summary>
+        /// Firmware Version. No file gives the reply: chosen, the version in its first length
+        /// bytes, high byte first (the firmware page shows a Jm device's two bytes as major.minor
+        /// and another device's three as major.minor.patch).
+        /// </summary>
+        public bool GetFirmwareVersion(ref int version, int length)
+        {
+            byte[] reply = Command(CLASS_DEVICE, CMD_GET | CMD_FIRMWARE_VERSION, 0);
+            if (reply != null)
+                version = reply.Take(length).Aggregate(0, (v, b) => v << 8 | b);
+            return reply != null;
+        }
+
+        /// <summary>
+        /// Device wireless connection Status of the product the Cid and Mid name, asked through
+        /// its receiver. No file gives the reply: chosen, [0] 0 disconnected, else connected.
+        /// </summary>
+        public bool GetWirelessStatus(ref byte status)
+        {
+            byte[] reply = Command(CLASS_DEVICE, CMD_GET | CMD_WIRELESS_STATUS, 0);
+            if (reply != null)
+                status = reply[0];
+            return reply != null;
         }
 
         /// <summary>

@@ -198,15 +198,13 @@ namespace BelteTor
         DpiCycleDown,
         KeyDpiUp,
         KeyDpiDown,
-        KeyDpiCycle,
+        // KeyDpiCycleDown takes 27 (0x1B, a Jm mouse's function of record 9, which no menu sends)
+        // so that KeyDpiCycle, which MenuDpiJmV2 sends, does not.
         KeyDpiCycleDown,
+        KeyDpiCycle,
         KeyDpiSet,
         KeyProfileSwitch,
-        MACRO_PRESSES,
-        MACRO_LOOP,
-        MACRO_KEYDOWN,
-        MACRO_KEYUP,
-        LoopMacro,
+        LoopMacro = 35,
         LoopTimes,
         LooptimesMacro,
         LoopWhilePressed,
@@ -218,6 +216,12 @@ namespace BelteTor
         LoopMacroPressKeyEnd,
         LoopMacroReleaseKeyEnd,
         PressKeyPlayMacro,
+        // MenuMacroQf's four, in the order its range checks read them (MACRO_LOOP first,
+        // MACRO_PRESSES last), after the others: 31 to 34 held 0x22, the Qf mice's DPI switch.
+        MACRO_LOOP,
+        MACRO_KEYDOWN,
+        MACRO_KEYUP,
+        MACRO_PRESSES,
     }
 
     /// <summary>

@@ -54,6 +54,11 @@ namespace BelteTor
         {
             DevicePath = devicePath;
             IsActive = _hidDevice.Open(devicePath, 0, 30, 1, false);
+            int version = 0;
+            if (IsActive && _hidDevice.GetFirmwareVersion(ref version, 2))
+            {
+                FwVersion = version;
+            }
             return IsActive;
         }
 
@@ -91,6 +96,28 @@ namespace BelteTor
         public bool SetPcDriverState(bool isOn)
         {
             return HidDevice.SetPcDriverState(isOn);
+        }
+
+        /// <summary> The driver mode (DeviceMode.Driver) is the Device Mode command's "driver runs" </summary>
+        public override bool SetDeviceMode(DeviceMode mode)
+        {
+            return SetPcDriverState(mode == DeviceMode.Driver);
+        }
+
+        /// <summary>
+        /// A button record that plays a macro (mode: how it repeats, count: data1 and data2, the
+        /// loop count high byte first, as the macro menus lay them out) and its key data, the
+        /// macro's events as the device plays them (MacroBase), ended by 0x00. No file gives the
+        /// record: chosen, record type 0x05 (the products' "macro key") with [1] mode, [2..3] count.
+        /// False when the macro (TheId data0) is not in ObscMacroPkg, or when its events exceed the
+        /// 32 bytes of key data the mouse keeps a button (JmButtonToWelveren).
+        /// </summary>
+        public static bool MacroRecord(byte mode, byte[] data, out byte[] record, out byte[] keyData)
+        {
+            record = new byte[] { 0x05, mode, data[1], data[2] };
+            MacroPackage package = ObscMacroPkg.FirstOrDefault(p => p.macroInfo.TheId == data[0]);
+            keyData = package == null ? null : package.macroData.SelectMany(MacroBase.MacroDataToBytes).Concat(new byte[] { 0x00 }).ToArray();
+            return keyData != null && keyData.Length <= 32;
         }
 
         /// <summary> マクロの動作（遅延以外の行）の数。録画と挿入はこれがページの上限まで </summary>

@@ -16,6 +16,23 @@ namespace BelteTor
         public JmDongle(ushort vid, ushort pid, object deviceObject) : base(vid, pid, deviceObject)
         {
             DevType = BelteTor.DeviceType.Dongle;
+            ReadConnectStatus();
+        }
+
+        /// <summary>
+        /// Asks the opened receiver whether the product its Cid and Mid name is connected, and
+        /// puts the answer in every ConnectParam entry.
+        /// </summary>
+        private void ReadConnectStatus()
+        {
+            byte status = 0;
+            if (IsActive && HidDevice.GetWirelessStatus(ref status))
+            {
+                for (int i = 0; i < ConnectParam.Length; i++)
+                {
+                    ConnectParam[i].Status = status;
+                }
+            }
         }
 
         /// <summary> 接続できる製品のPID </summary>

@@ -11,7 +11,7 @@ namespace BelteTor
     /// Buttons are converted between the profile's (Welveren) form, a function id and five data
     /// bytes, and the mouse's form, four bytes [type, p1, p2, p3] plus the key data of keyboard keys.
     /// </summary>
-    public abstract class JmMouse : JmDevice
+    public abstract class JmMouse : JmDevice, IMouse
     {
         #region 定数
         /// <summary> センサーの機能（SetSensorFeatureのfeature） </summary>
@@ -49,7 +49,7 @@ namespace BelteTor
 
         #region プロパティ
         /// <summary> ボタンのラベルの位置（InitButtonLabelPositionで作る） </summary>
-        public ButtonLablePosition[] LabelPositions { get; set; }
+        public ButtonLablePosition[] LabelPositions { get; set; } = new ButtonLablePosition[0];
 
         /// <summary> センサーの範囲と対応 </summary>
         public SensorParameter SensorParam { get; set; } = new SensorParameter();
@@ -71,6 +71,9 @@ namespace BelteTor
 
         /// <summary> 報告率コード→Hz </summary>
         public virtual Dictionary<int, int> DictFullSpeed { get { return null; } }
+
+        /// <summary> The Jm mice have one bus speed: its rates stand for the high speed too </summary>
+        public virtual Dictionary<int, int> DictHighSpeed { get { return DictFullSpeed; } }
 
         /// <summary> DPIレジスタのコード→DPI </summary>
         public virtual Dictionary<int, int> DpiDictionary { get { return null; } }
@@ -226,10 +229,10 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> スリープまでの時間（自分の命令を持つマウスが実装） </summary>
+        /// <summary> スリープまでの時間（Power Management / Time to Sleep） </summary>
         public virtual bool SetBatteryTimeToSleep(byte profileId, int time2sleep)
         {
-            return false;
+            return HidDevice.SetLedTimeToSleep(profileId, time2sleep);
         }
         #endregion
 
@@ -343,12 +346,42 @@ namespace BelteTor
                     jmData[2] = data[2];
                     break;
                 case 0x0D:
+                case (byte)FunctionIndex.KeyDpiUp:
                     jmData[0] = 0x06;
                     jmData[1] = 254;
                     break;
                 case 0x0E:
+                case (byte)FunctionIndex.KeyDpiDown:
                     jmData[0] = 0x06;
                     jmData[1] = 253;
+                    break;
+                case (byte)FunctionIndex.KeyDpiCycle:
+                    // The DPI stage switch upwards, as 0x22 with data0 1.
+                    jmData[0] = 0x03;
+                    jmData[1] = 2;
+                    break;
+                case (byte)FunctionIndex.KeyDpiSet:
+                    // The snipe key (data0: its DPI code). No file gives it: chosen, the DPI record
+                    // with 0xFC, the free value beside DPI up (0xFE) and down (0xFD), and the code.
+                    jmData[0] = 0x06;
+                    jmData[1] = 0xFC;
+                    jmData[2] = data[0];
+                    break;
+                case (byte)FunctionIndex.LoopMacro:
+                    return MacroRecord(1, data, out jmData, out tempBuffer);
+                case (byte)FunctionIndex.LoopMacroPressKeyEnd:
+                    return MacroRecord(2, data, out jmData, out tempBuffer);
+                case (byte)FunctionIndex.LoopMacroReleaseKeyEnd:
+                    return MacroRecord(3, data, out jmData, out tempBuffer);
+                case (byte)FunctionIndex.PressKeyPlayMacro:
+                    return MacroRecord(4, data, out jmData, out tempBuffer);
+                case 208:
+                case 209:
+                case 210:
+                    // Run a program, open a file, type a text: the driver does it when the mouse
+                    // reports the key press. No file gives the record: chosen, 0x0C, the free type
+                    // after 0x0B.
+                    jmData[0] = 0x0C;
                     break;
                 case 0xD4:
                     jmData[0] = 0x07;
@@ -468,14 +501,14 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> ボタンを一つ書く </summary>
+        /// <summary> ボタンを一つプロファイルに保存してから書く </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
             byte[] data;
             byte[] tempBuffer;
             int keyId;
             ProfileBase profile = CurrentProfile;
-            if (profile == null || !WelverenButtonToJm(param.FunctionId, param.Data, param.KeyId, out data, out tempBuffer, out keyId))
+            if (profile == null || !WelverenButtonToJm(param.FunctionId, param.Data, param.KeyId, out data, out tempBuffer, out keyId) || StoreKeyButtonFunction(param) == null)
             {
                 return false;
             }
@@ -487,18 +520,61 @@ namespace BelteTor
             return result;
         }
 
+        /// <summary> The current profile takes the default profile's buttons, kept and sent </summary>
+        public override bool SetFunctionDefault()
+        {
+            ProfileBase profile = MouseButtonSet.TakeKeyFunctions(this, ProfileDefalut);
+            return profile != null && SetKeyButtonDefault(profile);
+        }
+
+        /// <summary> The current profile takes its backup's buttons, kept and sent </summary>
+        public override bool SetFunctionBackup()
+        {
+            ProfileBase profile = MouseButtonSet.TakeKeyFunctions(this, MouseButtonSet.Backup(this));
+            return profile != null && SetKeyButtonDefault(profile);
+        }
+
         /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, 1: Fn）。なければnull </summary>
         public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
         {
-            foreach (ProfileKeyButtonParam item in layer == 0 ? ProfileDefalut.ButtonsParam : ProfileDefalut.FnButtonsParam)
-            {
-                if (item.KeyId == keyId)
-                {
-                    return new KeyButtonUnit(item.KeyId, item.FunctionId, item.Data);
-                }
-            }
-            return null;
+            return KeyboardKeys.DefaultFunction(this, keyId, layer);
         }
+
+        #region IMouse
+        /// <summary> 押されているボタン（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        public bool[] IsPressed { get; } = new bool[256];
+
+        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        public bool[] KeyFnState { get; } = new bool[256];
+
+        /// <summary> 選択中のプロファイルのButtonsParamでキー番号codeのボタンの位置（ないときは -1） </summary>
+        public int GetKeyIndex(int code)
+        {
+            return CurrentProfile == null ? -1 : CurrentProfile.ButtonsParam.FindIndex(p => p.KeyId == code);
+        }
+
+        /// <summary> 編集用のボタン（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        public void GetFunctionParam()
+        {
+            MouseButtonSet.FillFunctionParam(this);
+        }
+
+        public void RefreshFunctionParam()
+        {
+            GetFunctionParam();
+        }
+
+        /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
+        public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
+        {
+            return MouseButtonSet.Labels(this, LabelPositions, buttonParams);
+        }
+
+        /// <summary> 現在のプロファイルに合わせてラベルを有効/無効にする（商品が実装） </summary>
+        public virtual void CheckButtonLabelParams()
+        {
+        }
+        #endregion
 
         /// <summary> キーの名前（SetKeyStringで決めた言語ID） </summary>
         public void SetKeyString(int keyId, int langId)
@@ -609,9 +685,48 @@ namespace BelteTor
             return base.GetProfiles();
         }
 
+        /// <summary> プロファイルを読み、選択中のもののボタン（ObscKeyButtons）を作る </summary>
         public override bool GetProfiles()
         {
-            return GetProfilesJm();
+            bool result = GetProfilesJm();
+            GetFunctionParam();
+            return result;
+        }
+
+        /// <summary> プロファイルのDPI・報告率・センサー・応答時間・LEDを送る（SetParamWithoutKeyButton） </summary>
+        public override void CheckAndSetSensor(ProfileBase profile)
+        {
+            SetParamWithoutKeyButton(profile);
+        }
+
+        /// <summary> プロファイルのLEDの効果と明るさを送る </summary>
+        public override void CheckAndSetLed(ProfileBase profile)
+        {
+            SetLedEffectByProfile(ObscProfiles.IndexOf(profile));
+        }
+
+        /// <summary> キー応答時間（Button Debounce Time）をマウスから読む </summary>
+        public override bool GetKeyResponseTime(ProfileBase profile, ref byte responseTime)
+        {
+            return HidDevice.GetResponseTime(profile.ProfileId, ref responseTime);
+        }
+
+        /// <summary> キー応答時間を送り、プロファイルに保存する </summary>
+        public override bool SetKeyResponseTime(ProfileBase profile, byte responseTime)
+        {
+            if (!HidDevice.SetResponseTime(profile.ProfileId, responseTime))
+            {
+                return false;
+            }
+            profile.KeyResponseTime = responseTime;
+            BackupHarddiskProfile(profile.ID, profile);
+            return true;
+        }
+
+        /// <summary> LEDのあるマウス（ILed）のLED領域をデバイスから読む </summary>
+        public override bool GetHardWare()
+        {
+            return !(this is ILed) || MouseButtonSet.ReadLedRegions(this);
         }
 
         /// <summary> プロファイルをデフォルトに戻してマウスに書く </summary>

@@ -18,20 +18,17 @@ namespace BelteTor
         /// <summary> ボタンにホイールの機能を割り当てられる </summary>
         public virtual bool IsSupportWheel { get { return true; } }
 
-        /// <summary>
-        /// Reads the LED sleep time of LED id. The transport has no command to read it, so time
-        /// stays 0 and the result is false.
-        /// </summary>
+        /// <summary> LED idのスリープ時間（Time to Dim）を読む </summary>
         public bool GetLedSleepTime(byte profileId, byte id, out byte time)
         {
             time = 0;
-            return false;
+            return HidDevice.GetLedSleepTime(profileId, id, ref time);
         }
 
-        /// <summary> LEDのスリープ時間を送る（通信の命令はLEDを分けない） </summary>
+        /// <summary> LEDのスリープ時間（Time to Dim、LEDごと）を送る </summary>
         public bool SetLedSleepTime(byte profileId, byte ledId, byte time)
         {
-            return HidDevice.SetLedTimeToSleep(profileId, time);
+            return HidDevice.SetLedSleepTime(profileId, ledId, time);
         }
     }
 }

@@ -50,6 +50,11 @@ namespace BelteTor
         {
             DevicePath = devicePath;
             IsActive = _hidDevice.Open(devicePath, 0, 30, 1, false);
+            int version = 0;
+            if (IsActive && _hidDevice.GetFirmwareVersion(ref version, 3))
+            {
+                FwVersion = version;
+            }
             return IsActive;
         }
 

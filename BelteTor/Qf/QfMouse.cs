@@ -10,7 +10,7 @@ namespace BelteTor
     /// profile's DPI stages, report rate, sensor switches, LEDs and buttons to the mouse and keeps
     /// them in the profile.
     /// </summary>
-    public abstract class QfMouse : QfDevice
+    public abstract class QfMouse : QfDevice, IMouse
     {
         #region 定数
         /// <summary> センサーの機能（SetSensorFeatureのfeature） </summary>
@@ -41,7 +41,7 @@ namespace BelteTor
 
         #region プロパティ
         /// <summary> ボタンのラベルの位置（InitButtonLabelPositionで作る） </summary>
-        public ButtonLablePosition[] LabelPositions { get; set; }
+        public ButtonLablePosition[] LabelPositions { get; set; } = new ButtonLablePosition[0];
 
         /// <summary> センサーの範囲と対応 </summary>
         public SensorParameter SensorParam { get; set; } = new SensorParameter();
@@ -51,6 +51,15 @@ namespace BelteTor
 
         /// <summary> DPIレジスタのコード→DPI </summary>
         public virtual Dictionary<int, int> DpiDictionary { get { return null; } }
+
+        /// <summary>
+        /// Report-rate code to Hz. No Qf file gives it: chosen, the codes of the Jm mice
+        /// (USB_SPEED), which share the Qf mice's transport.
+        /// </summary>
+        public virtual Dictionary<int, int> DictFullSpeed { get; } = new Dictionary<int, int> { { 1, 1000 }, { 2, 500 }, { 4, 250 }, { 8, 125 } };
+
+        /// <summary> One bus speed: its rates stand for the high speed too </summary>
+        public virtual Dictionary<int, int> DictHighSpeed { get { return DictFullSpeed; } }
 
         /// <summary> ボタンの一覧 </summary>
         public virtual ButtonKeyIndex[] ButtonKeyIdArray { get { return null; } }
@@ -62,7 +71,8 @@ namespace BelteTor
         #region DPI・報告率・センサー
         /// <summary>
         /// Sends dpiCount stages (an X and a Y value each) as register codes of DpiDictionary, with
-        /// activeStage active. isCustom also keeps them in the selected profile.
+        /// activeStage active (counted from 1; the mouse counts from 0). isCustom also keeps them
+        /// in the selected profile.
         /// </summary>
         public bool SetSensorDpi(byte profileId, byte activeStage, List<int> dpiLlist, int dpiCount, bool isCustom = true)
         {
@@ -71,7 +81,7 @@ namespace BelteTor
             {
                 codes[i] = (ushort)SensorDPIStage.DpiToCode(DpiDictionary, dpiLlist[i]);
             }
-            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, activeStage, codes);
+            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, (byte)(activeStage - 1), codes);
             if (result && isCustom)
             {
                 result = SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
@@ -87,6 +97,7 @@ namespace BelteTor
             {
                 return false;
             }
+            activeStage++;
             dpiList = new List<int>();
             foreach (ushort code in codes)
             {
@@ -267,6 +278,7 @@ namespace BelteTor
                     qfData[2] = 2;
                     break;
                 case 0x03:
+                case 0x05:
                     qfData[0] = 0x04;
                     qfData[1] = data[2];
                     qfData[2] = 1;
@@ -300,6 +312,25 @@ namespace BelteTor
                     qfData[0] = 0x06;
                     qfData[1] = 0xFE;
                     break;
+                case (byte)FunctionIndex.DPI_CYCLE_UP:
+                    // The DPI stage switch upwards, as 0x22 with data0 1.
+                    qfData[0] = 0x03;
+                    qfData[1] = 2;
+                    break;
+                case (byte)FunctionIndex.MACRO_LOOP:
+                    return JmDeviceBase.MacroRecord(1, data, out qfData, out keyData);
+                case (byte)FunctionIndex.MACRO_KEYDOWN:
+                    return JmDeviceBase.MacroRecord(2, data, out qfData, out keyData);
+                case (byte)FunctionIndex.MACRO_KEYUP:
+                    return JmDeviceBase.MacroRecord(3, data, out qfData, out keyData);
+                case (byte)FunctionIndex.MACRO_PRESSES:
+                    return JmDeviceBase.MacroRecord(4, data, out qfData, out keyData);
+                case 208:
+                case 209:
+                case 210:
+                    // Run a program, open a file, type a text: the Jm mice's record (chosen, 0x0C).
+                    qfData[0] = 0x0C;
+                    break;
                 case 0x0E:
                     qfData[0] = 0x06;
                     qfData[1] = 0xFD;
@@ -326,17 +357,52 @@ namespace BelteTor
         /// </summary>
         public abstract void QfButtonToWelveren(int keyId, byte[] paramData, byte[] keyData, byte[] macroData, out byte functionId, out byte[] param);
 
-        /// <summary> ボタンを一つ選択中のプロファイルの板載スロットに書く </summary>
+        /// <summary> ボタンを一つ選択中のプロファイルに保存し、その板載スロットに書く </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
+            ProfileBase profile = CurrentProfile;
             byte[] data;
             byte[] keyData;
-            ProfileBase profile = CurrentProfile;
-            if (profile == null || !WelverenButtonToQf(param.FunctionId, param.Data, out data, out keyData))
+            return profile != null && WelverenButtonToQf(param.FunctionId, param.Data, out data, out keyData)
+                && StoreKeyButtonFunction(param) != null && SendButton(profile, param.KeyId, data, keyData);
+        }
+
+        /// <summary> The current profile takes the default profile's buttons, kept and sent </summary>
+        public override bool SetFunctionDefault()
+        {
+            return SendButtons(MouseButtonSet.TakeKeyFunctions(this, ProfileDefalut));
+        }
+
+        /// <summary> The current profile takes its backup's buttons, kept and sent </summary>
+        public override bool SetFunctionBackup()
+        {
+            return SendButtons(MouseButtonSet.TakeKeyFunctions(this, MouseButtonSet.Backup(this)));
+        }
+
+        /// <summary> Writes the profile's buttons the mouse holds (those WelverenButtonToQf converts) </summary>
+        private bool SendButtons(ProfileBase profile)
+        {
+            if (profile == null)
             {
                 return false;
             }
-            int keyId = CorrectKeyId(param.KeyId);
+            bool result = true;
+            byte[] data;
+            byte[] keyData;
+            foreach (ProfileKeyButtonParam item in profile.ButtonsParam)
+            {
+                if (WelverenButtonToQf(item.FunctionId, item.Data, out data, out keyData))
+                {
+                    result &= SendButton(profile, item.KeyId, data, keyData);
+                }
+            }
+            return result;
+        }
+
+        /// <summary> ボタンの記録（とキーのデータ）を板載スロットに書く </summary>
+        private bool SendButton(ProfileBase profile, int buttonId, byte[] data, byte[] keyData)
+        {
+            int keyId = CorrectKeyId(buttonId);
             bool result = HidDevice.SetButtonAssign(profile.ProfileId, keyId, data);
             if (result && keyData != null)
             {
@@ -344,6 +410,47 @@ namespace BelteTor
             }
             return result;
         }
+
+        #region IMouse
+        /// <summary> 押されているボタン（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        public bool[] IsPressed { get; } = new bool[256];
+
+        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        public bool[] KeyFnState { get; } = new bool[256];
+
+        /// <summary> 選択中のプロファイルのButtonsParamでキー番号codeのボタンの位置（ないときは -1） </summary>
+        public int GetKeyIndex(int code)
+        {
+            return CurrentProfile == null ? -1 : CurrentProfile.ButtonsParam.FindIndex(p => p.KeyId == code);
+        }
+
+        /// <summary> 編集用のボタン（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        public void GetFunctionParam()
+        {
+            MouseButtonSet.FillFunctionParam(this);
+        }
+
+        public void RefreshFunctionParam()
+        {
+            GetFunctionParam();
+        }
+
+        public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
+        {
+            return KeyboardKeys.DefaultFunction(this, keyId, layer);
+        }
+
+        /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
+        public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
+        {
+            return MouseButtonSet.Labels(this, LabelPositions, buttonParams);
+        }
+
+        /// <summary> 現在のプロファイルに合わせてラベルを有効/無効にする（商品が実装） </summary>
+        public virtual void CheckButtonLabelParams()
+        {
+        }
+        #endregion
         #endregion
 
         #region プロテクト メソッド

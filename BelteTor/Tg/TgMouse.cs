@@ -123,16 +123,7 @@ namespace BelteTor
         /// </summary>
         public void GetFunctionParam()
         {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return;
-            }
-            ObscKeyButtons = NewButtons(profile.ButtonsParam, ProfileDefalut.ButtonsParam, false);
-            ObscFnKeyButtons = NewButtons(profile.FnButtonsParam, ProfileDefalut.FnButtonsParam, true);
-            ListLabelParams = new List<LabelParamBase>(ButtonParamToButtonLabelParam(new List<KeyButtonParamBase>(ObscKeyButtons)));
-            ListFnLabelParams = new List<LabelParamBase>(ButtonParamToButtonLabelParam(new List<KeyButtonParamBase>(ObscFnKeyButtons)));
-            CheckButtonLabelParams();
+            MouseButtonSet.FillFunctionParam(this, (i, p, isCustom, fnLayer) => NewButtonParam(i, p.KeyId, p.FunctionId, p.Data, this, isCustom, fnLayer));
         }
 
         /// <summary> ボタンと表示を選択中のプロファイルから作り直す（同じ言語のまま） </summary>
@@ -144,38 +135,7 @@ namespace BelteTor
         /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
         public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
         {
-            List<ButtonLabelParam> labels = new List<ButtonLabelParam>();
-            foreach (ButtonLablePosition position in LabelPositions)
-            {
-                KeyButtonParamBase param = position == null ? null : buttonParams.Find(p => p.KeyId == position.KeyId);
-                if (param == null)
-                {
-                    continue;
-                }
-                ButtonLabelParam label = new ButtonLabelParam();
-                label.SetKeyLabelParam(param.ID, param, param.Name, this);
-                label.TextAlign = position.Alignment;
-                label.Left = position.LabelRect.Left;
-                label.Top = position.LabelRect.Top;
-                label.Width = position.LabelRect.Width;
-                label.Height = position.LabelRect.Height;
-                labels.Add(label);
-            }
-            return labels;
-        }
-
-        private ObservableCollection<KeyButtonParamBase> NewButtons(List<ProfileKeyButtonParam> buttons, List<ProfileKeyButtonParam> defaults, bool fnLayer)
-        {
-            ObservableCollection<KeyButtonParamBase> list = new ObservableCollection<KeyButtonParamBase>();
-            for (int i = 0; i < buttons.Count; i++)
-            {
-                ProfileKeyButtonParam param = buttons[i];
-                bool isCustom = i >= defaults.Count || !param.Compare(defaults[i]);
-                ButtonParam button = NewButtonParam(i, param.KeyId, param.FunctionId, param.Data, this, isCustom, fnLayer);
-                button.Context = param.Context;
-                list.Add(button);
-            }
-            return list;
+            return MouseButtonSet.Labels(this, LabelPositions, buttonParams);
         }
 
         /// <summary> ボタンのラベルの位置（InitButtonLabelPositionが作る） </summary>
@@ -554,24 +514,7 @@ namespace BelteTor
             {
                 return true;
             }
-            byte[] ids = new byte[256];
-            uint count = HidDevice.GetLedIdList(ref ids, ids.Length);
-            RegionList.Clear();
-            for (int i = 0; i < count; i++)
-            {
-                TgLedRegion region = new TgLedRegion();
-                region.ID = i;
-                region.LedId = ids[i];
-                List<byte> effects;
-                if (!HidDevice.GetLedAttribute(region.LedId, out region.LedType, out region.Fps, out region.MatrixX, out region.MatrixY, out effects))
-                {
-                    return false;
-                }
-                region.EffectList = effects;
-                region.InitLedDynamicParam();
-                RegionList.Add(region);
-            }
-            return count > 0;
+            return MouseButtonSet.ReadLedRegions(this);
         }
         #endregion
     }

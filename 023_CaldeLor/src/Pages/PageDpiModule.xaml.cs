@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 
 namespace CaldeLor.Pages
@@ -109,6 +110,11 @@ namespace CaldeLor.Pages
             frameXY.LoadCompleted += (s, e) => SetSliderDataContext(_currentDpi.ActiveStage - 1);
             SetStageButtons();
             SetUiLayout();
+            if (fm is JmDevice)
+            {
+                // Reads the stage colours of the DPI LED; the stages are unchanged, so nothing is sent.
+                SaveAllDpiConfig(_currentDpi.ActiveStage, !sensor.IsSeparetXY);
+            }
         }
 
         /// <summary>
@@ -185,7 +191,28 @@ namespace CaldeLor.Pages
                 button.Tag = i + 1;
                 button.Margin = new Thickness(5, 0, 5, 0);
                 button.Click += (s, e) => SaveSelectedDpiStage((int)((RadioButton)s).Tag);
+                if (fm is JmDevice)
+                {
+                    // The stage's DPI LED colour (_dpiIndicatorColors[i]); a click picks a new one.
+                    Button color = new Button { Width = 16, Height = 10, Margin = new Thickness(5, 0, 0, 0), Tag = i + 1 };
+                    color.SetBinding(Control.BackgroundProperty, new Binding("[" + i + "]") { Source = _dpiIndicatorColors });
+                    color.Click += (s, e) => PickStageColor((int)((Button)s).Tag);
+                    button.Content = new StackPanel { Orientation = Orientation.Horizontal, Children = { new TextBlock { Text = (i + 1).ToString() }, color } };
+                }
                 spStage.Children.Add(button);
+            }
+        }
+
+        /// <summary>
+        /// Makes stage (1-based) the active one and opens WndPickColor on its colour, which
+        /// SetPickColor then gives to that stage.
+        /// </summary>
+        void PickStageColor(int stage)
+        {
+            SaveSelectedDpiStage(stage);
+            if (stage - 1 < _dpiIndicatorColors.Count)
+            {
+                new WndPickColor(this, _dpiIndicatorColors[stage - 1].Color) { Owner = Window.GetWindow(this) }.ShowDialog();
             }
         }
 

@@ -25,7 +25,7 @@ namespace CaldeLor.Pages
         }
 
         /// <summary>
-        /// The rate table of the profile's USB speed (Tg: full or high speed; Jm: full speed).
+        /// The rate table of the profile's USB speed (Tg: full or high speed; Jm and Qf: full speed).
         /// </summary>
         Dictionary<int, int> GetRateTable()
         {
@@ -34,8 +34,8 @@ namespace CaldeLor.Pages
             {
                 return _currentDevice.CurrentProfile.DpiParam.Speed == 0 ? tgMouse.DictFullSpeed : tgMouse.DictHighSpeed;
             }
-            JmMouse jmMouse = _currentDevice as JmMouse;
-            return jmMouse != null ? jmMouse.DictFullSpeed : null;
+            IMouse mouse = _currentDevice as IMouse;
+            return mouse != null ? mouse.DictFullSpeed : null;
         }
 
         public override void SetByProfile()
