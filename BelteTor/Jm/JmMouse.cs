@@ -229,7 +229,7 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> スリープまでの時間（Power Management / Time to Sleep） </summary>
+        /// <summary> Time to sleep, in seconds (Power Management / Time to Sleep) </summary>
         public virtual bool SetBatteryTimeToSleep(byte profileId, int time2sleep)
         {
             return HidDevice.SetLedTimeToSleep(profileId, time2sleep);
@@ -501,7 +501,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> ボタンを一つプロファイルに保存してから書く </summary>
+        /// <summary> Keeps one button in the current profile, then writes it </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
             byte[] data;
@@ -541,19 +541,19 @@ namespace BelteTor
         }
 
         #region IMouse
-        /// <summary> 押されているボタン（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        /// <summary> Pressed buttons (ButtonsParam index; set by MainWindow's input hook) </summary>
         public bool[] IsPressed { get; } = new bool[256];
 
-        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        /// <summary> Fn state at the press (ButtonsParam index) </summary>
         public bool[] KeyFnState { get; } = new bool[256];
 
-        /// <summary> 選択中のプロファイルのButtonsParamでキー番号codeのボタンの位置（ないときは -1） </summary>
+        /// <summary> Place of the button with key id code in the current profile's ButtonsParam (-1 when none) </summary>
         public int GetKeyIndex(int code)
         {
             return CurrentProfile == null ? -1 : CurrentProfile.ButtonsParam.FindIndex(p => p.KeyId == code);
         }
 
-        /// <summary> 編集用のボタン（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        /// <summary> Builds the editor buttons (both layers) and their labels from the current profile </summary>
         public void GetFunctionParam()
         {
             MouseButtonSet.FillFunctionParam(this);
@@ -564,13 +564,13 @@ namespace BelteTor
             GetFunctionParam();
         }
 
-        /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
+        /// <summary> Labels (place, text, state) of the buttons that have a place in LabelPositions </summary>
         public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
         {
             return MouseButtonSet.Labels(this, LabelPositions, buttonParams);
         }
 
-        /// <summary> 現在のプロファイルに合わせてラベルを有効/無効にする（商品が実装） </summary>
+        /// <summary> Enables or disables labels for the current profile (a product overrides it) </summary>
         public virtual void CheckButtonLabelParams()
         {
         }
@@ -685,7 +685,7 @@ namespace BelteTor
             return base.GetProfiles();
         }
 
-        /// <summary> プロファイルを読み、選択中のもののボタン（ObscKeyButtons）を作る </summary>
+        /// <summary> Loads the profiles, then builds the current one's buttons (ObscKeyButtons) </summary>
         public override bool GetProfiles()
         {
             bool result = GetProfilesJm();
@@ -693,25 +693,25 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> プロファイルのDPI・報告率・センサー・応答時間・LEDを送る（SetParamWithoutKeyButton） </summary>
+        /// <summary> Sends the profile's DPI, report rate, sensor, response time and LEDs (SetParamWithoutKeyButton) </summary>
         public override void CheckAndSetSensor(ProfileBase profile)
         {
             SetParamWithoutKeyButton(profile);
         }
 
-        /// <summary> プロファイルのLEDの効果と明るさを送る </summary>
+        /// <summary> Sends the profile's LED effects and brightness </summary>
         public override void CheckAndSetLed(ProfileBase profile)
         {
             SetLedEffectByProfile(ObscProfiles.IndexOf(profile));
         }
 
-        /// <summary> キー応答時間（Button Debounce Time）をマウスから読む </summary>
+        /// <summary> Reads the key response time (Button Debounce Time) from the mouse </summary>
         public override bool GetKeyResponseTime(ProfileBase profile, ref byte responseTime)
         {
             return HidDevice.GetResponseTime(profile.ProfileId, ref responseTime);
         }
 
-        /// <summary> キー応答時間を送り、プロファイルに保存する </summary>
+        /// <summary> Sends the key response time and keeps it in the profile </summary>
         public override bool SetKeyResponseTime(ProfileBase profile, byte responseTime)
         {
             if (!HidDevice.SetResponseTime(profile.ProfileId, responseTime))
@@ -723,7 +723,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> LEDのあるマウス（ILed）のLED領域をデバイスから読む </summary>
+        /// <summary> Reads the LED regions of a mouse with LEDs (ILed) from the device </summary>
         public override bool GetHardWare()
         {
             return !(this is ILed) || MouseButtonSet.ReadLedRegions(this);

@@ -18,14 +18,14 @@ namespace BelteTor
         /// <summary> ボタンにホイールの機能を割り当てられる </summary>
         public virtual bool IsSupportWheel { get { return true; } }
 
-        /// <summary> LED idのスリープ時間（Time to Dim）を読む </summary>
+        /// <summary> Reads the sleep time of LED id (Time to Dim) </summary>
         public bool GetLedSleepTime(byte profileId, byte id, out byte time)
         {
             time = 0;
             return HidDevice.GetLedSleepTime(profileId, id, ref time);
         }
 
-        /// <summary> LEDのスリープ時間（Time to Dim、LEDごと）を送る </summary>
+        /// <summary> Sends the sleep time of one LED (Time to Dim) </summary>
         public bool SetLedSleepTime(byte profileId, byte ledId, byte time)
         {
             return HidDevice.SetLedSleepTime(profileId, ledId, time);

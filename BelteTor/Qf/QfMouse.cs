@@ -357,7 +357,7 @@ namespace BelteTor
         /// </summary>
         public abstract void QfButtonToWelveren(int keyId, byte[] paramData, byte[] keyData, byte[] macroData, out byte functionId, out byte[] param);
 
-        /// <summary> ボタンを一つ選択中のプロファイルに保存し、その板載スロットに書く </summary>
+        /// <summary> Keeps one button in the current profile, then writes it to its onboard slot </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
             ProfileBase profile = CurrentProfile;
@@ -399,7 +399,7 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> ボタンの記録（とキーのデータ）を板載スロットに書く </summary>
+        /// <summary> Writes a button's record (and key data) to the profile's onboard slot </summary>
         private bool SendButton(ProfileBase profile, int buttonId, byte[] data, byte[] keyData)
         {
             int keyId = CorrectKeyId(buttonId);
@@ -412,19 +412,19 @@ namespace BelteTor
         }
 
         #region IMouse
-        /// <summary> 押されているボタン（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        /// <summary> Pressed buttons (ButtonsParam index; set by MainWindow's input hook) </summary>
         public bool[] IsPressed { get; } = new bool[256];
 
-        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        /// <summary> Fn state at the press (ButtonsParam index) </summary>
         public bool[] KeyFnState { get; } = new bool[256];
 
-        /// <summary> 選択中のプロファイルのButtonsParamでキー番号codeのボタンの位置（ないときは -1） </summary>
+        /// <summary> Place of the button with key id code in the current profile's ButtonsParam (-1 when none) </summary>
         public int GetKeyIndex(int code)
         {
             return CurrentProfile == null ? -1 : CurrentProfile.ButtonsParam.FindIndex(p => p.KeyId == code);
         }
 
-        /// <summary> 編集用のボタン（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        /// <summary> Builds the editor buttons (both layers) and their labels from the current profile </summary>
         public void GetFunctionParam()
         {
             MouseButtonSet.FillFunctionParam(this);
@@ -440,13 +440,13 @@ namespace BelteTor
             return KeyboardKeys.DefaultFunction(this, keyId, layer);
         }
 
-        /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
+        /// <summary> Labels (place, text, state) of the buttons that have a place in LabelPositions </summary>
         public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
         {
             return MouseButtonSet.Labels(this, LabelPositions, buttonParams);
         }
 
-        /// <summary> 現在のプロファイルに合わせてラベルを有効/無効にする（商品が実装） </summary>
+        /// <summary> Enables or disables labels for the current profile (a product overrides it) </summary>
         public virtual void CheckButtonLabelParams()
         {
         }
