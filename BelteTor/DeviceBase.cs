@@ -737,6 +737,66 @@ namespace BelteTor
             return true;
         }
 
+        /// <summary>
+        /// Reads the LED regions of a device with LEDs (ILed) into RegionList: their ids, then each
+        /// one's type, frame rate, matrix and effects. A device without LEDs has nothing to read.
+        /// </summary>
+        protected bool GetLedRegions()
+        {
+            if (!(this is ILed))
+            {
+                return true;
+            }
+            byte[] ids = new byte[256];
+            uint count = HidDevice.GetLedIdList(ref ids, ids.Length);
+            RegionList.Clear();
+            for (int i = 0; i < count; i++)
+            {
+                TgLedRegion region = new TgLedRegion();
+                region.ID = i;
+                region.LedId = ids[i];
+                List<byte> effects;
+                if (!HidDevice.GetLedAttribute(region.LedId, out region.LedType, out region.Fps, out region.MatrixX, out region.MatrixY, out effects))
+                {
+                    return false;
+                }
+                region.EffectList = effects;
+                region.InitLedDynamicParam();
+                RegionList.Add(region);
+            }
+            return count > 0;
+        }
+
+        /// <summary> The stored copy (ObscProfileBackup) of the current profile, null when there is none </summary>
+        protected ProfileBase CurrentProfileBackup
+        {
+            get { return _sel_profile_id >= 0 && _sel_profile_id < ObscProfileBackup.Count ? ObscProfileBackup[_sel_profile_id] : null; }
+        }
+
+        /// <summary>
+        /// SetFunctionDefault / SetFunctionBackup: the current profile takes the key functions
+        /// (both layers) of source and is stored on its own, so ObscProfileBackup keeps what it
+        /// holds; the family then sends the profile. Null without a current profile or source.
+        /// </summary>
+        protected ProfileBase TakeKeyFunctions(ProfileBase source)
+        {
+            ProfileBase profile = CurrentProfile;
+            if (profile == null || source == null)
+            {
+                return null;
+            }
+            CopyKeyFunctions(profile, source);
+            BackupHarddiskProfile(profile.ID, profile);
+            return profile;
+        }
+
+        /// <summary> Copies only the key functions (both layers) </summary>
+        protected static void CopyKeyFunctions(ProfileBase target, ProfileBase source)
+        {
+            target.ButtonsParam = source.ButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
+            target.FnButtonsParam = source.FnButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
+        }
+
         /// <summary> Stores the brightness in the LED setting of regionId in profile profileId </summary>
         protected bool StoreBrightness(byte profileId, byte regionId, byte level)
         {

@@ -102,36 +102,6 @@ namespace BelteTor
             return RegionList[selectedId].LedId;
         }
 
-        /// <summary>
-        /// Reads the LED regions of a device with LEDs (ILed) into RegionList: their ids, then each
-        /// one's type, frame rate, matrix and effects. A device without LEDs has nothing to read.
-        /// </summary>
-        protected bool GetLedRegions()
-        {
-            if (!(this is ILed))
-            {
-                return true;
-            }
-            byte[] ids = new byte[256];
-            uint count = HidDevice.GetLedIdList(ref ids, ids.Length);
-            RegionList.Clear();
-            for (int i = 0; i < count; i++)
-            {
-                TgLedRegion region = new TgLedRegion();
-                region.ID = i;
-                region.LedId = ids[i];
-                List<byte> effects;
-                if (!HidDevice.GetLedAttribute(region.LedId, out region.LedType, out region.Fps, out region.MatrixX, out region.MatrixY, out effects))
-                {
-                    return false;
-                }
-                region.EffectList = effects;
-                region.InitLedDynamicParam();
-                RegionList.Add(region);
-            }
-            return count > 0;
-        }
-
         /// <summary> Initializes the effect state of all regions </summary>
         public void InitLedDynamicParam()
         {
@@ -238,22 +208,20 @@ namespace BelteTor
         /// </summary>
         public override bool SetFunctionBackup()
         {
-            return SetKeyFunctions(ObscProfileBackup[sel_profile_id]);
+            return SetKeyFunctions(CurrentProfileBackup);
         }
 
         /// <summary>
-        /// Puts the key functions of source into the current profile, stores it and, for an
+        /// Puts the key functions of source into the current profile (TakeKeyFunctions) and, for an
         /// on-board profile, sends every key to its layer (Button Assignment).
         /// </summary>
         private bool SetKeyFunctions(ProfileBase source)
         {
-            ProfileBase profile = CurrentProfile;
+            ProfileBase profile = TakeKeyFunctions(source);
             if (profile == null)
             {
                 return false;
             }
-            CopyKeyFunctions(profile, source);
-            BackupHarddiskProfile(sel_profile_id, profile);
             bool result = true;
             for (int layer = 0; profile.IsOnBoard && layer < 2; layer++)
             {
@@ -263,13 +231,6 @@ namespace BelteTor
                 }
             }
             return result;
-        }
-
-        /// <summary> Copies only the key functions (both layers) </summary>
-        private static void CopyKeyFunctions(ProfileBase target, ProfileBase source)
-        {
-            target.ButtonsParam = source.ButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
-            target.FnButtonsParam = source.FnButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
         }
         #endregion
 
