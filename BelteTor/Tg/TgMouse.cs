@@ -160,14 +160,7 @@ namespace BelteTor
         /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, その他: Fn）。なければnull </summary>
         public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
         {
-            foreach (ProfileKeyButtonParam item in layer == 0 ? ProfileDefalut.ButtonsParam : ProfileDefalut.FnButtonsParam)
-            {
-                if (item.KeyId == keyId)
-                {
-                    return new KeyButtonUnit(item.KeyId, item.FunctionId, item.Data);
-                }
-            }
-            return null;
+            return KeyboardKeys.DefaultFunction(this, keyId, layer);
         }
 
         /// <summary>

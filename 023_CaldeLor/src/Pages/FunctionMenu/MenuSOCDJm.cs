@@ -7,11 +7,8 @@ namespace CaldeLor.Pages.FunctionMenu
     /// </summary>
     public class MenuSOCDJm : MenuSOCD
     {
-        private PageFunctionJmKeyboard _page;
-
         public MenuSOCDJm(MainWindow mainWindow, PageFunctionJmKeyboard page, DeviceBase device)
         {
-            _page = page;
             InitParam(mainWindow, device);
         }
     }
