@@ -184,31 +184,6 @@ namespace UsbHidDevice
         private const byte CMD_WIRELESS_STATUS = 0x20;
 
         /// <summary>
-        /// Firmware Version. No file gives the reply: chosen, the version in its first length
-        /// bytes, high byte first (the firmware page shows a Jm device's two bytes as major.minor
-        /// and another device's three as major.minor.patch).
-        /// </summary>
-        public bool GetFirmwareVersion(ref int version, int length)
-        {
-            byte[] reply = Command(CLASS_DEVICE, CMD_GET | CMD_FIRMWARE_VERSION, 0);
-            if (reply != null)
-                version = reply.Take(length).Aggregate(0, (v, b) => v << 8 | b);
-            return reply != null;
-        }
-
-        /// <summary>
-        /// Device wireless connection Status of the product the Cid and Mid name, asked through
-        /// its receiver. No file gives the reply: chosen, [0] 0 disconnected, else connected.
-        /// </summary>
-        public bool GetWirelessStatus(ref byte status)
-        {
-            byte[] reply = Command(CLASS_DEVICE, CMD_GET | CMD_WIRELESS_STATUS, 0);
-            if (reply != null)
-                status = reply[0];
-            return reply != null;
-        }
-
-        /// <summary>
         /// Closes the handle and opens the path again as LCD_Handle.
         /// </summary>
         public bool ReOpen(int handle, string filePath)

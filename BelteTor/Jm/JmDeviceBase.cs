@@ -55,9 +55,10 @@ namespace BelteTor
             DevicePath = devicePath;
             IsActive = _hidDevice.Open(devicePath, 0, 30, 1, false);
             int version = 0;
-            if (IsActive && _hidDevice.GetFirmwareVersion(ref version, 2))
+            if (IsActive && _hidDevice.GetFirmwareVersion(ref version))
             {
-                FwVersion = version;
+                // A Jm device's version is two bytes (major.minor on the firmware page).
+                FwVersion = version >> 8;
             }
             return IsActive;
         }

@@ -26,11 +26,12 @@ namespace BelteTor
         private void ReadConnectStatus()
         {
             byte status = 0;
-            if (IsActive && HidDevice.GetWirelessStatus(ref status))
+            ushort pid = 0;
+            if (IsActive && HidDevice.GetWirelessConnectStatus(ref status, ref pid))
             {
                 for (int i = 0; i < ConnectParam.Length; i++)
                 {
-                    ConnectParam[i].Status = status;
+                    ConnectParam[i].Status = (byte)(status == 1 ? 1 : 0);
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace BelteTor
             DevicePath = devicePath;
             IsActive = _hidDevice.Open(devicePath, 0, 30, 1, false);
             int version = 0;
-            if (IsActive && _hidDevice.GetFirmwareVersion(ref version, 3))
+            if (IsActive && _hidDevice.GetFirmwareVersion(ref version))
             {
                 FwVersion = version;
             }
