@@ -54,7 +54,7 @@ namespace BelteTor
             keyboard.ListFnLabelParams = labels(new List<KeyButtonParamBase>(keyboard.ObscFnKeyButtons));
         }
 
-        /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, その他: Fn）。なければnull </summary>
+        /// <summary> Key function of the default profile (layer 0: normal, others: Fn); null when there is none </summary>
         public static KeyButtonUnit DefaultFunction(DeviceBase device, int keyId, int layer)
         {
             ProfileKeyButtonParam item = (layer == 0 ? device.ProfileDefalut.ButtonsParam : device.ProfileDefalut.FnButtonsParam).Find(p => p.KeyId == keyId);

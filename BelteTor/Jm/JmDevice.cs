@@ -8,14 +8,14 @@ namespace BelteTor
     /// </summary>
     public abstract class JmDevice : JmDeviceBase
     {
-        /// <summary> 接続の種類（JmDevType）：有線2、無線と受信機1 </summary>
+        /// <summary> Connection type (JmDevType): wired 2, wireless and receiver 1 </summary>
         public enum DeviceType
         {
             WIRED = 2,
             BT = 1,
         }
 
-        #region コンストラクタ
+        #region Constructors
         protected JmDevice()
         {
         }
@@ -29,7 +29,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region パブリック メソッド
+        #region Public methods
         public bool GetLongDistanceMode(byte profileId, ref bool isOn)
         {
             return HidDevice.GetLongDistanceMode(profileId, ref isOn);
@@ -40,7 +40,7 @@ namespace BelteTor
             return HidDevice.SetLongDistanceMode(profileId, isOn);
         }
 
-        /// <summary> LEDが消えるまでの時間 </summary>
+        /// <summary> Time until the LED turns off </summary>
         public bool SetLedSleepTime(byte profileId, byte ledId, byte time)
         {
             return HidDevice.SetLedSleepTime(profileId, ledId, time);
@@ -53,14 +53,14 @@ namespace BelteTor
         }
         #endregion
 
-        #region DPI LED・移動中のLED
+        #region DPI LED and LEDs while moving
         /// <summary>
         /// The DPI indicator's LED id. No file gives it: the id after the logo LED (region 0).
         /// Its LED Effect colours are the stage colours, three bytes (R, G, B) a stage.
         /// </summary>
         public const byte DPI_LED_ID = 0x01;
 
-        /// <summary> DPI LEDの効果を送る（色は今のものを読み直して保つ） </summary>
+        /// <summary> Sends the DPI LED effect (the current colours are read back and kept) </summary>
         public bool SetDpiLedEffect(byte profileId, byte effect, byte speed)
         {
             byte effectId = 0, flag = 0, oldSpeed = 0;
@@ -69,7 +69,7 @@ namespace BelteTor
             return HidDevice.SetLedEffect(profileId, DPI_LED_ID, effect, flag, speed, colorList);
         }
 
-        /// <summary> 各段階のDPI LEDの色（levelCount段階）をデバイスから読む </summary>
+        /// <summary> Reads the DPI LED colour of each stage (levelCount stages) from the device </summary>
         public bool GetDPIStageColors(ref List<Color> colors, int levelCount)
         {
             byte effectId = 0, flag = 0, speed = 0;
@@ -86,7 +86,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 各段階のDPI LEDの色を送る（効果と速さは今のまま） </summary>
+        /// <summary> Sends the DPI LED colour of each stage (effect and speed stay as they are) </summary>
         public bool SetDPIStageColors(List<Color> colors)
         {
             byte effectId = 0, flag = 0, speed = 0;
@@ -100,7 +100,7 @@ namespace BelteTor
             return HidDevice.SetLedEffect(sel_profile, DPI_LED_ID, effectId, flag, speed, colorList);
         }
 
-        /// <summary> マウスが動いている間LEDを消すか（デバイスから読む） </summary>
+        /// <summary> Whether the LEDs turn off while the mouse moves (read from the device) </summary>
         public bool GetMovingMouseLightClose()
         {
             bool close = false;

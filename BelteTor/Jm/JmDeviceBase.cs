@@ -11,7 +11,7 @@ namespace BelteTor
     /// </summary>
     public abstract class JmDeviceBase : DeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected JmDeviceBase()
         {
             InitHidDevice();
@@ -31,25 +31,25 @@ namespace BelteTor
         }
         #endregion
 
-        #region 通信
+        #region Communication
         private readonly JmUsbHidDevice _hidDevice = new JmUsbHidDevice();
 
-        /// <summary> Jmの通信（CidとMidを先頭に付ける）。DeviceBase.HidDeviceと同じもの </summary>
+        /// <summary> The Jm transport (leads each command with Cid and Mid); the same object as DeviceBase.HidDevice </summary>
         public new JmUsbHidDevice HidDevice
         {
             get { return _hidDevice; }
         }
 
-        /// <summary> Jmの命令のクラスID </summary>
+        /// <summary> Class ID of the Jm commands </summary>
         public virtual byte Cid { get { return 0; } }
 
-        /// <summary> Jmの命令のモードID </summary>
+        /// <summary> Mode ID of the Jm commands </summary>
         public virtual byte Mid { get { return 0; } }
 
-        /// <summary> 接続の種類（有線/無線/受信機、商品ごとの値） </summary>
+        /// <summary> Connection type (wired/wireless/receiver; a value per product) </summary>
         public virtual byte JmDevType { get { return 0; } }
 
-        /// <summary> デバイスのパスを開く </summary>
+        /// <summary> Opens the device path </summary>
         public bool Open(string devicePath)
         {
             DevicePath = devicePath;
@@ -63,7 +63,7 @@ namespace BelteTor
             return IsActive;
         }
 
-        /// <summary> 通信を閉じる </summary>
+        /// <summary> Closes the transport </summary>
         public override void Free()
         {
             base.Free();
@@ -83,17 +83,17 @@ namespace BelteTor
         }
         #endregion
 
-        #region 対応フラグ
-        /// <summary> スリープ時間を設定できる（できないマウスはPageEnergyJmV2を使う） </summary>
+        #region Support flags
+        /// <summary> The sleep time can be set (mice that cannot use PageEnergyJmV2) </summary>
         public virtual bool IsSupportSetSleep { get { return true; } }
 
-        /// <summary> LEDの明るさの範囲 </summary>
+        /// <summary> Range of the LED brightness </summary>
         public virtual int MinBrightness { get { return 0; } }
         public virtual int MaxBrightness { get { return 255; } }
         #endregion
 
-        #region パブリック メソッド
-        /// <summary> ドライバが動いている（true）か終わる（false）かをデバイスに知らせる </summary>
+        #region Public methods
+        /// <summary> Tells the device whether the driver is running (true) or ending (false) </summary>
         public bool SetPcDriverState(bool isOn)
         {
             return HidDevice.SetPcDriverState(isOn);
@@ -121,14 +121,14 @@ namespace BelteTor
             return keyData != null && keyData.Length <= 32;
         }
 
-        /// <summary> マクロの動作（遅延以外の行）の数。録画と挿入はこれがページの上限まで </summary>
+        /// <summary> Number of macro actions (rows other than delays); recording and inserting stop at the page's limit of these </summary>
         public static int GetValidActionCount(IEnumerable<MacroData> macroDatas)
         {
             return macroDatas == null ? 0 : macroDatas.Count(md => md.EventId < 0x0A || md.EventId > 0x0E);
         }
         #endregion
 
-        #region 機能ページ
+        #region Function page
         /// <summary>
         /// Sends the sniper key again after the function page restored the profile's buttons: the
         /// sniper key is one of a mouse's special keys (SetKeyButtonDefaultSpecial).

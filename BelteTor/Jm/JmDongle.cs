@@ -36,13 +36,13 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 接続できる製品のPID </summary>
+        /// <summary> PIDs of the products it can connect to </summary>
         public virtual ushort[] ConnectablePid
         {
             get { return new ushort[0]; }
         }
 
-        /// <summary> 接続できる製品の状態（ConnectablePidの順） </summary>
+        /// <summary> State of the products it can connect to (in ConnectablePid order) </summary>
         public ConnectParameter[] ConnectParam
         {
             get

@@ -27,10 +27,10 @@ namespace BelteTor
         }
     }
 
-    /// <summary> リフト距離（ILiftedJmのマウス） </summary>
+    /// <summary> Lift-off distance (the ILiftedJm mice) </summary>
     public static class LiftedInterface
     {
-        /// <summary> 選択中のプロファイルのリフト距離を送る </summary>
+        /// <summary> Sends the lift-off distance of the selected profile </summary>
         public static bool SetSensorLiftedSetting(ILiftedJm device, byte distance)
         {
             JmMouse mouse = device as JmMouse;

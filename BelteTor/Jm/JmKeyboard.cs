@@ -12,12 +12,12 @@ namespace BelteTor
     /// </summary>
     public abstract class JmKeyboard : JmDevice, IKeyboard
     {
-        #region イベント
-        /// <summary> キーのラベルを描き直す </summary>
+        #region Events
+        /// <summary> Redraws the key labels </summary>
         public static event Action FreshLabel;
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected JmKeyboard()
         {
             DevType = BelteTor.DeviceType.KEYBOARD;
@@ -34,18 +34,18 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
+        #region Properties
         public virtual bool IsSupportReportRate { get { return false; } }
         public virtual bool IsSupportSOCD { get { return false; } }
 
-        /// <summary> キーの一覧（商品が実装） </summary>
+        /// <summary> The key list (the product implements it) </summary>
         public virtual KeyUnit[] KeyUnitArray { get { return null; } }
 
-        /// <summary> 報告率の番号→Hz </summary>
+        /// <summary> Report-rate index to Hz </summary>
         public virtual Dictionary<int, int> DictHighSpeed { get { return null; } }
         #endregion
 
-        #region パブリック メソッド
+        #region Public methods
         /// <summary>
         /// The keyboard keeps a macro with each key it is assigned to: after the macro page, the
         /// keys of the current profile bound to a macro whose rows changed since backup (or that
@@ -71,7 +71,7 @@ namespace BelteTor
             }
         }
 
-        /// <summary> 報告率の番号（DictHighSpeedの順） </summary>
+        /// <summary> Report-rate index (in DictHighSpeed order) </summary>
         public bool GetReportRate(ref byte index)
         {
             byte speed = 0;
@@ -83,7 +83,7 @@ namespace BelteTor
             return HidDevice.SetDevicePollingRate(sel_profile, 0, index);
         }
 
-        /// <summary> キーボードのLED領域regionIdの効果と明るさを読む </summary>
+        /// <summary> Reads the effect and brightness of the keyboard's LED region regionId </summary>
         public bool GetLedEffect(byte profileId, byte regionId, ref byte effectId, ref byte brightness, ref byte flag, ref byte speed, ref List<byte> colorList)
         {
             return HidDevice.GetLedEffect(profileId, regionId, ref effectId, ref flag, ref speed, ref colorList)
@@ -91,7 +91,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region キーの機能
+        #region Key functions
         /// <summary>
         /// Puts param into the current profile's layer and sends it with the Jm button command. No
         /// file gives the keyboard's record: [function id, data 0-2] chosen.
@@ -104,20 +104,20 @@ namespace BelteTor
         #endregion
 
         #region IKeyboard
-        /// <summary> 押されているキー（ButtonsParamの添字、MainWindowの入力フックが立てる） </summary>
+        /// <summary> Pressed keys (ButtonsParam index; set by MainWindow's input hook) </summary>
         public bool[] IsPressed { get; } = new bool[256];
 
-        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        /// <summary> Fn state at the press (ButtonsParam index) </summary>
         public bool[] KeyFnState { get; } = new bool[256];
 
-        /// <summary> 最初の押下を受けた（繰り返しと区別する） </summary>
+        /// <summary> The first press was received (to tell it from key repeats) </summary>
         public bool[] KeyFirstDown { get; } = new bool[256];
 
-        /// <summary> Winキーロック中 / Macモード </summary>
+        /// <summary> Win key locked / Mac mode </summary>
         public bool IsWinLock { get; set; }
         public bool IsMacMode { get; set; }
 
-        /// <summary> 選択中のプロファイルのButtonsParamでキー番号codeのキーの位置（ないときは -1） </summary>
+        /// <summary> Place of the key with key number code in the selected profile's ButtonsParam (-1 when none) </summary>
         public int GetKeyIndex(int code)
         {
             return CurrentProfile == null ? -1 : CurrentProfile.ButtonsParam.FindIndex(p => p.KeyId == code);
@@ -129,7 +129,7 @@ namespace BelteTor
             return KeyUnitArray == null ? 0 : Math.Max(0, Array.FindIndex(KeyUnitArray, u => u.Id == keyId));
         }
 
-        /// <summary> 編集用のキー（両方の層）とラベルを選択中のプロファイルから作る </summary>
+        /// <summary> Builds the editor keys (both layers) and their labels from the selected profile </summary>
         public void GetFunctionParam()
         {
             KeyboardKeys.FillFunctionParam(this, KeyParamToKeyLabelParam);
@@ -145,7 +145,7 @@ namespace BelteTor
             return KeyboardKeys.DefaultFunction(this, keyId, layer);
         }
 
-        /// <summary> キーごとのラベル（同じ順、KeyUnitArrayの位置に） </summary>
+        /// <summary> One label per key (same order, at its place in KeyUnitArray) </summary>
         public List<LabelParamBase> KeyParamToKeyLabelParam(List<KeyButtonParamBase> keyParams)
         {
             return KeyboardKeys.KeyLabels(this, keyParams, KeyUnitArray);

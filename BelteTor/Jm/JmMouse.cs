@@ -13,24 +13,24 @@ namespace BelteTor
     /// </summary>
     public abstract class JmMouse : JmDevice, IMouse
     {
-        #region 定数
-        /// <summary> センサーの機能（SetSensorFeatureのfeature） </summary>
+        #region Constants
+        /// <summary> Sensor features (the feature argument of SetSensorFeature) </summary>
         protected const byte SENSOR_MOTION_SYNC = 0x01;
         protected const byte SENSOR_RIPPLE_CONTROL = 0x02;
         protected const byte SENSOR_ANGLE_SNAPPING = 0x03;
         protected const byte SENSOR_LIFTED_DISTANCE = 0x04;
 
-        /// <summary> キーデータの種類（修飾キー、キー、マルチメディア） </summary>
+        /// <summary> Key data kinds (modifier, key, multimedia) </summary>
         private const byte KEY_DATA_MODIFIER = 0x80;
         private const byte KEY_DATA_KEY = 0x81;
         private const byte KEY_DATA_CONSUMER = 0x82;
         #endregion
 
-        #region プライベートメンバ変数
+        #region Private member variables
         private List<ButtonIdString> _keyStrings = new List<ButtonIdString>();
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected JmMouse()
         {
             InitMouse();
@@ -47,42 +47,42 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> ボタンのラベルの位置（InitButtonLabelPositionで作る） </summary>
+        #region Properties
+        /// <summary> Button label positions (built by InitButtonLabelPosition) </summary>
         public ButtonLablePosition[] LabelPositions { get; set; } = new ButtonLablePosition[0];
 
-        /// <summary> センサーの範囲と対応 </summary>
+        /// <summary> Sensor ranges and supported features </summary>
         public SensorParameter SensorParam { get; set; } = new SensorParameter();
 
-        /// <summary> 一時DPIの状態 </summary>
+        /// <summary> Temporary DPI state </summary>
         public Queue<bool> IsTemporaryDpi { get; set; } = new Queue<bool>();
 
         public byte BatteryLevel { get; set; }
         public byte BatteryStatus { get; set; }
 
-        /// <summary> この値以下で電池残量が少ない </summary>
+        /// <summary> The battery is low at or below this level </summary>
         public byte LowLevel { get { return 10; } }
 
-        /// <summary> センサーの調整を表示する（隠すマウスが実装） </summary>
+        /// <summary> Shows the sensor adjustment (mice that hide it override this) </summary>
         public virtual bool IsSensorAdjustVisible { get { return true; } }
 
-        /// <summary> スナイプボタン </summary>
+        /// <summary> Snipe button </summary>
         public virtual bool IsSupportSnipe { get { return false; } }
 
-        /// <summary> 報告率コード→Hz </summary>
+        /// <summary> Report-rate code to Hz </summary>
         public virtual Dictionary<int, int> DictFullSpeed { get { return null; } }
 
         /// <summary> The Jm mice have one bus speed: its rates stand for the high speed too </summary>
         public virtual Dictionary<int, int> DictHighSpeed { get { return DictFullSpeed; } }
 
-        /// <summary> DPIレジスタのコード→DPI </summary>
+        /// <summary> DPI register code to DPI </summary>
         public virtual Dictionary<int, int> DpiDictionary { get { return null; } }
 
-        /// <summary> ボタンの一覧 </summary>
+        /// <summary> The button list </summary>
         public virtual ButtonKeyIndex[] ButtonKeyIdArray { get { return null; } }
         #endregion
 
-        #region DPI・報告率・センサー
+        #region DPI, report rate and sensor
         /// <summary>
         /// Sends dpiCount stages (an X and a Y value each) as register codes of DpiDictionary, with
         /// activeStage active (counted from 1; the mouse counts from 0). isCustom also keeps them in
@@ -103,7 +103,7 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> マウスのDPI段階をDPIで読む </summary>
+        /// <summary> Reads the mouse's DPI stages as DPI values </summary>
         public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
         {
             ushort[] codes = new ushort[0];
@@ -120,7 +120,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 選択中のプロファイルのDPI段階をactiveStageを有効にして送り直す </summary>
+        /// <summary> Sends the selected profile's DPI stages again with activeStage active </summary>
         public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
         {
             ProfileBase profile = CurrentProfile;
@@ -131,7 +131,7 @@ namespace BelteTor
             return SetSensorDpi(profileId, activeStage, profile.DpiParam.DpiValueList, profile.DpiParam.LevelCount, isCustom);
         }
 
-        /// <summary> 段階stage（1から）のDPIを変えて送る </summary>
+        /// <summary> Changes the DPI of stage (1-based) and sends the stages </summary>
         public bool SetStageDpiValue(byte profileId, byte stage, int dpiX, int dpiY, bool isCustom)
         {
             ProfileBase profile = CurrentProfile;
@@ -150,7 +150,7 @@ namespace BelteTor
             return SetStageDpiValue(profileId, stage, dpi, dpi, isCustom);
         }
 
-        /// <summary> マウスの有効な段階（0から） </summary>
+        /// <summary> The mouse's active stage (0-based) </summary>
         public bool GetSensorDpiStage(byte profileId, ref byte stage)
         {
             byte activeStage = 0;
@@ -168,14 +168,14 @@ namespace BelteTor
             return HidDevice.GetReportRate(profileId, ref speed, ref rate);
         }
 
-        /// <summary> 選択中のプロファイルの報告率を読む（報告率の通知のとき） </summary>
+        /// <summary> Reads the selected profile's report rate (on a report-rate notification) </summary>
         public bool GetReportRate(ref byte rate)
         {
             byte speed = 0;
             return GetReportRate(CurrentProfile.ProfileId, ref speed, ref rate);
         }
 
-        /// <summary> 報告率（rateはDictFullSpeedのコード）を送る。isCustomならプロファイルにも保存する </summary>
+        /// <summary> Sends the report rate (rate: a DictFullSpeed code); isCustom also keeps it in the profile </summary>
         public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
         {
             bool result = HidDevice.SetDevicePollingRate(profileId, usb_speed, rate);
@@ -217,7 +217,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region 電池
+        #region Battery
         public bool GetBattery(ref byte level, ref byte status, ref byte reserved1, ref byte reserved2)
         {
             bool result = HidDevice.GetBattery(ref level, ref status, ref reserved1, ref reserved2);
@@ -251,7 +251,7 @@ namespace BelteTor
                 && (!setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList));
         }
 
-        /// <summary> プロファイルのLED設定をすべて送る </summary>
+        /// <summary> Sends all the LED settings of the profile </summary>
         public bool SetLedEffectByProfile(int selectedId)
         {
             if (selectedId < 0 || selectedId >= ObscProfiles.Count)
@@ -289,7 +289,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region ボタン
+        #region Buttons
         /// <summary>
         /// Converts a profile button (function id and five data bytes, the Welveren form) to the
         /// mouse's assignment [type, p1, p2, p3] and, for keyboard keys, the key data
@@ -495,7 +495,7 @@ namespace BelteTor
             return SetKeyButtonDefaultSpecial(profile);
         }
 
-        /// <summary> 商品ごとの特別なキー（あるものが実装） </summary>
+        /// <summary> The product's special keys (products that have them override this) </summary>
         public virtual bool SetKeyButtonDefaultSpecial(ProfileBase profile)
         {
             return true;
@@ -534,7 +534,7 @@ namespace BelteTor
             return profile != null && SetKeyButtonDefault(profile);
         }
 
-        /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, 1: Fn）。なければnull </summary>
+        /// <summary> Key function of the default profile (layer 0: normal, 1: Fn); null when there is none </summary>
         public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
         {
             return KeyboardKeys.DefaultFunction(this, keyId, layer);
@@ -576,7 +576,7 @@ namespace BelteTor
         }
         #endregion
 
-        /// <summary> キーの名前（SetKeyStringで決めた言語ID） </summary>
+        /// <summary> Sets the name of keyId to language string langId </summary>
         public void SetKeyString(int keyId, int langId)
         {
             _keyStrings.RemoveAll(item => item.KeyId == keyId);
@@ -606,7 +606,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロファイル
+        #region Profiles
         /// <summary>
         /// Sends everything of the profile but its buttons: DPI stages, report rate, sensor switches,
         /// response time and LEDs.
@@ -637,13 +637,13 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> 板載プロファイルをファイルに保存する </summary>
+        /// <summary> Saves the on-board profile to a file </summary>
         public void SaveMemorryProfileFunction(ProfileBase profile)
         {
             BackupHarddiskProfile(profile.ID, profile);
         }
 
-        /// <summary> profileIdをマウスの有効なプロファイルにする（saveProfileIdは今のもの） </summary>
+        /// <summary> Makes profileId the mouse's active profile (saveProfileId is the current one) </summary>
         public bool SetProfileActive(byte profileId, byte saveProfileId)
         {
             return profileId == saveProfileId || HidDevice.SetProfileActive(profileId);
@@ -672,14 +672,14 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> DPIの色をデフォルトに戻す </summary>
+        /// <summary> Resets the DPI colours to the defaults </summary>
         public void ResetDPIColor(ProfileBase profile)
         {
             DpiLedParam led = ProfileDefalut.DpiParam.DpiLed;
             profile.DpiParam.DpiLed = new DpiLedParam { Effect = led.Effect, Speed = led.Speed, Brightness = led.Brightness };
         }
 
-        /// <summary> プロファイルを読む（板載メモリを持つマウスが実装、既定はファイル） </summary>
+        /// <summary> Reads the profiles (mice with on-board memory override this; files by default) </summary>
         public virtual bool GetProfilesJm()
         {
             return base.GetProfiles();
@@ -729,7 +729,7 @@ namespace BelteTor
             return GetLedRegions();
         }
 
-        /// <summary> プロファイルをデフォルトに戻してマウスに書く </summary>
+        /// <summary> Resets the profile to the defaults and writes it to the mouse </summary>
         public override bool ResetProfile(byte profileId)
         {
             foreach (ProfileBase item in ObscProfiles)
@@ -743,24 +743,24 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロテクト メソッド
-        /// <summary> ボタンのラベルの位置を作る（商品が実装） </summary>
+        #region Protected methods
+        /// <summary> Builds the button label positions (the product implements it) </summary>
         protected virtual void InitButtonLabelPosition()
         {
         }
 
-        /// <summary> プロファイルのキーIDをファームウェアのキーIDにする </summary>
+        /// <summary> Converts a profile key ID to the firmware's key ID </summary>
         protected virtual int CorrectKeyId(int keyId)
         {
             return keyId;
         }
 
-        /// <summary> リフト距離とセンサー機能の対応 </summary>
+        /// <summary> Support for the lift-off distance and the sensor features </summary>
         protected virtual void GetSensorAttribute(ref bool isSupportLifted, ref bool isSupportSensorFeature)
         {
         }
 
-        /// <summary> マウスの有効なプロファイルを切り替えてから選択を保存して知らせる </summary>
+        /// <summary> Switches the mouse's active profile, then saves and announces the selection </summary>
         protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
         {
             HidDevice.SetProfileActive(profileId);
@@ -768,7 +768,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region プライベート メソッド
+        #region Private methods
         private void InitMouse()
         {
             DevType = BelteTor.DeviceType.MOUSE;
@@ -776,7 +776,7 @@ namespace BelteTor
             GetSensorAttribute(ref SensorParam.IsSupportLifted, ref SensorParam.IsSupportSensorAdjust);
         }
 
-        /// <summary> data[0]の修飾キーとdata[1..4]のキーをキーデータにする </summary>
+        /// <summary> Makes key data of the modifiers in data[0] and the keys in data[1..4] </summary>
         private static byte[] KeysToKeyData(byte[] data)
         {
             List<byte> list = new List<byte> { 0 };
@@ -796,21 +796,21 @@ namespace BelteTor
         }
         #endregion
 
-        #region リフト距離・センサーモード・センサーのスリープ
+        #region Lift-off distance, sensor mode and sensor sleep
         /// <summary>
         /// Sensor Status features with no name in any file: the free ids after the lifted distance.
         /// </summary>
         protected const byte SENSOR_LP_MODE = 0x05;
         protected const byte SENSOR_SLEEP_TIME = 0x06;
 
-        /// <summary> プロファイルのリフト距離を送る </summary>
+        /// <summary> Sets the profile's lift-off distance and sends it </summary>
         public bool SetSensorLiftedDistance(ProfileBase profile, byte distance)
         {
             profile.DpiParam.SensorParam.LiftedDistance = distance;
             return HidDevice.SetSensorFeature(profile.ProfileId, SensorParam.Id, SENSOR_LIFTED_DISTANCE, distance);
         }
 
-        /// <summary> 省電力（オフィス）モードを送り、プロファイルに保つ </summary>
+        /// <summary> Sends the power-saving (office) mode and keeps it in the profile </summary>
         public bool SetSensorMode(ProfileBase profile, byte sensorId, bool isLpMode)
         {
             bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_LP_MODE, (byte)(isLpMode ? 1 : 0));
@@ -832,13 +832,13 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> センサーのスリープ時間（true: eスポーツモード）を送る </summary>
+        /// <summary> Sends the sensor sleep time setting (true: e-sports mode) </summary>
         public bool SetSensorSleepTimeEnabled(ProfileBase profile, byte sensorId, bool enabled)
         {
             return HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_SLEEP_TIME, (byte)(enabled ? 1 : 0));
         }
 
-        /// <summary> 選択中のプロファイルのセンサーのスリープをデバイスから読む </summary>
+        /// <summary> Reads the selected profile's sensor sleep setting from the device </summary>
         public bool GetSensorSleepTimeEnabled(out bool enabled)
         {
             byte value = 0;

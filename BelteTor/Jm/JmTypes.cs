@@ -284,7 +284,7 @@ namespace BelteTor
         Dongle = 1,
     }
 
-    /// <summary> Jmの命令のクラスID（マウスは0x0A） </summary>
+    /// <summary> Class ID of the Jm commands (0x0A for the mice) </summary>
     public enum ClassId
     {
         TMouse = 0x0A,
@@ -309,7 +309,7 @@ namespace BelteTor
         MID_SENSOR_KIT_BASE = 0x13,
     }
 
-    /// <summary> マウスのセンサー </summary>
+    /// <summary> Mouse sensors </summary>
     public enum SensorIndex
     {
         Sensor1,

@@ -5,7 +5,7 @@ namespace BelteTor
     /// </summary>
     public abstract class QfDevice : QfDeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected QfDevice(ushort vid, ushort pid) : base(vid, pid)
         {
         }
@@ -15,7 +15,7 @@ namespace BelteTor
         }
         #endregion
 
-        /// <summary> ボタンにホイールの機能を割り当てられる </summary>
+        /// <summary> Wheel functions can be assigned to buttons </summary>
         public virtual bool IsSupportWheel { get { return true; } }
 
         /// <summary> Reads the sleep time of LED id (Time to Dim) </summary>

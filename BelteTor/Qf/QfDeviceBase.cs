@@ -10,7 +10,7 @@ namespace BelteTor
     /// </summary>
     public abstract class QfDeviceBase : DeviceBase
     {
-        #region コンストラクタ
+        #region Constructors
         protected QfDeviceBase(ushort vid, ushort pid) : base(vid, pid)
         {
             base.HidDevice = _hidDevice;
@@ -30,22 +30,22 @@ namespace BelteTor
         }
         #endregion
 
-        #region 通信
+        #region Communication
         private readonly JmUsbHidDevice _hidDevice = new JmUsbHidDevice();
 
-        /// <summary> Qfの通信。DeviceBase.HidDeviceと同じもの </summary>
+        /// <summary> The Qf transport; the same object as DeviceBase.HidDevice </summary>
         public new JmUsbHidDevice HidDevice
         {
             get { return _hidDevice; }
         }
 
-        /// <summary> 接続の種類（商品ごとの値） </summary>
+        /// <summary> Connection type (a value per product) </summary>
         public virtual byte QfDevType { get { return 0; } }
 
-        /// <summary> ファームウェア更新に使う別のプログラム（空ならTortaBex） </summary>
+        /// <summary> Separate program used for firmware updates (TortaBex when empty) </summary>
         public virtual string FwUpdateTool { get { return string.Empty; } }
 
-        /// <summary> デバイスのパスを開く </summary>
+        /// <summary> Opens the device path </summary>
         public bool Open(string devicePath)
         {
             DevicePath = devicePath;
@@ -58,7 +58,7 @@ namespace BelteTor
             return IsActive;
         }
 
-        /// <summary> 通信を閉じる </summary>
+        /// <summary> Closes the transport </summary>
         public override void Free()
         {
             base.Free();

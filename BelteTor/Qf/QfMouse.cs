@@ -12,22 +12,22 @@ namespace BelteTor
     /// </summary>
     public abstract class QfMouse : QfDevice, IMouse
     {
-        #region 定数
-        /// <summary> センサーの機能（SetSensorFeatureのfeature） </summary>
+        #region Constants
+        /// <summary> Sensor features (the feature argument of SetSensorFeature) </summary>
         private const byte SENSOR_MOTION_SYNC = 0x01;
         private const byte SENSOR_RIPPLE_CONTROL = 0x02;
         private const byte SENSOR_ANGLE_SNAPPING = 0x03;
 
-        /// <summary> キーデータの種類（修飾キー、キー、マルチメディア） </summary>
+        /// <summary> Key data kinds (modifier, key, multimedia) </summary>
         private const byte KEY_DATA_MODIFIER = 0x80;
         private const byte KEY_DATA_KEY = 0x81;
         private const byte KEY_DATA_CONSUMER = 0x82;
         #endregion
 
-        #region プライベートメンバ変数
+        #region Private member variables
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected QfMouse(ushort vid, ushort pid) : base(vid, pid)
         {
             DevType = DeviceType.Mouse;
@@ -39,17 +39,17 @@ namespace BelteTor
         }
         #endregion
 
-        #region プロパティ
-        /// <summary> ボタンのラベルの位置（InitButtonLabelPositionで作る） </summary>
+        #region Properties
+        /// <summary> Button label positions (built by InitButtonLabelPosition) </summary>
         public ButtonLablePosition[] LabelPositions { get; set; } = new ButtonLablePosition[0];
 
-        /// <summary> センサーの範囲と対応 </summary>
+        /// <summary> Sensor ranges and supported features </summary>
         public SensorParameter SensorParam { get; set; } = new SensorParameter();
 
-        /// <summary> 一時DPIの状態 </summary>
+        /// <summary> Temporary DPI state </summary>
         public Queue<bool> IsTemporaryDpi { get; set; } = new Queue<bool>();
 
-        /// <summary> DPIレジスタのコード→DPI </summary>
+        /// <summary> DPI register code to DPI </summary>
         public virtual Dictionary<int, int> DpiDictionary { get { return null; } }
 
         /// <summary>
@@ -61,14 +61,14 @@ namespace BelteTor
         /// <summary> One bus speed: its rates stand for the high speed too </summary>
         public virtual Dictionary<int, int> DictHighSpeed { get { return DictFullSpeed; } }
 
-        /// <summary> ボタンの一覧 </summary>
+        /// <summary> The button list </summary>
         public virtual ButtonKeyIndex[] ButtonKeyIdArray { get { return null; } }
 
-        /// <summary> LEDのスリープ時間を設定できる </summary>
+        /// <summary> The LED sleep time can be set </summary>
         public virtual bool IsLedSleepSupport { get { return true; } }
         #endregion
 
-        #region DPI・報告率・センサー
+        #region DPI, report rate and sensor
         /// <summary>
         /// Sends dpiCount stages (an X and a Y value each) as register codes of DpiDictionary, with
         /// activeStage active (counted from 1; the mouse counts from 0). isCustom also keeps them
@@ -89,7 +89,7 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> マウスのDPI段階をDPIで読む </summary>
+        /// <summary> Reads the mouse's DPI stages as DPI values </summary>
         public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
         {
             ushort[] codes = new ushort[0];
@@ -106,7 +106,7 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> 選択中のプロファイルのDPI段階をactiveStageを有効にして送り直す </summary>
+        /// <summary> Sends the selected profile's DPI stages again with activeStage active </summary>
         public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
         {
             ProfileBase profile = CurrentProfile;
@@ -117,7 +117,7 @@ namespace BelteTor
             return SetDpiActive(profileId, activeStage, profile.DpiParam.DpiValueList, profile.DpiParam.LevelCount, isCustom);
         }
 
-        /// <summary> DPI段階をactiveStageを有効にして送る </summary>
+        /// <summary> Sends the DPI stages with activeStage active </summary>
         public bool SetDpiActive(byte profileId, byte activeStage, List<int> dpiList, int dpiCount, bool isCustom)
         {
             return SetSensorDpi(profileId, activeStage, dpiList, dpiCount, isCustom);
@@ -144,7 +144,7 @@ namespace BelteTor
             return HidDevice.GetReportRate(profileId, ref speed, ref rate);
         }
 
-        /// <summary> 報告率を送る。isCustomならプロファイルにも保存する </summary>
+        /// <summary> Sends the report rate; isCustom also keeps it in the profile </summary>
         public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
         {
             bool result = HidDevice.SetDevicePollingRate(profileId, usb_speed, rate);
@@ -187,7 +187,7 @@ namespace BelteTor
         #endregion
 
         #region LED
-        /// <summary> LEDの領域のID（GetHardWareが領域を作る） </summary>
+        /// <summary> LED region IDs (GetHardWare builds the regions) </summary>
         public virtual byte[] RegionIds { get { return new byte[] { 0 }; } }
         public virtual List<byte> LedRegionType { get; set; } = new List<byte> { 0 };
         public virtual int[] RegionNameLangId { get { return new int[] { 0 }; } }
@@ -206,7 +206,7 @@ namespace BelteTor
                 && (!setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList));
         }
 
-        /// <summary> プロファイルのLED設定をすべて送る </summary>
+        /// <summary> Sends all the LED settings of the profile </summary>
         public bool SetLedEffectByProfile(int selectedId)
         {
             if (selectedId < 0 || selectedId >= ObscProfiles.Count)
@@ -244,7 +244,7 @@ namespace BelteTor
         }
         #endregion
 
-        #region ボタン
+        #region Buttons
         /// <summary>
         /// Converts a profile button (function id and five data bytes, the Welveren form) to the
         /// mouse's record [type, p1, p2, p3] and, for keyboard keys, the key data [length, then
@@ -453,24 +453,24 @@ namespace BelteTor
         #endregion
         #endregion
 
-        #region プロテクト メソッド
-        /// <summary> ボタンのラベルの位置を作る（商品が実装） </summary>
+        #region Protected methods
+        /// <summary> Builds the button label positions (the product implements it) </summary>
         protected virtual void InitButtonLabelPosition()
         {
         }
 
-        /// <summary> プロファイルのキーIDをファームウェアのキーIDにする </summary>
+        /// <summary> Converts a profile key ID to the firmware's key ID </summary>
         protected virtual int CorrectKeyId(int keyId)
         {
             return keyId;
         }
 
-        /// <summary> リフト距離とセンサー機能の対応 </summary>
+        /// <summary> Support for the lift-off distance and the sensor features </summary>
         protected virtual void GetSensorAttribute(ref bool isSupportLifted, ref bool isSupportSensorFeature)
         {
         }
 
-        /// <summary> マウスの有効なプロファイルを切り替えてから選択を保存して知らせる </summary>
+        /// <summary> Switches the mouse's active profile, then saves and announces the selection </summary>
         protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
         {
             HidDevice.SetProfileActive(profileId);

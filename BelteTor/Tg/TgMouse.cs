@@ -13,20 +13,20 @@ namespace BelteTor
     /// </summary>
     public abstract class TgMouse : TgDevice, IMouse
     {
-        #region 列挙
-        /// <summary> ボタンの機能（Fn: data0 0x4D） </summary>
+        #region Enums
+        /// <summary> Button functions (Fn: data0 0x4D) </summary>
         public enum eFunctionIdx : byte
         {
             HidKey = 10,
         }
 
-        /// <summary> HidKeyのdata0 </summary>
+        /// <summary> data0 of HidKey </summary>
         public enum eModifierKey : byte
         {
             Lanberio = 0x4D,
         }
 
-        /// <summary> ラベルのKeyId </summary>
+        /// <summary> KeyIds of the labels </summary>
         public enum ButtonLabeEnum : byte
         {
             ScrollWheelCilck = 3,
@@ -35,8 +35,8 @@ namespace BelteTor
         }
         #endregion
 
-        #region プライベートメンバ変数
-        // Sensor Statusの機能番号
+        #region Private member variables
+        // Feature numbers of Sensor Status
         private const byte SENSOR_MOTION_SYNC = 0x01;
         private const byte SENSOR_RIPPLE_CONTROL = 0x02;
         private const byte SENSOR_ANGLE_SNAPPING = 0x03;
@@ -66,7 +66,7 @@ namespace BelteTor
         };
         #endregion
 
-        #region コンストラクタ
+        #region Constructors
         protected TgMouse()
         {
             DevType = DeviceType.Mouse;
@@ -86,11 +86,11 @@ namespace BelteTor
         }
         #endregion
 
-        #region ボタン
-        /// <summary> 押されているボタン（ButtonsParamの添字） </summary>
+        #region Buttons
+        /// <summary> Pressed buttons (ButtonsParam index) </summary>
         public bool[] IsPressed { get; } = new bool[256];
 
-        /// <summary> 押したときのFnの状態（ButtonsParamの添字） </summary>
+        /// <summary> Fn state at the press (ButtonsParam index) </summary>
         public bool[] KeyFnState { get; } = new bool[256];
 
         /// <summary>
@@ -126,38 +126,38 @@ namespace BelteTor
             MouseButtonSet.FillFunctionParam(this, (i, p, isCustom, fnLayer) => NewButtonParam(i, p.KeyId, p.FunctionId, p.Data, this, isCustom, fnLayer));
         }
 
-        /// <summary> ボタンと表示を選択中のプロファイルから作り直す（同じ言語のまま） </summary>
+        /// <summary> Rebuilds the buttons and their display from the selected profile (in the same language) </summary>
         public void RefreshFunctionParam()
         {
             GetFunctionParam();
         }
 
-        /// <summary> LabelPositionsにあるボタンのラベル（位置、文字、状態） </summary>
+        /// <summary> Labels (place, text, state) of the buttons that have a place in LabelPositions </summary>
         public List<ButtonLabelParam> ButtonParamToButtonLabelParam(List<KeyButtonParamBase> buttonParams)
         {
             return MouseButtonSet.Labels(this, LabelPositions, buttonParams);
         }
 
-        /// <summary> ボタンのラベルの位置（InitButtonLabelPositionが作る） </summary>
+        /// <summary> Button label positions (built by InitButtonLabelPosition) </summary>
         public ButtonLablePosition[] LabelPositions { get; protected set; } = new ButtonLablePosition[0];
 
-        /// <summary> HID入力レポートのキー </summary>
+        /// <summary> Keys of the HID input report </summary>
         public virtual HidKeyParameter[] HidKeyMap
         {
             get { return new HidKeyParameter[0]; }
         }
 
-        /// <summary> ラベルの位置を作る（商品が実装） </summary>
+        /// <summary> Builds the label positions (the product implements it) </summary>
         protected virtual void InitButtonLabelPosition()
         {
         }
 
-        /// <summary> 現在のプロファイルに合わせてラベルを有効/無効にする（商品が実装） </summary>
+        /// <summary> Enables or disables labels for the current profile (the product implements it) </summary>
         public virtual void CheckButtonLabelParams()
         {
         }
 
-        /// <summary> デフォルトプロファイルのキーの機能（layer 0: 通常, その他: Fn）。なければnull </summary>
+        /// <summary> Key function of the default profile (layer 0: normal, others: Fn); null when there is none </summary>
         public KeyButtonUnit GetKeyDefaultFunction(int keyId, int layer)
         {
             return KeyboardKeys.DefaultFunction(this, keyId, layer);
@@ -184,19 +184,19 @@ namespace BelteTor
             return unit != null && HidDevice.SetButtonAssign(sel_profile, unit.KeyId, sel_fn_layer, unit.FunctionId, unit.Data, unit.Data.Length);
         }
 
-        /// <summary> 編集用のボタンを作る（商品が自分の型を返す） </summary>
+        /// <summary> Creates an editor button (a product returns its own type) </summary>
         public virtual ButtonParam NewButtonParam(int id, int keyId, byte functionId, byte[] param, DeviceBase device, bool isCustom = false, bool fnLayer = false)
         {
             return new ButtonParam(id, keyId, functionId, param, device, isCustom, fnLayer);
         }
 
-        /// <summary> keyIdの名前を言語文字列langIdにする </summary>
+        /// <summary> Sets the name of keyId to language string langId </summary>
         public void SetKeyString(int keyId, int langId)
         {
             _keyStrings[keyId] = langId;
         }
 
-        /// <summary> SetKeyStringで決めた名前（なければ空） </summary>
+        /// <summary> The name set with SetKeyString (empty when none) </summary>
         public override string GetKeyString(int keyId)
         {
             int langId;
@@ -204,33 +204,33 @@ namespace BelteTor
         }
         #endregion
 
-        #region DPI・レポートレート
+        #region DPI and report rate
         public SensorParameter SensorParam
         {
             get { return _sensorParam; }
             set { _sensorParam = value; }
         }
 
-        /// <summary> 一時的なDPI（スナイプ）の状態 </summary>
+        /// <summary> Temporary DPI (snipe) state </summary>
         public Queue<bool> IsTemporaryDpi
         {
             get { return _isTemporaryDpi; }
             set { _isTemporaryDpi = value; }
         }
 
-        /// <summary> Speed 0のレポートレート（Rate → Hz） </summary>
+        /// <summary> Report rates at Speed 0 (Rate → Hz) </summary>
         public virtual Dictionary<int, int> DictFullSpeed
         {
             get { return _dictFullSpeed; }
         }
 
-        /// <summary> Speed 1のレポートレート（Rate → Hz） </summary>
+        /// <summary> Report rates at Speed 1 (Rate → Hz) </summary>
         public virtual Dictionary<int, int> DictHighSpeed
         {
             get { return _dictHighSpeed; }
         }
 
-        /// <summary> 高速の受信機を使う </summary>
+        /// <summary> Uses the high-speed receiver </summary>
         public virtual bool IsHighSpeedDongle
         {
             get { return false; }
@@ -275,7 +275,7 @@ namespace BelteTor
             return result;
         }
 
-        /// <summary> 段階activeStage（1から）のDPIを有効にする </summary>
+        /// <summary> Makes the DPI of stage activeStage (1-based) active </summary>
         public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
         {
             ProfileBase profile = CurrentProfile;
@@ -287,27 +287,27 @@ namespace BelteTor
             return SetSensorDpiActive(profileId, profile.DpiParam.DpiValueList[index], profile.DpiParam.DpiValueList[index + 1]);
         }
 
-        /// <summary> DPIを送る </summary>
+        /// <summary> Sends the DPI </summary>
         public virtual bool SetSensorDpiActive(byte profileId, int dpiX, int dpiY)
         {
             return HidDevice.SetSensorDpiActive(profileId, SensorParam.Id, dpiX, dpiY);
         }
 
-        /// <summary> プロファイルのリップル制御を設定して送る </summary>
+        /// <summary> Sets the profile's ripple control and sends it </summary>
         public bool SetSensorRippleControl(ProfileBase profile, byte sensorId, bool on)
         {
             profile.DpiParam.SensorParam.IsRippleControlOn = on;
             return SendSensorFeature(profile, sensorId);
         }
 
-        /// <summary> プロファイルのモーションシンクを設定して送る </summary>
+        /// <summary> Sets the profile's motion sync and sends it </summary>
         public bool SetSensorMotionSync(ProfileBase profile, byte sensorId, bool on)
         {
             profile.DpiParam.SensorParam.IsMotionSyncOn = on;
             return SendSensorFeature(profile, sensorId);
         }
 
-        /// <summary> プロファイルの直線補正を設定して送る </summary>
+        /// <summary> Sets the profile's angle snapping and sends it </summary>
         public bool SetSensorAngleSnapping(ProfileBase profile, byte sensorId, bool on)
         {
             profile.DpiParam.SensorParam.IsAngleSnappingOn = on;
@@ -348,7 +348,7 @@ namespace BelteTor
             return HidDevice.GetReportRate(profileId, ref speed, ref rate);
         }
 
-        /// <summary> レポートレートを送り、成功すれば保存する </summary>
+        /// <summary> Sends the report rate and stores it when that succeeds </summary>
         public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
         {
             if (!HidDevice.SetDevicePollingRate(profileId, usb_speed, rate))
@@ -358,18 +358,18 @@ namespace BelteTor
             return SaveReportrateParam(usb_speed, rate);
         }
 
-        /// <summary> 現在のプロファイルのレポートレートを変える </summary>
+        /// <summary> Changes the report rate of the current profile </summary>
         public bool SetReportrate(byte rate, byte usb_speed)
         {
             return SetReportrate(sel_profile, usb_speed, rate);
         }
         #endregion
 
-        #region バッテリー
+        #region Battery
         public byte BatteryLevel { get; set; }
         public byte BatteryStatus { get; set; }
 
-        /// <summary> これ以下で残量が少ない </summary>
+        /// <summary> The battery is low at or below this level </summary>
         public virtual byte LowLevel
         {
             get { return 20; }
@@ -401,20 +401,20 @@ namespace BelteTor
         public virtual List<Color[]> WaveColorTabel { get { return null; } }
         public virtual AudiovisualDataParam AudioParam { get { return null; } }
 
-        /// <summary> 仮想LED（ソフトウェア効果）を描く </summary>
+        /// <summary> Draws the virtual LED (software effects) </summary>
         public virtual bool IsSupportMouseVirtualLed
         {
             get { return true; }
         }
 
-        /// <summary> 領域の効果の状態を初期化する </summary>
+        /// <summary> Initializes the region's effect state </summary>
         public virtual bool TurnLedOff(TgLedRegion region)
         {
             region.InitLedDynamicParam();
             return true;
         }
 
-        /// <summary> 全領域の効果の状態を初期化する </summary>
+        /// <summary> Initializes the effect state of all regions </summary>
         public virtual bool TurnAllLedOff()
         {
             foreach (TgLedRegion region in RegionList)
@@ -458,7 +458,7 @@ namespace BelteTor
             return !setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList);
         }
 
-        /// <summary> プロファイル（selectedId番目）の明るさを全領域に設定する </summary>
+        /// <summary> Sets the brightness of the selectedId-th profile on all regions </summary>
         public bool SetLedEffectByProfile(int selectedId)
         {
             bool result = true;
@@ -483,7 +483,7 @@ namespace BelteTor
             return SetHidLedFrame(region.LedId, region.LedFramMatrix, region.MatrixX, region.MatrixY);
         }
 
-        /// <summary> LEDの領域を読む（TgDevice.GetLedRegions） </summary>
+        /// <summary> Reads the LED regions (DeviceBase.GetLedRegions) </summary>
         public override bool GetHardWare()
         {
             return GetLedRegions();
