@@ -189,7 +189,7 @@ namespace BelteTor
             get { return 4; }
         }
 
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             // Key id 8 becomes 6; every other id is returned unchanged.
             if (keyId == 8)

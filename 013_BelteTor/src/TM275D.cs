@@ -247,7 +247,7 @@ namespace BelteTor
         /// <summary>
         /// Key id 0x08 is handled as 0x06, and every other id passes through unchanged.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if (keyId == 0x08)
             {

@@ -291,7 +291,7 @@ namespace BelteTor
         /// Redirects two keys to other indexes: Switch1 goes to BUTTON9 and BUTTON12 goes to
         /// BUTTON6. Every other id is returned unchanged.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if (keyId == (int)ProfileKeyIndex.Switch1)
             {

@@ -211,7 +211,7 @@ namespace BelteTor
         /// Key id 8, the last ButtonKeyIdArray entry, becomes 6; every other id passes through
         /// unchanged.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if (keyId == 8)
             { return 6; }

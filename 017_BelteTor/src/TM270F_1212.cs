@@ -229,7 +229,7 @@ namespace BelteTor
         /// <summary>
         /// Key 0x0F is folded to 0x06 and 0x0E to 0x0B. Every other id passes through unchanged.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if (keyId == 0x0F)
             {

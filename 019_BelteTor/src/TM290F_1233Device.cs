@@ -209,7 +209,7 @@ namespace BelteTor
         /// <summary>
         /// Rear becomes 9 and DpiAdjustment becomes 6; every other id is returned unchanged.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if (keyId == (int)ButtonKeyIndex.Rear)
             {

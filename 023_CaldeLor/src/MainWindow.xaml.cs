@@ -3715,7 +3715,13 @@ namespace CaldeLor
             // 10 bytes of the report go into a 17-byte buffer, so bytes 10 to 16 stay zero. The
             // handlers read only data[6] and data[7].
             Marshal.Copy((IntPtr)data, param, 0, 10);
-            
+            // The Qf mice hold the Jm button records (0x0C for the driver-run keys): their key
+            // notice is taken as the Jm one (chosen, JmNotificationProc's 0xB8).
+            if (data[1] == 0xB8)
+            {
+                NotificationJmProgram((ushort)(data[6] | (data[7] << 8)));
+                return;
+            }
             if (data[6] == 0x01)
             {
                 QfDpiNotificationProc(device, param);
@@ -4336,59 +4342,29 @@ namespace CaldeLor
                 }
             }
         }
-        public void NotificationJmProgram(ushort keyId)
+        /// <summary>
+        /// Carries out the program (208), file (209) or text (210) key the 0xB8 notice names, through
+        /// VirtualFunctionProc as on a press (keyParam 0x0100). The notice gives the firmware's key
+        /// id, so a mouse's buttons are matched through its CorrectKeyId. A Jm or Qf mouse holds only
+        /// the normal layer (its Fn-layer keys stay in the profile), so only that layer is its own.
+        /// </summary>
+        public unsafe void NotificationJmProgram(ushort keyId)
         {
-            // Entries with function 208 are matched by KeyId and launch Context only when it
-            // contains ".exe". The normal list is scanned first, then the Fn list, whatever the
-            // first scan found.
-            foreach (var param in Global.CurrDevice.ObscKeyButtons)
+            var jmMouse = Global.CurrDevice as JmMouse;
+            var qfMouse = Global.CurrDevice as QfMouse;
+            var layers = jmMouse != null || qfMouse != null ? new[] { Global.CurrDevice.ObscKeyButtons }
+                : new[] { Global.CurrDevice.ObscKeyButtons, Global.CurrDevice.ObscFnKeyButtons };
+            foreach (var layer in layers)
             {
-                if (param.FunctionId == 208)//open app
+                foreach (var param in layer)
                 {
-                    if (keyId != param.KeyId)
+                    int firmwareKeyId = jmMouse != null ? jmMouse.CorrectKeyId(param.KeyId) : qfMouse != null ? qfMouse.CorrectKeyId(param.KeyId) : param.KeyId;
+                    if (param.FunctionId >= 208 && param.FunctionId <= 210 && keyId == firmwareKeyId)
                     {
-                        continue;
+                        var vParam = GetVirtualFunctionParam(param, Global.CurrDevice.Vid, Global.CurrDevice.Pid, 0x0100, layer == Global.CurrDevice.ObscFnKeyButtons, Global.AllDevices.IndexOf(Global.CurrDevice));
+                        VirtualFunctionProc((IntPtr)(&vParam));
+                        break;
                     }
-                    if (param.Context.Contains(".exe"))
-                    {
-                        StartProcess(param.Context);
-                    }
-                    break;
-                }
-                else if (param.FunctionId == 209)//open file
-                {
-                    var g_runPro = new ProcessStartInfo()
-                    {
-                        FileName = param.Context,
-                        UseShellExecute = true,
-                    };
-                    Process.Start(g_runPro);
-                    break;
-                }
-            }
-            foreach (var param in Global.CurrDevice.ObscFnKeyButtons)
-            {
-                if (param.FunctionId == 208)//open app
-                {
-                    if (keyId != param.KeyId)
-                    {
-                        continue;
-                    }
-                    if (param.Context.Contains(".exe"))
-                    {
-                        StartProcess(param.Context);
-                    }
-                    break;
-                }
-                else if (param.FunctionId == 209)//open file
-                {
-                    var g_runPro = new ProcessStartInfo()
-                    {
-                        FileName = param.Context,
-                        UseShellExecute = true,
-                    };
-                    Process.Start(g_runPro);
-                    break;
                 }
             }
         }

@@ -190,7 +190,7 @@ namespace BelteTor
         /// <summary>
         /// Remaps key id 15 to 9 and key id 8 to 6. Every other id passes through unchanged.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if(keyId == 15)
             {

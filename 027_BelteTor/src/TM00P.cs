@@ -222,7 +222,7 @@ namespace BelteTor
         /// Only Unknow and EnterDpi are remapped, to the fixed ids 6 and 9. Every other id is
         /// returned unchanged.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if (keyId == (int)ButtonKeyIndex.Unknow)
             {

@@ -292,7 +292,7 @@ namespace BelteTor
         /// Maps raw key ids to the ids used in this app; any id not listed comes back unchanged.
         /// Example: 0x31 (49) becomes 7, and 0x20 to 0x24 become 8 to 12.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             switch (keyId)
             {

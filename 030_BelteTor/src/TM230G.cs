@@ -179,7 +179,7 @@ namespace BelteTor
         #endregion
 
         #region override base method
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             // Only key id 8 is remapped. Every other id passes through unchanged.
             if(keyId == 8) // D Key 

@@ -501,7 +501,10 @@ namespace BelteTor
             return true;
         }
 
-        /// <summary> Keeps one button in the current profile, then writes it </summary>
+        /// <summary>
+        /// Keeps one button in the current profile's layer, then writes it. No file gives a Jm
+        /// record for the Fn layer: a key of that layer is kept in the profile only, never sent.
+        /// </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
             byte[] data;
@@ -511,6 +514,10 @@ namespace BelteTor
             if (profile == null || !WelverenButtonToJm(param.FunctionId, param.Data, param.KeyId, out data, out tempBuffer, out keyId) || StoreKeyButtonFunction(param) == null)
             {
                 return false;
+            }
+            if (sel_fn_layer != 0)
+            {
+                return true;
             }
             bool result = HidDevice.SetButtonAssign(profile.ProfileId, keyId, data);
             if (result && tempBuffer != null)
@@ -749,8 +756,8 @@ namespace BelteTor
         {
         }
 
-        /// <summary> Converts a profile key ID to the firmware's key ID </summary>
-        protected virtual int CorrectKeyId(int keyId)
+        /// <summary> Converts a profile key ID to the firmware's key ID (also the id of the mouse's key notices) </summary>
+        public virtual int CorrectKeyId(int keyId)
         {
             return keyId;
         }

@@ -184,6 +184,20 @@ namespace BelteTor
             }
             return result;
         }
+
+        /// <summary> Sends the profile's DPI stages, report rate and sensor switches (after the profiles are reordered) </summary>
+        public override void CheckAndSetSensor(ProfileBase profile)
+        {
+            ProfileDpiParam dpi = profile.DpiParam;
+            SetSensorDpi(profile.ProfileId, dpi.ActiveStage, dpi.DpiValueList, dpi.LevelCount, false);
+            SetReportrate(profile.ProfileId, dpi.Speed, dpi.Rate, false);
+            if (SensorParam.IsSupportSensorAdjust)
+            {
+                SetSensorMotionSync(profile, SensorParam.Id, dpi.SensorParam.IsMotionSyncOn);
+                SetSensorRippleControl(profile, SensorParam.Id, dpi.SensorParam.IsRippleControlOn);
+                SetSensorAngleSnapping(profile, SensorParam.Id, dpi.SensorParam.IsAngleSnappingOn);
+            }
+        }
         #endregion
 
         #region LED
@@ -221,6 +235,12 @@ namespace BelteTor
                     && HidDevice.SetLedBrightness(profile.ProfileId, param.RegionId, param.Brightness);
             }
             return result;
+        }
+
+        /// <summary> Sends the profile's LED effects and brightness </summary>
+        public override void CheckAndSetLed(ProfileBase profile)
+        {
+            SetLedEffectByProfile(ObscProfiles.IndexOf(profile));
         }
 
         public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
@@ -357,14 +377,17 @@ namespace BelteTor
         /// </summary>
         public abstract void QfButtonToWelveren(int keyId, byte[] paramData, byte[] keyData, byte[] macroData, out byte functionId, out byte[] param);
 
-        /// <summary> Keeps one button in the current profile, then writes it to its onboard slot </summary>
+        /// <summary>
+        /// Keeps one button in the current profile's layer, then writes it to its onboard slot. No
+        /// file gives a record for the Fn layer: a key of that layer is kept in the profile only.
+        /// </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
             ProfileBase profile = CurrentProfile;
             byte[] data;
             byte[] keyData;
             return profile != null && WelverenButtonToQf(param.FunctionId, param.Data, out data, out keyData)
-                && StoreKeyButtonFunction(param) != null && SendButton(profile, param.KeyId, data, keyData);
+                && StoreKeyButtonFunction(param) != null && (sel_fn_layer != 0 || SendButton(profile, param.KeyId, data, keyData));
         }
 
         /// <summary> The current profile takes the default profile's buttons, kept and sent </summary>
@@ -459,8 +482,8 @@ namespace BelteTor
         {
         }
 
-        /// <summary> Converts a profile key ID to the firmware's key ID </summary>
-        protected virtual int CorrectKeyId(int keyId)
+        /// <summary> Converts a profile key ID to the firmware's key ID (also the id of the mouse's key notices) </summary>
+        public virtual int CorrectKeyId(int keyId)
         {
             return keyId;
         }

@@ -198,7 +198,7 @@ namespace BelteTor
         /// Folds key id 9 onto 6 and 8 onto 7. Every other id comes back unchanged, including ids
         /// out of range.
         /// </summary>
-        protected override int CorrectKeyId(int keyId)
+        public override int CorrectKeyId(int keyId)
         {
             if (keyId == 9)
             {
