@@ -438,16 +438,85 @@ namespace BelteTor
         /// <summary>
         /// The LED regions (RegionList) are the default profile's LED params, in their order, so
         /// RegionList[i] stands for LedParams[i] (RegionIdToSelectedId). No file gives a Hy region's
-        /// effect list or name: the list stays empty and the region is named Backlight.
+        /// effect list or name: the list stays empty and the region is named Backlight. A product
+        /// without a key table first takes its keys from the keyboard (TakeLayoutKeys).
         /// </summary>
         public override bool GetHardWare()
         {
+            if (ProfileDefalut.ButtonsParam.Count == 0)
+            {
+                TakeLayoutKeys();
+            }
             RegionList.Clear();
             foreach (ProfileLedParam param in ProfileDefalut.LedParams)
             {
                 RegionList.Add(new TgLedRegion { ID = RegionList.Count, LedId = param.RegionId, NameId = (int)LangKey.Backlight });
             }
             return true;
+        }
+        #endregion
+
+        #region Keys of the products without a key table
+        /// <summary>
+        /// The default profile of a product without a key table takes its keys from the keyboard,
+        /// as the Tg keyboards take theirs from Key ID List: a key is a layout place (its key id,
+        /// row * LAYOUT_ROW_SIZE + column) whose byte in layout LAYOUT_FN0 is not 0, with that HID
+        /// usage in its normal layer and the place's LAYOUT_FN1 byte in its Fn layer (function 6).
+        /// No file gives what these rows hold: the usage of the place's key in the layer is chosen.
+        /// The first read is kept in the device's settings (Keys, Layout), so keys changed later
+        /// do not become the default.
+        /// </summary>
+        private void TakeLayoutKeys()
+        {
+            int count = LAYOUT_ROWS * LAYOUT_ROW_SIZE;
+            string kept = Ini.GetValue("Keys", "Layout", string.Empty);
+            byte[] codes = kept.Length > 0 ? Array.ConvertAll(kept.Split('-'), s => Convert.ToByte(s, 16)) : new byte[count * 2];
+            if (kept.Length == 0)
+            {
+                if (!ReadLayout((byte)HyUsbHidDevice.LayoutIndex.LAYOUT_FN0, (key, value) => codes[key] = value)
+                    || !ReadLayout((byte)HyUsbHidDevice.LayoutIndex.LAYOUT_FN1, (key, value) => codes[count + key] = value))
+                {
+                    return;
+                }
+                Ini.SetValue("Keys", "Layout", BitConverter.ToString(codes));
+            }
+            for (int key = 0; key < count; key++)
+            {
+                if (codes[key] != 0)
+                {
+                    ProfileDefalut.ButtonsParam.Add(new ProfileKeyButtonParam(key, (byte)HyKeyboardTravelProfile.KeyMacroType.KeyMain, new byte[] { 0, codes[key], 0, 0, 0 }));
+                    ProfileDefalut.FnButtonsParam.Add(new ProfileKeyButtonParam(key, (byte)HyKeyboardTravelProfile.KeyMacroType.KeyMain, new byte[] { 0, codes[count + key], 0, 0, 0 }));
+                }
+            }
+        }
+
+        /// <summary> Loads the profiles (DeviceBase.GetProfiles); those without keys take the default profile's (TakeDefaultKeys) </summary>
+        public override bool GetProfiles()
+        {
+            bool ret = base.GetProfiles();
+            TakeDefaultKeys();
+            return ret;
+        }
+
+        /// <summary>
+        /// The profiles without keys (of a product without a key table) take the keys the default
+        /// profile took from the keyboard (TakeLayoutKeys) and are stored.
+        /// </summary>
+        protected void TakeDefaultKeys()
+        {
+            bool taken = false;
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                if (profile.ButtonsParam.Count == 0 && ProfileDefalut.ButtonsParam.Count > 0)
+                {
+                    CopyKeyFunctions(profile, ProfileDefalut);
+                    taken = true;
+                }
+            }
+            if (taken)
+            {
+                SaveProfiles();
+            }
         }
         #endregion
 
@@ -542,7 +611,7 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Default key mode: the current profile takes the default profile's functions, is kept on
+        /// Default key mode: the current profile takes the default profile's keys, is kept on
         /// disk (ObscProfileBackup keeps the custom keys for SetFunctionBackup) and is written to the
         /// device.
         /// </summary>
@@ -551,10 +620,10 @@ namespace BelteTor
             return SetFunctionParam(ProfileDefalut);
         }
 
-        /// <summary> Custom key mode: the current profile takes back the functions of its ObscProfileBackup entry </summary>
+        /// <summary> Custom key mode: the current profile takes back the keys of its ObscProfileBackup entry </summary>
         public override bool SetFunctionBackup()
         {
-            return SetFunctionParam(ObscProfileBackup[sel_profile_id]);
+            return SetFunctionParam(CurrentProfileBackup);
         }
 
         /// <summary>
@@ -570,8 +639,8 @@ namespace BelteTor
 
         /// <summary>
         /// Device key code of a key function: function 6 is a key (data[0] 0: the HID usage in
-        /// data[1]; else one modifier bit: 0xE0-0xE7); any other is no key (0). Products add the
-        /// other functions.
+        /// data[1]; else one modifier bit: 0xE0-0xE7); any other is no key (0). HyOHIDDeviceBase
+        /// maps the other functions.
         /// </summary>
         protected virtual short KeyDataToKeyCode(byte functionId, byte[] data)
         {
@@ -622,13 +691,15 @@ namespace BelteTor
             return SetKeyLayouts(new List<byte> { key, key }, layouts, new List<short> { (short)HyKeyTravelFunctionIndex.Macro, MacroIndexToAddress(macroIndex) });
         }
 
-        /// <summary> The current profile takes source's functions, is kept on disk and is written to the device </summary>
+        /// <summary>
+        /// The current profile takes source's key layers only, with the Mac layers of a Hy profile
+        /// (TakeKeyFunctions keeps it on disk), and is written to the device; its lighting stays.
+        /// </summary>
         private bool SetFunctionParam(ProfileBase source)
         {
-            ProfileBase profile = CurrentProfile;
-            profile.CopyFunctionParam(source);
-            BackupHarddiskProfile(sel_profile_id, profile);
-            return SetAllConfigByProfile(profile);
+            (CurrentProfile as HyKeyboardProfile)?.CopyMacKeys(source);
+            ProfileBase profile = TakeKeyFunctions(source);
+            return profile != null && SetAllConfigByProfile(profile);
         }
         #endregion
 

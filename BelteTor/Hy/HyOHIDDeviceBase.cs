@@ -6,7 +6,7 @@ namespace BelteTor
     /// <summary>
     /// Common layer of the HyOHID keyboards: the HyOHID transport in HidDevice, the device mode
     /// and serial number read from the device information (QueryOHIDDeviceMode), and the key
-    /// codes (HID_*) that the products' KeyDataToKeyCode gives for the non-keyboard functions.
+    /// code of each key function (KeyDataToKeyCode, HID_* for the non-keyboard functions).
     /// Plain keys keep their HID usage (0x00-0xE7), media keys are 0x11xx and consumer keys 0xC0xx;
     /// the codes below sit in the ranges these leave free.
     /// </summary>
@@ -110,6 +110,177 @@ namespace BelteTor
         public static byte HyOHIDSideLedEffectConvertToHyLedEffectV2(byte sideEffect)
         {
             return sideEffect;
+        }
+        #endregion
+
+        #region Key codes
+        /// <summary>
+        /// Maps a function id and its raw data to a key code. Unknown ids and unhandled sub-values
+        /// give 0. HyDeviceBase.SendKey sends it for single keys and whole-profile writes;
+        /// TK52L0078 keeps its own copy of the same mapping.
+        /// </summary>
+        protected override short KeyDataToKeyCode(byte functionId, byte[] data)
+        {
+            short Code = 0;
+            switch (functionId)
+            {
+                case 1:
+                    // Sub-values not listed leave 0.
+                    switch (data[0])
+                    {
+                        case 0x01: Code = (short)HID_MOUSE_BT_LEFT; break;
+                        case 0x02: Code = (short)HID_MOUSE_BT_RIGHT; break;
+                        case 0x03: Code = (short)HID_MOUSE_BT_MIDDLE; break;
+                        case 0x05: Code = (short)HID_MOUSE_BT_BACK; break;
+                        case 0x04: Code = (short)HID_MOUSE_BT_FORWARD; break;
+
+                    }
+                    break;
+                case 6:
+                    switch (data[0])
+                    {
+                        // 0 means a plain key whose code is in data[1]. Otherwise data[0] is a
+                        // modifier bit mask, and only single bits map; a combination such as 0x03
+                        // gives 0.
+                        case 0: Code = (short)(data[1] & 0xFF); break;
+                        case 0x01: Code = 0xE0; break; // Left Ctrl
+                        case 0x02: Code = 0xE1; break; // Left Shift
+                        case 0x04: Code = 0xE2; break; // Left Alt
+                        case 0x08: Code = 0xE3; break; // Left GUI
+                        case 0x10: Code = 0xE4; break; // Right Ctrl
+                        case 0x20: Code = 0xE5; break; // Right Shift
+                        case 0x40: Code = 0xE6; break; // Right Alt
+                        case 0x80: Code = 0xE7; break; // Right GUI
+                    }
+                    break;
+                case 7:
+                    // data[1] fills both bytes and 0x1100 is ORed on top, e.g. data[1] = 0x05
+                    // gives 0x0505 | 0x1100 = 0x1505.
+                    Code = (short)((data[1]) | data[1] << 8 | 0x1100);
+                    break;
+                case 8:
+                    // The high byte is data[0] with its top two bits forced on, e.g. data[0] =
+                    // 0x01 and data[1] = 0x23 give 0xC123.
+                    Code = (short)(data[1] | ((data[0]|0xC0) << 8));
+                    break;
+                case 30:
+                    Code = (short)HID_FK_RGB;
+                    break;
+                case 4:
+                    // Only 0xFF selects ZVL; every other value selects ZVR.
+                    if (data[0] == 0xFF)
+                    {
+                        Code = (short)HID_MOUSE_BT_ZVL;
+                    }
+                    else
+                    {
+                        Code = (short)HID_MOUSE_BT_ZVR;
+                    }
+                    break;
+                case 34:
+                    // Only 0xFF selects ZHL; every other value selects ZHR.
+                    if (data[0] == 0xFF)
+                    {
+                        Code = (short)HID_MOUSE_BT_ZHL;
+                    }
+                    else
+                    {
+                        Code = (short)HID_MOUSE_BT_ZHR;
+                    }
+                    break;
+                case 42:
+                    // Only 0x01 selects USB; every other value selects RF pairing.
+                    if (data[0] == 0x01)
+                        Code = (short)HID_FK_MODE_USB;
+                    else
+                        Code = (short)HID_FK_MODE_PAIR_RF;
+                    break;
+                case 41:
+                    // Values above 0x02 leave 0.
+                    if (data[0] == 0x00)
+                        Code = (short)HID_FK_MODE_PAIR_BLE1;
+                    else if (data[0] == 0x01)
+                        Code = (short)HID_FK_MODE_PAIR_BLE2;
+                    else if (data[0] == 0x02)
+                        Code = (short)HID_FK_MODE_PAIR_BLE3;
+                    break;
+                case 0x30:
+                    // This id reads data[1], not data[0].
+                    if (data[1] == 1)
+                        Code = (short)HID_FK_RGB_SPEEDH;
+                    else
+                        Code = (short)HID_FK_RGB_SPEEDL;
+                    break;
+                case 0x36:
+                    // data[0] == 1 is the main region and anything else the side region. For the
+                    // main region data[1] == 1 takes priority over the data[2] direction.
+                    if (data[0] == 1)
+                    {
+                        if (data[1] == 1)
+                            Code = (short)HID_FK_RGB_LIGHT;   
+                        else if (data[2] == 1)
+                            Code = (short)HID_FK_RGB_LIGHTH;//main region brightness up
+                        else
+                            Code = (short)HID_FK_RGB_LIGHTL;//main region brightness down
+                    }
+                    else
+                    {
+                        if (data[2] == 0)//side region brightness up
+                            Code = (short)HID_FK_RGB_SIDE_LIGHTH;
+                        else
+                            Code = (short)HID_FK_RGB_SIDE_LIGHTL;//side region brightness down
+
+                    }
+
+                    break;
+                case 0x37:
+                    // data[0] values other than 0 and 1 leave 0.
+                    if (data[0] == 1)
+                    {
+                        if (data[1] == 255)
+                            Code = (short)HID_FK_RGB_ALL_WRITE;//all region all light
+                        else
+                            Code = (short)HID_FK_RGB_COLOR;
+                    }
+                    else if (data[0] == 0)
+                    {
+                        Code = (short)HID_FK_RGB_SIDE_COLOR;//side region
+                    }
+                    break;
+                case 212:
+                    Code = (short)HID_FK_RATE_CHANGE;
+                    break;
+                case 215:
+                    Code = (short)HID_FK_RGB_STRIP_MODE;
+                    break;
+                case 216:
+                    // Only 1 to 4 map; anything else leaves 0.
+                    if (data[0] == 1)
+                        Code = (short)HID_FK_PARAM_1;
+                    else if (data[0] == 2)
+                        Code = (short)HID_FK_PARAM_2;
+                    else if (data[0] == 3)
+                        Code = (short)HID_FK_PARAM_3;
+                    else if (data[0] == 4)
+                        Code = (short)HID_FK_PARAM_4;
+                    break;
+                case 217:
+                    Code = (short)HID_FK_RF_TEST;
+                    break;
+                case 219:
+                    Code = (short)HID_FK_QUICK_SCAN;
+                    break;
+                case 10:
+                    // Only 0x40 maps to FN1; any other value leaves 0.
+                    if (data[0] == 0x40)
+                        Code = (short)HID_FK_FN1;
+                    break;
+                case 0:
+                    Code = (short)HID_INVALID;
+                    break;
+            }
+
+            return Code;
         }
         #endregion
 

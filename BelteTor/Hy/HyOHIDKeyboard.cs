@@ -6,8 +6,8 @@ namespace BelteTor
 {
     /// <summary>
     /// Base of the HyOHID keyboards: RT travel, report rate, profiles kept on the device, SOCD and
-    /// battery. A profile goes to the device key by key (the product's KeyDataToKeyCode gives the
-    /// device key code of a function) and region by region for the LEDs, then is saved to the
+    /// battery. A profile goes to the device key by key (KeyDataToKeyCode gives the device key
+    /// code of a function) and region by region for the LEDs, then is saved to the
     /// device memory.
     /// </summary>
     public abstract class HyOHIDKeyboard : HyOHIDDevice, IKeyboard

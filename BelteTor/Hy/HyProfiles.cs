@@ -37,6 +37,12 @@ namespace BelteTor
         public override void CopyFunctionParam(ProfileBase profile)
         {
             base.CopyFunctionParam(profile);
+            CopyMacKeys(profile);
+        }
+
+        /// <summary> Takes the Mac layout keys (both layers) of profile when it is a Hy profile </summary>
+        public void CopyMacKeys(ProfileBase profile)
+        {
             HyKeyboardProfile hyProfile = profile as HyKeyboardProfile;
             if (hyProfile != null)
             {
@@ -49,8 +55,9 @@ namespace BelteTor
 
     /// <summary>
     /// Profile of the Hy travel keyboards. Each product fills its key tables and LED regions in
-    /// SetDefaultParam; KeyMacroType names the function ids of those tables (the function id of
-    /// HyOHIDKeyboard.KeyDataToKeyCode).
+    /// SetDefaultParam (a product without a key table takes its keys from the keyboard,
+    /// HyDeviceBase.GetHardWare); KeyMacroType names the function ids of those tables (the
+    /// function id of HyOHIDDeviceBase.KeyDataToKeyCode).
     /// </summary>
     [Serializable]
     public class HyKeyboardTravelProfile : HyKeyboardProfile

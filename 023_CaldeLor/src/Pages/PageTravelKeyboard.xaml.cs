@@ -519,6 +519,10 @@ namespace CaldeLor.Pages
 
                         chkb.IsEnabled = false;
                         item.KeyId = (short)(dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                        // The key id is the key's layout place (HyDeviceBase): its row and column
+                        // are those GetTravelCalibrationData reports it at.
+                        item.Row = item.KeyId / 21;
+                        item.Col = item.KeyId % 21;
                         // Tag holds the key id so calibration updates can find the box by parsing
                         // it.
                         chkb.Tag = item.KeyId;
@@ -544,7 +548,7 @@ namespace CaldeLor.Pages
                             // A key matches by exact key id or, for key id 0x01, by any layout
                             // entry whose low byte is 0x01. The layout is read as 21 entries per
                             // row, so index 45 gives Row 2, Col 3. A key not found in the layout
-                            // keeps its default BitmapIndex, Row and Col.
+                            // keeps the Row and Col of its key id.
                             if (tranInfo.KeyId == kl || tranInfo.KeyId == 0x01 && (kl & 0xff) == 0x01)
                             {
                                 tranInfo.BitmapIndex = i;

@@ -458,6 +458,7 @@ namespace BelteTor
             }
 
             ObscProfileInfo = profileInfo;
+            TakeDefaultKeys();
             return ret;
         }
 
