@@ -388,8 +388,8 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Reads every stored profile of this device, in ID order. A file that does not read
-        /// back as a profile is skipped.
+        /// Reads every stored profile of this device, in ID order, each with one LED entry per
+        /// region (AddRegionLedParams). A file that does not read back as a profile is skipped.
         /// </summary>
         public void GetHardDiskProfile(out ObservableCollection<ProfileBase> profiles)
         {
@@ -407,6 +407,7 @@ namespace BelteTor
                             ProfileBase profile = formatter.Deserialize(stream) as ProfileBase;
                             if (profile != null)
                             {
+                                AddRegionLedParams(profile);
                                 list.Add(profile);
                             }
                         }
@@ -497,8 +498,8 @@ namespace BelteTor
 
         /// <summary>
         /// Loads the profiles. This base takes the stored ones; with none stored it creates
-        /// MAX_MEMORY_PROFILE onboard profiles and stores them. Families with a device memory
-        /// override it.
+        /// MAX_MEMORY_PROFILE onboard profiles (one LED entry per region, AddRegionLedParams) and
+        /// stores them. Families with a device memory override it.
         /// </summary>
         public virtual bool GetProfiles()
         {
@@ -508,6 +509,7 @@ namespace BelteTor
                 for (int i = 0; i < MAX_MEMORY_PROFILE; i++)
                 {
                     ProfileBase profile = CreateProfile(i, (byte)(i + 1), string.Format("Profile {0}", i), true);
+                    AddRegionLedParams(profile);
                     BackupHarddiskProfile(i, profile);
                     _obscProfiles.Add(profile);
                 }
@@ -765,6 +767,26 @@ namespace BelteTor
                 RegionList.Add(region);
             }
             return count > 0;
+        }
+
+        /// <summary>
+        /// Gives profile one LedParams entry per region of RegionList (the LED pages read
+        /// LedParams[region.ID]). No file gives the setting of a region the profile has no entry
+        /// for (chosen): that of the profile's first entry, with the region's index and LED id.
+        /// </summary>
+        protected void AddRegionLedParams(ProfileBase profile)
+        {
+            for (int i = profile.LedParams.Count; i < RegionList.Count; i++)
+            {
+                ProfileLedParam param = new ProfileLedParam();
+                if (i > 0)
+                {
+                    param.Copy(profile.LedParams[0]);
+                }
+                param.ID = i;
+                param.RegionId = RegionList[i].LedId;
+                profile.LedParams.Add(param);
+            }
         }
 
         /// <summary> The stored copy (ObscProfileBackup) of the current profile, null when there is none </summary>

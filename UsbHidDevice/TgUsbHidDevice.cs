@@ -665,13 +665,7 @@ namespace UsbHidDevice
         /// </summary>
         public override bool SetButtonAssign(byte profileId, int keyId, int layer, byte functionId, byte[] data, int size)
         {
-            byte[] payload = new byte[4 + size];
-            payload[0] = (byte)keyId;
-            payload[1] = (byte)layer;
-            payload[2] = functionId;
-            payload[3] = (byte)size;
-            Array.Copy(data, 0, payload, 4, size);
-            return Command(CLASS_BUTTON, CMD_BUTTON_ASSIGNMENT, profileId, payload) != null;
+            return SetAssign(CLASS_BUTTON, CMD_BUTTON_ASSIGNMENT, profileId, keyId, layer, functionId, data, size);
         }
 
         /// <summary>
@@ -681,7 +675,48 @@ namespace UsbHidDevice
         /// </summary>
         public bool GetButtonAssign(byte profileId, int keyId, int layer, ref byte functionId, ref byte[] data)
         {
-            byte[] reply = Command(CLASS_BUTTON, CMD_GET | CMD_BUTTON_ASSIGNMENT, profileId, (byte)keyId, (byte)layer);
+            return GetAssign(CLASS_BUTTON, CMD_BUTTON_ASSIGNMENT, profileId, keyId, layer, ref functionId, ref data);
+        }
+
+        /// <summary>
+        /// Key Assignment of a keyboard's key (the ids of Key ID List) in one layer. No file gives
+        /// its payload (chosen): laid out as Button Assignment's, with the key id in [0].
+        /// </summary>
+        public bool SetKeyAssign(byte profileId, int keyId, int layer, byte functionId, byte[] data, int size)
+        {
+            return SetAssign(CLASS_KEY, CMD_KEY_ASSIGNMENT, profileId, keyId, layer, functionId, data, size);
+        }
+
+        /// <summary>
+        /// Key Assignment read of one key in one layer, laid out as GetButtonAssign's.
+        /// </summary>
+        public bool GetKeyAssign(byte profileId, int keyId, int layer, ref byte functionId, ref byte[] data)
+        {
+            return GetAssign(CLASS_KEY, CMD_KEY_ASSIGNMENT, profileId, keyId, layer, ref functionId, ref data);
+        }
+
+        /// <summary>
+        /// The assignment set of Button Assignment and Key Assignment: [0] id, [1] layer, [2]
+        /// function id, [3] data size, then size bytes of data.
+        /// </summary>
+        private bool SetAssign(byte classId, byte cmdId, byte profileId, int keyId, int layer, byte functionId, byte[] data, int size)
+        {
+            byte[] payload = new byte[4 + size];
+            payload[0] = (byte)keyId;
+            payload[1] = (byte)layer;
+            payload[2] = functionId;
+            payload[3] = (byte)size;
+            Array.Copy(data, 0, payload, 4, size);
+            return Command(classId, cmdId, profileId, payload) != null;
+        }
+
+        /// <summary>
+        /// The assignment read of Button Assignment and Key Assignment. Request: [0] id, [1] layer.
+        /// Reply: laid out as SetAssign's payload.
+        /// </summary>
+        private bool GetAssign(byte classId, byte cmdId, byte profileId, int keyId, int layer, ref byte functionId, ref byte[] data)
+        {
+            byte[] reply = Command(classId, (byte)(CMD_GET | cmdId), profileId, (byte)keyId, (byte)layer);
             if (reply == null)
                 return false;
 

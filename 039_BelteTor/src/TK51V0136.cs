@@ -1112,6 +1112,7 @@ namespace BelteTor
                 }
 
                 GetHardDiskProfile(out _obscProfiles);
+                TakeDefaultKeys(null);
                 bool isRWMemorry = false;
                 for (int i = 0; i < profileCount; i++)
                 {

@@ -199,6 +199,10 @@ namespace BelteTor
             {
                 this.GetLedParam<TK51V0136WL>(nativeId, ref prf.LedParams);
             }
+            if (ret)
+            {
+                TakeDefaultKeys(profile);
+            }
             return ret;
         }
         public override bool GetProfiles()
@@ -222,6 +226,7 @@ namespace BelteTor
                 return false;
             }
             base.GetHardDiskProfile(out _obscProfiles);
+            TakeDefaultKeys(null);
 
             bool needUpdate = false;
             for (int i = 0; i < num; i++)

@@ -498,6 +498,7 @@ namespace BelteTor
             }
 
             GetHardDiskProfile(out _obscProfiles);
+            TakeDefaultKeys(null);
             bool backedUp = false;
             for (int i = 0; i < profileCount; i++)
             {

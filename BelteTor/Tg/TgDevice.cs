@@ -113,7 +113,7 @@ namespace BelteTor
         #endregion
 
         #region Profiles
-        /// <summary> When the product has no default keys: the keys first read from the device (ReadMemorryProfile) </summary>
+        /// <summary> When the product has no default keys: the keys and DPI stages first read from the device (TakeDefaultKeys) </summary>
         private string DefaultKeysFile
         {
             get { return Path.Combine(profileDirectory, "Default.key"); }
@@ -142,28 +142,25 @@ namespace BelteTor
 
         /// <summary>
         /// Reads profile selId (the device's slot selId + 1): the functions of the first count keys
-        /// of keyIds in both layers and each LED region's effect. A default profile without keys
-        /// (no file gives the product's key table) takes the keys read, kept in DefaultKeysFile
-        /// for later runs.
+        /// of keyIds in both layers and the effect of each LED region (one entry per region,
+        /// AddRegionLedParams). The family's GetMemorryProfile then lets a default profile without
+        /// keys (no file gives the product's key table) take them (TakeDefaultKeys).
         /// </summary>
         protected bool ReadMemorryProfile(int selId, int count, byte[] keyIds, out ProfileBase profile)
         {
             byte profileId = (byte)(selId + 1);
             profile = CreateProfile(selId, profileId, string.Format("Profile {0}", selId), true);
-            bool ret = count > 0 && GetKeyFunctionParamList(count, keyIds, profileId, ref profile.ButtonsParam, ref profile.FnButtonsParam)
+            AddRegionLedParams(profile);
+            return count > 0 && GetKeyFunctionParamList(count, keyIds, profileId, ref profile.ButtonsParam, ref profile.FnButtonsParam)
                 && (!(this is ILed) || this.GetLedParam(profileId, ref profile.LedParams));
-            if (ret)
-            {
-                TakeDefaultKeys(profile);
-            }
-            return ret;
         }
 
         /// <summary>
-        /// A default profile without keys takes those kept in DefaultKeysFile or, the first time,
-        /// those of read (then kept there); one with keys, or a device without a default, stays.
+        /// A default profile without keys takes the keys and DPI stages kept in DefaultKeysFile or,
+        /// the first time, those of read (then kept there); one with keys, or a device without a
+        /// default, stays.
         /// </summary>
-        private void TakeDefaultKeys(ProfileBase read)
+        protected void TakeDefaultKeys(ProfileBase read)
         {
             if (ProfileDefalut == null || ProfileDefalut.ButtonsParam.Count > 0)
             {
@@ -173,17 +170,21 @@ namespace BelteTor
             {
                 using (FileStream stream = File.OpenRead(DefaultKeysFile))
                 {
-                    CopyKeyFunctions(ProfileDefalut, (ProfileBase)new BinaryFormatter { Binder = newBinder() }.Deserialize(stream));
+                    read = (ProfileBase)new BinaryFormatter { Binder = newBinder() }.Deserialize(stream);
                 }
             }
             else if (read != null)
             {
-                CopyKeyFunctions(ProfileDefalut, read);
                 Directory.CreateDirectory(profileDirectory);
                 using (FileStream stream = File.Create(DefaultKeysFile))
                 {
                     new BinaryFormatter().Serialize(stream, read);
                 }
+            }
+            if (read != null)
+            {
+                CopyKeyFunctions(ProfileDefalut, read);
+                ProfileDefalut.DpiParam = Clone(read.DpiParam);
             }
         }
 
@@ -213,7 +214,8 @@ namespace BelteTor
 
         /// <summary>
         /// Puts the key functions of source into the current profile (TakeKeyFunctions) and, for an
-        /// on-board profile, sends every key to its layer (Button Assignment).
+        /// on-board profile, sends every key to its layer (a keyboard's with Key Assignment, a
+        /// mouse's with Button Assignment).
         /// </summary>
         private bool SetKeyFunctions(ProfileBase source)
         {
@@ -227,7 +229,8 @@ namespace BelteTor
             {
                 foreach (ProfileKeyButtonParam param in layer == 0 ? profile.ButtonsParam : profile.FnButtonsParam)
                 {
-                    result &= HidDevice.SetButtonAssign(profile.ProfileId, param.KeyId, layer, param.FunctionId, param.Data, param.Data.Length);
+                    result &= this is TgKeyboard ? HidDevice.SetKeyAssign(profile.ProfileId, param.KeyId, layer, param.FunctionId, param.Data, param.Data.Length)
+                        : HidDevice.SetButtonAssign(profile.ProfileId, param.KeyId, layer, param.FunctionId, param.Data, param.Data.Length);
                 }
             }
             return result;

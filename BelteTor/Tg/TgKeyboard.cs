@@ -85,10 +85,18 @@ namespace BelteTor
             return GetLedRegions();
         }
 
-        /// <summary> Reads profile selId from the device (the keys of KeyButtonIdList, ReadMemorryProfile) </summary>
+        /// <summary>
+        /// Reads profile selId from the device (the keys of KeyButtonIdList, ReadMemorryProfile); a
+        /// default profile without keys takes them (TakeDefaultKeys).
+        /// </summary>
         public override bool GetMemorryProfile(int selId, out ProfileBase profile)
         {
-            return ReadMemorryProfile(selId, KeyButtonCount, KeyButtonIdList, out profile);
+            bool ret = ReadMemorryProfile(selId, KeyButtonCount, KeyButtonIdList, out profile);
+            if (ret)
+            {
+                TakeDefaultKeys(profile);
+            }
+            return ret;
         }
 
         /// <summary> Default HID code of a key (the default profile's key; 0 when none) </summary>

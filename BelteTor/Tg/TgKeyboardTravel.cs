@@ -210,8 +210,9 @@ namespace BelteTor
         #region Key assignment
         /// <summary>
         /// Reads the assignment of the first count keys of keyIdList in each layer (0 base, 1 Fn)
-        /// from profile profileId into buttons and fnButtons: an entry with the key's id is
-        /// updated, otherwise one is added. Stops at the first read that fails.
+        /// from profile profileId into buttons and fnButtons (a keyboard's keys with Key Assignment,
+        /// a mouse's buttons with Button Assignment): an entry with the key's id is updated,
+        /// otherwise one is added. Stops at the first read that fails.
         /// </summary>
         public bool GetKeyFunctionParamList(int count, byte[] keyIdList, byte profileId, ref List<ProfileKeyButtonParam> buttons, ref List<ProfileKeyButtonParam> fnButtons)
         {
@@ -223,7 +224,8 @@ namespace BelteTor
                     int keyId = keyIdList[i];
                     byte functionId = 0;
                     byte[] data = new byte[0];
-                    if (!HidDevice.GetButtonAssign(profileId, keyId, layer, ref functionId, ref data))
+                    if (!(this is TgKeyboard ? HidDevice.GetKeyAssign(profileId, keyId, layer, ref functionId, ref data)
+                        : HidDevice.GetButtonAssign(profileId, keyId, layer, ref functionId, ref data)))
                     {
                         return false;
                     }

@@ -491,25 +491,29 @@ namespace BelteTor
 
         /// <summary>
         /// Reads profile selId from the device: its buttons (Button ID List) as ReadMemorryProfile
-        /// does, and the DPI stages of a mouse with DPI (IDpi).
+        /// does, and the DPI stages of a mouse with DPI (IDpi); a default profile without buttons
+        /// takes the buttons and stages (TakeDefaultKeys).
         /// </summary>
         public override bool GetMemorryProfile(int selId, out ProfileBase profile)
         {
             byte[] ids = new byte[256];
             uint count = HidDevice.GetButtonIdList(ref ids, ids.Length);
             bool ret = ReadMemorryProfile(selId, (int)count, ids, out profile);
-            if (!ret || !(this is IDpi))
+            if (ret && this is IDpi)
             {
-                return ret;
+                byte stage = 0;
+                List<int> dpiList = new List<int>();
+                ret = GetSensorDpi(profile.ProfileId, SensorParam.Id, ref stage, ref dpiList);
+                if (ret)
+                {
+                    profile.DpiParam.ActiveStage = stage;
+                    profile.DpiParam.LevelCount = dpiList.Count / 2;
+                    profile.DpiParam.DpiValueList = dpiList;
+                }
             }
-            byte stage = 0;
-            List<int> dpiList = new List<int>();
-            ret = GetSensorDpi(profile.ProfileId, SensorParam.Id, ref stage, ref dpiList);
             if (ret)
             {
-                profile.DpiParam.ActiveStage = stage;
-                profile.DpiParam.LevelCount = dpiList.Count / 2;
-                profile.DpiParam.DpiValueList = dpiList;
+                TakeDefaultKeys(profile);
             }
             return ret;
         }

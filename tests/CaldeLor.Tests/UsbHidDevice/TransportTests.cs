@@ -81,6 +81,24 @@ namespace CaldeLor.Tests
             finally { tg.HidUsb.Free(); }
         }
 
+        [Fact]
+        public void TgKeyAssign_AKeyboardKeySet_ReadsBackApartFromTheMouseButtons()
+        {
+            // TgKeyboard.SetKeyButtonFunction / GetKeyFunctionParamList: a key goes in class Key, a button in class Button.
+            var tg = Open(new TgUsbHidDevice(), 6);
+            try
+            {
+                byte function = 0;
+                byte[] data = null;
+                Assert.True(Run(() => tg.SetKeyAssign(1, 8, 0, 6, new byte[] { 0, 0x1E, 0, 0, 0 }, 5)));
+                Assert.True(Run(() => tg.SetButtonAssign(1, 8, 0, 1, new byte[] { 2 }, 1)));
+                Assert.True(Run(() => tg.GetKeyAssign(1, 8, 0, ref function, ref data)));
+                Assert.Equal(6, function);
+                Assert.Equal(new byte[] { 0, 0x1E, 0, 0, 0 }, data);
+            }
+            finally { tg.HidUsb.Free(); }
+        }
+
         // Stores a report in the stand-in as the device's own data would be.
         private class DeviceData : TgUsbHidDevice
         {
