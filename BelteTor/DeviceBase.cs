@@ -774,7 +774,7 @@ namespace BelteTor
         /// LedParams[region.ID]). No file gives the setting of a region the profile has no entry
         /// for (chosen): that of the profile's first entry, with the region's index and LED id.
         /// </summary>
-        protected void AddRegionLedParams(ProfileBase profile)
+        public void AddRegionLedParams(ProfileBase profile)
         {
             for (int i = profile.LedParams.Count; i < RegionList.Count; i++)
             {

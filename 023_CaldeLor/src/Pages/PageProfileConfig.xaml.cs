@@ -798,6 +798,7 @@ namespace CaldeLor.Pages
             // Example: with 5 profiles the name is the scene text followed by " 5".
             string copyName = string.Format("{0} {1}", LangLibrary.Language.GetText(LangKey.scene), copySerialNumber);
             ProfileBase profile = _currentDevice.CreateProfile(copySerialNumber, profileId, copyName, false);
+            _currentDevice.AddRegionLedParams(profile);
             profile.SetToolTip();
             profile.SetIcon(Global.theme.Mode);
             _currentDevice.ObscProfiles.Add(profile);
