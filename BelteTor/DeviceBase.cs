@@ -256,6 +256,43 @@ namespace BelteTor
 
         /// <summary> Receives the frames of the software effects </summary>
         public VirtualLedEffectFrame VirtualLedEffectFrameFunc { get; set; }
+
+        /// <summary> Region ID to RegionList index (-1 when absent) </summary>
+        public virtual int RegionIdToSelectedId(byte regionId)
+        {
+            return RegionList.FindIndex(region => region.LedId == regionId);
+        }
+
+        /// <summary> RegionList index to region ID (0 outside the list) </summary>
+        public virtual byte SelectedIdToRegionId(int selectedId)
+        {
+            return selectedId >= 0 && selectedId < RegionList.Count ? RegionList[selectedId].LedId : (byte)0;
+        }
+
+        /// <summary>
+        /// Stores the brightness in the LED setting of regionId in profile profileId (the device
+        /// has already changed it, or the family's SetLedBrigtness sends it)
+        /// </summary>
+        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
+        {
+            bool result = false;
+            foreach (ProfileBase profile in ObscProfiles)
+            {
+                if (profile.ProfileId != profileId)
+                {
+                    continue;
+                }
+                foreach (ProfileLedParam param in profile.LedParams)
+                {
+                    if (param.RegionId == regionId)
+                    {
+                        param.Brightness = level;
+                        result = true;
+                    }
+                }
+            }
+            return result;
+        }
         #endregion
 
         #region Pages and labels
@@ -718,7 +755,7 @@ namespace BelteTor
         /// Keeps the effect in the selected profile's LED parameter of regionId (the families'
         /// SetLedEffect then send it); false without a selected profile.
         /// </summary>
-        protected bool StoreLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow)
+        protected internal bool StoreLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow)
         {
             ProfileBase profile = CurrentProfile;
             if (profile == null)
@@ -737,6 +774,12 @@ namespace BelteTor
                 }
             }
             return true;
+        }
+
+        /// <summary> The profile's LED setting of region regionId (null when none) </summary>
+        protected static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
+        {
+            return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
 
         /// <summary>
@@ -817,28 +860,6 @@ namespace BelteTor
         {
             target.ButtonsParam = source.ButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
             target.FnButtonsParam = source.FnButtonsParam.ConvertAll(p => new ProfileKeyButtonParam(p));
-        }
-
-        /// <summary> Stores the brightness in the LED setting of regionId in profile profileId </summary>
-        protected bool StoreBrightness(byte profileId, byte regionId, byte level)
-        {
-            bool result = false;
-            foreach (ProfileBase profile in ObscProfiles)
-            {
-                if (profile.ProfileId != profileId)
-                {
-                    continue;
-                }
-                foreach (ProfileLedParam param in profile.LedParams)
-                {
-                    if (param.RegionId == regionId)
-                    {
-                        param.Brightness = level;
-                        result = true;
-                    }
-                }
-            }
-            return result;
         }
 
         /// <summary>

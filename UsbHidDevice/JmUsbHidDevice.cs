@@ -179,10 +179,6 @@ namespace UsbHidDevice
             return Command(CLASS_DEVICE, CMD_DEVICE_MODE, 0, (byte)(isOn ? 1 : 0)) != null;
         }
 
-        // Device Information ids of TgHidUsb's table.
-        private const byte CMD_FIRMWARE_VERSION = 0x00;
-        private const byte CMD_WIRELESS_STATUS = 0x20;
-
         /// <summary>
         /// Closes the handle and opens the path again as LCD_Handle.
         /// </summary>

@@ -354,27 +354,15 @@ namespace BelteTor
             return SaveBrightnessParam(profileId, ledId, level) && SendLedParam(profileId, FindLedParam(CurrentProfile, ledId));
         }
 
-        /// <summary> Saves the brightness in the selected profile </summary>
-        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
-        {
-            ProfileLedParam param = FindLedParam(CurrentProfile, regionId);
-            if (param == null)
-            {
-                return false;
-            }
-            param.Brightness = level;
-            return true;
-        }
-
         /// <summary> Selection index of a region ID (order of the profile's LedParams) </summary>
-        public int RegionIdToSelectedId(byte regionId)
+        public override int RegionIdToSelectedId(byte regionId)
         {
             ProfileBase profile = CurrentProfile;
             return profile == null ? -1 : profile.LedParams.FindIndex(p => p.RegionId == regionId);
         }
 
         /// <summary> Region ID of a selection index </summary>
-        public byte SelectedIdToRegionId(int selectedId)
+        public override byte SelectedIdToRegionId(int selectedId)
         {
             return CurrentProfile.LedParams[selectedId].RegionId;
         }
@@ -413,11 +401,6 @@ namespace BelteTor
                 param.HyLed.Colors = colors;
             }
             return ret;
-        }
-
-        private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
-        {
-            return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
         #endregion
 

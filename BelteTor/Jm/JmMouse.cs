@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace BelteTor
@@ -14,16 +13,8 @@ namespace BelteTor
     public abstract class JmMouse : JmDevice, IMouse
     {
         #region Constants
-        /// <summary> Sensor features (the feature argument of SetSensorFeature) </summary>
-        protected const byte SENSOR_MOTION_SYNC = 0x01;
-        protected const byte SENSOR_RIPPLE_CONTROL = 0x02;
-        protected const byte SENSOR_ANGLE_SNAPPING = 0x03;
+        /// <summary> Sensor feature of the lift-off distance (the switches 0x01-0x03: JmMouseCommands) </summary>
         protected const byte SENSOR_LIFTED_DISTANCE = 0x04;
-
-        /// <summary> Key data kinds (modifier, key, multimedia) </summary>
-        private const byte KEY_DATA_MODIFIER = 0x80;
-        private const byte KEY_DATA_KEY = 0x81;
-        private const byte KEY_DATA_CONSUMER = 0x82;
         #endregion
 
         #region Private member variables
@@ -90,59 +81,25 @@ namespace BelteTor
         /// </summary>
         public bool SetSensorDpi(byte profileId, byte activeStage, List<int> dpiLlist, int dpiCount, bool isCustom = true)
         {
-            ushort[] codes = new ushort[Math.Min(dpiCount * 2, dpiLlist.Count)];
-            for (int i = 0; i < codes.Length; i++)
-            {
-                codes[i] = (ushort)SensorDPIStage.DpiToCode(DpiDictionary, dpiLlist[i]);
-            }
-            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, (byte)(activeStage - 1), codes);
-            if (result && isCustom)
-            {
-                result = SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
-            }
-            return result;
+            return JmMouseCommands.SetSensorDpi(this, DpiDictionary, SensorParam.Id, profileId, activeStage, dpiLlist, dpiCount, isCustom);
         }
 
         /// <summary> Reads the mouse's DPI stages as DPI values </summary>
         public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
         {
-            ushort[] codes = new ushort[0];
-            if (!HidDevice.GetSensorDpi(profileId, sensorId, ref activeStage, ref codes))
-            {
-                return false;
-            }
-            activeStage++;
-            dpiList = new List<int>();
-            foreach (ushort code in codes)
-            {
-                dpiList.Add(SensorDPIStage.CodeToDpi(DpiDictionary, code));
-            }
-            return true;
+            return JmMouseCommands.GetSensorDpi(this, DpiDictionary, profileId, sensorId, ref activeStage, ref dpiList);
         }
 
         /// <summary> Sends the selected profile's DPI stages again with activeStage active </summary>
         public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
         {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return false;
-            }
-            return SetSensorDpi(profileId, activeStage, profile.DpiParam.DpiValueList, profile.DpiParam.LevelCount, isCustom);
+            return JmMouseCommands.SetDpiActive(this, DpiDictionary, SensorParam.Id, profileId, activeStage, isCustom);
         }
 
         /// <summary> Changes the DPI of stage (1-based) and sends the stages </summary>
         public bool SetStageDpiValue(byte profileId, byte stage, int dpiX, int dpiY, bool isCustom)
         {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null || stage < 1 || stage * 2 > profile.DpiParam.DpiValueList.Count)
-            {
-                return false;
-            }
-            List<int> dpiList = new List<int>(profile.DpiParam.DpiValueList);
-            dpiList[(stage - 1) * 2] = dpiX;
-            dpiList[(stage - 1) * 2 + 1] = dpiY;
-            return SetSensorDpi(profileId, profile.DpiParam.ActiveStage, dpiList, profile.DpiParam.LevelCount, isCustom);
+            return JmMouseCommands.SetStageDpiValue(this, DpiDictionary, SensorParam.Id, profileId, stage, dpiX, dpiY, isCustom);
         }
 
         public bool SetStageDpiValue(byte profileId, byte stage, int dpi, bool isCustom)
@@ -178,42 +135,22 @@ namespace BelteTor
         /// <summary> Sends the report rate (rate: a DictFullSpeed code); isCustom also keeps it in the profile </summary>
         public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
         {
-            bool result = HidDevice.SetDevicePollingRate(profileId, usb_speed, rate);
-            if (result && isCustom)
-            {
-                result = SaveReportrateParam(usb_speed, rate);
-            }
-            return result;
+            return JmMouseCommands.SetReportrate(this, profileId, usb_speed, rate, isCustom);
         }
 
         public bool SetSensorMotionSync(ProfileBase profile, byte sensorId, bool on)
         {
-            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_MOTION_SYNC, (byte)(on ? 1 : 0));
-            if (result)
-            {
-                profile.DpiParam.SensorParam.IsMotionSyncOn = on;
-            }
-            return result;
+            return JmMouseCommands.SetSensorSwitch(this, profile, sensorId, JmMouseCommands.SENSOR_MOTION_SYNC, on);
         }
 
         public bool SetSensorRippleControl(ProfileBase profile, byte sensorId, bool on)
         {
-            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_RIPPLE_CONTROL, (byte)(on ? 1 : 0));
-            if (result)
-            {
-                profile.DpiParam.SensorParam.IsRippleControlOn = on;
-            }
-            return result;
+            return JmMouseCommands.SetSensorSwitch(this, profile, sensorId, JmMouseCommands.SENSOR_RIPPLE_CONTROL, on);
         }
 
         public bool SetSensorAngleSnapping(ProfileBase profile, byte sensorId, bool on)
         {
-            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_ANGLE_SNAPPING, (byte)(on ? 1 : 0));
-            if (result)
-            {
-                profile.DpiParam.SensorParam.IsAngleSnappingOn = on;
-            }
-            return result;
+            return JmMouseCommands.SetSensorSwitch(this, profile, sensorId, JmMouseCommands.SENSOR_ANGLE_SNAPPING, on);
         }
         #endregion
 
@@ -247,45 +184,18 @@ namespace BelteTor
         /// </summary>
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
         {
-            return StoreLedEffect(regionId, effectId, flag, speed, colorList, isRandow)
-                && (!setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList));
+            return JmMouseCommands.SetLedEffect(this, regionId, effectId, flag, speed, colorList, isRandow, setCmd);
         }
 
         /// <summary> Sends all the LED settings of the profile </summary>
         public bool SetLedEffectByProfile(int selectedId)
         {
-            if (selectedId < 0 || selectedId >= ObscProfiles.Count)
-            {
-                return false;
-            }
-            ProfileBase profile = ObscProfiles[selectedId];
-            bool result = true;
-            foreach (ProfileLedParam param in profile.LedParams)
-            {
-                result &= HidDevice.SetLedEffect(profile.ProfileId, param.RegionId, param.ActiveEffect, param.Flag, param.Speed, param.ColorList)
-                    && HidDevice.SetLedBrightness(profile.ProfileId, param.RegionId, param.Brightness);
-            }
-            return result;
+            return JmMouseCommands.SetLedEffectByProfile(this, selectedId);
         }
 
         public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
         {
-            return HidDevice.SetLedBrightness(profileId, ledId, level) && SaveBrightnessParam(profileId, ledId, level);
-        }
-
-        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
-        {
-            return StoreBrightness(profileId, regionId, level);
-        }
-
-        public int RegionIdToSelectedId(byte regionId)
-        {
-            return RegionList.FindIndex(region => region.LedId == regionId);
-        }
-
-        public byte SelectedIdToRegionId(int selectedId)
-        {
-            return selectedId >= 0 && selectedId < RegionList.Count ? RegionList[selectedId].LedId : (byte)0;
+            return JmMouseCommands.SetLedBrigtness(this, profileId, ledId, level);
         }
         #endregion
 
@@ -335,11 +245,11 @@ namespace BelteTor
                     break;
                 case 0x06:
                     jmData[0] = 0x05;
-                    tempBuffer = KeysToKeyData(data);
+                    tempBuffer = JmMouseCommands.KeysToKeyData(data);
                     break;
                 case 0x08:
                     jmData[0] = 0x05;
-                    tempBuffer = new byte[] { 0x02, KEY_DATA_CONSUMER, data[1], data[0] };
+                    tempBuffer = new byte[] { 0x02, JmMouseCommands.KEY_DATA_CONSUMER, data[1], data[0] };
                     break;
                 case 0x0C:
                     jmData[0] = 0x06;
@@ -406,59 +316,13 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Reads the button of keyId from the mouse's memory: paramData holds four bytes a button
-        /// from offset 96, keyData 32 bytes a button. The reverse of WelverenButtonToJm.
+        /// Reads the button of keyId from the mouse's memory records (paramData: four bytes a button
+        /// from offset 96, keyData: 32 bytes a button) into the Welveren form (the product implements it)
         /// </summary>
         public virtual void JmButtonToWelveren(int keyId, byte[] paramData, byte[] keyData, byte[] macroData, out byte functionId, out byte[] param)
         {
-            int start = 96 + (keyId - 1) * 4;
-            functionId = 0x00;
-            param = new byte[5];
-            switch (paramData[start])
-            {
-                case 0x01:
-                    functionId = 0x01;
-                    param[0] = (byte)(Math.Log(paramData[start + 1], 2) + 1);
-                    break;
-                case 0x02:
-                    functionId = (byte)(paramData[start + 1] == 1 ? 0x13 : paramData[start + 1] == 2 ? 0x10 : 0x11);
-                    break;
-                case 0x03:
-                    functionId = 0x22;
-                    param[0] = (paramData[start + 1] == 2) ? (byte)1 : (byte)0xFF;
-                    break;
-                case 0x04:
-                    param[0] = 1;
-                    functionId = (byte)(paramData[start + 2] == 2 ? 0x02 : paramData[start + 2] == 3 ? 0xE4 : 0x03);
-                    if (functionId == 0x03)
-                    {
-                        param[2] = paramData[start + 1];
-                    }
-                    break;
-                case 0x05:
-                    int macroStart = (keyId - 1) * 32;
-                    functionId = keyData[macroStart + 1] == KEY_DATA_CONSUMER ? (byte)0x08 : (byte)0x06;
-                    if (functionId == 0x08)
-                    {
-                        param[0] = keyData[macroStart + 3];
-                        param[1] = keyData[macroStart + 2];
-                        break;
-                    }
-                    for (int i = 0, k = 1; i < keyData[macroStart] / 2 && i < 4; i++)
-                    {
-                        if (keyData[macroStart + i * 3 + 1] == KEY_DATA_MODIFIER)
-                        {
-                            param[0] |= keyData[macroStart + i * 3 + 2];
-                        }
-                        else if (k < 5)
-                        {
-                            param[k++] = keyData[macroStart + i * 3 + 2];
-                        }
-                    }
-                    break;
-                default:
-                    break;
-            }
+            functionId = 0;
+            param = null;
         }
 
         /// <summary>
@@ -781,25 +645,6 @@ namespace BelteTor
             DevType = BelteTor.DeviceType.MOUSE;
             InitButtonLabelPosition();
             GetSensorAttribute(ref SensorParam.IsSupportLifted, ref SensorParam.IsSupportSensorAdjust);
-        }
-
-        /// <summary> Makes key data of the modifiers in data[0] and the keys in data[1..4] </summary>
-        private static byte[] KeysToKeyData(byte[] data)
-        {
-            List<byte> list = new List<byte> { 0 };
-            if (data[0] != 0)
-            {
-                list.AddRange(new byte[] { KEY_DATA_MODIFIER, data[0], 0 });
-            }
-            for (int i = 1; i < data.Length; i++)
-            {
-                if (data[i] != 0)
-                {
-                    list.AddRange(new byte[] { KEY_DATA_KEY, data[i], 0 });
-                }
-            }
-            list[0] = (byte)((list.Count - 1) / 3 * 2);
-            return list.ToArray();
         }
         #endregion
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace BelteTor
@@ -12,18 +11,6 @@ namespace BelteTor
     /// </summary>
     public abstract class QfMouse : QfDevice, IMouse
     {
-        #region Constants
-        /// <summary> Sensor features (the feature argument of SetSensorFeature) </summary>
-        private const byte SENSOR_MOTION_SYNC = 0x01;
-        private const byte SENSOR_RIPPLE_CONTROL = 0x02;
-        private const byte SENSOR_ANGLE_SNAPPING = 0x03;
-
-        /// <summary> Key data kinds (modifier, key, multimedia) </summary>
-        private const byte KEY_DATA_MODIFIER = 0x80;
-        private const byte KEY_DATA_KEY = 0x81;
-        private const byte KEY_DATA_CONSUMER = 0x82;
-        #endregion
-
         #region Private member variables
         #endregion
 
@@ -76,45 +63,19 @@ namespace BelteTor
         /// </summary>
         public bool SetSensorDpi(byte profileId, byte activeStage, List<int> dpiLlist, int dpiCount, bool isCustom = true)
         {
-            ushort[] codes = new ushort[Math.Min(dpiCount * 2, dpiLlist.Count)];
-            for (int i = 0; i < codes.Length; i++)
-            {
-                codes[i] = (ushort)SensorDPIStage.DpiToCode(DpiDictionary, dpiLlist[i]);
-            }
-            bool result = HidDevice.SetSensorDpi(profileId, SensorParam.Id, (byte)(activeStage - 1), codes);
-            if (result && isCustom)
-            {
-                result = SaveSensorDpiParam(activeStage, dpiLlist, dpiCount);
-            }
-            return result;
+            return JmMouseCommands.SetSensorDpi(this, DpiDictionary, SensorParam.Id, profileId, activeStage, dpiLlist, dpiCount, isCustom);
         }
 
         /// <summary> Reads the mouse's DPI stages as DPI values </summary>
         public bool GetSensorDpi(byte profileId, byte sensorId, ref byte activeStage, ref List<int> dpiList)
         {
-            ushort[] codes = new ushort[0];
-            if (!HidDevice.GetSensorDpi(profileId, sensorId, ref activeStage, ref codes))
-            {
-                return false;
-            }
-            activeStage++;
-            dpiList = new List<int>();
-            foreach (ushort code in codes)
-            {
-                dpiList.Add(SensorDPIStage.CodeToDpi(DpiDictionary, code));
-            }
-            return true;
+            return JmMouseCommands.GetSensorDpi(this, DpiDictionary, profileId, sensorId, ref activeStage, ref dpiList);
         }
 
         /// <summary> Sends the selected profile's DPI stages again with activeStage active </summary>
         public bool SetDpiActive(byte profileId, byte activeStage, bool isCustom)
         {
-            ProfileBase profile = CurrentProfile;
-            if (profile == null)
-            {
-                return false;
-            }
-            return SetDpiActive(profileId, activeStage, profile.DpiParam.DpiValueList, profile.DpiParam.LevelCount, isCustom);
+            return JmMouseCommands.SetDpiActive(this, DpiDictionary, SensorParam.Id, profileId, activeStage, isCustom);
         }
 
         /// <summary> Sends the DPI stages with activeStage active </summary>
@@ -128,15 +89,7 @@ namespace BelteTor
         /// </summary>
         public bool SetStageDpiValue(byte profileId, byte stage, int dpi, bool isCustom)
         {
-            ProfileBase profile = CurrentProfile;
-            int index = (stage - 1) * 2;
-            if (profile == null || index < 0 || index + 1 >= profile.DpiParam.DpiValueList.Count)
-            {
-                return false;
-            }
-            List<int> dpiList = new List<int>(profile.DpiParam.DpiValueList);
-            dpiList[index] = dpiList[index + 1] = dpi;
-            return SetSensorDpi(profileId, profile.DpiParam.ActiveStage, dpiList, profile.DpiParam.LevelCount, isCustom);
+            return JmMouseCommands.SetStageDpiValue(this, DpiDictionary, SensorParam.Id, profileId, stage, dpi, dpi, isCustom);
         }
 
         public bool GetReportRate(byte profileId, ref byte speed, ref byte rate)
@@ -147,42 +100,22 @@ namespace BelteTor
         /// <summary> Sends the report rate; isCustom also keeps it in the profile </summary>
         public bool SetReportrate(byte profileId, byte usb_speed, byte rate, bool isCustom = true)
         {
-            bool result = HidDevice.SetDevicePollingRate(profileId, usb_speed, rate);
-            if (result && isCustom)
-            {
-                result = SaveReportrateParam(usb_speed, rate);
-            }
-            return result;
+            return JmMouseCommands.SetReportrate(this, profileId, usb_speed, rate, isCustom);
         }
 
         public bool SetSensorMotionSync(ProfileBase profile, byte sensorId, bool on)
         {
-            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_MOTION_SYNC, (byte)(on ? 1 : 0));
-            if (result)
-            {
-                profile.DpiParam.SensorParam.IsMotionSyncOn = on;
-            }
-            return result;
+            return JmMouseCommands.SetSensorSwitch(this, profile, sensorId, JmMouseCommands.SENSOR_MOTION_SYNC, on);
         }
 
         public bool SetSensorRippleControl(ProfileBase profile, byte sensorId, bool on)
         {
-            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_RIPPLE_CONTROL, (byte)(on ? 1 : 0));
-            if (result)
-            {
-                profile.DpiParam.SensorParam.IsRippleControlOn = on;
-            }
-            return result;
+            return JmMouseCommands.SetSensorSwitch(this, profile, sensorId, JmMouseCommands.SENSOR_RIPPLE_CONTROL, on);
         }
 
         public bool SetSensorAngleSnapping(ProfileBase profile, byte sensorId, bool on)
         {
-            bool result = HidDevice.SetSensorFeature(profile.ProfileId, sensorId, SENSOR_ANGLE_SNAPPING, (byte)(on ? 1 : 0));
-            if (result)
-            {
-                profile.DpiParam.SensorParam.IsAngleSnappingOn = on;
-            }
-            return result;
+            return JmMouseCommands.SetSensorSwitch(this, profile, sensorId, JmMouseCommands.SENSOR_ANGLE_SNAPPING, on);
         }
 
         /// <summary> Sends the profile's DPI stages, report rate and sensor switches (after the profiles are reordered) </summary>
@@ -216,25 +149,13 @@ namespace BelteTor
         /// </summary>
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
         {
-            return StoreLedEffect(regionId, effectId, flag, speed, colorList, isRandow)
-                && (!setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList));
+            return JmMouseCommands.SetLedEffect(this, regionId, effectId, flag, speed, colorList, isRandow, setCmd);
         }
 
         /// <summary> Sends all the LED settings of the profile </summary>
         public bool SetLedEffectByProfile(int selectedId)
         {
-            if (selectedId < 0 || selectedId >= ObscProfiles.Count)
-            {
-                return false;
-            }
-            ProfileBase profile = ObscProfiles[selectedId];
-            bool result = true;
-            foreach (ProfileLedParam param in profile.LedParams)
-            {
-                result &= HidDevice.SetLedEffect(profile.ProfileId, param.RegionId, param.ActiveEffect, param.Flag, param.Speed, param.ColorList)
-                    && HidDevice.SetLedBrightness(profile.ProfileId, param.RegionId, param.Brightness);
-            }
-            return result;
+            return JmMouseCommands.SetLedEffectByProfile(this, selectedId);
         }
 
         /// <summary> Sends the profile's LED effects and brightness </summary>
@@ -245,22 +166,7 @@ namespace BelteTor
 
         public bool SetLedBrigtness(byte profileId, byte ledId, byte level)
         {
-            return HidDevice.SetLedBrightness(profileId, ledId, level) && SaveBrightnessParam(profileId, ledId, level);
-        }
-
-        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
-        {
-            return StoreBrightness(profileId, regionId, level);
-        }
-
-        public int RegionIdToSelectedId(byte regionId)
-        {
-            return RegionList.FindIndex(region => region.LedId == regionId);
-        }
-
-        public byte SelectedIdToRegionId(int selectedId)
-        {
-            return selectedId >= 0 && selectedId < RegionList.Count ? RegionList[selectedId].LedId : (byte)0;
+            return JmMouseCommands.SetLedBrigtness(this, profileId, ledId, level);
         }
         #endregion
 
@@ -305,24 +211,11 @@ namespace BelteTor
                     break;
                 case 0x06:
                     qfData[0] = 0x05;
-                    List<byte> list = new List<byte> { 0 };
-                    if (data[0] != 0)
-                    {
-                        list.AddRange(new byte[] { KEY_DATA_MODIFIER, data[0], 0 });
-                    }
-                    for (int i = 1; i < data.Length; i++)
-                    {
-                        if (data[i] != 0)
-                        {
-                            list.AddRange(new byte[] { KEY_DATA_KEY, data[i], 0 });
-                        }
-                    }
-                    list[0] = (byte)((list.Count - 1) / 3 * 2);
-                    keyData = list.ToArray();
+                    keyData = JmMouseCommands.KeysToKeyData(data);
                     break;
                 case 0x08:
                     qfData[0] = 0x05;
-                    keyData = new byte[] { 0x02, KEY_DATA_CONSUMER, data[1], data[0] };
+                    keyData = new byte[] { 0x02, JmMouseCommands.KEY_DATA_CONSUMER, data[1], data[0] };
                     break;
                 case 0x0C:
                     qfData[0] = 0x06;

@@ -70,12 +70,6 @@ namespace BelteTor
             return HidDevice.SetLedBrightness(profileId, ledId, level);
         }
 
-        /// <summary> Stores the brightness in the profile (the device has already changed it) </summary>
-        public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
-        {
-            return StoreBrightness(profileId, regionId, level);
-        }
-
         /// <summary> Passes each region's new frame to VirtualLedEffectFrameFunc </summary>
         public void SetVirtualLedEffectEventTriger(DeviceBase device)
         {
@@ -88,18 +82,6 @@ namespace BelteTor
             {
                 VirtualLedEffectFrameFunc(region.ID, region.LedFramMatrix);
             }
-        }
-
-        /// <summary> Region ID to RegionList index (-1 when absent) </summary>
-        public int RegionIdToSelectedId(byte regionId)
-        {
-            return RegionList.FindIndex(r => r.LedId == regionId);
-        }
-
-        /// <summary> RegionList index to region ID </summary>
-        public byte SelectedIdToRegionId(int selectedId)
-        {
-            return RegionList[selectedId].LedId;
         }
 
         /// <summary> Initializes the effect state of all regions </summary>

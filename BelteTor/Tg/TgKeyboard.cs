@@ -303,8 +303,9 @@ namespace BelteTor
         public bool IsLedDevice { get { return this is ILed; } }
 
         /// <summary>
-        /// Stores the effect of regionId in the current profile and restarts its software frames;
-        /// with setCmd it is also sent to the device (LED Effect) into the profile's slot.
+        /// Stores the effect of regionId in the current profile (StoreLedEffect; false when the
+        /// profile has no LED setting of the region) and restarts its software frames; with setCmd
+        /// it is also sent to the device (LED Effect) into the profile's slot.
         /// </summary>
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd = true)
         {
@@ -313,22 +314,17 @@ namespace BelteTor
 
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd = true)
         {
-            ProfileLedParam param = FindLedParam(CurrentProfile, regionId);
-            if (param == null)
+            if (FindLedParam(CurrentProfile, regionId) == null)
             {
                 return false;
             }
-            param.ActiveEffect = effectId;
-            param.Flag = flag;
-            param.Speed = speed;
-            param.IsRandom = isRandow;
-            param.ColorList = new List<byte>(colorList);
+            StoreLedEffect(regionId, effectId, flag, speed, colorList, isRandow);
             int selId = RegionIdToSelectedId(regionId);
             if (selId >= 0)
             {
                 RegionList[selId].InitLedDynamicParam();
             }
-            return !setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, param.ColorList);
+            return !setCmd || HidDevice.SetLedEffect(CurrentProfile.ProfileId, regionId, effectId, flag, speed, colorList);
         }
 
         /// <summary>
@@ -567,12 +563,6 @@ namespace BelteTor
                 default:
                     return Color.FromRgb(up, 0, down);
             }
-        }
-
-        /// <summary> The profile's LED setting of region regionId (null when none) </summary>
-        private static ProfileLedParam FindLedParam(ProfileBase profile, byte regionId)
-        {
-            return profile == null ? null : profile.LedParams.Find(p => p.RegionId == regionId);
         }
         #endregion
 

@@ -430,8 +430,9 @@ namespace BelteTor
         public virtual int MaxStarlitCount { get { return 0; } }
 
         /// <summary>
-        /// Stores the effect of regionId in the current profile and restarts the region's
-        /// software effect. setCmd also sends it (LED Effect).
+        /// Stores the effect of regionId in the current profile (StoreLedEffect; false when the
+        /// profile has no LED setting of the region) and restarts the region's software effect.
+        /// setCmd also sends it (LED Effect).
         /// </summary>
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool setCmd)
         {
@@ -440,16 +441,11 @@ namespace BelteTor
 
         public bool SetLedEffect(byte regionId, byte effectId, byte flag, byte speed, List<byte> colorList, bool isRandow, bool setCmd)
         {
-            ProfileLedParam param = CurrentProfile == null ? null : CurrentProfile.LedParams.Find(p => p.RegionId == regionId);
-            if (param == null)
+            if (FindLedParam(CurrentProfile, regionId) == null)
             {
                 return false;
             }
-            param.ActiveEffect = effectId;
-            param.Flag = flag;
-            param.Speed = speed;
-            param.IsRandom = isRandow;
-            param.ColorList = new List<byte>(colorList);
+            StoreLedEffect(regionId, effectId, flag, speed, colorList, isRandow);
             int selId = RegionIdToSelectedId(regionId);
             if (selId >= 0)
             {
