@@ -94,12 +94,13 @@ namespace BelteTor
         #region Key functions
         /// <summary>
         /// Puts param into the current profile's layer and sends it with the Jm button command. No
-        /// file gives the keyboard's record: [function id, data 0-2] chosen.
+        /// file gives the keyboard's record: [function id, data 0-2] chosen. The command has no
+        /// layer: a key of the Fn layer is kept in the profile only, never sent (as on the Jm mice).
         /// </summary>
         public override bool SetKeyButtonFunction(KeyButtonParamBase param, bool isSave = false)
         {
             ProfileKeyButtonParam button = StoreKeyButtonFunction(param);
-            return button != null && HidDevice.SetButtonAssign(CurrentProfile.ProfileId, button.KeyId, new byte[] { button.FunctionId, button.Data[0], button.Data[1], button.Data[2] });
+            return button != null && (sel_fn_layer != 0 || HidDevice.SetButtonAssign(CurrentProfile.ProfileId, button.KeyId, new byte[] { button.FunctionId, button.Data[0], button.Data[1], button.Data[2] }));
         }
         #endregion
 
