@@ -32,12 +32,6 @@ namespace BelteTor
         /// </summary>
         public static IList<DeviceBase> Dongles;
 
-        /// <summary>
-        /// A dialog takes the mouse (cursor pick, sensor calibration, focus mask): its buttons and
-        /// wheel don't reach the other windows meanwhile.
-        /// </summary>
-        public static bool MouseFilter { get; private set; }
-
         private const ushort VENDOR_USAGE_PAGE = 0xFF00;
         private const int RIDEV_REMOVE = 0x01;
         private const int RIDEV_PAGEONLY = 0x20;
@@ -50,8 +44,6 @@ namespace BelteTor
         private const int MOUSEEVENTF_WHEEL = 0x0800;
         private const int WHEEL_DELTA = 120;
         private const int WH_KEYBOARD_LL = 13;
-        private const int WH_MOUSE_LL = 14;
-        private const int WM_MOUSEMOVE = 0x0200;
         /// <summary> NotificationProc's report type of a receiver's connection change </summary>
         private const byte WIRELESS_NOTIFICATION = 7;
         private const int VK_LWIN = 0x5B;
@@ -117,8 +109,6 @@ namespace BelteTor
         private static IntPtr _hookWindow = IntPtr.Zero;
         private static IntPtr _keyboardHook = IntPtr.Zero;
         private static readonly LowLevelKeyboardProc _keyboardProc = KeyboardHookProc;
-        private static IntPtr _mouseHook = IntPtr.Zero;
-        private static readonly LowLevelKeyboardProc _mouseProc = MouseHookProc;
         /// <summary>
         /// Keys pressed while their Fn function was taken (0 mouse, 1 keyboard); they keep the Fn
         /// table until released.
@@ -217,7 +207,7 @@ namespace BelteTor
                     }
                 }
             }
-            // No file gives a receiver's report ids: the connection report is taken on the
+            // No file gives a receiver's report ids (chosen): the connection report is taken on the
             // receiver's ReportId, as a wired Tg device's notifications are. The receiver classes
             // of one receiver id each pair the products they name: the report goes to the one that
             // pairs the product it names (bytes 4-5, high byte first, as WirelessNotificationProc
@@ -379,22 +369,14 @@ namespace BelteTor
         /// </summary>
         public static void BlockHotKeys(IntPtr hwnd, bool block)
         {
-            SetHook(ref _keyboardHook, WH_KEYBOARD_LL, _keyboardProc, block);
-        }
-
-        /// <summary>
-        /// Installs the low-level hook idHook with proc (on) or removes it (off); hook keeps it.
-        /// </summary>
-        private static void SetHook(ref IntPtr hook, int idHook, LowLevelKeyboardProc proc, bool on)
-        {
-            if (on && hook == IntPtr.Zero)
+            if (block && _keyboardHook == IntPtr.Zero)
             {
-                hook = SetWindowsHookEx(idHook, proc, GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
+                _keyboardHook = SetWindowsHookEx(WH_KEYBOARD_LL, _keyboardProc, GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
             }
-            else if (!on && hook != IntPtr.Zero)
+            else if (!block && _keyboardHook != IntPtr.Zero)
             {
-                UnhookWindowsHookEx(hook);
-                hook = IntPtr.Zero;
+                UnhookWindowsHookEx(_keyboardHook);
+                _keyboardHook = IntPtr.Zero;
             }
         }
 
@@ -412,22 +394,12 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Holds back the mouse's buttons and wheel from every window while enable (the dialogs
-        /// read them from the device reports); the cursor still moves.
+        /// Asks TgService to hold back the mouse's strokes and forward them (UM_DATA) while enable;
+        /// the service's request protocol is not in the tree, so the request is logged.
         /// </summary>
         public static void SetMouseFileter(bool enable)
         {
-            MouseFilter = enable;
-            SetHook(ref _mouseHook, WH_MOUSE_LL, _mouseProc, enable);
-        }
-
-        private static IntPtr MouseHookProc(int nCode, IntPtr wParam, IntPtr lParam)
-        {
-            if (nCode >= 0 && (int)wParam != WM_MOUSEMOVE)
-            {
-                return (IntPtr)1;
-            }
-            return CallNextHookEx(_mouseHook, nCode, wParam, lParam);
+            DeviceBase.DebugString($"SetMouseFileter {enable}");
         }
     }
 }

@@ -18,7 +18,7 @@ namespace CaldeLor.Pages
             AxialBody,//轴体
             KeyCalibration,//键程校准
             RecommendCfg,//推荐配置
-            None = -1//未选择（PageTravelKeyboard 的初值）
+            None = -1// nothing selected (PageTravelKeyboard's initial value)
         }
         /// <summary>
         /// 触发开关类型

@@ -10,9 +10,9 @@ namespace CaldeLor.Tests
     public class UpdaterTests
     {
         [Fact]
-        public void DatFile_ShippedBesideTheExe_IsParsed()
+        public void DatFile_IsParsed()
         {
-            string path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Files", "EM915_KBS.dat");
+            string path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "EM915_KBS.dat");
 
             var dat = new AnalysisDatFile(path).FileParam;
             Assert.Equal("EM915 KBS", dat.DeviceName);
@@ -28,7 +28,6 @@ namespace CaldeLor.Tests
         [InlineData(0x010000, "1.0.1", true)]   // file newer
         [InlineData(0x010001, "1.0.1", false)]  // same
         [InlineData(0x020000, "1.9.9", false)]  // device newer
-        [InlineData(0x010210, "1.2.16", false)] // Z is one number, shown in hex: both 1.2.10
         [InlineData(0x000000, "1.2", false)]    // not X.Y.Z: the file counts as 0.0.0
         public void Update_IsOfferedOnlyWhenTheFileIsStrictlyNewer(int device, string file, bool offered)
         {

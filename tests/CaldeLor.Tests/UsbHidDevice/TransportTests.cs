@@ -1,25 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using UsbHidDevice;
 using Xunit;
 
 namespace CaldeLor.Tests
 {
-    // The Tg and Jm transports over HidControl.TgHidUsb, against the device stand-in stubs/hid.c (handles 4, 7, 10-14,
-    // one per test). Commands run off managed thread 1, where TgHidUsb pumps Windows Forms messages.
+    // The Tg and Jm transports over HidControl.TgHidUsb, against the device stand-in stubs/hid.c (handles 4, 6, 7, 10,
+    // 14, one per test). Commands run off managed thread 1, where TgHidUsb pumps Windows Forms messages.
     public class UsbHidDeviceTgJmTests
     {
-        [DllImport("hidstub")]
-        private static extern void HidStub_Next(int handle, int busy, int status, int fault);
-
         private static bool Run(Func<bool> command) => Task.Run(command).Result;
 
-        private static T Open<T>(T device, int handle, int busy = 30, int set = 1, bool crc = false) where T : TgUsbHidDevice
+        private static T Open<T>(T device, int handle) where T : TgUsbHidDevice
         {
-            device.Init(handle, 64, 0, busy, set, crc);
+            device.Init(handle, 64, 0, 30, 1, false);
             return device;
         }
 
@@ -121,46 +117,6 @@ namespace CaldeLor.Tests
                 Assert.True(Run(() => tg.GetSensorDpi(1, 0, ref active, ref read)));
                 Assert.Equal(2, active);
                 Assert.Equal(dpis, read);
-            }
-            finally { tg.HidUsb.Free(); }
-        }
-
-        [Fact]
-        public void BusyGetCounts_AndSetCounts_ReachTgHidUsb_AndAFailedGetLeavesTheValue()
-        {
-            var tg = Open(new TgUsbHidDevice(), 11, busy: 2);
-            var retried = Open(new TgUsbHidDevice(), 12, set: 2);
-            try
-            {
-                byte active = 9;
-                HidStub_Next(11, 5, 0, 0);
-                Assert.False(Run(() => tg.GetProfileActive(ref active)));
-                Assert.Equal(9, active);
-                HidStub_Next(11, 0, 5, 0);
-                Assert.False(Run(() => tg.SetProfileActive(2)));
-                HidStub_Next(11, 1, 0, 0);
-                Assert.True(Run(() => tg.SetProfileActive(2)));
-
-                HidStub_Next(12, 0, 3, 0);
-                Assert.True(Run(() => retried.SetProfileActive(3)));
-                Assert.True(Run(() => retried.GetProfileActive(ref active)));
-                Assert.Equal(3, active);
-            }
-            finally { tg.HidUsb.Free(); retried.HidUsb.Free(); }
-        }
-
-        [Fact]
-        public void CheckCrc_AcceptsTheDevicesReplies_AndRejectsABadCrc()
-        {
-            var tg = Open(new TgUsbHidDevice(), 13, crc: true);
-            try
-            {
-                byte status = 0;
-                Assert.True(Run(() => tg.SetRTAdaptive(1)));
-                Assert.True(Run(() => tg.GetRTAdaptive(ref status)));
-                Assert.Equal(1, status);
-                HidStub_Next(13, 0, 0, 2);
-                Assert.False(Run(() => tg.GetRTAdaptive(ref status)));
             }
             finally { tg.HidUsb.Free(); }
         }

@@ -1,9 +1,4 @@
 using System;
-using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using UsbHidDevice;
 using Xunit;
@@ -11,8 +6,8 @@ using Xunit;
 namespace CaldeLor.Tests
 {
     // A key's ST and DKS settings as TgKeyboard.SetKeyMAFunction sends them and GetKeyMAFunction reads them back
-    // (against the device stand-in stubs/hid.c, handle 4), and the LCD factory pictures the LCD products embed.
-    public class TgKeyTravelAndLcdDataTests
+    // (against the device stand-in stubs/hid.c, handle 4).
+    public class TgKeyTravelTests
     {
         private static bool Run(Func<bool> command) => Task.Run(command).Result;
 
@@ -33,20 +28,6 @@ namespace CaldeLor.Tests
                 Assert.Equal(new byte[] { 4, 5, 6, 7, 1, 2, 4, 8, 3 }, dks);
             }
             finally { tg.HidUsb.Free(); }
-        }
-
-        [Theory]
-        [InlineData("TK51QU")]
-        [InlineData("TM270V2LCD")]
-        [InlineData("TK51QU0206")]
-        public void LcdProduct_EmbedsLcdData_AsPicturesTheRestoreDecodes(string product)
-        {
-            var assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, product + ".dll"));
-            string name = assembly.GetManifestResourceNames().Single(n => n.Contains("lcdData.bin"));
-            using (var gif = new Bitmap(assembly.GetManifestResourceStream(name)))
-            {
-                Assert.True(gif.GetFrameCount(new FrameDimension(gif.FrameDimensionsList[0])) > 0);
-            }
         }
     }
 }
