@@ -270,28 +270,19 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Stores the brightness in the LED setting of regionId in profile profileId (the device
-        /// has already changed it, or the family's SetLedBrigtness sends it)
+        /// Stores the brightness in the LED setting of regionId in the selected profile (the device
+        /// has already changed it, or the family's SetLedBrigtness sends it). profileId is the
+        /// selected profile's slot, which added and copied profiles share, so it picks no profile.
         /// </summary>
         public bool SaveBrightnessParam(byte profileId, byte regionId, byte level)
         {
-            bool result = false;
-            foreach (ProfileBase profile in ObscProfiles)
+            ProfileLedParam param = FindLedParam(CurrentProfile, regionId);
+            if (param == null)
             {
-                if (profile.ProfileId != profileId)
-                {
-                    continue;
-                }
-                foreach (ProfileLedParam param in profile.LedParams)
-                {
-                    if (param.RegionId == regionId)
-                    {
-                        param.Brightness = level;
-                        result = true;
-                    }
-                }
+                return false;
             }
-            return result;
+            param.Brightness = level;
+            return true;
         }
         #endregion
 

@@ -154,7 +154,9 @@ namespace BelteTor
     public override ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
     {
       //TK51GUプロファイル
-      return new TK51GUProfile(id, profileId, name, isOnBoard);
+      ProfileBase profile = new TK51GUProfile(id, profileId, name, isOnBoard);
+      CopyKeyFunctions(profile, ProfileDefalut);
+      return profile;
     }
 
     /// <summary>

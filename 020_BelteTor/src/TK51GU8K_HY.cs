@@ -104,7 +104,9 @@ namespace BelteTor
         /// </summary>
         public override ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
         {
-            return new TK51GU8K_HYProfile(id, profileId, name, isOnBoard);
+            ProfileBase profile = new TK51GU8K_HYProfile(id, profileId, name, isOnBoard);
+            CopyKeyFunctions(profile, ProfileDefalut);
+            return profile;
         }
 
         public override ProfileBase CreateProfile(ProfileBase profile)

@@ -161,24 +161,19 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Reads the travel function of every key from the layout LAYOUT_MODE, two rows per command,
-        /// into keyParams (one entry per key position). On a failed read keyParams stays as it was.
+        /// Reads the travel function of every key from the layout LAYOUT_MODE into keyParams: one
+        /// entry per key of the key list (the default profile's keys, whose order the profiles and
+        /// ObscKeyButtons keep), in its order, with the function at the key's place. On a failed
+        /// read keyParams stays as it was.
         /// </summary>
         public bool ReadLayoutInfo(ref List<HyKeyParam> keyParams)
         {
-            List<HyKeyParam> list = new List<HyKeyParam>();
-            byte mode = (byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MODE;
-            for (int row = 0; row < LAYOUT_ROWS; row += 2)
+            byte[] modes = new byte[LAYOUT_ROWS * LAYOUT_ROW_SIZE];
+            if (!ReadLayout((byte)HyUsbHidDevice.LayoutIndex.LAYOUT_MODE, (key, value) => modes[key] = value))
             {
-                byte[] data1 = new byte[LAYOUT_ROW_SIZE];
-                byte[] data2 = new byte[LAYOUT_ROW_SIZE];
-                if (!_hidDevice.GetLayout(mode, (byte)row, ref data1, mode, (byte)(row + 1), ref data2))
-                {
-                    return false;
-                }
-                AddLayoutRow(list, row, data1);
-                AddLayoutRow(list, row + 1, data2);
+                return false;
             }
+            List<HyKeyParam> list = ProfileDefalut.ButtonsParam.ConvertAll(key => new HyKeyParam { KeyId = (byte)key.KeyId, FunctionId = (HyKeyTravelFunctionIndex)modes[GetMatrixId(key.KeyId)] });
             // Keys already read keep their objects and travel values; only the function is new.
             if (keyParams.Count == list.Count)
                 for (int i = 0; i < list.Count; i++) keyParams[i].FunctionId = list[i].FunctionId;
@@ -221,14 +216,6 @@ namespace BelteTor
         public bool SetTglFunction(byte key, byte[] paramData)
         {
             return _hidDevice.SetTglFunction(key, paramData);
-        }
-
-        private static void AddLayoutRow(List<HyKeyParam> list, int row, byte[] data)
-        {
-            for (int i = 0; i < data.Length; i++)
-            {
-                list.Add(new HyKeyParam { KeyId = (byte)(row * LAYOUT_ROW_SIZE + i), FunctionId = (HyKeyTravelFunctionIndex)data[i] });
-            }
         }
         #endregion
 
@@ -852,7 +839,7 @@ namespace BelteTor
         /// <summary> First press received (to tell it from repeats) </summary>
         public bool[] KeyFirstDown { get; } = new bool[256];
 
-        /// <summary> A Hy key id is its place in the layout (row * LAYOUT_ROW_SIZE + column, as ReadLayoutInfo numbers it) </summary>
+        /// <summary> A Hy key id is its place in the layout (row * LAYOUT_ROW_SIZE + column, where ReadLayoutInfo reads its function) </summary>
         public int GetMatrixId(int keyId)
         {
             return keyId;

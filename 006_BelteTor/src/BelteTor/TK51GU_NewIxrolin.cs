@@ -89,7 +89,9 @@ namespace BelteTor
         }
         public override ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
         {
-            return new TK51GU_NewIxrolinProfile(id, profileId, name, isOnBoard);
+            ProfileBase profile = new TK51GU_NewIxrolinProfile(id, profileId, name, isOnBoard);
+            CopyKeyFunctions(profile, ProfileDefalut);
+            return profile;
         }
 
         public override ProfileBase CreateProfile(ProfileBase profile)

@@ -237,7 +237,9 @@ namespace BelteTor
 
 		public override ProfileBase CreateProfile(int id, byte profileId, string name, bool isOnBoard)
         {
-            return new TK52L0078Profile(id, profileId, name, isOnBoard);
+            ProfileBase profile = new TK52L0078Profile(id, profileId, name, isOnBoard);
+            CopyKeyFunctions(profile, ProfileDefalut);
+            return profile;
         }
 
         public override ProfileBase CreateProfile(ProfileBase profile)
