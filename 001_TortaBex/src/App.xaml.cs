@@ -9,6 +9,8 @@ namespace TortaBex
     /// </summary>
     public partial class App : Application
     {
+        private static Mutex mutex;
+
         public App()
         {
             Startup += Application_Startup;
@@ -19,7 +21,7 @@ namespace TortaBex
             bool createNew = false;
             // The named mutex allows a single updater; a later instance exits with code 0 before
             // reading any arguments.
-            Mutex mutex = new Mutex(true, "TG_UPDATER", out createNew);
+            mutex = new Mutex(true, "TG_UPDATER", out createNew);
             if (!createNew)
             {
                 Environment.Exit(0);//标记进程退出状态为0
