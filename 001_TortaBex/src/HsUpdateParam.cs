@@ -46,13 +46,13 @@ namespace TortaBex
             };
             string arguner = string.Format("/b /f");
             startInfo.Arguments = arguner;
-            // The Process is disposed as soon as handlers are attached, and EnableRaisingEvents is
-            // never set, so Exited may not be raised.
-            using (Process process = Process.Start(startInfo))
+            // The Process is kept alive with EnableRaisingEvents set, so Exited is raised when the tool ends.
+            Process process = Process.Start(startInfo);
             {
                 process.OutputDataReceived += Process_OutputDataReceived;
-                process.BeginOutputReadLine();
                 process.Exited += Process_Exited;
+                process.EnableRaisingEvents = true;
+                process.BeginOutputReadLine();
             }
         }
 
