@@ -137,7 +137,7 @@ namespace TortaBex
         /// <summary>
         /// The companion app's settings arrive as application properties. Four entries means no
         /// device path was given, and five adds DevPath. Any other count leaves cmdInfo at its
-        /// defaults and _analysisDatFile null, and SetInitW and FindDeice then dereference it.
+        /// defaults and _analysisDatFile null, and SetInitW and FindDeice then skip the dat file.
         /// </summary>
         public void GetDeviceInfo()
         {
@@ -213,6 +213,8 @@ namespace TortaBex
 
         public void SetInitW()
         {
+            if (_analysisDatFile == null)
+                return;
             var device_Image = new ImageBrush();
             device_Image.ImageSource = _analysisDatFile.FileParam.DeviceImgSource;
             // This is the image aspect ratio, with the multiply by 1.0 forcing floating-point
@@ -304,6 +306,12 @@ namespace TortaBex
         public void FindDeice()
         {
 
+            if (_analysisDatFile == null)
+            {
+                MainWindow.bConnected = false;
+                DeviceRemovedSet();
+                return;
+            }
             var idBoot = JmDevice.FindBootDevices(_analysisDatFile.FileParam.FwData);
             if (idBoot.Length != 0)
             {
@@ -551,8 +559,8 @@ namespace TortaBex
         /// <summary>
         /// An update is started only when exactly one boot device, or else exactly one normal
         /// device, is found. With several boot devices the user is asked to remove them. With
-        /// several normal devices, or none, nothing starts, but the screen is still left in its
-        /// updating state.
+        /// several normal devices, or none, nothing starts, and the screen returns to its device
+        /// view.
         /// </summary>
         private void Btn_Update_Click(object sender, RoutedEventArgs e)
         {
@@ -588,6 +596,20 @@ namespace TortaBex
                     UpdateProgress += new UpdateProDel(UpdateProStep);
                     UpdateState = UPDATE_STATE.STATE_UPDATING;
                     JmDevice.UsbUpgrade_Start(_analysisDatFile.FileParam.FwData, UpgradeHandler, 10000);
+                }
+                else
+                {
+                    bUpdating = false;
+                    if (hid.Length == 0)
+                    {
+                        DeviceRemovedSet();
+                    }
+                    else
+                    {
+                        Label_DevStates.Visibility = Visibility.Visible;
+                        Image_DevStates.Visibility = Visibility.Visible;
+                        DeviceBhave(_analysisDatFile.FileParam.DeviceName, needUpdate);
+                    }
                 }
             }
         }
