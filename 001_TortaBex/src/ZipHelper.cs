@@ -33,13 +33,14 @@ namespace TortaBex
                        // 防止 ZIP 路径遍历
                         string destinationPath = Path.GetFullPath(Path.Combine(extractPath, entry.FullName));
                         // 检查路径是否在目标目录内
-                        if (!destinationPath.StartsWith(Path.GetFullPath(extractPath), StringComparison.OrdinalIgnoreCase))
+                        if (!destinationPath.StartsWith(Path.GetFullPath(extractPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                         {
                             // An entry whose full path leaves the target folder stops the whole
                             // extraction; files written before it stay on disk.
                             throw new IOException("Trying to extract file outside of destination directory.");
                         }
                         // 解压文件
+                        Directory.CreateDirectory(Path.GetDirectoryName(destinationPath));
                         entry.ExtractToFile(destinationPath, true);
                     }
                 }
