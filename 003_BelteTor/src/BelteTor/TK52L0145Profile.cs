@@ -179,7 +179,7 @@ namespace BelteTor
             new ProfileKeyButtonParam(1,(byte)KeyMacroType.KeyMain,new byte[]{0, 41, 0, 0, 0}),
             new ProfileKeyButtonParam(2,(byte)KeyMacroType.KeyAllSpecial,new byte[]{0, 112, 0, 0, 0}),
             new ProfileKeyButtonParam(3,(byte)KeyMacroType.KeyAllSpecial,new byte[]{0, 111, 0, 0, 0}),
-            new ProfileKeyButtonParam(4,(byte)KeyMacroType.KeyMain,new byte[]{2, 159, 0, 0, 0}),
+            new ProfileKeyButtonParam(4,(byte)KeyMacroType.KeyAllSpecial,new byte[]{2, 159, 0, 0, 0}),
             new ProfileKeyButtonParam(5,(byte)KeyMacroType.KeyAllSpecial,new byte[]{2, 33, 0, 0, 0}),
             new ProfileKeyButtonParam(6,(byte)KeyMacroType.KeyAllSpecial,new byte[]{0, 183, 0, 0, 0}),
             new ProfileKeyButtonParam(7,(byte)KeyMacroType.KeyAllSpecial,new byte[]{0, 182, 0, 0, 0}),
@@ -450,9 +450,10 @@ namespace BelteTor
         public override void SetDefaultParam()
         {
             // ButtonsParam is cleared before it is refilled, so calling this method again leaves
-            // one entry per key id, not two. In this method, MacButtonsParam and MacFnButtonsParam
-            // only have entries added to them.
+            // one entry per key id, not two. MacButtonsParam and MacFnButtonsParam are cleared
+            // the same way before they are refilled.
             this.ButtonsParam.Clear();
+            ((HyKeyboardProfile)this).MacButtonsParam.Clear();
             // One index walks both the Windows and the Mac standard tables. The loop bound comes
             // from s_keyMap alone, which is why the two arrays must be the same length.
             for(int i = 0; i < s_keyMap.Length; ++i)
@@ -467,6 +468,7 @@ namespace BelteTor
             // Same pattern for the function layer: FnButtonsParam is cleared, then both Fn lists
             // are filled in parallel.
             this.FnButtonsParam.Clear();
+            ((HyKeyboardProfile)this).MacFnButtonsParam.Clear();
             // The bound is s_fnKeyMap.Length, so s_macFnKeyMap must have at least that many
             // entries.
             for(int i = 0; i < s_fnKeyMap.Length; ++i)
