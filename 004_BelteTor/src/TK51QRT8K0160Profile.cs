@@ -267,7 +267,7 @@ namespace BelteTor
             new ProfileKeyButtonParam(1, 6, new byte[]{0, 41, 0, 0, 0}),
             new ProfileKeyButtonParam(2, 8, new byte[]{0, 112, 0, 0, 0}),
             new ProfileKeyButtonParam(3, 8, new byte[]{0, 111, 0, 0, 0}),
-            new ProfileKeyButtonParam(4, 6, new byte[]{2, 159, 0, 0, 0}),
+            new ProfileKeyButtonParam(4, 8, new byte[]{2, 159, 0, 0, 0}),
             new ProfileKeyButtonParam(5, 8, new byte[]{2, 33, 0, 0, 0}),
             new ProfileKeyButtonParam(6, 8, new byte[]{0, 183, 0, 0, 0}),
             new ProfileKeyButtonParam(7, 8, new byte[]{0, 182, 0, 0, 0}),
@@ -468,7 +468,7 @@ namespace BelteTor
             new ProfileKeyButtonParam(88, 6, new byte[]{0, 55, 0, 0, 0}),
             new ProfileKeyButtonParam(89, 6, new byte[]{0, 56, 0, 0, 0}),
             new ProfileKeyButtonParam(91, 6, new byte[]{32, 0, 0, 0, 0}),
-            new ProfileKeyButtonParam(92, 6, new byte[]{0, 82, 1, 0, 0}),
+            new ProfileKeyButtonParam(92, 6, new byte[]{0, 82, 0, 0, 0}),
             new ProfileKeyButtonParam(93, 6, new byte[]{0, 89, 0, 0, 0}),
             new ProfileKeyButtonParam(94, 6, new byte[]{0, 90, 0, 0, 0}),
             new ProfileKeyButtonParam(95, 6, new byte[]{0, 91, 0, 0, 0}),
@@ -551,6 +551,7 @@ namespace BelteTor
             // Clearing first makes a repeated call replace the Windows normal layer instead of
             // appending a second set of 106 rows behind the first.
             ButtonsParam.Clear();
+            MacButtonsParam.Clear();
             // One loop fills both layouts of the normal layer and reads s_macKeyMap at the index
             // of s_keyMap, so row i of both tables must describe the same key. If the Mac table
             // were shorter this would throw IndexOutOfRangeException. If it were longer, its extra
@@ -568,6 +569,7 @@ namespace BelteTor
             // Clearing first keeps a repeated call from appending a second Fn layer behind the
             // first.
             FnButtonsParam.Clear();
+            MacFnButtonsParam.Clear();
             // Same pairing as the normal layer: s_macFnKeyMap is read at the index of s_fnKeyMap,
             // so both need the same length and key order.
             for (int i = 0; i < s_fnKeyMap.Length; i++)
