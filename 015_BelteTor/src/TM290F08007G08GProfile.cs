@@ -61,6 +61,7 @@ namespace BelteTor
         public override void SetDefaultParam()
         {
             ButtonsParam.Clear();
+            FnButtonsParam.Clear();
             // KeyMap.Length also indexes FnKeyMap, so the two maps must have the same length
             // (currently 9).
             for (int i = 0; i < KeyMap.Length; i++)
