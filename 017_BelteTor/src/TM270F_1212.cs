@@ -353,6 +353,7 @@ namespace BelteTor
         public override void SetDefaultParam()
         {
             ButtonsParam.Clear();
+            FnButtonsParam.Clear();
             // FnKeyMap is indexed with KeyMap's index, so a shorter FnKeyMap would throw here.
             for (int i = 0; i < KeyMap.Length; i++)
             {
