@@ -75,6 +75,7 @@ namespace BelteTor
         public override void SetDefaultParam()
         {
             ButtonsParam.Clear();
+            FnButtonsParam.Clear();
             // One index walks both maps, bounded by KeyMap.Length; a FnKeyMap shorter than KeyMap
             // would throw IndexOutOfRangeException.
             for (int i = 0; i < KeyMap.Length; ++i)
