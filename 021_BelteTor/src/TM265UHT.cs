@@ -248,7 +248,7 @@ namespace BelteTor
             }
             else
             {
-                for (int i = 0; i < ListLabelParams.Count; i++)
+                for (int i = 0; i < ListFnLabelParams.Count; i++)
                 {
                     if (ListFnLabelParams[i].KeyId == (byte)ButtonLabeEnum.ScrollWheelCilck ||
                         ListFnLabelParams[i].KeyId == (byte)ButtonLabeEnum.LeftSideButton ||
