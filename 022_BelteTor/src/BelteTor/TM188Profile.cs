@@ -78,6 +78,7 @@ namespace BelteTor
         public override void SetDefaultParam()
         {
             ButtonsParam.Clear();
+            FnButtonsParam.Clear();
             for (int i = 0; i < KeyMap.Length; ++i)
             {
                 ButtonsParam.Add(new ProfileKeyButtonParam(KeyMap[i].KeyId, KeyMap[i].FunctionId, KeyMap[i].Data));
