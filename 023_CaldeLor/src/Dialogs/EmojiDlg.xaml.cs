@@ -199,7 +199,8 @@ namespace CaldeLor.Dialogs
                 // The button's top-left corner is transformed into the main window's coordinate
                 // space, then offset by the main window's own screen origin, which gives a screen
                 // position.
-                Point pt=_btnEmoji.TransformToAncestor(Global.MainWndHadle ).Transform(Global.MainWndHadle.PointToScreen(new Point(0d, 0d)));
+                Point origin = PresentationSource.FromVisual(Global.MainWndHadle).CompositionTarget.TransformFromDevice.Transform(Global.MainWndHadle.PointToScreen(new Point(0d, 0d)));
+                Point pt=_btnEmoji.TransformToAncestor(Global.MainWndHadle ).Transform(origin);
                 Left = pt.X - (this.ActualWidth - _btnEmoji.ActualWidth) / 2;
                 Top = pt.Y - this.ActualHeight;
             }
