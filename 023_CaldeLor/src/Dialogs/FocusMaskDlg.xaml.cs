@@ -99,10 +99,11 @@ namespace CaldeLor.Dialogs
         {
             DataSource.SetMouseFileter(false);
             //恢复鼠标
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
 
             //通知退出线程
             _exit = true;
+            graphics.Dispose();
         }
 
         //鼠标位置改变
@@ -113,7 +114,8 @@ namespace CaldeLor.Dialogs
 
             // Positions are queued and drawn by the worker thread, which may redraw several queued
             // points in a row.
-            queuePt.Enqueue(new System.Drawing.Point((int)(ptCursor.X * 96.0 / graphics.DpiX), (int)(ptCursor.Y * 96.0 / graphics.DpiY)));
+            lock (queuePt)
+                queuePt.Enqueue(new System.Drawing.Point((int)(ptCursor.X * 96.0 / graphics.DpiX), (int)(ptCursor.Y * 96.0 / graphics.DpiY)));
         }
 
         //遮罩图直径改变
@@ -126,7 +128,8 @@ namespace CaldeLor.Dialogs
             Win32.POINT ptCursor;
             Win32.GetCursorPos(out ptCursor);
 
-            queuePt.Enqueue(new System.Drawing.Point((int)(ptCursor.X * 96.0 / graphics.DpiX), (int)(ptCursor.Y * 96.0 / graphics.DpiY)));
+            lock (queuePt)
+                queuePt.Enqueue(new System.Drawing.Point((int)(ptCursor.X * 96.0 / graphics.DpiX), (int)(ptCursor.Y * 96.0 / graphics.DpiY)));
         }
 
         //退出
@@ -153,9 +156,16 @@ namespace CaldeLor.Dialogs
             // _exit.
             while(!_exit)
             {
-                if(queuePt.Count > 0)
+                bool hasPt;
+                System.Drawing.Point pt = default(System.Drawing.Point);
+                lock (queuePt)
                 {
-                    var pt = queuePt.Dequeue();
+                    hasPt = queuePt.Count > 0;
+                    if (hasPt)
+                        pt = queuePt.Dequeue();
+                }
+                if(hasPt)
+                {
                     // Geometry is parsed on the UI thread, since pathMask belongs to it; Invoke
                     // blocks the worker until it is drawn.
                     Dispatcher.Invoke(() =>
