@@ -60,6 +60,7 @@ namespace CaldeLor.Dialogs
 
 		protected override void OnClosed(EventArgs e)
 		{
+			base.OnClosed(e);
 		}
 
 		private void SensorCalibratieDlg_Loaded(object sender, RoutedEventArgs e)
@@ -109,6 +110,29 @@ namespace CaldeLor.Dialogs
 
 		private void CloseWindowScaleAnimation_Completed(object sender, EventArgs e)
 		{
+			if (CalibrationStutas.Begin == _caliStutas)
+			{
+				SetUiStutas(CalibrationStutas.Cancel);
+				if (0 != MIN_CALIBRATION_DATA)
+				{
+					DataSource.SetMouseFileter(false);
+				}
+				StopMouseImageMoveAnimation();
+				ISensorCalibrate iSensorCalibrate = _currentDevice as ISensorCalibrate;
+				if (null != iSensorCalibrate)
+				{
+					byte[] cailPara = new byte[iSensorCalibrate.ParamLength + 1];
+					SensorCalibrateInterface.SetSensorManualCalibration(iSensorCalibrate, 0x04, cailPara);
+				}
+				if (_currentDevice.IsSupportLed)
+				{
+					LedController.StartLedEffect(null, null);
+				}
+				if (_currentDevice is IBattery)
+				{
+					Global.MainWndHadle.SetGetBatteryThread(true);
+				}
+			}
 			this.DialogResult = false;
 		}
 
