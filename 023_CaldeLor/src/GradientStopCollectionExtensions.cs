@@ -13,9 +13,10 @@ namespace CaldeLor
         public static Color GetRelativeColor(this GradientStopCollection gsc, double offset)
         {
             // If there is an exact offset match, return that color.
-            var match = gsc.SingleOrDefault(f => f.Offset == offset);
+            var match = gsc.FirstOrDefault(f => f.Offset == offset);
 
-            // SingleOrDefault throws when two stops share this offset.
+            // FirstOrDefault takes the first stop at exactly this offset when several stops
+            // share it.
             if (match != null)
                 return match.Color;
 
@@ -143,6 +144,7 @@ namespace CaldeLor
                 if (color1 == color2)
                 {
                     index2 = index1 + 1;
+                    rateRGB = 0;
                 }
 
                 if (index1 <= index2 || (index1 == 5 && index2 == 0))
