@@ -27,9 +27,10 @@ namespace CaldeLor
         }
 
         /// <summary>
-        /// Indexed by the numeric value of RegexIndex. Each instance owns its own copy.
+        /// Indexed by the numeric value of RegexIndex, except Custom, which is kept in _customRegex. Each instance owns its own copy.
         /// </summary>
         private readonly string[] _regexArray = { @"^[0-9]$", @"^[0-9]$", @"^[0-9]$", @"^[0-9]$", @"^[0-9]$"};          // 正则表达式组
+        private string _customRegex = @"^[0-9]$";                                                                        // 自定义正则表达式
         private RegexIndex _regId;                                                                                       // 正则表达式索引
 
         public InputTextBox()
@@ -81,7 +82,7 @@ namespace CaldeLor
                 return;
             }
             // _regId starts at its default, Number (0), until SetRegex changes it.
-            e.Handled = !Regex.IsMatch(text, _regexArray[(int)_regId]);                           // 正则判断
+            e.Handled = !Regex.IsMatch(text, _regId == RegexIndex.Custom ? _customRegex : _regexArray[(int)_regId]);   // 正则判断
         }
 
         private void TbInput_GotFocus(object sender, RoutedEventArgs e)
@@ -128,7 +129,10 @@ namespace CaldeLor
         /// </summary>
         public void SetRegex(RegexIndex id, string regex)
         {
-            _regexArray[(int)id] = regex;
+            if (id == RegexIndex.Custom)
+                _customRegex = regex;
+            else
+                _regexArray[(int)id] = regex;
         }
     }
 }
