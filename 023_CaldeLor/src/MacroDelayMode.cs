@@ -47,13 +47,13 @@ namespace CaldeLor
                 SetValue(ref _delayString, value);
                 try
                 {
-                    _delayValue = Convert.ToDouble(value);
+                    DelayValue = Convert.ToDouble(value);
                 }
                 catch (Exception err)
                 {
                     // On bad input the number falls back to 10 and the exception still reaches the
                     // caller.
-                    _delayValue = 10;
+                    DelayValue = 10;
                     throw err;
                 }
             }
