@@ -44,6 +44,8 @@ namespace CaldeLor
 
         private void PageHyOHIDTravelCalibration_Loaded(object sender, RoutedEventArgs e)
         {
+            // Layout has run by now, so the canvas size is known for centring the keys.
+            InitButtonInfo();
         }
 
         private void PageHyOHIDTravelCalibration_Unloaded(object sender, RoutedEventArgs e)
