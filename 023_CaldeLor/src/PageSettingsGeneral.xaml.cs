@@ -116,11 +116,11 @@ namespace CaldeLor
                 {
                     // The launch modes match the switch in InitPage: 0 is autorun off, 1 is
                     // autorun, and 2 is autorun minimized.
-                    TgFunction.SetAutoLanchMode(2, Marshal.StringToHGlobalUni("CaldeLor"), Marshal.StringToHGlobalUni(Global.AppPath));
+                    SetLaunchMode(2);
                 }
                 else
                 { 
-                    TgFunction.SetAutoLanchMode(1, Marshal.StringToHGlobalUni("CaldeLor"), Marshal.StringToHGlobalUni(Global.AppPath));
+                    SetLaunchMode(1);
                 }
             }
             else
@@ -128,7 +128,7 @@ namespace CaldeLor
                 // The minimized box keeps its checked state while disabled, so turning autorun
                 // back on restores mode 1 or 2.
                 chkbAutoMin.IsEnabled = false;
-                TgFunction.SetAutoLanchMode(0, Marshal.StringToHGlobalUni("CaldeLor"), Marshal.StringToHGlobalUni(Global.AppPath));
+                SetLaunchMode(0);
             }
         }
         /// <summary>
@@ -138,11 +138,26 @@ namespace CaldeLor
         {
             if ((sender as CheckBox).IsChecked == true)
             {
-                TgFunction.SetAutoLanchMode(2, Marshal.StringToHGlobalUni("CaldeLor"), Marshal.StringToHGlobalUni(Global.AppPath));
+                SetLaunchMode(2);
             }
             else
             {
-                TgFunction.SetAutoLanchMode(1, Marshal.StringToHGlobalUni("CaldeLor"), Marshal.StringToHGlobalUni(Global.AppPath));
+                SetLaunchMode(1);
+            }
+        }
+
+        private static void SetLaunchMode(int mode)
+        {
+            System.IntPtr name = Marshal.StringToHGlobalUni("CaldeLor");
+            System.IntPtr path = Marshal.StringToHGlobalUni(Global.AppPath);
+            try
+            {
+                TgFunction.SetAutoLanchMode(mode, name, path);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(name);
+                Marshal.FreeHGlobal(path);
             }
         }
         #endregion
@@ -173,7 +188,16 @@ namespace CaldeLor
 
 
             // 获取自启动模式
-            int idx = TgFunction.GetAutoLanchMode(Marshal.StringToHGlobalUni("CaldeLor"));
+            System.IntPtr appName = Marshal.StringToHGlobalUni("CaldeLor");
+            int idx;
+            try
+            {
+                idx = TgFunction.GetAutoLanchMode(appName);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(appName);
+            }
             switch (idx)
             {
                 case 0:
