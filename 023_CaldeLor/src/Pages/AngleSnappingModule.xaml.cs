@@ -22,8 +22,8 @@ namespace CaldeLor.Pages
         private void AngleSnappingModule_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             chkbAngleSnapping.IsChecked = _currentDevice.CurrentProfile.DpiParam.SensorParam.IsAngleSnappingOn;
-            // Starts enabled. A later report-rate change disables it if the rate reaches 8000.
-            SetControllerStatus(true);
+            // Enabled state follows the current report rate. A later report-rate change updates it.
+            SetControllerStatus(GetReportRate() < 8000);
             ShowStatus();
             chkbAngleSnapping.Checked += ChkbMotionSync_CheckeChanged;
             chkbAngleSnapping.Unchecked += ChkbMotionSync_CheckeChanged;
@@ -109,6 +109,7 @@ namespace CaldeLor.Pages
                         currProfile.DpiParam.SensorParam.IsMotionSyncOn, currProfile.DpiParam.SensorParam.IsRippleControlOn, currProfile.DpiParam.SensorParam.IsAngleSnappingOn) == true)
                     {
                         chkbAngleSnapping.IsChecked = false;
+                        ShowStatus();
                     }
                 }
             }
