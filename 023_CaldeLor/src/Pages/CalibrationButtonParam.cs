@@ -210,6 +210,7 @@ namespace CaldeLor.Pages
                 else
                 {
                     Foreground = new SolidColorBrush(Colors.White);
+                    BoxBackColor = null;
                 }
                 _isSelect = value;
             }
