@@ -186,7 +186,7 @@ namespace CaldeLor.Pages
                 if (_currentDevice is JmDevice jm)
                 {
                     // The cast to byte keeps whole values only. The "never" entry goes out as 0.
-                    jm.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, 0, (byte)sleepTime);
+                    jm.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, 0, (byte)(sleepTime * 6));
                 }
             }
         }
@@ -476,6 +476,7 @@ namespace CaldeLor.Pages
                     if (selectedId == 1 && 0 == currentProfile.DpiParam.DpiLed.Brightness)
                     {
                         currentProfile.DpiParam.DpiLed.Brightness = 25;
+                        sliderBrightness.Value = Math.Round((currentProfile.DpiParam.DpiLed.Brightness * 10 / 255f), 0);
                     }
 
                     var result = DpiLedInterface.SetDpiLedEffect(dpiLed, currentProfile, effect, currentProfile.DpiParam.DpiLed.Brightness, currentProfile.DpiParam.DpiLed.Speed);
