@@ -93,10 +93,11 @@ namespace CaldeLor.Pages
             {
                 if (_currentDevice is JmMouse)
                 {
-                    // In separate X/Y mode the press flag is never cleared here, so a later
-                    // release without a new press still sends if the value moved.
+                    // In separate X/Y mode the press flag is cleared here too, so a later
+                    // release without a new press sends nothing.
                     if ((_currentDevice as JmMouse).SensorParam.IsSeparetXY)
                     {
+                        _sliderMouseDown = false;
                         try
                         {
                             // Tag 1 is the X slider; any other parsed Tag is treated as Y, and a
