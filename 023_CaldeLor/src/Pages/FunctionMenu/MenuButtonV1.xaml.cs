@@ -133,6 +133,7 @@ public partial class MenuButtonV1 : MenuButton
 		// The saved turbo rate is reused only when the picked item is the function last saved with
 		// turbo, on the same key.
 		bool flag = num == CetFunctionSelectedIndex(lastTurboParam) && keyButtonParamBase.KeyId == (int)lastTurboParam.KeyId;
+		selectedId = CetFunctionSelectedIndex(buttonParamBackup);
 		// Fresh zeroed data, so bytes from the previous function do not carry over. Five bytes
 		// cover Data[4], where the cursor interval lives.
 		tmpParam.Data = new byte[5];
@@ -178,6 +179,7 @@ public partial class MenuButtonV1 : MenuButton
 		case BUTTON_ITEM.doubleClick:
 			tmpParam.Data[0] = 1;
 			tmpParam.IsCustom = true;
+			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_DOUBLE_CLICK);
 			tmpParam.FunctionId = 2;
 			break;
 		case BUTTON_ITEM.scrollUp:
@@ -279,6 +281,7 @@ public partial class MenuButtonV1 : MenuButton
             // Save or Cancel works relative to it.
             KeyButtonFunctionChanged(tmpParam, buttonParamBackup);
 			buttonParamBackup.Copy(_currentDevice.CurrentButton);
+			selectedId = num;
 		}
 	}
 
