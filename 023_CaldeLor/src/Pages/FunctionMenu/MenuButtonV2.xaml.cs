@@ -169,6 +169,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 // on the same key. The stored interval bytes are then copied into the new
                 // function.
                 bool isturbo = currentId == CetFunctionSelectedIndex(lastTurboParam) && chkparam.KeyId == lastTurboParam.KeyId;
+                selectedId = currentId;
                 // Data is reset to five zero bytes so nothing from the previous function leaks
                 // through. Data[0] holds the button or direction and Data[1..2] the turbo
                 // interval, while the cursor rows use Data[0..3] for X and Y and Data[4] for the
@@ -207,6 +208,7 @@ namespace CaldeLor.Pages.FunctionMenu
                     case BUTTON_ITEM.doubleClick:
                         param.Data[0] = 0x01;
                         param.IsCustom = true;
+                        param.Name = LangLibrary.Language.GetText(LangKey.sm_button_double_click);
                         param.FunctionId = (byte)Function.Combination;
                         break;
                     case BUTTON_ITEM.SnapShot:
@@ -222,7 +224,7 @@ namespace CaldeLor.Pages.FunctionMenu
                         break;
                     case BUTTON_ITEM.scrollDown:
                         param.Data[0] = 0xFF;
-                        if (isturbo) { param.Data[1] = chkparam.Data[1]; param.Data[2] = chkparam.Data[2]; }
+                        if (isturbo) { param.Data[1] = lastTurboParam.Data[1]; param.Data[2] = lastTurboParam.Data[2]; }
                         param.IsCustom = param.KeyId != (byte)ButtonIndex.ScrollDown || isturbo;
                         param.Name = string.Format("{0}", MouseBase.GetMouseButtonString((byte)ButtonIndex.ScrollDown));
                         param.FunctionId = isturbo ? (byte)5 : (byte)4;
@@ -349,11 +351,12 @@ namespace CaldeLor.Pages.FunctionMenu
             if(chkbTurbo.IsChecked == true)
             {
                 string text = tbTurbo.Text;
-                if (text != "")
+                double value;
+                if (text != "" && double.TryParse(text, out value))
                 {
-                    // The typed value is rounded and clamped to 1..maxTurbo, and empty text falls
-                    // back to 1.
-                    double value = Math.Round(double.Parse(text));
+                    // The typed value is rounded and clamped to 1..maxTurbo, and empty or
+                    // unparsable text falls back to 1.
+                    value = Math.Round(value);
                     if (value < 1)
                     {
                         tbTurbo.Text = "1";
@@ -462,7 +465,8 @@ namespace CaldeLor.Pages.FunctionMenu
             bool isTurbo = chkbTurbo.IsChecked == true;
             if (isTurbo)
             {
-                double value = double.Parse(tbTurbo.Text);
+                double value;
+                double.TryParse(tbTurbo.Text, out value);
                 if (value > maxTurbo)
                 {
                     value = maxTurbo;
