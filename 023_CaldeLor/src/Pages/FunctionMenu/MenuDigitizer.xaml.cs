@@ -390,11 +390,11 @@ namespace CaldeLor.Pages.FunctionMenu
             pathPoint.Data = Geometry.Parse(str);
 
             // When the backup already holds a screen point, Save is enabled only if the passed x
-            // or y differs from the 16-bit values decoded from the backup's bytes; any other prior
-            // function always enables Save.
+            // or y differs from the values decoded from the backup's bytes and scaled to screen
+            // pixels; any other prior function always enables Save.
             if (buttonParamBackup.FunctionId == (byte)FunctionIndex.Digitizer)
             {
-                btnSave.IsEnabled = (x != ((buttonParamBackup.Data[1] << 8) | buttonParamBackup.Data[2])) || (y != ((buttonParamBackup.Data[3] << 8) | buttonParamBackup.Data[4]));
+                btnSave.IsEnabled = (x != (int)(((buttonParamBackup.Data[1] << 8) | buttonParamBackup.Data[2]) * (_screenWidth / PHYSICAL_WIDTH))) || (y != (int)(((buttonParamBackup.Data[3] << 8) | buttonParamBackup.Data[4]) * (_screenHeight / PHYSICAL_HEIGHT)));
             }
             else
             {
