@@ -25,6 +25,11 @@ namespace CaldeLor.Pages.FunctionMenu
         private double _initDpi;
         private double _initDpiY;
         private DpiSelectedMode _initDpiMode;
+        /// <summary>
+        /// _initDpi and _initDpiMode as they were when Save took the backup; Cancel restores them.
+        /// </summary>
+        private double _backupDpi;
+        private DpiSelectedMode _backupDpiMode;
         private bool _isWheel;
         private bool _isGustureKey;
         private bool _isEnableSnip = true;
@@ -102,7 +107,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 {
                     DpiY = (int)MAX_DPI;
                 }
-                btnSave.IsEnabled = (DpiX != _initDpi) || (DpiY != _initDpiY);
+                btnSave.IsEnabled = (DpiX != _initDpi) || (_isXY && DpiY != _initDpiY);
             }
         }
 
@@ -198,7 +203,7 @@ namespace CaldeLor.Pages.FunctionMenu
             switch (_currentDevice.CurrentButton.FunctionId)
             {
                 case (byte)FunctionIndex.KeyDpiCycle:
-                    _initDpiMode = DpiSelectedMode.DpiUp;
+                    _initDpiMode = DpiSelectedMode.DpiCycleUp;
                     break;
                 case (byte)FunctionIndex.KeyDpiCycleDown:
                     _initDpiMode = DpiSelectedMode.DpiDown;
@@ -272,7 +277,7 @@ namespace CaldeLor.Pages.FunctionMenu
             keyList.Add(LangLibrary.Language.GetText(LangKey.KeyDpiDown));
             cmbbDpi.ItemsSource = keyList;
             cmbbDpi.DataContext = this;
-            cmbbDpi.SelectedIndex = (int)_initDpiMode;
+            cmbbDpi.SelectedIndex = enableSnip ? (int)_initDpiMode : Math.Max((int)_initDpiMode - 1, 0);
         }
 
         /// <summary>
@@ -342,6 +347,8 @@ namespace CaldeLor.Pages.FunctionMenu
             temp.Copy(buttonParamBackup);
             //备份当前的
             buttonParamBackup.Copy(_currentDevice.CurrentButton);
+            _backupDpi = _initDpi;
+            _backupDpiMode = _initDpiMode;
             // Replaces any copied payload with five zeroed bytes. Only the snipe case fills a
             // byte.
             temp.Data = new byte[5];
@@ -403,6 +410,8 @@ namespace CaldeLor.Pages.FunctionMenu
             if (_currentDevice.SetKeyButtonFunction(buttonParamBackup))
             {
                 KeyButtonFunctionChanged(buttonParamBackup, temp);
+                _initDpi = _backupDpi;
+                _initDpiMode = _backupDpiMode;
                 // The backup stays as it was, so Save is enabled again and can reapply the undone
                 // function.
                 btnSave.IsEnabled = true;
@@ -482,7 +491,8 @@ namespace CaldeLor.Pages.FunctionMenu
                     btnCancel.IsEnabled = false;
                 }
 
-                cmbbDpi.SelectedIndex = (int)_initDpiMode;
+                // Layer 1's list has no snipe item, so the mode is shifted down by one there.
+                cmbbDpi.SelectedIndex = _currentDevice.sel_fn_layer == 1 ? Math.Max((int)_initDpiMode - 1, 0) : (int)_initDpiMode;
                 if (_initDpiMode == DpiSelectedMode.Snipe)
                 {
                     if (_currentDevice.sel_fn_layer == 0)
