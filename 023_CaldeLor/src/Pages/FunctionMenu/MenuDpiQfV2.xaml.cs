@@ -34,12 +34,18 @@ namespace CaldeLor.Pages.FunctionMenu
         /// </summary>
         private bool _isXY;
         /// <summary>
-        /// Baseline captured by ReLoad and updated by Save. Edits are compared with it to enable
-        /// Save, and for the non-sniper modes it is set to 0.
+        /// Baseline captured by ReLoad, updated by Save and put back by Cancel. Edits are compared
+        /// with it to enable Save, and for the non-sniper modes it is set to 0.
         /// </summary>
         private double _initDpi;
         private double _initDpiY;
         private DpiSelectedMode _initDpiMode;
+        /// <summary>
+        /// The baseline in effect when Save took the backup; Cancel restores it with the backup.
+        /// </summary>
+        private double _backupDpi;
+        private double _backupDpiY;
+        private DpiSelectedMode _backupDpiMode;
         private bool _isWheel;
         private bool _isGustureKey;
         /// <summary>
@@ -183,10 +189,10 @@ namespace CaldeLor.Pages.FunctionMenu
             // The combo box is rebuilt so that its item texts follow the new language.
             SetCommboboxItem(_isEnableSnip);
 
-            // The visibility here is based on the saved baseline mode, not on the current combo
-            // selection. The selection handler uses the current selection instead.
-            spDpiY.Visibility = _initDpiMode == DpiSelectedMode.Snipe && _isXY ? Visibility.Visible : Visibility.Hidden;
-            sliderDpiY.Visibility = _initDpiMode == DpiSelectedMode.Snipe && _isXY ? Visibility.Visible : Visibility.Hidden;
+            // The visibility here is based on the current combo selection, as in the selection
+            // handler.
+            spDpiY.Visibility = cmbbDpi.SelectedIndex == (int)DpiSelectedMode.Snipe && _isXY ? Visibility.Visible : Visibility.Hidden;
+            sliderDpiY.Visibility = cmbbDpi.SelectedIndex == (int)DpiSelectedMode.Snipe && _isXY ? Visibility.Visible : Visibility.Hidden;
 
             ProfileBase profile = _currentDevice.CurrentProfile;
             // The level labels are refreshed from the active profile, so they always reflect the
@@ -297,6 +303,9 @@ namespace CaldeLor.Pages.FunctionMenu
             var newButtonParam = new ButtonParam(_currentDevice);
             newButtonParam.Copy(buttonParamBackup);
             buttonParamBackup.Copy(_currentDevice.CurrentButton);
+            _backupDpiMode = _initDpiMode;
+            _backupDpi = _initDpi;
+            _backupDpiY = _initDpiY;
             newButtonParam.Data = new byte[5];
 
             var mode = cmbbDpi.SelectedIndex;
@@ -335,9 +344,11 @@ namespace CaldeLor.Pages.FunctionMenu
             if (_currentDevice.SetKeyButtonFunction(newButtonParam, false))
             {
                 _initDpiMode = (DpiSelectedMode)mode;
+                _initDpi = mode == (int)DpiSelectedMode.Snipe ? DpiX : 0;
+                _initDpiY = mode == (int)DpiSelectedMode.Snipe ? DpiY : 0;
                 KeyButtonFunctionChanged(newButtonParam, buttonParamBackup);
-                // The baseline DPI values are not refreshed here, so a later value edit is still
-                // compared with the values that ReLoad read.
+                // The baseline DPI values are refreshed here, so a later value edit is compared
+                // with the values just saved.
                 btnSave.IsEnabled = false;
                 btnCancel.IsEnabled = true;
             }
@@ -352,6 +363,9 @@ namespace CaldeLor.Pages.FunctionMenu
             if (_currentDevice.SetKeyButtonFunction(buttonParamBackup, false))
             {
                 KeyButtonFunctionChanged(buttonParamBackup, backupButtonParam);
+                _initDpiMode = _backupDpiMode;
+                _initDpi = _backupDpi;
+                _initDpiY = _backupDpiY;
                 // The backup is kept after a cancel, and Save is re-enabled so the user can
                 // re-apply the new function.
                 btnSave.IsEnabled = true;
@@ -549,7 +563,7 @@ namespace CaldeLor.Pages.FunctionMenu
                     {
                         DpiY = (int)MAX_DPI;
                     }
-                    btnSave.IsEnabled = DpiY != _initDpiY;
+                    btnSave.IsEnabled = DpiX != _initDpi || DpiY != _initDpiY;
                 }
                 else
                 {
