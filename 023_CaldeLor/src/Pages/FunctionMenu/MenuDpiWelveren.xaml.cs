@@ -64,6 +64,14 @@ namespace CaldeLor.Pages.FunctionMenu
         private DpiSelectedMode _initDpiMode = DpiSelectedMode.Snipe;
 
         /// <summary>
+        /// The loaded mode and DPI values in effect when Save took the backup; Cancel restores
+        /// them with the backup.
+        /// </summary>
+        private DpiSelectedMode _backupDpiMode = DpiSelectedMode.Snipe;
+        private double _backupDpi = 0;
+        private double _backupDpiY = 0;
+
+        /// <summary>
         /// 是否為滾輪
         /// </summary>
         private bool _isWheel;
@@ -150,10 +158,18 @@ namespace CaldeLor.Pages.FunctionMenu
                 this.DPI_INTERVAL = tempDeivce.SensorParam.StepDpi;
             }
 
-            // Only the slider maxima are applied here. Minimum and step sizes were set in
+            // The slider maxima and step sizes are applied here. Minimums were set in
             // InitPage.
             this.sliderDpi.Maximum = MAX_DPI;
             this.sliderDpiY.Maximum = MAX_DPI;
+            this.sliderDpi.Interval = this.DPI_INTERVAL;
+            this.sliderDpi.SmallChange = this.DPI_INTERVAL;
+            this.sliderDpi.LargeChange = this.DPI_INTERVAL;
+            this.sliderDpi.TickFrequency = this.DPI_INTERVAL;
+            this.sliderDpiY.Interval = this.DPI_INTERVAL;
+            this.sliderDpiY.SmallChange = this.DPI_INTERVAL;
+            this.sliderDpiY.LargeChange = this.DPI_INTERVAL;
+            this.sliderDpiY.TickFrequency = this.DPI_INTERVAL;
 
             this.LanguageChanged();
             this.ThemeChanged();
@@ -265,9 +281,9 @@ namespace CaldeLor.Pages.FunctionMenu
 
             this.SetCommboboxItem(this._isEnableSnip);
 
-            // Y visibility here follows the loaded mode, not the current combo selection.
-            this.spDpiY.Visibility = ((DpiSelectedMode.Snipe == this._initDpiMode) && this._isXY) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
-            this.sliderDpiY.Visibility = ((DpiSelectedMode.Snipe == this._initDpiMode) && this._isXY) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+            // Y visibility here follows the current combo selection.
+            this.spDpiY.Visibility = ((DpiSelectedMode.Snipe == (DpiSelectedMode)this.cmbbDpi.SelectedIndex) && this._isXY) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+            this.sliderDpiY.Visibility = ((DpiSelectedMode.Snipe == (DpiSelectedMode)this.cmbbDpi.SelectedIndex) && this._isXY) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
 
             ProfileBase profile = this._currentDevice.CurrentProfile;
             // The level list is read from the current profile each time the language changes.
@@ -418,6 +434,9 @@ namespace CaldeLor.Pages.FunctionMenu
             ButtonParam buttonParam = new ButtonParam(this._currentDevice);
             buttonParam.Copy(this.buttonParamBackup);
             this.buttonParamBackup.Copy(this._currentDevice.CurrentButton);
+            this._backupDpiMode = this._initDpiMode;
+            this._backupDpi = this._initDpi;
+            this._backupDpiY = this._initDpiY;
             // All five data bytes are zeroed first. Functions other than the fixed DPI therefore
             // carry no leftover DPI bytes.
             buttonParam.Data = new byte[5] { 0, 0, 0, 0, 0 };
@@ -477,11 +496,13 @@ namespace CaldeLor.Pages.FunctionMenu
                     }
             }
 
-            // The loaded mode is updated only if the device accepts the change. On failure, the
-            // Save and Cancel states stay as they were.
+            // The loaded mode and values are updated only if the device accepts the change. On
+            // failure, the Save and Cancel states stay as they were.
             if (this._currentDevice.SetKeyButtonFunction(buttonParam, false))
             {
                 this._initDpiMode = dpiSelectedMode;
+                this._initDpi = (DpiSelectedMode.Snipe == dpiSelectedMode) ? this.DpiX : 0;
+                this._initDpiY = (DpiSelectedMode.Snipe == dpiSelectedMode) ? this.DpiY : 0;
 
                 // The change event receives the new value first and the replaced value second.
                 MenuBase.KeyButtonFunctionChanged.Invoke(buttonParam, this.buttonParamBackup);
@@ -506,6 +527,9 @@ namespace CaldeLor.Pages.FunctionMenu
             if (this._currentDevice.SetKeyButtonFunction(this.buttonParamBackup, false))
             {
                 MenuBase.KeyButtonFunctionChanged.Invoke(this.buttonParamBackup, previously);
+                this._initDpiMode = this._backupDpiMode;
+                this._initDpi = this._backupDpi;
+                this._initDpiY = this._backupDpiY;
 
                 // After an undo, Save is enabled again so the undone change can be reapplied.
                 this.btnSave.IsEnabled = true;
