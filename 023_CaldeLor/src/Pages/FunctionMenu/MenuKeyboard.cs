@@ -203,9 +203,9 @@ namespace CaldeLor.Pages.FunctionMenu
             if (chkbTurbo.IsChecked == true)
             {
                 string turboStr = tbTurbo.Text;
-                if (turboStr != "")
+                double turbo;
+                if (turboStr != "" && double.TryParse(turboStr, out turbo))
                 {
-                    double turbo = double.Parse(turboStr);
 
                     turbo = Math.Round(turbo);
                     if (turbo < 1)
@@ -260,6 +260,7 @@ namespace CaldeLor.Pages.FunctionMenu
             MainWindow.KbdDataArrived -= KeyboardDataArrived;
             tbKeyInput.GotFocus -= TbKeyInput_GotFocus;
             tbKeyInput.LostFocus -= TbKeyInput_LostFocus;
+            DataSource.BlockHotKeys(MainWindow.Handle, false);
             cmbbKeys.SelectionChanged -= CmbbKeys_SelectionChanged;
 
             Global.LanguageChanged -= LanguageChanged;
@@ -391,7 +392,9 @@ namespace CaldeLor.Pages.FunctionMenu
                 {
                     items1.Add(s1.str);
                 }
+                int keyIndex = cmbbKeys.SelectedIndex;
                 cmbbKeys.ItemsSource = items1;
+                cmbbKeys.SelectedIndex = Math.Min(keyIndex, items1.Count - 1);
             }
         }
 
