@@ -166,6 +166,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             tbKeyInput.GotFocus -= this.TbKeyInput_GotFocus;
             tbKeyInput.LostFocus -= this.TbKeyInput_LostFocus;
+            DataSource.BlockHotKeys(MainWindow.Handle, false);
 
             cmbbKeySource.SelectionChanged -= this.CmbbKeySource_SelectionChanged;
             cmbbKeys.SelectionChanged -= this.CmbbKeys_SelectionChanged;
@@ -852,9 +853,9 @@ namespace CaldeLor.Pages.FunctionMenu
                 // press.
                 if ((flags & 0x01) != 0x01)
                 {
-                    // Only the first key pressed while nothing is held is recorded. Further
-                    // presses are ignored until the held key is released.
-                    if (dictKeys.Count >= 1)
+                    // A key that is already held is ignored. Other presses join the held
+                    // combination.
+                    if (dictKeys.ContainsKey(usageId))
                     {
                         return;
                     }
