@@ -206,7 +206,7 @@ namespace CaldeLor.Pages.FunctionMenu
             if (chkbTurbo.IsChecked == true)
             {
                 string text = tbTurbo.Text;
-                if (text != "")
+                if (text != "" && System.Text.RegularExpressions.Regex.IsMatch(text, @"^[0-9]{1,3}$"))
                 {
                     double v = System.Math.Round(double.Parse(text));
                     if(v < 1)
@@ -267,6 +267,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             tbKeyInput.GotFocus -= TbKeyInput_GotFocus;
             tbKeyInput.LostFocus -= TbKeyInput_LostFocus;
+            BlockHotKeys(MainWindow.Handle, false);
             cmbbKeySource.SelectionChanged -= CmbbKeySource_SelectionChanged;
             cmbbKeys.SelectionChanged -= CmbbKeys_SelectionChanged;
             Global.LanguageChanged -= this.LanguageChanged;
@@ -706,7 +707,8 @@ namespace CaldeLor.Pages.FunctionMenu
                     btnParam.Data[1] = (byte)codeList[0];
                 }
 
-                double v = double.Parse(tbTurbo.Text);
+                double v;
+                double.TryParse(tbTurbo.Text, out v);
                 if(v > maxTurbo)
                 {
                     v = maxTurbo;
@@ -777,12 +779,6 @@ namespace CaldeLor.Pages.FunctionMenu
                 buttonParamBackup = new KeyButtonParamBase(_currentDevice);
                 buttonParamBackup.Copy(_currentDevice.CurrentButton);
 
-                SetTurboController(buttonParamBackup);
-                // This runs after SetTurboController and overrides the Save state set by its
-                // checkbox change. A freshly loaded custom combination cannot be saved until
-                // edited, while a list source always can.
-                btnSave.IsEnabled = cmbbKeySource.SelectedIndex > 0;
-
                 if (_currentDevice.DevType == DeviceType.Mouse)
                 {
                     // On a mouse, key IDs 10 to 13 count as wheel and 16 to 19 as gesture buttons,
@@ -796,6 +792,12 @@ namespace CaldeLor.Pages.FunctionMenu
                 {
                     isWheel = isGustureKey = false;
                 }
+
+                SetTurboController(buttonParamBackup);
+                // This runs after SetTurboController and overrides the Save state set by its
+                // checkbox change. A freshly loaded custom combination cannot be saved until
+                // edited, while a list source always can.
+                btnSave.IsEnabled = cmbbKeySource.SelectedIndex > 0;
             }
             else
             {
@@ -955,8 +957,9 @@ namespace CaldeLor.Pages.FunctionMenu
             }
             tbKeyInput.Text = str1;
 
-            // Turbo is offered when a combination exists or a list source is selected.
-            chkbTurbo.IsEnabled = (cnt > 0 || cmbbKeySource.SelectedIndex > 0);
+            // Turbo is offered when a combination exists or a list source is selected, except for
+            // wheel and gesture buttons.
+            chkbTurbo.IsEnabled = (cnt > 0 || cmbbKeySource.SelectedIndex > 0) && !isWheel && !isGustureKey;
 
             // Changing IsChecked here raises chkbTurbo_CheckChanged, which redoes the layout and
             // sets Save. A non-turbo setting resets the rate controls to 20.
@@ -1000,13 +1003,6 @@ namespace CaldeLor.Pages.FunctionMenu
             {
                 if ((flags & 0x01) != 0x01)//key down
                 {
-                    // While any key is still held, further key-downs are dropped. Each capture
-                    // therefore holds one key and replaces the shown combination with it.
-                    if (dictKeys.Count >= 1)
-                    {
-                        return;
-                    }
-
                     string str = string.Format("{0}", (KeysOperator.GetKeyString((byte)usageId)));
 
                     string str1 = "";
