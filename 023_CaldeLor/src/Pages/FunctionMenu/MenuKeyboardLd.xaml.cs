@@ -125,9 +125,10 @@ namespace CaldeLor.Pages.FunctionMenu
             if (chkbTurbo.IsChecked == true)
             {
                 string strInputTurbo = tbTurbo.Text;
-                if (strInputTurbo != "")
+                double val;
+                if (strInputTurbo != "" && double.TryParse(strInputTurbo, out val))
                 {
-                    double val = Math.Round(double.Parse(strInputTurbo));
+                    val = Math.Round(val);
                     if (val < 1)
                     {
                         tbTurbo.Text = "1";
@@ -182,6 +183,7 @@ namespace CaldeLor.Pages.FunctionMenu
             MainWindow.KbdDataArrived -= KeyboardDataArrived;
             tbKeyInput.GotFocus -= TbKeyInput_GotFocus;
             tbKeyInput.LostFocus -= TbKeyInput_LostFocus;
+            BelteTor.DataSource.BlockHotKeys(MainWindow.Handle, false);
             cmbbKeySource.SelectionChanged -= CmbbKeySource_SelectionChanged;
             cmbbKeys.SelectionChanged -= CmbbKeys_SelectionChanged;
 
@@ -566,8 +568,9 @@ namespace CaldeLor.Pages.FunctionMenu
                 }
 
                 // The typed rate may not have been committed yet, so it is clamped again here. It
-                // then becomes turboPre.
-                double value = Double.Parse(tbTurbo.Text);
+                // then becomes turboPre. Empty or unparsable text reads as 0 and becomes 1.
+                double value;
+                Double.TryParse(tbTurbo.Text, out value);
                 if (value > 100)
                 {
                     value = 100;
@@ -920,9 +923,9 @@ namespace CaldeLor.Pages.FunctionMenu
             {
                 if ((flags & KeyBoardFlag.FLAG_KEYDOWN) != KeyBoardFlag.FLAG_KEYDOWN)
                 {
-                    // While any captured key is still held, further presses are ignored. A new
-                    // press only counts after every earlier key has been released.
-                    if (dictKeys.Count >= 1)
+                    // A key that is already held is not added again. Other keys pressed while it
+                    // is held join the combination.
+                    if (dictKeys.ContainsKey(usageId))
                     {
                         return;
                     }
