@@ -124,14 +124,17 @@ namespace CaldeLor.Pages.FunctionMenu
                 else
                 {
                     int defaultIndex = 0;
-                    // For FunctionId 12 to 15, Data[0] is matched against each TheId and the
-                    // match's position becomes the selection, e.g. TheIds 4, 7, 9 with Data[0] = 7
-                    // give index 1; no match leaves 0.
+                    // For FunctionId 12 to 15, Data[0] is matched against the TheId of each
+                    // non-empty macro (the ones the combo box lists) and the match's position
+                    // becomes the selection, e.g. TheIds 4, 7, 9 with Data[0] = 7 give index 1; no
+                    // match leaves 0.
                     if (_currentDevice.CurrentButton.FunctionId >= 12 && _currentDevice.CurrentButton.FunctionId <= 15)
                     {
                         int m = 0;
                         foreach (MacroInfo macro in DeviceBase.ObscMacroInfo)
                         {
+                            if (macro.ItemCount <= 0)
+                                continue;
                             if (macro.TheId == _currentDevice.CurrentButton.Data[0])
                             {
                                 defaultIndex = m;
