@@ -100,6 +100,7 @@ namespace CaldeLor.Pages.FunctionMenu
             this.chkbPressPlay.Checked -= new RoutedEventHandler(ChkbPressPlay_Checked);
             this.cmbbMacro.SelectionChanged -= new SelectionChangedEventHandler(CmbbMacro_SelectionChanged);
             this.tbLoop.TextChanged -= new TextChangedEventHandler(TbLoop_TextChanged);
+            this.tbLoop.LostFocus -= new RoutedEventHandler(TbLoop_LostFocus);
             Global.ThemeChanged -= new Global.ThemeChangedEvent(ThemeChanged);
         }
 
@@ -196,8 +197,13 @@ namespace CaldeLor.Pages.FunctionMenu
                         int cnt = 0;
                         foreach (MacroInfo info in DeviceBase.ObscMacroInfo)
                         {
-                            // index is the position of the first entry in DeviceBase.ObscMacroInfo
-                            // whose id matches. If none matches, it stays 0.
+                            // Empty macros are not listed in the combo box, so they are not counted.
+                            if (info.ItemCount <= 0)
+                            {
+                                continue;
+                            }
+                            // index is the position of the first matching entry among the listed,
+                            // non-empty macros. If none matches, it stays 0.
                             if (info.TheId == this._currentDevice.CurrentButton.Data[0])
                             {
                                 index = cnt;
@@ -363,7 +369,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 {
                     if (info.TheId == this._currentDevice.CurrentButton.Data[0])
                     {
-                        if (((this._currentDevice.CurrentButton.Data[1] << 8) | this._currentDevice.CurrentButton.Data[2]) != Convert.ToInt32(this.tbLoop.Text))
+                        if (System.Text.RegularExpressions.Regex.IsMatch(this.tbLoop.Text, "^[0-9]{1,5}$") && (((this._currentDevice.CurrentButton.Data[1] << 8) | this._currentDevice.CurrentButton.Data[2]) != Convert.ToInt32(this.tbLoop.Text)))
                         {
                             enable = true;
                         }
