@@ -104,6 +104,7 @@ namespace CaldeLor.Pages.FunctionMenu
             chkbPressPlay.Checked -= new RoutedEventHandler(ChkbPressPlay_Checked);
             cmbbMacro.SelectionChanged -= new SelectionChangedEventHandler(CmbbMacro_SelectionChanged);
             tbLoop.TextChanged -= new TextChangedEventHandler(TbLoop_TextChanged);
+            tbLoop.LostFocus -= new RoutedEventHandler(TbLoop_LostFocus);
             Global.ThemeChanged -= new Global.ThemeChangedEvent(ThemeChanged);
         }
 
@@ -184,10 +185,12 @@ namespace CaldeLor.Pages.FunctionMenu
                     if ( _currentDevice.CurrentButton.FunctionId >= (byte)BelteTor.FunctionIndex.LoopTimes && _currentDevice.CurrentButton.FunctionId <= (byte)BelteTor.FunctionIndex.LoopWhilePressed)
                     {
                         int i = 0;
-                        // Searches DeviceBase.ObscMacroInfo by TheId. If no macro matches,
-                        // foundIndex stays 0 and the first entry is selected.
+                        // Searches the non-empty macros of DeviceBase.ObscMacroInfo (the ones the
+                        // combo box lists) by TheId. If no macro matches, foundIndex stays 0 and
+                        // the first entry is selected.
                         foreach(MacroInfo macro in DeviceBase.ObscMacroInfo)
                         {
+                            if (macro.ItemCount <= 0) { continue; }
                             if (macro.TheId == _currentDevice.CurrentButton.Data[0])
                             {
                                 foundIndex = i;
@@ -370,7 +373,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 {
                     if (selectedItem.TheId == _currentDevice.CurrentButton.Data[0])
                     {
-                        isEnable = !((_currentDevice.CurrentButton.Data[1] << 8 | _currentDevice.CurrentButton.Data[2]) == Convert.ToInt32(tbLoop.Text));
+                        isEnable = Regex.IsMatch(tbLoop.Text, @"^[0-9]{1,5}$") && !((_currentDevice.CurrentButton.Data[1] << 8 | _currentDevice.CurrentButton.Data[2]) == Convert.ToInt32(tbLoop.Text));
                     }
                     else
                     {
