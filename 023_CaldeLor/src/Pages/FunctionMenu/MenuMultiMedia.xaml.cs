@@ -222,9 +222,10 @@ namespace CaldeLor.Pages.FunctionMenu
             menuItemDatas.Add(new MenuItemData(13, LangLibrary.Language.GetText(LangKey.Email), true));
             menuItemDatas.Add(new MenuItemData(14, LangLibrary.Language.GetText(LangKey.Player), true));
             #endregion
-            // A new list is assigned each time, which clears the selection. The next line restores
-            // the selection from _selectedId.
+            // A new list is assigned each time, which clears the selection and the images. The
+            // theme images are set again and the last line restores the selection from _selectedId.
             lvFunctionDetail.ItemsSource = menuItemDatas;
+            ThemeChanged();
             // -1 clears the selection.
             lvFunctionDetail.SelectedIndex = _selectedId;
         }
@@ -311,7 +312,7 @@ namespace CaldeLor.Pages.FunctionMenu
                         else if (menuItemData.ID == 13)
                             menuItemData.SetImage("/Images/ButtonFunction/MultiMedia/Email_Light_Normal.png", "/Images/ButtonFunction/MultiMedia/Email_Hover.png");
                         else if (menuItemData.ID == 14)
-                            menuItemData.SetImage("/Images/ButtonFunction/MultiMedia/Player_Normal.png", "/Images/ButtonFunction/MultiMedia/Player_Hover.png");
+                            menuItemData.SetImage("/Images/ButtonFunction/MultiMedia/Player_Light_Normal.png", "/Images/ButtonFunction/MultiMedia/Player_Hover.png");
                     }
                 }
             }
