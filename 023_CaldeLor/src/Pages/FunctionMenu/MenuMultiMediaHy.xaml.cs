@@ -199,6 +199,7 @@ namespace CaldeLor.Pages.FunctionMenu
             itemsSource.Add(new MenuItemData((int)MultiMedia.Calculator, LangLibrary.Language.GetText(LangKey.Calculator)));
             itemsSource.Add(new MenuItemData((int)MultiMedia.EMail, LangLibrary.Language.GetText(LangKey.EMail)));
             lvFunctionDetail.ItemsSource = itemsSource;
+            ThemeChanged();
             // The new ItemsSource drops the previous selection, so the remembered index is applied
             // again after every rebuild.
             lvFunctionDetail.SelectedIndex = _selectedId;
