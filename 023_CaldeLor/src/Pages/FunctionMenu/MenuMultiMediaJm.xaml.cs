@@ -240,6 +240,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // A new list replaces the old one each time. The new items carry no images until
             // ThemeChanged runs over them.
             lvFunctionDetail.ItemsSource = items;
+            ThemeChanged();
             // Replacing ItemsSource drops the previous selection, so the stored index from ReLoad
             // is applied again. A value of -1 leaves nothing selected.
             lvFunctionDetail.SelectedIndex = _selectedId;
