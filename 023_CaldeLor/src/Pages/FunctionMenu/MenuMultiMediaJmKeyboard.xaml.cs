@@ -218,6 +218,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             // Replacing the list drops the current selection and any icons set on the old items.
             lvFunctionDetail.ItemsSource = items;
+            ThemeChanged();
 
             // Restores the row chosen in ReLoad after the rebuild. -1 leaves nothing selected.
             lvFunctionDetail.SelectedIndex = _selectedId;
