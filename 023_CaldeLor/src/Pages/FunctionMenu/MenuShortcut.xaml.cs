@@ -301,6 +301,8 @@ namespace CaldeLor.Pages.FunctionMenu
             // set comes from it.
             var buttonPara = new KeyButtonParamBase(_currentDevice);
             buttonPara.Copy(buttonParamBackup);
+            var previousBackup = new KeyButtonParamBase(_currentDevice);
+            previousBackup.Copy(buttonParamBackup);
 
             // The backup now takes the assignment being replaced. It is passed as the old value to
             // KeyButtonFunctionChanged and is what Cancel writes back.
@@ -577,6 +579,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // 虚拟桌面
             else if (classId == 5)
             {
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_VIRTUAL_DESKTOP_LANG_ID[shortcutId]);
                 if (shortcutId == 0)
                 {
                     buttonPara.Data[0] = 0x09;
@@ -608,6 +611,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // 联动应用
             else if (classId == 6)
             {
+                buttonPara.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_LINKAPP_LANG_ID[shortcutId]);
                 // This is set before the branches, so it applies to every item of this class,
                 // including the compose items 7 to 11.
                 newFuncId = 0x06;
@@ -683,13 +687,18 @@ namespace CaldeLor.Pages.FunctionMenu
             }
 
             buttonPara.FunctionId = newFuncId;
-            // Only a successful write notifies listeners and hands the user over to Cancel.
+            // Only a successful write notifies listeners and hands the user over to Cancel. A
+            // failed write puts the earlier backup back, so Cancel still undoes the last save.
             if (_currentDevice.SetKeyButtonFunction(buttonPara))
             {
                 // The arguments are the new assignment, then the replaced one.
                 MenuBase.KeyButtonFunctionChanged.Invoke(buttonPara, buttonParamBackup);
                 btnSave.IsEnabled = false;
                 btnCancel.IsEnabled = true;
+            }
+            else
+            {
+                buttonParamBackup.Copy(previousBackup);
             }
         }
 
@@ -1095,10 +1104,12 @@ namespace CaldeLor.Pages.FunctionMenu
             cmbbClass.SelectedIndex = classId;
             // This must run after classId and shortcutId are final, because it uses them to
             // preselect the shortcut item.
+            bool saveEnabled = btnSave.IsEnabled;
             CmbbClass_SelectionChanged(cmbbClass, null);
-            // This runs after the class handler has filled cmbbShortcut. It sets Save from the
-            // selection and shows the focus panel for assist item 3.
+            // This runs after the class handler has filled cmbbShortcut. It shows the focus panel
+            // for assist item 3; the Save state decided above is then kept.
             CmbbShortcut_SelectionChanged(cmbbShortcut, null);
+            btnSave.IsEnabled = saveEnabled;
             cmbbClass.SelectionChanged += CmbbClass_SelectionChanged;
             cmbbShortcut.SelectionChanged += CmbbShortcut_SelectionChanged;
         }
