@@ -347,6 +347,8 @@ namespace CaldeLor.Pages.FunctionMenu
             // button instead.
             KeyButtonParamBase newParam = new KeyButtonParamBase(_currentDevice);
             newParam.Copy(buttonParamBackup);
+            KeyButtonParamBase previousBackup = new KeyButtonParamBase(_currentDevice);
+            previousBackup.Copy(buttonParamBackup);
 
             buttonParamBackup.Copy(_currentDevice.CurrentButton);
 
@@ -618,13 +620,17 @@ namespace CaldeLor.Pages.FunctionMenu
 
             // The second argument is false here and in Cancel. On success, listeners receive the
             // new parameter first and the previous one second, and Cancel becomes available. On
-            // failure, the buttons stay as they are.
+            // failure, the buttons stay as they are and the earlier backup is put back.
             if (_currentDevice.SetKeyButtonFunction(newParam, false))
             {
                 KeyButtonFunctionChanged?.Invoke(newParam, buttonParamBackup);
 
                 btnSave.IsEnabled = false;
                 btnCancel.IsEnabled = true;
+            }
+            else
+            {
+                buttonParamBackup.Copy(previousBackup);
             }
         }
 
@@ -908,10 +914,12 @@ namespace CaldeLor.Pages.FunctionMenu
                 cmbbClass.SelectedIndex = classId;
 
                 // The class handler fills the shortcut list and selects shortcutId. The shortcut
-                // handler then sizes the focus panel and sets btnSave again from that selection,
-                // overriding the value chosen above.
+                // handler then sizes the focus panel and sets btnSave from that selection, after
+                // which the value chosen above is put back.
+                bool saveEnabled = btnSave.IsEnabled;
                 CmbbClass_SelectionChanged(cmbbClass, null);
                 CmbbShortcut_SelectionChanged(cmbbShortcut, null);
+                btnSave.IsEnabled = saveEnabled;
 
                 // Reattached so that user choices from now on go through the handlers. Unloaded
                 // removes them again.
