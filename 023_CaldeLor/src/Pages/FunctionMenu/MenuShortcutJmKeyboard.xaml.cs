@@ -318,6 +318,8 @@ namespace CaldeLor.Pages.FunctionMenu
             KeyButtonParamBase button = new KeyButtonParamBase(_currentDevice);
             //备份最后数据
             button.Copy(buttonParamBackup);
+            KeyButtonParamBase previousBackup = new KeyButtonParamBase(_currentDevice);
+            previousBackup.Copy(buttonParamBackup);
             //更新备份数据
             buttonParamBackup.Copy(_currentDevice.CurrentButton);
 
@@ -557,6 +559,8 @@ namespace CaldeLor.Pages.FunctionMenu
             }
             else if (classId == (int)KeyButtonParamBase.ShortcutClass.VirtualDesktop)//虚拟桌面
             {
+                button.Name = LangLibrary.Language.GetText(KeyButtonParamBase.SHORTCUT_VIRTUAL_DESKTOP_LANG_ID[shortcutId]);
+
                 if (shortcutId == 0)//任务视图
                 {
                     button.Data[0] = 0x09;
@@ -612,6 +616,10 @@ namespace CaldeLor.Pages.FunctionMenu
                 KeyButtonFunctionChanged(button, buttonParamBackup);
                 btnSave.IsEnabled = false;
                 btnCancel.IsEnabled = true;
+            }
+            else
+            {
+                buttonParamBackup.Copy(previousBackup);
             }
         }
 
@@ -920,13 +928,16 @@ namespace CaldeLor.Pages.FunctionMenu
 
             // The handlers are detached so that setting the selection in code does not fire them.
             // They are then run once by hand, in order: the class handler fills the entry list and
-            // selects shortcutId, and the entry handler sets the focus panel and Save.
+            // selects shortcutId, and the entry handler sets the focus panel and Save, after which
+            // the Save state decided above is put back.
             cmbbClass.SelectionChanged -= this.CmbbClass_SelectionChanged;
             cmbbShortcut.SelectionChanged -= this.CmbbShortcut_SelectionChanged;
             cmbbClass.SelectedIndex = classId;
             // The null event args are accepted because both handlers read only the sender.
+            bool saveEnabled = btnSave.IsEnabled;
             this.CmbbClass_SelectionChanged(cmbbClass, null);
             this.CmbbShortcut_SelectionChanged(cmbbShortcut, null);
+            btnSave.IsEnabled = saveEnabled;
             // Attached again only after the selection is in place. From here on, only user changes
             // reach the handlers.
             cmbbClass.SelectionChanged += this.CmbbClass_SelectionChanged;
