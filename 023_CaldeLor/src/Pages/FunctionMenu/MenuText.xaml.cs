@@ -205,11 +205,20 @@ namespace CaldeLor.Pages.FunctionMenu
                 if (_currentDevice.CurrentButton.FunctionId == 210)
                 {
                     int index = _currentDevice.CurrentButton.Data[0];
-                    // Byte 0 holds the stored snippet ID. It is used as an index only when it
-                    // falls inside ObscTexts.
-                    if (index < DeviceBase.ObscTexts.Count)
+                    // Byte 0 holds the stored snippet ID. The index is the position of the matching
+                    // snippet among the non-empty snippets shown in the list.
+                    int position = 0;
+                    foreach (TextBase t in DeviceBase.ObscTexts)
                     {
-                        selectedIndex = index;
+                        if (0 < t.Length)
+                        {
+                            if ((byte)t.ID == index)
+                            {
+                                selectedIndex = position;
+                                break;
+                            }
+                            position++;
+                        }
                     }
                 }
             }
