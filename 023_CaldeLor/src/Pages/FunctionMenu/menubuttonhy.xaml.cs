@@ -187,8 +187,8 @@ namespace CaldeLor.Pages.FunctionMenu
           lastParam.Data[0] = 255;
           if(isTurbo)
           {
-            lastParam.Data[1] = param.Data[1];
-            lastParam.Data[2] = param.Data[2];
+            lastParam.Data[1] = lastTurboParam.Data[1];
+            lastParam.Data[2] = lastTurboParam.Data[2];
           }
           lastParam.IsCustom = lastParam.KeyId != 11 || isTurbo;
           lastParam.Name = string.Format("{0}", MouseBase.GetMouseButtonString(11));
@@ -281,6 +281,9 @@ namespace CaldeLor.Pages.FunctionMenu
         KeyButtonFunctionChanged(lastParam, buttonParamBackup);
         buttonParamBackup.Copy(_currentDevice.CurrentButton);
       }
+      // The isTurbo lookup above left selectedId on the turbo function's row; it follows the
+      // key's function again, so a rebuilt list selects the right row.
+      selectedId = SetFunctionSelectedIndex(buttonParamBackup);
     }
 
     private void LanguageChanged()
@@ -303,7 +306,7 @@ namespace CaldeLor.Pages.FunctionMenu
       // Replacing ItemsSource clears the selection, so it is restored here. A value of -1 leaves
       // nothing selected and skips the scroll.
       lvFunctionDetail.SelectedIndex = selectedId;
-      if (selectedId > -1)
+      if (selectedId > -1 && selectedId < listDetail.Count)
         lvFunctionDetail.ScrollIntoView(listDetail[selectedId]);
     }
 
