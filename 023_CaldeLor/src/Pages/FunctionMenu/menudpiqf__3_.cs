@@ -17,6 +17,10 @@ namespace CaldeLor.Pages.FunctionMenu
             DpiDown = 2
         }
         DpiSelectedMode _initDpiMode;
+        /// <summary>
+        /// _initDpiMode as it was when Save took the backup; Cancel restores it.
+        /// </summary>
+        DpiSelectedMode _backupDpiMode;
 
         /// <summary>
         /// Order must match the DpiSelectedMode values, since a combo index selects an entry here.
@@ -90,9 +94,10 @@ namespace CaldeLor.Pages.FunctionMenu
         {
             ComboBox comboBox = sender as ComboBox;
             int selectedIndex = comboBox.SelectedIndex;
-            // Only a selection the user picks from the open list updates Save; the SelectedIndex
-            // sets in ReLoad and SetCommboboxItem run with the list closed and are ignored here.
-            if (selectedIndex == -1 || !comboBox.IsDropDownOpen)
+            // Only a selection the user picks from the open list or with the keyboard updates Save;
+            // the SelectedIndex sets in ReLoad and SetCommboboxItem are ignored here, or give Save
+            // the state it already has.
+            if (selectedIndex == -1 || !(comboBox.IsDropDownOpen || comboBox.IsKeyboardFocusWithin))
             {
                 return;
             }
@@ -110,6 +115,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // current state, so Cancel restores what the button had just before this save.
             customParam.Copy(buttonParamBackup);
             buttonParamBackup.Copy(_currentDevice.CurrentButton);
+            _backupDpiMode = _initDpiMode;
 
             //根据选择的DPI功能进行编程
             customParam.Data = new byte[5];
@@ -154,6 +160,7 @@ namespace CaldeLor.Pages.FunctionMenu
             if (_currentDevice.SetKeyButtonFunction(buttonParamBackup, false))
             {
                 MenuBase.KeyButtonFunctionChanged(buttonParamBackup, cacheParam);
+                _initDpiMode = _backupDpiMode;
                 // After an undo, Save is on again so the same choice can be reapplied.
                 btnSave.IsEnabled = true;
                 btnCancel.IsEnabled = false;
