@@ -176,16 +176,18 @@ namespace CaldeLor.Pages.FunctionMenu
                     int macro_index = 0;
 
                     // The check covers every function id from LooptimesMacro through
-                    // LoopWhilePressedMacro. For such a key, macro_index becomes the position in
-                    // DeviceBase.ObscMacroInfo of the macro whose TheId equals Data[0], or stays 0
-                    // when none matches. Save is then disabled, because the key already holds a
-                    // macro function.
+                    // LoopWhilePressedMacro. For such a key, macro_index becomes the position, among
+                    // the non-empty macros the list offers, of the macro whose TheId equals Data[0],
+                    // or stays 0 when none matches. Save is then disabled, because the key already
+                    // holds a macro function.
                     if ((_currentDevice.CurrentButton.FunctionId >= (byte)FunctionIndex.LooptimesMacro) &&
                         (_currentDevice.CurrentButton.FunctionId <= (byte)FunctionIndex.LoopWhilePressedMacro))
                     {
                         int i = 0;
                         foreach (MacroInfo mi in DeviceBase.ObscMacroInfo)
                         {
+                            if (mi.ItemCount <= 0)
+                                continue;
                             if (mi.TheId == _currentDevice.CurrentButton.Data[0])
                             {
                                 macro_index = i;
