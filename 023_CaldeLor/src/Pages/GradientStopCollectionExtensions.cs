@@ -9,9 +9,9 @@ namespace CaldeLor.Pages
     {
         public static Color GetRelativeColor(this GradientStopCollection gsc, double offset)
         {
-            // SingleOrDefault throws if two stops share exactly this offset, so duplicate offsets
-            // must not be passed in.
-            var s = gsc.SingleOrDefault(f => f.Offset == offset);
+            // FirstOrDefault takes the first stop at exactly this offset when several stops
+            // share it.
+            var s = gsc.FirstOrDefault(f => f.Offset == offset);
             if (s != null) return s.Color;
             //the given offset is not found in the collection
             //so with an assumption that the given offset is in between of two offsets
