@@ -83,6 +83,7 @@ namespace CaldeLor.Pages
         public override void SetByProfile()
         {
             // Same mapping as on load: 3 to position 1, 2 to position 3, 1 to position 2.
+            this._liftedDistance.LiftedDistanceModeChanged -= LiftedDistanceModeChanged;
             if (_currentDevice.CurrentProfile.DpiParam.SensorParam.LiftedDistance == 3)
             {
                 this._liftedDistance.Mode = LiftedDistanceIndex.Low;
@@ -97,6 +98,10 @@ namespace CaldeLor.Pages
             {
                 this._liftedDistance.Mode = LiftedDistanceIndex.Default;
                 this.sliderLifted.Value = 2;
+            }
+            if (IsLoaded)
+            {
+                this._liftedDistance.LiftedDistanceModeChanged += LiftedDistanceModeChanged;
             }
         }
 
