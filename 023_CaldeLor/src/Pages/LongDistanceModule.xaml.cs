@@ -51,6 +51,7 @@ namespace CaldeLor.Pages
             bool isOn = false;
             ((BelteTor.JmDevice)_currentDevice).GetLongDistanceMode(_currentProfile.ProfileId, ref isOn);
             chkbLongDistance.IsChecked = isOn;
+            ShowStatus();
         }
 
         private void ShowStatus()
