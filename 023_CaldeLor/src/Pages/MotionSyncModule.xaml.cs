@@ -110,6 +110,7 @@ namespace CaldeLor.Pages
                             // Cleared only after a successful write. IsChecked set from code
                             // leaves the check box unfocused, so no second write follows.
                             chkbMotionSync.IsChecked = false;
+                            ShowStatus();
                         }
                     }
                 }
