@@ -125,6 +125,8 @@ namespace CaldeLor.Pages {
         //
         #region --------event--------
         private void PageAdvanceHy_Loaded(object sender, RoutedEventArgs e) {
+            KeyBindingItems.CollectionChanged -= KeyBindingItems_CollectionChanged;
+            KeyBindingItems.CollectionChanged += KeyBindingItems_CollectionChanged;
             // Each Loaded runs LanguageChanged, which rebuilds the keys and the binding list. By
             // then the canvas has been measured, so centering uses real sizes.
             LanguageChanged();
@@ -245,6 +247,7 @@ namespace CaldeLor.Pages {
                     int keyid = Convert.ToInt32(btn.Tag);
                     foreach (KeyBindingItemParam item in KeyBindingItems) {
                         if (item.KeyId == keyid) {
+                            bool deleted = false;
                             foreach (UIElement ctl in cvButtons.Children) {
                                 if (ctl is CheckBox chkb) {
                                     BelteTor.KeyTravelLabelParam? kp = chkb.DataContext as BelteTor.KeyTravelLabelParam;
@@ -254,6 +257,7 @@ namespace CaldeLor.Pages {
                                         // device accepted it.
                                         byte[] value = new byte[2] { 8, 0 };
                                         if (_hyKeyboard!.SetKeyFunction(kp.HyKeyTravelParam!.KeyId, value)) {
+                                            deleted = true;
                                             // Macro bindings also live in the profile's button
                                             // table. The default entry is restored, and both the
                                             // in-memory and the on-disk backups are refreshed.
@@ -276,7 +280,9 @@ namespace CaldeLor.Pages {
                             // KeyBindingItems is changed while it is being enumerated, so the
                             // break must follow the Remove to leave the loop before the next
                             // MoveNext throws.
-                            KeyBindingItems.Remove(item);
+                            if (deleted) {
+                                KeyBindingItems.Remove(item);
+                            }
                             break;
                         }
                     }
@@ -829,6 +835,9 @@ namespace CaldeLor.Pages {
                     }
                     SetCheckBoxSelected(chkb, false);
                 }
+            }
+            else {
+                HideConfigMenu();
             }
 
             gdMask.Visibility =
