@@ -503,7 +503,7 @@ namespace CaldeLor.Pages
             _mouseLeftState |= 0x02;
 
             // The value 0x0D means button down, drag active and armed. In that state, returning to
-            // a key during a drag keeps the hand cursor and leaves 0x08 as it is.
+            // a key during a drag keeps the cursor hidden and leaves 0x08 as it is.
             if ((_mouseLeftState & 0x0D) != 0x0D)
             {
                 if (e.LeftButton == MouseButtonState.Released)
@@ -520,8 +520,8 @@ namespace CaldeLor.Pages
             }
             else
             {
-                _pageAdvance.Cursor = Cursors.Hand;
-                this.Cursor = Cursors.Hand;
+                _pageAdvance.Cursor = Cursors.None;
+                this.Cursor = null;
             }
         }
 
