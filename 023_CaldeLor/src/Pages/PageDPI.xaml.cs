@@ -427,7 +427,7 @@ namespace CaldeLor.Pages
         private void XYTextChanged(string value, int mode, int tag)
         {
             //检查是否为有效
-            if (!Regex.IsMatch(value, "^[0-9]*$"))
+            if (!Regex.IsMatch(value, "^[0-9]+$"))
             {
                 return;
             }
@@ -1164,6 +1164,8 @@ namespace CaldeLor.Pages
                 rate = 1;
                 int value = dictHighSpeed[spd];
             }
+            rateSelected.X = rate;
+            rateSelected.Y = spd;
             ((TgMouse)device).SetReportrate(rate, spd);
         }
 
