@@ -108,11 +108,11 @@ namespace CaldeLor.Pages
                     //有电池
                     if (fm.IsWirelessDevice)
                     {
-                        // This branch sets no icon, so imgConnect keeps whatever source it had
-                        // before.
+                        // NearLink has its own label but shares the wireless icon.
                         if (fm is INearLink)
                         {
                             tbProductMode.SetResourceReference(TextBlock.TextProperty, "LangKey.ConnectionNearLink");
+                            imgConnect.SetResourceReference(Image.SourceProperty, "Theme.Connection.Wireless");
                         }
                         else
                         {
