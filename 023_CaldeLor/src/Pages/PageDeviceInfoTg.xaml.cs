@@ -219,7 +219,17 @@ namespace CaldeLor.Pages
         /// </summary>
         public override void RefreshDeviceInfo(DeviceBase device)
         {
+            if (IsLoaded && fm is DeviceBase oldDev)
+            {
+                oldDev.ProfileSelectedChanged -= ProfileSelectedChanged;
+                oldDev.SwicthProfilesNotifty -= SwitchProfileChanged;
+            }
             fm = device;
+            if (IsLoaded && device != null)
+            {
+                device.ProfileSelectedChanged += ProfileSelectedChanged;
+                device.SwicthProfilesNotifty += SwitchProfileChanged;
+            }
 
             ShowConnectionState();
         }
