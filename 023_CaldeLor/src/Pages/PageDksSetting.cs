@@ -749,12 +749,14 @@ namespace CaldeLor.Pages
         /// <summary>
         /// Makes slot selection exclusive. A real click, needing focus and the mouse over the slot,
         /// keeps that slot checked even if the click toggled it off, and unchecks the other three.
-        /// Every change, including the cascaded unchecks, stores the sender in `_selectedButton`.
+        /// Only a change that leaves the sender checked stores it in `_selectedButton`, and
+        /// unchecking the selected slot clears it.
         /// </summary>
         private void Chkb_CheckeChanged(object sender, RoutedEventArgs e)
         {
             CheckBox chkb = sender as CheckBox;
-            _selectedButton = chkb;
+            if (chkb != null && chkb.IsChecked == true) _selectedButton = chkb;
+            else if (chkb != null && _selectedButton == chkb) _selectedButton = null;
             if (chkb != null && chkb.IsFocused && chkb.IsMouseOver)
             {
                 chkb.IsChecked = true;
@@ -834,12 +836,12 @@ namespace CaldeLor.Pages
                 btn1.Focus();
                 CharacterKey key = CharacterKey.GetKeyByUsageId(usageId);
 
-                // A usage id of 0 leaves the slot's display unchanged, but the branches below
-                // still write 0 into the slot's key field.
-                if (key.UsageId != 0)
+                // A usage id of 0 leaves the slot's display and key field unchanged.
+                if (key.UsageId == 0)
                 {
-                    SetDataContext(key, _selectedButton.DataContext);
+                    return;
                 }
+                SetDataContext(key, _selectedButton.DataContext);
 
                 if (chkb1 == _selectedButton)
                 {
