@@ -34,6 +34,12 @@ namespace CaldeLor.Pages
         private PageHy.SetDksTravelDlgTg _travelWin;
 
         /// <summary>
+        /// Set while ParseKeyboardData unchecks the selected slot, so the one-of-four handler
+        /// leaves that change alone.
+        /// </summary>
+        private bool _releasingSlot;
+
+        /// <summary>
         /// InitializeComponent must run first, because InitPage fills the wpDks panels and looks up
         /// styles.
         /// </summary>
@@ -700,13 +706,20 @@ namespace CaldeLor.Pages
         /// Makes the four slots behave as one-of-four. A user click keeps the clicked slot checked,
         /// even if it was already checked, and unchecks the others. The IsFocused and IsMouseOver
         /// tests stop programmatic changes from re-running this, but _selectedButton is still set
-        /// on every change.
+        /// whenever a slot becomes checked, and cleared when the selected slot is unchecked.
         /// </summary>
         private void Chkb_CheckeChanged(object sender, RoutedEventArgs e)
         {
             var chk = sender as CheckBox;
-            _selectedButton = chk;
-            if (chk is not null && chk.IsFocused && chk.IsMouseOver)
+            if (chk?.IsChecked == true)
+            {
+                _selectedButton = chk;
+            }
+            else if (_selectedButton == chk)
+            {
+                _selectedButton = null;
+            }
+            if (chk is not null && !_releasingSlot && chk.IsFocused && chk.IsMouseOver)
             {
                 // Clicking a checked slot unchecks it, and this line checks it again. That raises
                 // Checked and causes one nested pass through here with the same effect.
@@ -783,16 +796,16 @@ namespace CaldeLor.Pages
         {
             if (correctedVKey != 0xFF && correctedVKey != 0 && _selectedButton is not null)
             {
-                // Focus moves off the slot first, so that unchecking it below fails the IsFocused
-                // test in Chkb_CheckeChanged and the slot is not checked again.
+                // Focus moves off the slot first; unchecking it below is marked with
+                // _releasingSlot so Chkb_CheckeChanged does not check it again.
                 btn1.Focus();
                 var c = CharacterKey.GetKeyByUsageId(usageId);
-                // An unknown usage leaves the label as it was, but KeyId 0 is still written into
-                // the slot's key.
-                if (c.KeyId != 0)
+                // An unknown usage leaves the slot's label and key as they were.
+                if (c.KeyId == 0)
                 {
-                    SetDataContext(c, _selectedButton.DataContext);
+                    return;
                 }
+                SetDataContext(c, _selectedButton.DataContext);
                 if (chkb1 == _selectedButton)
                 {
                     _mouseLeftState = 0;
@@ -815,7 +828,9 @@ namespace CaldeLor.Pages
                 }
                 // Each selection takes one key; the slot must be selected again before the next
                 // key.
+                _releasingSlot = true;
                 _selectedButton.IsChecked = false;
+                _releasingSlot = false;
                 _selectedButton = null;
             }
         }
