@@ -180,8 +180,8 @@ namespace CaldeLor.Pages
                 if (_currentDevice is JmDevice jmDevice)
                 {
                     // The slider index is turned back into the minutes value from SleepTimeArray
-                    // before it is sent.
-                    jmDevice.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, 0, (byte)time);
+                    // and scaled by 6 to the raw device value before it is sent.
+                    jmDevice.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, 0, (byte)(time * 6));
                 }
             }
         }
