@@ -214,6 +214,7 @@ namespace CaldeLor.Pages
                 if (DpiDataCurrent[stage - 1].XY != _currentDpi.DpiValueList[(stage - 1) * 2])
                 {
                     lfDevice.SetStageDpiValue(_currentProfile.ProfileId, (byte)stage, (int)DpiDataCurrent[stage - 1].XY, true);
+                    DpiDataListToDpiParamList(DpiDataCurrent, ref _currentDpi.DpiValueList, _currentDpi.LevelCount, true);
                 }
                 SetSliderDataContext(stage - 1);
                 DpiMode.Mode = _currentMode;
