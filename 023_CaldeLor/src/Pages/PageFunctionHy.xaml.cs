@@ -1145,7 +1145,7 @@ namespace CaldeLor.Pages
                         }
                     }
 
-                    _fuctionMode.Mode = bDefault ? UserModeIndex.Custom : UserModeIndex.Default;
+                    _fuctionMode.Mode = bDefault ? UserModeIndex.Default : UserModeIndex.Custom;
                 }
             }
 
