@@ -1397,6 +1397,7 @@ namespace CaldeLor.Pages
                 // beyond the list is ignored.
                 _isMausalReport = false;
                 cmbbxReportRate.SelectedIndex = rate;
+                _isMausalReport = true;
             }
         }
 
