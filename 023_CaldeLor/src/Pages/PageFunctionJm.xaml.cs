@@ -1349,9 +1349,12 @@ namespace CaldeLor.Pages
             kbp.KeyId = fm.CurrentButton.KeyId;
             kbp.IsCustom = true;
             kbp.Name = $"{(fm as IInputDevice).GetKeyString(0)}";
-            // Keeps the first 5 bytes of the current data. Both arrays need at least 5 bytes, or
-            // BlockCopy throws.
-            Buffer.BlockCopy(fm.CurrentButton.Data, 0, kbp.Data, 0, 5);
+            // All 5 data bytes are zero, so the key sends no key code.
+            kbp.Data = new byte[] { 0x0,
+                                        0x0,
+                                        0x0,
+                                        0x0,
+                                        0x0 };
             kbp.FunctionId = (byte)InputFunction.FunType.FUNC_TYPE_KEYBOARD;
 
             if (!kbp.Compare(fm.CurrentButton))
