@@ -849,7 +849,7 @@ namespace CaldeLor.Pages
                         break;
                     }
                 }
-                this._fuctionMode.Mode = flag ? UserModeIndex.Custom : UserModeIndex.Default;
+                this._fuctionMode.Mode = flag ? UserModeIndex.Default : UserModeIndex.Custom;
             }
 
             // Selects the key on the product picture and shows its new function there.
