@@ -247,16 +247,16 @@ namespace CaldeLor.Pages {
                     // keyId comes from ObscKeyButtons at the lvDistribution index in either layer.
                     int keyId = fm.ObscKeyButtons[this.lvDistribution.SelectedIndex].KeyId;
                     if (e.ButtonState != MouseButtonState.Pressed) {
-                        switch (selIndex) {
-                            // Only action positions are handled here; menu positions open through
+                        switch (this._listBtnFuncData[selIndex].ID) {
+                            // Only action IDs are handled here; menu IDs open through
                             // SetBtnFunctionItem. For positions 0 to 14 the list position equals
-                            // the item ID.
+                            // the item ID, but the chatbot (0x10) and SOCD (15) entries follow.
                             case 0:
                             case 5:
                             case 9:
                             case 10:
                             case 0x10:
-                                this.SetDetailMenu(selIndex, keyId);
+                                this.SetDetailMenu(this._listBtnFuncData[selIndex].ID, keyId);
                                 break;
                         }
                     }
@@ -1245,8 +1245,8 @@ namespace CaldeLor.Pages {
                 this.fm.CurrentButton = (this.fm.sel_fn_layer == 0) ? this.fm.ObscKeyButtons[selectedIndex] : this.fm.ObscFnKeyButtons[selectedIndex];
                 // Setting the index here reaches SetBtnFunctionItem through
                 // LvBtnFunction_SelectionChanged only if the pointer is over that list, hence the
-                // explicit call below. IconID is used as a list position.
-                this.lvBtnFunction.SelectedIndex = this.fm.CurrentButton.IconID;
+                // explicit call below. IconID is mapped to its list position.
+                this.lvBtnFunction.SelectedIndex = this._listBtnFuncData.FindIndex(item => item.ID == this.fm.CurrentButton.IconID);
                 // For the action positions (0, 5, 9, 10, 0x10) SetBtnFunctionItem only resizes the
                 // panel, so selecting a key never re-applies reset, LED, disable, Fn or chatbot.
                 // Other positions open their detail menu.
@@ -1337,7 +1337,7 @@ namespace CaldeLor.Pages {
             // is called directly where it is needed. A keyboard selection made while the pointer
             // is elsewhere is ignored too.
             if ((view != null) && view.IsMouseOver) {
-                int selectedIndex = view.SelectedIndex;
+                int selectedIndex = (view.SelectedIndex >= 0) ? this._listBtnFuncData[view.SelectedIndex].ID : -1;
                 this.SetBtnFunctionItem(this.lvDistribution.SelectedIndex, selectedIndex);
             }
         }
