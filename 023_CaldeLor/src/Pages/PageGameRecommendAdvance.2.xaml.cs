@@ -185,6 +185,7 @@ namespace CaldeLor.Pages
             if (info == 0||_isMausalSet)
             {
                 _isMausalSet = false;
+                _profileType = 0;
                 if (_pageStroke != null)
                 {
                     _pageStroke.SetGameRecommendProfile(0);
@@ -201,8 +202,8 @@ namespace CaldeLor.Pages
         }
         
         /// <summary>
-        /// Clears every box from outside. If no box is checked, no Unchecked event fires and the
-        /// flag stays set until the next uncheck.
+        /// Clears every box from outside. If no box is checked, no Unchecked event fires; the
+        /// flag is cleared at the end of this call either way.
         /// </summary>
         public void ClearCheckInfo()
         {
@@ -215,6 +216,7 @@ namespace CaldeLor.Pages
             {
                 check.IsChecked = false;
             }
+            _isMausalSet = false;
         }
         public class GameRecommendParam
         {
