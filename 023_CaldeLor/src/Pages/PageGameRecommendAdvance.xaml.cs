@@ -67,7 +67,7 @@ namespace CaldeLor.Pages
         private PageMainTravel _pageStroke;
 
         /// <summary>
-        /// Last checked preset; it starts as the value passed to the constructor and decides which
+        /// Current preset, or Disabled once no box is checked; it starts as the value passed to the constructor and decides which
         /// box AddCheckBoxParam checks when it rebuilds.
         /// </summary>
         private ProfileType _profileType = ProfileType.Disabled;
@@ -263,6 +263,7 @@ namespace CaldeLor.Pages
             if (noChecked == 0 || _isMausalSet)
             {
                 _isMausalSet = false;
+                _profileType = ProfileType.Disabled;
                 if (_pageStroke != null)
                 {
                     _pageStroke.SetGameRecommendProfile(ProfileType.Disabled);
@@ -287,7 +288,7 @@ namespace CaldeLor.Pages
         /// <summary>
         /// Unchecks every box without making a new choice. It needs the lists that AddCheckBoxParam
         /// builds, so it expects the page to have loaded. If no box was checked, no Unchecked event
-        /// runs and _isMausalSet stays set until one does.
+        /// runs and _isMausalSet is cleared before returning.
         /// </summary>
         public void ClearCheckInfo()
         {
@@ -301,6 +302,7 @@ namespace CaldeLor.Pages
             {
                 chkAdvanced.IsChecked = false;
             }
+            _isMausalSet = false;
         }
     }
 }
