@@ -187,6 +187,7 @@ namespace CaldeLor.Pages
             if (checkCount == 0 || this._isMausalSet == true)
             {
                 this._isMausalSet = false;
+                this._profileType = ProfileType.GameCustomize;
 
                 if (this._pageStroke != null)
                 {
@@ -221,6 +222,8 @@ namespace CaldeLor.Pages
             {
                 item.IsChecked = false;
             }
+
+            this._isMausalSet = false;
         }
 
         /// <summary>
