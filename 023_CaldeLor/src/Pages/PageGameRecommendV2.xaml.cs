@@ -267,6 +267,7 @@ namespace CaldeLor.Pages
             if (checkCount == 0 || _isMausalSet)
             {
                 _isMausalSet = false;
+                _profileType = ProfileType.Reset;
                 if (_pageStrokeHy != null)
                 {
                     _pageStrokeHy.SetGameProfileView(ProfileType.Reset);
@@ -297,8 +298,8 @@ namespace CaldeLor.Pages
 
         /// <summary>
         /// Clears the selection from outside this page; the flag makes the uncheck of the checked
-        /// box send Reset. If no box is checked, no Unchecked event fires, and the flag stays set
-        /// until a later uncheck. The lists are created on load, so this has to run after the page
+        /// box send Reset. If no box is checked, no Unchecked event fires, and the flag is cleared
+        /// once the boxes have been unchecked. The lists are created on load, so this has to run after the page
         /// has loaded.
         /// </summary>
         public void ClearCheckInfo()
@@ -312,6 +313,7 @@ namespace CaldeLor.Pages
             {
                 cb.IsChecked = false;
             }
+            _isMausalSet = false;
         }
     }
 }
