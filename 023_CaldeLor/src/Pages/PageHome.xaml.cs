@@ -588,6 +588,11 @@ namespace CaldeLor.Pages
         private bool itemMouseDown;
         private void item_MouseLeave(object sender, MouseEventArgs e)
         {
+            if (_itemChoose != null && _itemChoose == sender as MenuBox)
+            {
+                _itemChoose.btnImg.Margin = new Thickness(20);
+                _itemChoose = null;
+            }
         }
 
         private void item_MouseEnter(object sender, MouseEventArgs e)
