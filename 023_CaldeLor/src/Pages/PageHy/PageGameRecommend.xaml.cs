@@ -224,6 +224,7 @@ namespace CaldeLor.Pages.PageHy
             if (num == 0 || _isMausalSet == true)
             {
                 _isMausalSet = false;
+                _profileType = (BelteTor.ProfileType)0;
                 if (_pageStrokeHy != null)
                 {
                     _pageStrokeHy.SetGameProfileView((BelteTor.ProfileType)0);
@@ -264,8 +265,8 @@ namespace CaldeLor.Pages.PageHy
 
         public void ClearCheckInfo()
         {
-            // The flag is consumed only by an Unchecked event. If no box was ticked, none fires
-            // and the flag stays set until a later uncheck.
+            // The flag is consumed by an Unchecked event. If no box was ticked, none fires, so the
+            // flag is dropped once the boxes are cleared.
             _isMausalSet = true;
             foreach (var t in _basicCheckbox)
             {
@@ -279,6 +280,7 @@ namespace CaldeLor.Pages.PageHy
                 t.IsChecked = false;
 
             }
+            _isMausalSet = false;
         }
     }
 }
