@@ -131,7 +131,7 @@ namespace CaldeLor.Pages.PageHy
             Slider s = sender as Slider;
             // Travel is kept in 0.02 mm steps, so 1.5 mm gives 75. A byte holds at most 255 steps,
             // that is 5.1 mm.
-            PressTravel = (byte)(s.Value / 0.02);
+            PressTravel = (byte)Math.Round(s.Value / 0.02);
 
             #endregion
 
@@ -170,7 +170,7 @@ namespace CaldeLor.Pages.PageHy
         {
             #region .获取自定义触发键灵敏度要更改的值
             Slider s = sender as Slider;
-            ReleaseTravel = (byte)(s.Value / 0.02);
+            ReleaseTravel = (byte)Math.Round(s.Value / 0.02);
 
             #endregion
 
