@@ -134,7 +134,7 @@ namespace CaldeLor.Pages.PageHy
 
             // Travel is stored in 0.02 mm steps, so 1.50 mm gives 75. A byte holds at most 255
             // steps, which is 5.10 mm.
-            PressTravel = (byte)(slider.Value / 0.02);
+            PressTravel = (byte)Math.Round(slider.Value / 0.02);
 
             sldPressStroke.Tag = string.Format("{0:f2}mm", sldPressStroke.Value);
             tbkPress.Text = string.Format("{0:f2}",sldPressStroke.Value); 
@@ -168,7 +168,7 @@ namespace CaldeLor.Pages.PageHy
             var slider = sender as Slider;
 
             // Uses the same 0.02 mm steps as press.
-            ReleaseTravel = (byte)(slider.Value / 0.02);
+            ReleaseTravel = (byte)Math.Round(slider.Value / 0.02);
 
             sldReleaseStroke.Tag = string.Format("{0:f2}mm", sldReleaseStroke.Value);
             tbkRelease.Text = string.Format("{0:f2}", sldReleaseStroke.Value);
@@ -229,8 +229,9 @@ namespace CaldeLor.Pages.PageHy
                 else
                 {
                     e.Handled = true;
+                    return;
                 }
-                if (num >= _device.TravelArray[0] && num <= _device.TravelArray[1])
+                if (num <= _device.TravelArray[1])
                 {
                     e.Handled = false;
                     return;
@@ -259,11 +260,13 @@ namespace CaldeLor.Pages.PageHy
                 {
                     // Enter commits the typed text. The slider clamps it to its Minimum and
                     // Maximum, and ValueChanged then rewrites the box with two decimals.
-                    sldPressStroke.Value = double.Parse(tbkPress.Text);
+                    double pressValue;
+                    if (double.TryParse(tbkPress.Text, out pressValue)) sldPressStroke.Value = pressValue;
                 }
                 else if(tbkRelease.IsFocused)
                 {
-                    sldReleaseStroke.Value = double.Parse(tbkRelease.Text);
+                    double releaseValue;
+                    if (double.TryParse(tbkRelease.Text, out releaseValue)) sldReleaseStroke.Value = releaseValue;
                 }
             }
         }
