@@ -151,9 +151,10 @@ namespace CaldeLor.Pages.PageHy
                 else
                 {
                     e.Handled = true;
+                    return;
                 }
 
-                if(num >= _keyboard.TravelArray[0] && num <= _keyboard.TravelArray[1])
+                if(num <= _keyboard.TravelArray[1])
                 {
                     e.Handled = false;
                     return;
@@ -175,7 +176,9 @@ namespace CaldeLor.Pages.PageHy
                 {
                     // Enter commits the typed text. The slider clamps it to its range, and
                     // ValueChanged rewrites the box with two decimals.
-                    sldStroke.Value = double.Parse(tbkPress.Text);
+                    double value;
+                    if (double.TryParse(tbkPress.Text, out value))
+                        sldStroke.Value = value;
                 }
             }
         }
