@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Input;
 using BelteTor;
@@ -54,9 +55,8 @@ namespace CaldeLor.Pages.PageHyOHIDV2.ModeModule
         {
             if (_device is IDeadZoneAdjust oHIDKeyboardStroke)
             {
-                // Converts mm back to raw units, truncating: 0.30 / 0.02 is 15; floating error can
-                // round a value down by one.
-                byte param = (byte)(this.sldStroke.Value / 0.02d);
+                // Converts mm back to raw units, rounding to the nearest unit: 0.30 / 0.02 is 15.
+                byte param = (byte)Math.Round(this.sldStroke.Value / 0.02d);
                 oHIDKeyboardStroke.SetDeadZoneValue(param);
                 _device.SaveProfiles();
             }
@@ -72,7 +72,7 @@ namespace CaldeLor.Pages.PageHyOHIDV2.ModeModule
             {
                 if (_device is IDeadZoneAdjust oHIDKeyboardStroke)
                 {
-                    byte param = (byte)(this.sldStroke.Value / 0.02d);
+                    byte param = (byte)Math.Round(this.sldStroke.Value / 0.02d);
                     oHIDKeyboardStroke.SetDeadZoneValue(param);
                     _device.SaveProfiles();
                 }
