@@ -37,8 +37,8 @@ namespace CaldeLor.Pages.PageHyOHIDV2
             InitializeComponent();
             this.Loaded += PageOHIDMode_Loaded;
             this.Unloaded += PageOHIDMode_Unloaded;
-            // Also subscribed in Loaded and removed only in Unloaded, so after one load cycle this
-            // handler stays attached once more than it is removed.
+            // Loaded removes this subscription before adding its own, so Unloaded detaches the
+            // handler completely.
             Global.LanguageChanged += LanguageChanged;
             this._pageStrokeHyOHIDV2 = pageStrokeHy;
             this._device = device;
@@ -48,6 +48,7 @@ namespace CaldeLor.Pages.PageHyOHIDV2
         {
             this.LanguageChanged();
             Global.KbModeChanged += KeyboardModeChanged;
+            Global.LanguageChanged -= LanguageChanged;
             Global.LanguageChanged += LanguageChanged;
             BelteTor.HyOHIDDevice device = this._device as BelteTor.HyOHIDDevice;
             // Assumes the device is an HyOHIDDevice; any other type makes the cast null and this
