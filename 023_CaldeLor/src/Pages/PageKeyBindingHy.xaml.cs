@@ -164,6 +164,8 @@ namespace CaldeLor.Pages
 		/// </summary>
 		private void PageAdvanceHy_Loaded(object sender, RoutedEventArgs e)
 		{
+			KeyBindingItems.CollectionChanged -= KeyBindingItems_CollectionChanged;
+			KeyBindingItems.CollectionChanged += KeyBindingItems_CollectionChanged;
 			LanguageChanged();
 			ThemeChanged();
 			base.SizeChanged += PageAdvanceHy_SizeChanged;
@@ -190,6 +192,7 @@ namespace CaldeLor.Pages
 			ButtonStyleEventSetter.ButtonClick -= btnSelected_Click;
 			ButtonStyleEventSetter.BtnDeleteClick -= btnDelete_Click;
 			KeyBindingItems.CollectionChanged -= KeyBindingItems_CollectionChanged;
+			PagePresetDKS.DKSPrstChanged -= DksPrsetChanged;
 			if (fm != null)
 			{
 				((DeviceBase)fm).ProfileSelectedChanged = (DeviceBase.ProfileSelectedChangedEvent)Delegate.Remove(((DeviceBase)fm).ProfileSelectedChanged, new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged));
@@ -308,6 +311,7 @@ namespace CaldeLor.Pages
 					{
 						continue;
 					}
+					bool failed = false;
 					foreach (UIElement child in cvButtons.Children)
 					{
 						if (!(child is CheckBox checkBox) || !(checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam) || ((TravelLabelParam)keyTravelLabelParam).KeyId != num)
@@ -330,11 +334,18 @@ namespace CaldeLor.Pages
 							// reset, so the box and the device model agree.
 							keyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.None;
 							((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID].FunctionId = HyKeyTravelFunctionIndex.None;
+							CheckDeleteInfo(keyTravelLabelParam.HyKeyTravelParam.KeyId, flag: false);
 						}
-						CheckDeleteInfo(keyTravelLabelParam.HyKeyTravelParam.KeyId, flag: false);
+						else
+						{
+							failed = true;
+						}
 						break;
 					}
-					KeyBindingItems.Remove(item);
+					if (!failed)
+					{
+						KeyBindingItems.Remove(item);
+					}
 					// The break is required because the foreach runs over KeyBindingItems, which
 					// was just modified.
 					break;
@@ -764,8 +775,11 @@ namespace CaldeLor.Pages
 			{
 				byte[] data = new byte[9] { param.DKS_Key1, param.DKS_Key2, param.DKS_Key3, param.DKS_Key4, param.TriggerCondition1, param.TriggerCondition2, param.TriggerCondition3, param.TriggerCondition4, param.Sensitivity_DKS };
 				flag = _hyKeyboard.SetTdksFunction(param.KeyId, data);
-				// The preset mark is computed from param itself, before the write result is known.
-				CheckDKSAddInfo(param.KeyId, param);
+				// The preset mark is computed from param itself once the write succeeds.
+				if (flag)
+				{
+					CheckDKSAddInfo(param.KeyId, param);
+				}
 			}
 			else if (param.FunctionId == HyKeyTravelFunctionIndex.MT)
 			{
@@ -844,6 +858,10 @@ namespace CaldeLor.Pages
 					}
 					SetCheckBoxSelected(selectedCheckBox, isSelected: false);
 				}
+			}
+			else
+			{
+				HideConfigMenu();
 			}
 			Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = (gdKeyConfigMenu.Visibility = Visibility.Collapsed)));
 			AnimationEffect.GridColumnHeightScale(gdKeyConfig.RowDefinitions[1], 0.0, 200.0, GridColumnHeightScale_Completed);
