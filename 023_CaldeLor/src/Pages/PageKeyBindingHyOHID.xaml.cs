@@ -253,6 +253,7 @@ namespace CaldeLor.Pages
                     {
                         if (item.KeyId == keyId)
                         {
+                            bool cleared = true;
                             foreach (var child in cvButtons.Children)
                             {
                                 CheckBox chkb = child as CheckBox;
@@ -265,7 +266,8 @@ namespace CaldeLor.Pages
                                         // three-byte command to take the advanced function off a
                                         // key.
                                         byte[] data = new byte[3] { 0x04, 0x00, 0x00 };
-                                        if (_hyKeyboard.SetKeyFunction(keyTravelParam.HyKeyTravelParam.KeyId, data))
+                                        cleared = _hyKeyboard.SetKeyFunction(keyTravelParam.HyKeyTravelParam.KeyId, data);
+                                        if (cleared)
                                         {
                                             if (keyTravelParam.BindingType == HyKeyTravelFunctionIndex.Macro)
                                             {
@@ -285,10 +287,13 @@ namespace CaldeLor.Pages
                                             _hyKeyboard.SaveProfiles();
                                         }
 
-                                        // This runs whether or not the device write succeeded. The
+                                        // This runs only when the device write succeeded. The
                                         // preset mark is cleared whenever the key is one of the
                                         // four preset keys.
-                                        CheckDeleteInfo(keyTravelParam.HyKeyTravelParam.KeyId, false);
+                                        if (cleared)
+                                        {
+                                            CheckDeleteInfo(keyTravelParam.HyKeyTravelParam.KeyId, false);
+                                        }
 
                                         break;
                                     }
@@ -297,7 +302,10 @@ namespace CaldeLor.Pages
 
                             // Removing inside the foreach is only valid because the loop breaks
                             // right after. Continuing the enumeration would throw.
-                            KeyBindingItems.Remove(item);
+                            if (cleared)
+                            {
+                                KeyBindingItems.Remove(item);
+                            }
                             break;
                         }
                     }
@@ -440,7 +448,7 @@ namespace CaldeLor.Pages
                         {
                             item.DKS_Key1 = mtData[0];
                             item.DKS_Key2 = mtData[2];
-                            item.Delay_MT = (short)((byte)(mtData[4] | (mtData[5] << 8)));
+                            item.Delay_MT = (short)(mtData[4] | (mtData[5] << 8));
                         }
                     }
                     else if (item.FunctionId == HyKeyTravelFunctionIndex.TGL)
@@ -448,7 +456,7 @@ namespace CaldeLor.Pages
                         if (_hyKeyboard.GetTglFunction(item.KeyId, out tglData))
                         {
                             item.DKS_Key1 = tglData[0];
-                            item.Delay_TGL = (short)((byte)(tglData[2] | (tglData[3] << 8)));
+                            item.Delay_TGL = (short)(tglData[2] | (tglData[3] << 8));
                         }
                     }
                     else if (item.FunctionId == HyKeyTravelFunctionIndex.Macro)
@@ -784,10 +792,12 @@ namespace CaldeLor.Pages
                 // sensitivity of 2 is sent as 10. GetTdksFunction reads byte 12 with the inverse
                 // factor.
                 data[12] = (byte)(param.Sensitivity_DKS / 0.2);
-                // The preset mark is updated from the new parameters before the device write and
-                // regardless of its result.
-                CheckDKSAddInfo(param.KeyId, param);
                 ret = _hyKeyboard.SetTdksFunction(param.KeyId, data);
+                // The preset mark is updated from the new parameters once the device write succeeds.
+                if (ret)
+                {
+                    CheckDKSAddInfo(param.KeyId, param);
+                }
             }
             else if (param.FunctionId == HyKeyTravelFunctionIndex.MT)
             {
@@ -919,6 +929,10 @@ namespace CaldeLor.Pages
 
                     SetCheckBoxSelected(chkb, false);
                 }
+            }
+            else
+            {
+                HideConfigMenu();
             }
 
             gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Hidden;
