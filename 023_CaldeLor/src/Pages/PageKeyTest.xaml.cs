@@ -22,6 +22,10 @@ namespace CaldeLor.Pages
         /// Per-frame width values for the key chips.
         /// </summary>
         private int[] wTemp = new int[] { 15, 30, 40, 20, 20, 50, 40, 35, 30, 25, 20 };
+        /// <summary>
+        /// Chips whose fade has started and which will be removed when it ends.
+        /// </summary>
+        private readonly HashSet<Button> fadingKeys = new HashSet<Button>();
 
         public PageKeyTest()
         {
@@ -70,7 +74,7 @@ namespace CaldeLor.Pages
                         foreach(Button btnChild in this.wpKey.Children)
                         {
                             var child = btnChild.DataContext as CharacterKey;
-                            if (child == currKey)
+                            if (child == currKey && !fadingKeys.Contains(btnChild))
                             {
                                 isExist = true;
                                 break;
@@ -109,6 +113,7 @@ namespace CaldeLor.Pages
                             var child = btnChild.DataContext as CharacterKey;
                             if (child == currKey)
                             {
+                                fadingKeys.Add(btnChild);
                                 UiLibrary.AnimationEffect.OpacityAnimationShow(btnChild, 1.0, 0, 800, OpacityChanged_Completed);
                                 return;
                             }
@@ -132,6 +137,7 @@ namespace CaldeLor.Pages
                 var btn = Storyboard.GetTarget(clock.Children[0].Timeline as DoubleAnimation) as Button;
                 if (btn != null)
                 {
+                    fadingKeys.Remove(btn);
                     if (wpKey.Children.Contains(btn))
                     {
                         wpKey.Children.Remove(btn);
