@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -14,6 +15,7 @@ namespace CaldeLor.Pages
     public partial class PageKeyTestOHID : Page
     {
         int[] wTemp = new[] { 15, 30, 40, 20, 20, 50, 40, 35, 30, 25, 20 };
+        HashSet<Button> fadingButtons = new HashSet<Button>();
 
         public PageKeyTestOHID()
         {
@@ -57,7 +59,7 @@ namespace CaldeLor.Pages
                         bool isExist = false;
                         foreach (Button button in wpKey.Children)
                         {
-                            if (button.DataContext as CharacterKey == key)
+                            if (button.DataContext as CharacterKey == key && !fadingButtons.Contains(button))
                             {
                                 isExist = true;
                                 break;
@@ -89,6 +91,7 @@ namespace CaldeLor.Pages
                         {
                             if (button.DataContext as CharacterKey == key)
                             {
+                                fadingButtons.Add(button);
                                 AnimationEffect.OpacityAnimationShow(button, 1, 0, 800, new EventHandler(OpacityChanged_Completed));
                                 break;
                             }
@@ -107,6 +110,7 @@ namespace CaldeLor.Pages
                 Button button = Storyboard.GetTarget((DoubleAnimation)obj.Children[0].Timeline) as Button;
                 if (button != null)
                 {
+                    fadingButtons.Remove(button);
                     if (wpKey.Children.Contains(button))
                     {
                         wpKey.Children.Remove(button);
