@@ -48,6 +48,7 @@ namespace CaldeLor.Pages
             ParseKeyboardData(vk, usageId, flags);
             return IntPtr.Zero;
         }
+        private readonly HashSet<Button> fadingKeys = new HashSet<Button>();
         int[] wTemp = new int[]
         {
             15,30,40,20,20,50,40,35,30,25,20
@@ -72,7 +73,7 @@ namespace CaldeLor.Pages
                         bool isFind = false;
                         foreach (Button item in wpKey.Children)
                         {
-                            if (item.DataContext as CharacterKey == currentKey)
+                            if (item.DataContext as CharacterKey == currentKey && !fadingKeys.Contains(item))
                             {
                                 isFind = true;
                                 break;
@@ -115,6 +116,7 @@ namespace CaldeLor.Pages
                                 // Fades opacity from 1 to 0 over 800. The button is removed only
                                 // in the completion handler, so it stays in the panel until the
                                 // fade ends.
+                                fadingKeys.Add(key);
                                 AnimationEffect.OpacityAnimationShow(
                                     key,
                                     1,
@@ -141,6 +143,10 @@ namespace CaldeLor.Pages
             {
                 animationClock.Completed -= OpacityChanged_Completed;
                 Button button = Storyboard.GetTarget((DoubleAnimation)animationClock.Children[0].Timeline) as Button;
+                if (button != null)
+                {
+                    fadingKeys.Remove(button);
+                }
                 if (button != null && wpKey.Children.Contains(button))
                 {
                     wpKey.Children.Remove(button);
