@@ -141,8 +141,8 @@ namespace CaldeLor.Pages
         {
             cmbbTravelMode.SelectionChanged -= CmbbTravelMode_SelectionChanged;
             PageProductTravel.CanvasMouseLeftButtonUp -= Canvas_LeftMouseButtonUp;
-            // The profile handler is detached only while fm is still the current device.
-            if (Global.CurrDevice == fm)
+            // The profile handler is detached from this page's device.
+            if (fm != null)
             {
                 fm.ProfileSelectedChanged -= ProfileSelectedChanged;
             }
@@ -595,7 +595,7 @@ namespace CaldeLor.Pages
                         // giving Cancel exactly one step back.
                         Buffer.BlockCopy(this._travelData, 0, this._travelDataBackup, 0, length);
                         Buffer.BlockCopy(travelData, 0, this._travelData, 0, length);
-                        this._pageProduct.RefreshLabel(this._travelMode, this._travelData);
+                        this._pageProduct.RefreshLabel((byte)(sel + 3), this._travelData);
                         byte mode = (byte)(sel + 3);
                         flag = itravel.SetTravelMode(this._currentProfile.ProfileId, mode);
                     }
