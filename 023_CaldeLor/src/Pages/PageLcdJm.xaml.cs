@@ -95,7 +95,7 @@ namespace CaldeLor.Pages
         private bool _isFistLoadPage = true;
         private string _saveProgress;                       //更新gif保存至设备的进度
         /// <summary>
-        /// Also the loop condition in WaitForGifSave; DeviceRemove clears it to end that loop.
+        /// DeviceRemove clears it when the keyboard is removed.
         /// </summary>
         private bool _isWriteLcd = false;                   //正在向设备写入gif图片数据的标志
         private WndWait _waitDlg;
@@ -463,7 +463,14 @@ namespace CaldeLor.Pages
                 int index = (int)rb.Tag;
                 CurrentTable.ActiveId = (byte)(index);
                 BelteTor.JmLcdInterface.SetLcdIndex<BelteTor.IJmLcd>(fm as BelteTor.IJmLcd, index + 1);
-                lbCurrentVideo.Content = string.Format("{0}: {1}{2}", LangLibrary.Language.GetText(LangKey.current, LangKey.bootup), LangLibrary.Language.GetText(LangKey.bootup), CurrentTable.ActiveId + 1);
+                if (index < (fm as BelteTor.IJmLcd).DefaultFlashTable.MaxVideoNumb)
+                {
+                    lbCurrentVideo.Content = string.Format("{0}: {1}{2}", LangLibrary.Language.GetText(LangKey.current, LangKey.bootup), LangLibrary.Language.GetText(LangKey.bootup), CurrentTable.ActiveId + 1);
+                }
+                else
+                {
+                    lbCurrentVideo.Content = string.Format("{0}: {1}", LangLibrary.Language.GetText(LangKey.current, LangKey.bootup), LangLibrary.Language.GetText(LangKey.shutdown));
+                }
             }
         }
         /// <summary>
@@ -584,7 +591,7 @@ namespace CaldeLor.Pages
                 this.gdGifThumbArea.Background = this.gdGifPreviewArea.Background = this.gdGifFrameArea.Background = this.gdRight.Background = this.gdGifOptArea.Background = this.gdEditArea.Background = spResultOptArea.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 224, 224, 224));
                 tbkLcdSwitchTips.Foreground = this.tbkLcdSwitch.Foreground = this.lbText.Foreground = this.tbkLcdSwitch.Foreground = this.btnEditMode.Foreground = this.btnPreviewMode.Foreground = this.tbText.Foreground = this.btnAddFrame.Foreground = this.btnDeleteFrame.Foreground = this.btnCopyFrame.Foreground = this.chkPen.Foreground = this.chkErase.Foreground = this.btnUndo.Foreground = this.btnRedo.Foreground = this.btnReset.Foreground = new System.Windows.Media.SolidColorBrush(Global.COLOR_BLACK);
                 this.btnEditMode.BorderBrush = this.lbCurrentVideo.Foreground = this.lbDriverVideo.Foreground = this.bdCurrentVideo.BorderBrush = this.bdDriverVideo.BorderBrush = btnSaveGif.Foreground = btnPreviewMode.BorderBrush = new System.Windows.Media.SolidColorBrush(Global.COLOR_SECONDARY);
-                tbkLcdSwitchTips.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(0x60, 255, 255, 255));
+                tbkLcdSwitchTips.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(0x60, 0, 0, 0));
                 this.tbText.Background = btnAddFrame.Background = this.btnDeleteFrame.Background = this.btnCopyFrame.Background = this.chkPen.Background = this.chkErase.Background = this.btnUndo.Background = this.btnRedo.Background = this.btnSaveGif.BorderBrush = this.btnReset.Background = new System.Windows.Media.SolidColorBrush(Global.COLOR_WHITE);
                 this.btnSaveToDevice.Foreground = this.btnRestore.Foreground = this.btnExportGif.Foreground = new System.Windows.Media.SolidColorBrush(Global.COLOR_WHITE);
                 this.btnSaveToDevice.Background = this.btnRestore.Background = this.btnExportGif.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(139, 139, 139));
@@ -1540,10 +1547,22 @@ namespace CaldeLor.Pages
             ofd.Filter = "Imgage Files" + "|*.gif;*.jpg;*.bmp;*.png";
             if (ofd.ShowDialog() == true)
             {
-                System.Drawing.Bitmap animatedGif = new System.Drawing.Bitmap(ofd.FileName);
-                FrameDimension fd = new FrameDimension(animatedGif.FrameDimensionsList[0]);
-                // A still image reports one frame and is imported as a one-frame animation.
-                int frameCount = animatedGif.GetFrameCount(fd);
+                System.Drawing.Bitmap animatedGif = null;
+                FrameDimension fd;
+                int frameCount;
+                try
+                {
+                    animatedGif = new System.Drawing.Bitmap(ofd.FileName);
+                    fd = new FrameDimension(animatedGif.FrameDimensionsList[0]);
+                    // A still image reports one frame and is imported as a one-frame animation.
+                    frameCount = animatedGif.GetFrameCount(fd);
+                }
+                catch (Exception ex)
+                {
+                    animatedGif?.Dispose();
+                    _ = System.Windows.MessageBox.Show(ex.Message);
+                    return;
+                }
                 // At most 200 frames are imported. Any file with 200 or more frames shows the
                 // notice row, including one with exactly 200.
                 if (frameCount >= 200)
@@ -1655,6 +1674,7 @@ namespace CaldeLor.Pages
             // The new blank frame goes right after the selected one. With nothing selected, it
             // goes after the first frame.
             imgGif.Insert(index + 1, gifImage);
+            _imgOptStack.Insert(index + 1, new ImgOptStack());
             // List<GifImage> raises no change notifications, so ItemsSource is detached and
             // reattached to refresh the ListView. IDs are renumbered 1..Count in list order
             // because the undo stacks and btnUndo_Click index by ID - 1.
@@ -1669,10 +1689,11 @@ namespace CaldeLor.Pages
             lvFrame.SelectedItem = gifImage;
             // The folder is rewritten after a 100 ms delay, back on the UI thread via
             // Task_SaveGifFile.
+            GifThumb thumb = lvGifThumb.SelectedItem as GifThumb;
             Thread th = new Thread(delegate ()
             {
                 Thread.Sleep(100);
-                Task_SaveGifFile(imgGif);
+                Task_SaveGifFile(new object[] { imgGif, thumb });
             });
             th.Start();
         }
@@ -1691,6 +1712,7 @@ namespace CaldeLor.Pages
             int index = lvFrame.SelectedIndex < 0 ? 0 : lvFrame.SelectedIndex;
             GifImage gifImage = new GifImage(srcInfo);
             imgGif.Insert(index + 1, gifImage);
+            _imgOptStack.Insert(index + 1, new ImgOptStack());
             lvFrame.ItemsSource = null;
             int id = 1;
             foreach (GifImage item in imgGif)
@@ -1700,10 +1722,11 @@ namespace CaldeLor.Pages
             }
             lvFrame.ItemsSource = imgGif;
             lvFrame.SelectedItem = gifImage;
+            GifThumb thumb = lvGifThumb.SelectedItem as GifThumb;
             Thread th = new Thread(delegate ()
             {
                 Thread.Sleep(100);
-                Task_SaveGifFile(imgGif);
+                Task_SaveGifFile(new object[] { imgGif, thumb });
             });
             th.Start();
         }
@@ -1721,6 +1744,7 @@ namespace CaldeLor.Pages
             }
             int index = lvFrame.SelectedIndex;
             imgGif.Remove(imgInfo);
+            _imgOptStack.RemoveAt(index);
             lvFrame.ItemsSource = null;
             int id = 1;
             foreach (GifImage item in imgGif)
@@ -1796,11 +1820,13 @@ namespace CaldeLor.Pages
         {
             GifImage img = lvFrame.SelectedItem as GifImage;
             if (img == null) return;
+            int id = (int)img.ID;
             SetImageOperateStack(ref img, ImageOperateIndex.Undo);
             List<GifImage> gifImages = lvFrame.ItemsSource as List<GifImage>;
             // Undo hands back the snapshot as a separate object. Clone copies it into the instance
             // the list holds, so the ListView items stay the same objects.
-            gifImages[(int)img.ID - 1].Clone(img);
+            gifImages[id - 1].Clone(img);
+            gifImages[id - 1].ID = id;
             this.imgBg.ImageSource = img.ImageBackup;
             this.ImgPreview.Source = img.ImagePreview;
         }
@@ -1809,6 +1835,7 @@ namespace CaldeLor.Pages
         {
             GifImage img = lvFrame.SelectedItem as GifImage;
             if (img == null) return;
+            int id = (int)img.ID;
             SetImageOperateStack(ref img, ImageOperateIndex.Redo);
             // Redo may hand back null; then the frame is left as it is.
             if (img == null)
@@ -1816,15 +1843,16 @@ namespace CaldeLor.Pages
                 return;
             }
             List<GifImage> gifImages = lvFrame.ItemsSource as List<GifImage>;
-            gifImages[(int)img.ID - 1].Clone(img);
+            gifImages[id - 1].Clone(img);
+            gifImages[id - 1].ID = id;
             this.imgBg.ImageSource = img.ImageBackup;
             this.ImgPreview.Source = img.ImagePreview;
         }
         private void RecordImageOperate(GifImage gifImg)
         {
             int index = (int)gifImg.ID - 1;
-            // The stacks were sized when the animation was loaded. A frame whose ID - 1 lies past
-            // the end, such as one later added at the end, gets no undo record.
+            // The stacks were sized when the animation was loaded and follow frame inserts and
+            // deletes. A frame whose ID - 1 lies past the end gets no undo record.
             if (_imgOptStack == null || index >= _imgOptStack.Count)
             {
                 return;
@@ -1902,8 +1930,9 @@ namespace CaldeLor.Pages
         }
 
         /// <summary>
-        /// Rewrites the selected animation's folder from the in-memory frames, on the UI thread
-        /// through BeginInvoke. The folder is deleted and recreated so that files for removed or
+        /// Rewrites the folder of the animation selected when the save was requested (obj holds
+        /// the frames and that thumb), on the UI thread through BeginInvoke. The folder is deleted
+        /// and recreated so that files for removed or
         /// shifted frames cannot survive. Frames are saved as 000.bmp, 001.bmp, ... in list order.
         /// </summary>
         private void Task_SaveGifFile(object obj)
@@ -1911,8 +1940,9 @@ namespace CaldeLor.Pages
             Application.Current.Dispatcher.BeginInvoke(new Action(delegate ()
             {
 
-                List<GifImage> imgGif = obj as List<GifImage>;
-                GifThumb thumb = lvGifThumb.SelectedItem as GifThumb;
+                object[] args = obj as object[];
+                List<GifImage> imgGif = args[0] as List<GifImage>;
+                GifThumb thumb = args[1] as GifThumb;
                 int activeId = lvFrame.SelectedIndex;
                 if (thumb != null)
                 {
@@ -1927,7 +1957,7 @@ namespace CaldeLor.Pages
                         // SaveText bakes each frame's text into its bitmap and removes the text
                         // items. After saving, no frame has editable text left.
                         SaveText(imgGif[i]);
-                        if (i == activeId)
+                        if (i == activeId && lvFrame.ItemsSource == imgGif)
                         {
                             ImgPreview.Source = imgGif[i].ImagePreview;
                         }
@@ -1966,10 +1996,11 @@ namespace CaldeLor.Pages
                 }
             }
 
+            GifThumb thumb = lvGifThumb.SelectedItem as GifThumb;
             Thread th = new Thread(delegate ()
             {
                 Thread.Sleep(500);
-                Task_SaveGifFile(imgGif);
+                Task_SaveGifFile(new object[] { imgGif, thumb });
             });
             th.Start();
         }
@@ -1994,13 +2025,20 @@ namespace CaldeLor.Pages
             {
                 using (MemoryStream stream = new MemoryStream())
                 {
+                    List<IDisposable> frameBitmaps = new List<IDisposable>();
                     using (Gif89a gifFile = new Gif89a(stream, FrameOptimization.Default, 0, null))
                     {
                         foreach (GifImage item in imgGif)
                         {
-                            GifFrame frame = new GifFrame(ImageOperator.BitmapFromSource(item.ImageSmall), false, 10, ColorQuantizationQuality.Reasonable);
+                            var bmp = ImageOperator.BitmapFromSource(item.ImageSmall);
+                            frameBitmaps.Add(bmp);
+                            GifFrame frame = new GifFrame(bmp, false, 10, ColorQuantizationQuality.Reasonable);
                             gifFile.AddFrame(frame);
                         }
+                    }
+                    foreach (IDisposable frameBitmap in frameBitmaps)
+                    {
+                        frameBitmap.Dispose();
                     }
                     using (FileStream fs = new FileStream(sfd.FileName, FileMode.Create, FileAccess.ReadWrite))
                     {
@@ -2058,8 +2096,8 @@ namespace CaldeLor.Pages
             int realWidthCnt = rgbSize % 256;
             int realWidthBuf = (realWidthCnt == 0) ? rgbSize : (rgbSize + (256 - realWidthCnt));
             int INDEX = CurrentTable.ActiveId + 1;
-            // The frame cap comes from slot 0 of the default table, whichever slot is active.
-            ushort packFrames = (ushort)((imgGif.Count > lcd.DefaultFlashTable.VideoList[0].MaxCount) ? lcd.DefaultFlashTable.VideoList[0].MaxCount : imgGif.Count);
+            // The frame cap comes from the active slot's entry in the default table.
+            ushort packFrames = (ushort)((imgGif.Count > lcd.DefaultFlashTable.VideoList[CurrentTable.ActiveId].MaxCount) ? lcd.DefaultFlashTable.VideoList[CurrentTable.ActiveId].MaxCount : imgGif.Count);
             ushort framesReal = CurrentTable.VideoList[CurrentTable.ActiveId].MaxCount;
 
             uint firstAddr = CurrentTable.VideoList[CurrentTable.ActiveId].Address;
@@ -2075,7 +2113,11 @@ namespace CaldeLor.Pages
             // fill 45000 of 45312 bytes.
             for (int i = 0; i < packFrames; i++)
             {
-                byte[] lcdFormatData = ImageOperator.ConvertFrameToRgb565JmLcd(ImageOperator.BitmapFromSource(imgGif[i].ImageSmall));
+                byte[] lcdFormatData;
+                using (var frameBitmap = ImageOperator.BitmapFromSource(imgGif[i].ImageSmall))
+                {
+                    lcdFormatData = ImageOperator.ConvertFrameToRgb565JmLcd(frameBitmap);
+                }
                 Buffer.BlockCopy(lcdFormatData, 0, _sendBuff, pos, lcdFormatData.Length);
                 pos += lcdFormatData.Length;
                 if (i == 0)
@@ -2099,7 +2141,7 @@ namespace CaldeLor.Pages
             }
             if (step2)
             {
-                // Forcing 100% is what lets the wait loop in WaitForGifSave close its dialog.
+                // Forcing 100% shows the finished write in the wait dialog.
                 SaveProgress = string.Format("100%");
                 Dispatcher.Invoke(new Action(delegate ()
                   {
@@ -2170,7 +2212,11 @@ namespace CaldeLor.Pages
                 int pos = 0;
                 for (int i = 0; i < packFrames; i++)
                 {
-                    byte[] lcdFormatData = ImageOperator.ConvertFrameToRgb565JmLcd(ImageOperator.BitmapFromSource(imgSourceList[i]));
+                    byte[] lcdFormatData;
+                    using (var frameBitmap = ImageOperator.BitmapFromSource(imgSourceList[i]))
+                    {
+                        lcdFormatData = ImageOperator.ConvertFrameToRgb565JmLcd(frameBitmap);
+                    }
                     Buffer.BlockCopy(lcdFormatData, 0, _sendBuff, pos, lcdFormatData.Length);
                     pos += lcdFormatData.Length;
                     if (i == 0)
@@ -2189,6 +2235,7 @@ namespace CaldeLor.Pages
                 UsbHidDevice.JmUsbHidDevice.LcdInformation lcdInfo = AllLcdAttr.LcdInfors[CurrentTable.ActiveId];
                 int lcdAddr = GetAddress(INDEX);
                 DebugEx.DebugString($"lcd编号={INDEX}, Lcd Address= 0x{lcdAddr:X8},写入大小 Size=0x{_sendBuff.Length:X8} EndAddress=0x{lcdAddr + _sendBuff.Length:X8}");
+                step2 = false;
                 step1 = BelteTor.JmLcdInterface.WriteLCDPrepare<BelteTor.IJmLcd>(lcd, (byte)1, (byte)(INDEX + 1), (ushort)lcd.PixWidth, (ushort)lcd.PixHeight, lcdAddr, (ushort)lcdInfo.LcdSpeed, (byte)(packFrames));
 
                 if (step1)
@@ -2230,16 +2277,15 @@ namespace CaldeLor.Pages
 
                 BelteTor.JmLcdInterface.SetLcdIndex<BelteTor.IJmLcd>(lcd, 1);
             }));
-            ProcessCallback(100);
+            ProcessPercent(100);
 
             _isRestoreGif = false;
             _isWriteLcd = false;
         }
         /// <summary>
         /// Shows a modal wait dialog bound to SaveProgress while SaveGifToDevice runs on an STA
-        /// worker. The dialog closes only once SaveProgress contains "100%", or when DeviceRemove
-        /// clears _isWriteLcd. The flag is set again after SaveGifToDevice because that method
-        /// clears it on return.
+        /// worker. The dialog closes once SaveGifToDevice returns, whether or not the write
+        /// succeeded; DeviceRemove closes it earlier when the keyboard is removed.
         /// </summary>
         public void WaitForGifSave(MainWindow win)
         {
@@ -2247,21 +2293,14 @@ namespace CaldeLor.Pages
             Thread th = new Thread(delegate ()
             {
                 this.SaveGifToDevice();
-                _isWriteLcd = true;
-                while (_isWriteLcd)
+                Dispatcher.Invoke(new Action(delegate ()
                 {
-                    // Polls every 10 ms.
-                    if (this.SaveProgress.Contains("100%"))
+                    // DeviceRemove clears _waitDlg once it has closed the dialog itself.
+                    if (_waitDlg != null)
                     {
-                        _isWriteLcd = false;
-                        _waitDlg.Dispatcher.Invoke(new Action(delegate ()
-                        {
-                            _waitDlg.CloseWindow();
-                        }));
-                        break;
+                        _waitDlg.CloseWindow();
                     }
-                    Thread.Sleep(10);
-                }
+                }));
             })
             {
                 IsBackground = true
@@ -2297,8 +2336,8 @@ namespace CaldeLor.Pages
             {
                 return;
             }
-            // Progress is reset first; a "100%" left over from the previous write would otherwise
-            // end the wait loop at once.
+            // Progress is reset first so the dialog does not start from the previous write's
+            // "100%".
             SaveProgress = string.Format("0%");
             WaitForGifSave(_mainWindow);
         }
@@ -2454,7 +2493,7 @@ namespace CaldeLor.Pages
             return (int)lcd.ImageAddressStartPoints[index];
         }
         /// <summary>
-        /// Ends the WaitForGifSave loop and closes its dialog when the keyboard is removed.
+        /// Clears the write flag and closes the WaitForGifSave dialog when the keyboard is removed.
         /// </summary>
         public void DeviceRemove()
         {
