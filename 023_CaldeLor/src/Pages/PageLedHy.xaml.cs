@@ -127,12 +127,9 @@ namespace CaldeLor.Pages
 
         private void PageLed_Unloaded(object sender, RoutedEventArgs e)
         {
-            // The profile handler is removed only while this page's device is the global current
-            // device; for any other device the subscription stays in place.
-            if (Global.CurrDevice == fm)
-            {
-                fm.ProfileSelectedChanged -= ProfileSelectedChanged;
-            }
+            // The profile handler added in Loaded is removed whichever device is the global
+            // current device.
+            fm.ProfileSelectedChanged -= ProfileSelectedChanged;
             LedInterface.SetVirtualLedEffect -= _pageLedEffect.SetVirtualLedEffect;
             this.SizeChanged -= PageLed_SizeChanged;
             MainWindow.LedEffectChanged -= LedEffectChaged;
@@ -417,10 +414,9 @@ namespace CaldeLor.Pages
             LedController.StartLedEffect(null, null);
             int region_sel = 0;
             // Walks the selected profile's parameters in order, so region_sel is the region index;
-            // _obscCustomColor is reloaded for each and ends holding the last region's colours.
+            // _obscCustomColor is loaded only for the region on screen.
             foreach (ProfileLedParam param in fm.ObscProfiles[selectedId].LedParams)
             {
-                this._obscCustomColor = ColorByteToCollection(param.ColorList);
                 //设置右边页面
                 SetLedRegionPageController(region_sel, param);
                 // Only the region on screen drives the colour mode, and at that moment
@@ -428,6 +424,7 @@ namespace CaldeLor.Pages
                 // profile is chosen again.
                 if (region_sel == _currentRegionId)
                 {
+                    this._obscCustomColor = ColorByteToCollection(param.ColorList);
                     ColorSelecteMode mode = param.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
                     cmbbColorMode.SelectedIndex = (int)mode;
                     ColorSelectedModeChanged(mode, setCmd);
@@ -560,13 +557,17 @@ namespace CaldeLor.Pages
 
             SetLedRegionPageController(sel, ledParam);
 
-            this._obscCustomColor = ColorByteToCollection(ledParam.ColorList);
+            if (sel == _currentRegionId)
+            {
+                this._obscCustomColor = ColorByteToCollection(ledParam.ColorList);
 
-            this._currentColorId = 0;
-            ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
-            cmbbColorMode.SelectedIndex = (int)mode;
-            // Uses the default setCmd of true, so the colours are always sent for this event.
-            ColorSelectedModeChanged(mode);
+                this._currentColorId = 0;
+                ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
+                cmbbColorMode.SelectedIndex = (int)mode;
+                // Uses the default setCmd of true, so the colours are sent when this event is for
+                // the shown region.
+                ColorSelectedModeChanged(mode);
+            }
             bool result = true;
             
             if (result)
@@ -591,12 +592,15 @@ namespace CaldeLor.Pages
 
             SetLedRegionPageController(sel, ledParam);
 
-            this._obscCustomColor = ColorByteToCollection(ledParam.ColorList);
+            if (sel == _currentRegionId)
+            {
+                this._obscCustomColor = ColorByteToCollection(ledParam.ColorList);
 
-            this._currentColorId = 0;
-            ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
-            cmbbColorMode.SelectedIndex = (int)mode;
-            ColorSelectedModeChanged(mode, ((ledParam.HyLed.ControlByte & 0x01) == 0));
+                this._currentColorId = 0;
+                ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
+                cmbbColorMode.SelectedIndex = (int)mode;
+                ColorSelectedModeChanged(mode, ((ledParam.HyLed.ControlByte & 0x01) == 0));
+            }
             _pageRegions[sel].SetSyncedButton();
             frameLedEffect.Focus();
             return true;
@@ -928,7 +932,11 @@ namespace CaldeLor.Pages
                 Point pW = new Point();
                 pW.X = pP.X + 1;
                 pW.Y = pP.Y;
-                float dx = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
+                float dx;
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    dx = g.DpiX;
+                }
                 pW.X = pW.X * 96 / dx;
                 pW.Y = pW.Y * 96 / dx;
                 // The menu's single entry is keyed by the colour index; the delete handler reads
@@ -950,7 +958,7 @@ namespace CaldeLor.Pages
             // deleting index 2 of [A,B,C] leaves [A,B] and selects index 1.
             if (0 <= id)
             {
-                this._obscCustomColor.Remove(this._obscCustomColor[id]);
+                this._obscCustomColor.RemoveAt(id);
                 this._currentColorId = id;
                 if (_currentColorId == _obscCustomColor.Count)
                 {
