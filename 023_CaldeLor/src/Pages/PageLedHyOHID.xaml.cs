@@ -144,12 +144,8 @@ namespace CaldeLor.Pages
 
         private void PageLed_Unloaded(object sender, RoutedEventArgs e)
         {
-            // The profile handler is detached only while fm is still Global.CurrDevice. The other
-            // handlers are always removed.
-            if (Global.CurrDevice == fm)
-            {
-                fm.ProfileSelectedChanged -= new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged);
-            }
+            // The profile handler and the other handlers are always removed.
+            fm.ProfileSelectedChanged -= new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged);
 
             LedInterface.SetVirtualLedEffect -= new SetVirtualLedEffectEvent(_pageLedEffect.SetVirtualLedEffect);
 
@@ -449,11 +445,10 @@ namespace CaldeLor.Pages
             // current region.
             foreach (ProfileLedParam ledParam in fm.ObscProfiles[selectedId].LedParams)
             {
-                _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
-
                 SetLedRegionPageController(i, ledParam);
                 if (i == _currentRegionId)
                 {
+                    _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
                     ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
                     cmbbColorMode.SelectedIndex = (int)mode;
                     ColorSelectedModeChanged(mode, setCmd);
@@ -566,7 +561,8 @@ namespace CaldeLor.Pages
 
         /// <summary>
         /// Handles an effect change for a region. regionId is mapped to its selected index, the new
-        /// effect is stored, and the colour mode is reapplied with setCmd at its default of true.
+        /// effect is stored, and for the shown region the colour mode is reapplied with setCmd at
+        /// its default of true.
         /// The region's synced button is always refreshed, and the method returns true.
         /// </summary>
         private bool LedEffectChaged(byte regionId, byte effect)
@@ -578,11 +574,14 @@ namespace CaldeLor.Pages
             ledParam.ActiveEffect = effect;
             SetLedRegionPageController(sel, ledParam);
 
-            _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
-            _currentColorId = 0;
-            ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
-            cmbbColorMode.SelectedIndex = (int)mode;
-            ColorSelectedModeChanged(mode);
+            if (sel == _currentRegionId)
+            {
+                _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
+                _currentColorId = 0;
+                ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
+                cmbbColorMode.SelectedIndex = (int)mode;
+                ColorSelectedModeChanged(mode);
+            }
 
             bMemorySucceed = true;
 
@@ -606,11 +605,14 @@ namespace CaldeLor.Pages
             ledParam.ActiveEffect = effect;
             SetLedRegionPageController(sel, ledParam);
 
-            _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
-            _currentColorId = 0;
-            ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
-            cmbbColorMode.SelectedIndex = (int)mode;
-            ColorSelectedModeChanged(mode, (ledParam.HyLed.ControlByte & 1) == 0);
+            if (sel == _currentRegionId)
+            {
+                _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
+                _currentColorId = 0;
+                ColorSelecteMode mode = ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
+                cmbbColorMode.SelectedIndex = (int)mode;
+                ColorSelectedModeChanged(mode, (ledParam.HyLed.ControlByte & 1) == 0);
+            }
             _pageRegions[sel].SetSyncedButton();
             this.frameLedEffect.Focus();
 
@@ -949,7 +951,11 @@ namespace CaldeLor.Pages
             System.Windows.Point point = new System.Windows.Point();
             point.X = p.X + 1;
             point.Y = p.Y;
-            float threshold = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
+            float threshold;
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                threshold = graphics.DpiX;
+            }
             point.X = point.X * 96 / threshold;
             point.Y = point.Y * 96 / threshold;
             Dictionary<int, string> colorDict = new Dictionary<int, string>();
@@ -970,7 +976,7 @@ namespace CaldeLor.Pages
             int sel = Convert.ToInt32((sender as Button).Tag);
             if (0 <= sel)
             {
-                _obscCustomColor.Remove(_obscCustomColor[sel]);
+                _obscCustomColor.RemoveAt(sel);
                 _currentColorId = sel;
                 if (_currentColorId == _obscCustomColor.Count)
                 {
@@ -1181,7 +1187,7 @@ namespace CaldeLor.Pages
             if (bFront)
             {
                 btnFront.Background = new SolidColorBrush(Global.COLOR_THEME);
-                btnSide.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
+                btnFront.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
 
                 btnSide.Background = new SolidColorBrush(Color.FromRgb(33, 33, 33));
                 btnSide.Foreground = new SolidColorBrush(Color.FromRgb(255, 255, 255));
