@@ -382,12 +382,12 @@ namespace CaldeLor.Pages
             // used as the region page index.
             foreach (ProfileLedParam ledParam in fm.ObscProfiles[selectedId].LedParams)
             {
-                _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
                 SetLedRegionPageController(regionId, ledParam);
 
                 // 如果改变的区域正是当前选择的区域
                 if (regionId == _currentRegionId)
                 {
+                    _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
                     ColorSelecteMode mode = (ledParam.IsRandom == true) ?
                                                 ColorSelecteMode.Random :
                                                     ColorSelecteMode.Custom;
@@ -561,18 +561,21 @@ namespace CaldeLor.Pages
                 }
 
                 SetLedRegionPageController(sel, ledParam);
-                // The colour panel is rebuilt from ledParam.ColorList, with the first colour
-                // selected.
-                _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
-                _currentColorId = 0;
+                // For the selected region, the colour panel is rebuilt from ledParam.ColorList,
+                // with the first colour selected.
+                if (sel == _currentRegionId)
+                {
+                    _obscCustomColor = ColorByteToCollection(ledParam.ColorList);
+                    _currentColorId = 0;
 
-                ColorSelecteMode mode = (ledParam.IsRandom == true) ?
-                                                            ColorSelecteMode.Random :
-                                                            ColorSelecteMode.Custom;
-                cmbbColorMode.SelectedIndex = (int)mode;
-                // Along with updating the panel this saves the colours back to the device for the
-                // selected region.
-                ColorSelectedModeChanged(mode);
+                    ColorSelecteMode mode = (ledParam.IsRandom == true) ?
+                                                                ColorSelecteMode.Random :
+                                                                ColorSelecteMode.Custom;
+                    cmbbColorMode.SelectedIndex = (int)mode;
+                    // Along with updating the panel this saves the colours back to the device for the
+                    // selected region.
+                    ColorSelectedModeChanged(mode);
+                }
                 // bSynced is forced true here, so the region's synced button is always set and the
                 // method always returns true.
                 bSynced = true;
@@ -899,7 +902,11 @@ namespace CaldeLor.Pages
             pos.Y = pt.Y;
 
             // 转换成当前dpi下的x,y坐标
-            float dpiX = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
+            float dpiX;
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                dpiX = graphics.DpiX;
+            }
             // Converts to device-independent units: at 144 dpi a cursor at 300 becomes 300 * 96 /
             // 144 = 200.
             pos.X = pos.X * 96 / dpiX;
@@ -920,9 +927,8 @@ namespace CaldeLor.Pages
             // A negative Tag, as on the "+" button, deletes nothing.
             if (0 <= tag)
             {
-                // Remove drops the first entry equal to that colour, which is the one at tag
-                // unless an earlier swatch has the same colour.
-                _obscCustomColor.Remove(_obscCustomColor[tag]);
+                // RemoveAt drops the entry at tag.
+                _obscCustomColor.RemoveAt(tag);
                 _currentColorId = tag;
                 // Deleting the last entry moves the selection back one: [A, B, C] with tag 2
                 // becomes [A, B] with index 1.
@@ -1023,7 +1029,7 @@ namespace CaldeLor.Pages
             }
 
             // 添加 + 按钮
-            if (((2 == effect) && (count < 1)) || ((11 == effect) && (count < 2)))
+            if (((2 == effect) && (count < 2)) || ((11 == effect) && (count < 2)))
             {
                 Button btnColor = new Button();
                 btnColor.Style = (Style)FindResource("LedCustomColorAddButtonStyle");
