@@ -160,9 +160,9 @@ namespace CaldeLor.Pages
         private bool LedEffectChagedNotification(byte regionId, byte effect)
         {
             // Handles an effect notification: it stores the new effect in the zone's profile entry
-            // and refreshes that zone's page. For multi-colour RGB zones it also reloads the
-            // colour list and sets the mode combo box, but unlike LedEffectChaged it does not call
-            // ColorSelectedModeChanged, so no colours are written to the device here.
+            // and refreshes that zone's page. For the selected zone, if it is a multi-colour RGB zone,
+            // it also reloads the colour list and sets the mode combo box, but unlike LedEffectChaged
+            // it does not call ColorSelectedModeChanged, so no colours are written to the device here.
             bool handled = true;
             // Device region ids are mapped to the index used by LedParams, _pageRegions and
             // RegionList.
@@ -170,7 +170,8 @@ namespace CaldeLor.Pages
             ProfileLedParam currentLedParam = _currentProfile.LedParams[(int) sel];
             currentLedParam.ActiveEffect = effect;
             this.SetLedRegionPageController(sel, currentLedParam);
-            if (_currentLed.RegionList[sel].LedType == (byte)TgKeyboard.DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED)
+            if (_currentLed.RegionList[sel].LedType == (byte)TgKeyboard.DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED
+                && sel == this._currentRegionId)
             {
                 this._obscCustomColor = this.ColorByteToCollection(currentLedParam.ColorList);
                 this._currentColorId = 0;
@@ -409,10 +410,10 @@ namespace CaldeLor.Pages
             int regionId = 0;
             foreach (ProfileLedParam ledParam in fm.ObscProfiles[selectedId].LedParams)
             {
-                this._obscCustomColor = this.ColorByteToCollection(ledParam.ColorList);
                 this.SetLedRegionPageController(regionId, ledParam);
                 if (regionId == this._currentRegionId)
                 {
+                    this._obscCustomColor = this.ColorByteToCollection(ledParam.ColorList);
                     ColorSelecteMode mode =
                         ledParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
                     this.cmbbColorMode.SelectedIndex = (int) mode;
@@ -555,7 +556,7 @@ namespace CaldeLor.Pages
         private bool LedEffectChaged(byte regionId, byte effect)
         {
             // Handles an effect change from the main window or a zone page: it stores the effect,
-            // refreshes the zone page, reloads the colours from the profile, then calls
+            // refreshes the zone page and, for the selected zone, reloads the colours and calls
             // ColorSelectedModeChanged, which also saves the colours to the device. The method
             // always returns true.
             bool handled = false;
@@ -563,14 +564,17 @@ namespace CaldeLor.Pages
             ProfileLedParam currentLedParam = _currentProfile.LedParams[(int) sel];
             currentLedParam.ActiveEffect = effect;
             this.SetLedRegionPageController(sel, currentLedParam);
-            this._obscCustomColor = this.ColorByteToCollection(currentLedParam.ColorList);
-            this._currentColorId = 0;
-            ColorSelecteMode mode =
-                currentLedParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
-            this.cmbbColorMode.SelectedIndex = (int) mode;
-            // ColorSelectedModeChanged works on _currentRegionId, so the colour update applies to
-            // the selected zone even when the effect changed on another zone.
-            this.ColorSelectedModeChanged(mode);
+            // ColorSelectedModeChanged works on _currentRegionId, so the colour panel is only
+            // reloaded when the effect changed on the selected zone.
+            if (sel == this._currentRegionId)
+            {
+                this._obscCustomColor = this.ColorByteToCollection(currentLedParam.ColorList);
+                this._currentColorId = 0;
+                ColorSelecteMode mode =
+                    currentLedParam.IsRandom ? ColorSelecteMode.Random : ColorSelecteMode.Custom;
+                this.cmbbColorMode.SelectedIndex = (int) mode;
+                this.ColorSelectedModeChanged(mode);
+            }
 
             handled = true;
             if (handled)
@@ -865,7 +869,9 @@ namespace CaldeLor.Pages
             };
             // GetCursorPos gives physical pixels while WPF positions use 96-DPI units: at 144 DPI
             // a cursor X of 1501 becomes 1501 * 96 / 144 ≈ 1000.7.
-            float scalingFactor = Graphics.FromHwnd(IntPtr.Zero).DpiX;
+            float scalingFactor;
+            using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
+                scalingFactor = graphics.DpiX;
             point.X = point.X * 96.0 / (double) scalingFactor;
             point.Y = point.Y * 96.0 / (double) scalingFactor;
 
@@ -888,7 +894,7 @@ namespace CaldeLor.Pages
             int tag = Convert.ToInt32((sender as Button).Tag);
             if (0 > tag)
                 return;
-            this._obscCustomColor.Remove(this._obscCustomColor[tag]);
+            this._obscCustomColor.RemoveAt(tag);
             this._currentColorId = tag;
             // Deleting the last entry moves the selection back by one: with 3 colours, deleting
             // index 2 leaves 2 colours and selects index 1.
@@ -982,9 +988,9 @@ namespace CaldeLor.Pages
                 button.Background = (Brush)new SolidColorBrush(this._obscCustomColor[index]);
                 this.wpColor.Children.Add((UIElement)button);
             }
-            // An add button (Tag -1) is appended only while effect 2 has no colour or effect 11
-            // has fewer than two.
-            if (effect == 2 && count < 1 || effect == 11 && count < 2)
+            // An add button (Tag -1) is appended only while effect 2 or effect 11 has fewer than
+            // two colours.
+            if (effect == 2 && count < 2 || effect == 11 && count < 2)
             {
                 Button button = new Button();
                 button.Style = (Style)this.FindResource("LedCustomColorAddButtonStyle");
