@@ -154,12 +154,8 @@ namespace CaldeLor.Pages
         /// <param name="e"></param>
         private void PageLed_Unloaded(object sender, RoutedEventArgs e)
         {
-            // ProfileSelectedChanged is detached only while this page's device is still
-            // Global.CurrDevice. Otherwise that subscription is left in place.
-            if (Global.CurrDevice == this.fm)
-            {
-                this.fm.ProfileSelectedChanged -= this.ProfileSelectedChanged;
-            }
+            // ProfileSelectedChanged is detached whichever device is now Global.CurrDevice.
+            this.fm.ProfileSelectedChanged -= this.ProfileSelectedChanged;
             LedInterface.SetVirtualLedEffect -= this._pageLedEffect.SetVirtualLedEffect;
             this.SizeChanged -= this.PageLed_SizeChanged;
 
@@ -511,8 +507,8 @@ namespace CaldeLor.Pages
         /// <summary>
         /// Reapplies a newly selected profile. StartLedEffect(null, null) is called first, then
         /// every region page is rebuilt from that profile's LedParams, using each entry's position
-        /// as the page index. For the current group region, ColorSelectedModeChanged runs inside
-        /// that region's iteration, while _obscCustomColor still holds that region's colours.
+        /// as the page index. _obscCustomColor is loaded only for the current region, and for the
+        /// current group region ColorSelectedModeChanged runs with those colours.
         /// </summary>
         private void SetLedByProfileId(Int32 selectedId)
         {
@@ -520,7 +516,10 @@ namespace CaldeLor.Pages
             int regionId = 0;
             foreach (ProfileLedParam ledParam in this.fm.ObscProfiles[selectedId].LedParams)
             {
-                this._obscCustomColor = this.ColorByteToCollection(ledParam.ColorList);
+                if (regionId == this._currentRegionId)
+                {
+                    this._obscCustomColor = this.ColorByteToCollection(ledParam.ColorList);
+                }
                 this.SetLedRegionPageController(regionId, ledParam);
                 if (this._currentLed.RegionList[this._currentRegionId].LedType == (byte)ledType.AVSGroup
                     && regionId == this._currentRegionId)
@@ -695,17 +694,19 @@ namespace CaldeLor.Pages
         {
             // Handles an effect change for the device region regionId, which is converted to a
             // list position. ActiveEffect is written into the current profile and the region page
-            // is refreshed. Group regions reload their colours, reset the selection to 0 and
-            // re-run the colour mode with device writes. Single regions reapply the whole profile
-            // and report the device result. Any other type returns false. Note that
-            // ColorSelectedModeChanged works on _currentRegionId, not on selectedId.
+            // is refreshed. The shown group region reloads its colours, resets the selection to 0
+            // and re-runs the colour mode with device writes. Single regions and other group
+            // regions reapply the whole profile and report the device result. Any other type
+            // returns false. Note that ColorSelectedModeChanged works on _currentRegionId, not on
+            // selectedId.
             bool result = false;
             int selectedId = this._currentLed.RegionIdToSelectedId(regionId);
             ProfileLedParam ledParam = this._currentProfile.LedParams[selectedId];
             ledParam.ActiveEffect = effect;
             this.SetLedRegionPageController(selectedId, ledParam);
             
-            if (this._currentLed.RegionList[selectedId].LedType == (byte)ledType.AVSGroup)
+            if (this._currentLed.RegionList[selectedId].LedType == (byte)ledType.AVSGroup
+                && selectedId == this._currentRegionId)
             {
                 this._obscCustomColor = this.ColorByteToCollection(ledParam.ColorList);
                 this._currentColorId = 0;
@@ -714,7 +715,8 @@ namespace CaldeLor.Pages
                 this.ColorSelectedModeChanged(avsMode);
                 result = true;
             }
-            else if (this._currentLed.RegionList[selectedId].LedType == (byte)ledType.AVSSingle)
+            else if (this._currentLed.RegionList[selectedId].LedType == (byte)ledType.AVSSingle
+                || this._currentLed.RegionList[selectedId].LedType == (byte)ledType.AVSGroup)
             {
                 result = this._currentLed.SetLedEffectByProfile(this.fm.sel_profile_id);
             }
@@ -734,15 +736,16 @@ namespace CaldeLor.Pages
         private bool LedEffectChagedNotification(byte regionId, byte effect)
         {
             // Like LedEffectChaged, but it passes setCmd false to ColorSelectedModeChanged and
-            // makes no device call for single regions. Because result starts true, the region is
-            // always marked as synced.
+            // makes no device call for single regions or other group regions. Because result starts
+            // true, the region is always marked as synced.
             bool result = true;
             int selectedId = this._currentLed.RegionIdToSelectedId(regionId);
             ProfileLedParam ledParam = this._currentProfile.LedParams[selectedId];
             ledParam.ActiveEffect = effect;
             this.SetLedRegionPageController(selectedId, ledParam);
 
-            if (this._currentLed.RegionList[selectedId].LedType == (byte)ledType.AVSGroup)
+            if (this._currentLed.RegionList[selectedId].LedType == (byte)ledType.AVSGroup
+                && selectedId == this._currentRegionId)
             {
                 this._obscCustomColor = this.ColorByteToCollection(ledParam.ColorList);
                 this._currentColorId = 0;
@@ -1137,6 +1140,7 @@ namespace CaldeLor.Pages
 
             var g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
             var dpiX = g.DpiX;
+            g.Dispose();
             point.X = point.X * 96 / dpiX;
             point.Y = point.Y * 96 / dpiX;
 
@@ -1164,7 +1168,7 @@ namespace CaldeLor.Pages
             int btnId = System.Convert.ToInt32((sender as Button).Tag);
             if (0 <= btnId)
             {
-                this._obscCustomColor.Remove(this._obscCustomColor[btnId]);
+                this._obscCustomColor.RemoveAt(btnId);
                 this._currentColorId = btnId;
 
                 // 删除最后一种颜色状态修改
@@ -1440,7 +1444,7 @@ namespace CaldeLor.Pages
             if (bFront)
             {
                 this.btnFront.Background = new SolidColorBrush(Global.COLOR_THEME);
-                this.btnSide.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
+                this.btnFront.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
                 btnSide.Background = new SolidColorBrush(Color.FromRgb(33, 33, 33));
                 btnSide.Foreground = new SolidColorBrush(Color.FromRgb(255, 255, 255));
                 this.btnFront.IsEnabled = false;
