@@ -76,6 +76,7 @@ namespace CaldeLor.Pages
             bool isEnabel = false;
             (_currentDevice as JmDevice).GetLongDistanceMode(_currentProfile.ProfileId, ref isEnabel);
             chkbLongDistance.IsChecked = isEnabel;
+            ShowStatus();
         }
 
         private void LanguageChanged()
