@@ -788,10 +788,14 @@ namespace CaldeLor.Pages
 
             // 校验数据完整性
             List<MacroDataCheck> tempCheck = new List<MacroDataCheck>();
-            // Both the byte buffer and the shown recorded rows are emptied here; the buffer is
-            // then refilled from the kept records.
+            // The byte buffer is emptied and the shown rows are reset to the rows from before
+            // recording; the buffer is then refilled from the kept records.
             _recodingData.Clear();
             _obscMacroDataRecord.Clear();
+            foreach (MacroData m in _macroDatasBackup)
+            {
+                _obscMacroDataRecord.Add(m);
+            }
             foreach (MacroDataCheck check in mdChecks)
             {
                 // A record that MacroDataCheck does not mark as intact is paired with a later one.
@@ -1212,6 +1216,10 @@ namespace CaldeLor.Pages
             // The verdict is stored on the drag manager so lvMacroData_Drop can refuse the drop; a
             // refused target row is painted red and an allowed one gets its hover color.
             _dragMgr.DisableDrop = !IsAllowItemMove(lv, srcIndex, dstIndex);
+            if (dstIndex < 0)
+            {
+                return;
+            }
             if (_dragMgr.DisableDrop)
             {
                 datas[dstIndex].DragColorString = "#FF0000";
@@ -1327,7 +1335,7 @@ namespace CaldeLor.Pages
             MacroPackage pkg = null;
             // The whole file is read into memory and handed to MacroPackage.ByteToMacroPackage;
             // pkg stays null unless that call assigns it, and btnImport_Click checks for null.
-            using (FileStream fstream = new FileStream(fileName, FileMode.Open))
+            using (FileStream fstream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 byte[] datas = new byte[fstream.Length];
                 fstream.Read(datas, 0, datas.Length);
@@ -1871,7 +1879,11 @@ namespace CaldeLor.Pages
                 Point point = new Point();
                 point.X = pt.X + 1;
                 point.Y = pt.Y;
-                float scale = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
+                float scale;
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    scale = g.DpiX;
+                }
 
                 point.X = (point.X * 96) / scale;
                 point.Y = (point.Y * 96) / scale;
@@ -1905,7 +1917,11 @@ namespace CaldeLor.Pages
             point.Y = pt.Y;
 
             // This is the same cursor-to-DIP conversion as for the right-click menu.
-            float scale = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
+            float scale;
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                scale = g.DpiX;
+            }
 
             point.X = (point.X * 96) / scale;
             point.Y = (point.Y * 96) / scale;
@@ -2081,6 +2097,7 @@ namespace CaldeLor.Pages
             // switched off while editing and switched back on in tbDelay_LostFocus.
             lvMacroData.SelectedIndex = (int)textBox.Tag;
             _dragMgr.SetDrop(false);
+            _isIgnoreLostFucus = false;
         }
 
         private void tbDelay_LostFocus(object sender, RoutedEventArgs e)
@@ -2096,7 +2113,7 @@ namespace CaldeLor.Pages
 
             // Reload, undo, redo, copy, delete and clear set _isIgnoreLostFucus, and while it is
             // set no edit is committed. The else branch clears the flag, whether the edit was
-            // skipped because of the flag or because of bad text.
+            // skipped because of the flag or because of bad text; tbDelay_GetFocus clears it too.
             if (!_isIgnoreLostFucus && (matchFloat || matchInt))
             {
                 int index = (int)textBox.Tag;
@@ -3152,7 +3169,8 @@ namespace CaldeLor.Pages
 
                 if (enableBtnInsert && _insertEvent.EventType == InsertEventIndex.Delay)
                 {
-                    enableBtnInsert = Convert.ToInt32(textBox.Text) != 0;
+                    int insertValue;
+                    enableBtnInsert = int.TryParse(textBox.Text, out insertValue) && insertValue != 0;
                 }
                 btnInsertEvent.IsEnabled = enableBtnInsert && btnRecord.IsEnabled;
             }
