@@ -342,6 +342,13 @@ namespace CaldeLor.Pages
                         _obscMacroDataRecord.Clear();  //清除录制数据，释放内存
                         DataSource.SetMouseFileter(false);
                     }
+                    else
+                    {
+                        foreach (var item in _macroDatasBackup)
+                        {
+                            _obscMacroDataRecord.Add(item);
+                        }
+                    }
                     break;
                 case Global.RecordStateIndex.Ready:    
                     // Reached on the release after the press that moved Stop to Ready. This case
@@ -664,7 +671,7 @@ namespace CaldeLor.Pages
             List<MacroDataCheck> listMdcRecreate = new List<MacroDataCheck>();
             _recodingData.Clear();
             // This also empties the displayed record list. The button-up handler rebuilds it from
-            // the bytes kept here.
+            // the bytes kept here, or, when none are kept, from the rows backed up before recording.
             _obscMacroDataRecord.Clear();
             foreach (var item in listMdc)
             {
@@ -1074,6 +1081,10 @@ namespace CaldeLor.Pages
             var datas = lv.ItemsSource as System.Collections.ObjectModel.ObservableCollection<MacroData>;
 
             _dragMgr.DisableDrop = !IsAllowItemMove(lv,srcIndex,dstIndex);
+            if (dstIndex < 0)
+            {
+                return;
+            }
             if (_dragMgr.DisableDrop)                      //当不允许移动时，改变背景色及动态图形的颜色
             {
                 datas[dstIndex].DragColorString = "#FF0000";
@@ -1189,7 +1200,7 @@ namespace CaldeLor.Pages
             // stays null unless that call assigns it. Failures to open or read the file are not
             // caught here.
             MacroPackage macroPackage = null;
-            using (FileStream fs = new FileStream(fileName, FileMode.Open))
+            using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 Byte[] data = new Byte[fs.Length];
                 fs.Read(data, 0, data.Length);
@@ -1696,7 +1707,8 @@ namespace CaldeLor.Pages
 
                 // GetCursorPos gives physical pixels, and scaling by 96 over the DPI converts them
                 // to WPF units. At 120 dpi, 1201 becomes 960.8. DpiX is used for both axes.
-                float dpiX = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;//当前屏幕dpi96表示100% 120表示125% 150表示150%
+                float dpiX;//当前屏幕dpi96表示100% 120表示125% 150表示150%
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero)) dpiX = g.DpiX;
 
                 tmpPoint.X = (tmpPoint.X * 96) / dpiX;
                 tmpPoint.Y = (tmpPoint.Y * 96) / dpiX;
@@ -1731,7 +1743,8 @@ namespace CaldeLor.Pages
             tmpPoint.X = point.X + 1;
             tmpPoint.Y = point.Y;
 
-            float dpiX = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;//当前屏幕dpi96表示100% 120表示125% 150表示150%
+            float dpiX;//当前屏幕dpi96表示100% 120表示125% 150表示150%
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero)) dpiX = g.DpiX;
 
             tmpPoint.X = (tmpPoint.X * 96) / dpiX;
             tmpPoint.Y = (tmpPoint.Y * 96) / dpiX;
@@ -1886,6 +1899,7 @@ namespace CaldeLor.Pages
             // off while editing and turned back on in LostFocus.
             lvMacroData.SelectedIndex = (int)tb.Tag;
             _dragMgr.SetDrop(false);
+            _isIgnoreLostFucus = false;
         }
 
         private void tbStyleDelay_LostFocus(object sender, RoutedEventArgs e)
@@ -1897,7 +1911,7 @@ namespace CaldeLor.Pages
             bool isInt = System.Text.RegularExpressions.Regex.IsMatch(delayText, @"^([0-9]{1,})$");
             // Reload, undo, redo, copy, delete and clear set _isIgnoreLostFucus, so the focus loss
             // their click causes does not write the old box value over the new rows. The flag is
-            // cleared by the first LostFocus that skips.
+            // cleared by the first LostFocus that skips, or when a delay box gets focus.
             if (!_isIgnoreLostFucus && (isFloat || isInt))
             {
                 // A decimal passes the check above but fails this five-digit test, so it is
@@ -2877,13 +2891,14 @@ namespace CaldeLor.Pages
             TextBox tb = sender as TextBox;
             if (_insertEvent.EventType != InsertEventIndex.Cursor)
             {
-                // Convert.ToInt32 depends on the preview filter allowing nothing but up to five
-                // digits. A value of 0 disables insert. Insert also needs the record button
+                // Text that is not a whole number disables insert, and so does a value of 0.
+                // Insert also needs the record button
                 // enabled, which means the macro is below its limit.
                 bool isEnabled = 0 != tb.Text.Length && !(lvMacro.SelectedIndex < 0);
                 if (isEnabled && _insertEvent.EventType == InsertEventIndex.Delay)
                 {
-                    isEnabled = Convert.ToInt32(tb.Text) != 0;
+                    int insertValue;
+                    isEnabled = int.TryParse(tb.Text, out insertValue) && insertValue != 0;
                 }
                 this.btnInsertEvent.IsEnabled = isEnabled && this.btnRecord.IsEnabled;
             }
