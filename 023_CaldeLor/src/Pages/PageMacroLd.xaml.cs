@@ -221,10 +221,9 @@ namespace CaldeLor.Pages
                         btnRecord.Visibility = Visibility.Visible; //录制按钮
                         _mainWindow.gdMask.Visibility = Visibility.Hidden; //遮罩
 
-                        // When no bytes survived filtering, nothing is rebuilt and the working
-                        // collections are only cleared. The steps that existed before recording
-                        // stay in _macroDatasBackup and are lost from the display, because
-                        // verification emptied the shown collection.
+                        // When no bytes survived filtering, nothing is rebuilt: the shown
+                        // collection, which verification emptied, gets back the steps that existed
+                        // before recording, and the other working collections are cleared.
                         if (_recodingData.Count > 0)
                         {
                             _obscMacroDataRecord.Clear();
@@ -313,6 +312,10 @@ namespace CaldeLor.Pages
                         {
                             _selectedDatas.Clear();
                             _obscMacroDataRecord.Clear();
+                            foreach (MacroData item in _macroDatasBackup)
+                            {
+                                _obscMacroDataRecord.Add(item);
+                            }
                             _macroDatasBackup.Clear();
                             _macroInsert.Clear();
                         }
@@ -1078,6 +1081,10 @@ namespace CaldeLor.Pages
             int dstIndex = _dragMgr.IndexUnderDragCursor;
             ObservableCollection<MacroData> macroDatas = lv.ItemsSource as ObservableCollection<MacroData>;
             _dragMgr.DisableDrop = !IsAllowItemMove(lv, srcIndex, dstIndex);
+            if (dstIndex < 0)
+            {
+                return;
+            }
             
             if (_dragMgr.DisableDrop)
             {
@@ -1200,7 +1207,7 @@ namespace CaldeLor.Pages
         public MacroPackage ImportMacro(string fileName)
         {
             MacroPackage macroPackage = null;
-            using (FileStream fs = new FileStream(fileName, FileMode.Open))
+            using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 byte[] fileBuffer = new byte[fs.Length];
                 fs.Read(fileBuffer, 0, fileBuffer.Length);
@@ -1723,7 +1730,11 @@ namespace CaldeLor.Pages
                 Win32.POINT pt = new Win32.POINT();
                 Win32.GetCursorPos(out pt);
                 Point point = new Point { X = pt.X + 1, Y = pt.Y };
-                float dpix = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero).DpiX;
+                float dpix;
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+                {
+                    dpix = g.DpiX;
+                }
                 // The cursor position is in physical pixels and the dialog expects 96-DPI units,
                 // so both axes are scaled by 96 divided by DpiX. At 144 DPI, pixel 300 becomes
                 // 200.
@@ -1756,7 +1767,11 @@ namespace CaldeLor.Pages
             Win32.POINT pt = new Win32.POINT();
             Win32.GetCursorPos(out pt);
             Point point = new Point { X = pt.X + 1, Y = pt.Y };
-            float dpix = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero).DpiX;
+            float dpix;
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+            {
+                dpix = g.DpiX;
+            }
             point.X = point.X * 96 / dpix; point.Y = point.Y * 96 / dpix;
             Dictionary<int, String> keyValuePairs = new Dictionary<int, String>();
             keyValuePairs.Add(0, LangLibrary.Language.GetText(LangKey.更名));
@@ -1927,6 +1942,7 @@ namespace CaldeLor.Pages
 
             lvMacroData.SelectedIndex = (int)control.Tag; //防止Tab切换时焦点值不一致
             _dragMgr.SetDrop(false);
+            _isIgnoreLostFucus = false;
         }
 
         /// <summary>
@@ -2861,7 +2877,8 @@ namespace CaldeLor.Pages
                 bool flag = tb.Text.Length != 0 && !(lvMacro.SelectedIndex < 0);
                 if (flag && _insertEvent.EventType == InsertEventIndex.Delay)
                 {
-                    flag = (Convert.ToInt32(tb.Text) != 0);
+                    int insertValue;
+                    flag = int.TryParse(tb.Text, out insertValue) && insertValue != 0;
                 }
                 btnInsertEvent.IsEnabled = flag && btnRecord.IsEnabled;
             }
