@@ -63,7 +63,7 @@ namespace CaldeLor.Pages
         
         private void ThemeChanged()
         {
-            if (Global.theme.Mode == ThemeColorIndex.LIGHT)
+            if (Global.theme.Mode != ThemeColorIndex.LIGHT)
             {
                 bdMacrolist.Background = new SolidColorBrush(Color.FromRgb(59, 59, 59));
                 lvMacro.Foreground = btnMacroConfig.Foreground = new SolidColorBrush(Global.COLOR_WHITE);
