@@ -51,6 +51,7 @@ namespace CaldeLor.Pages
             this._hyBindingParam.FunctionId = BelteTor.HyKeyTravelFunctionIndex.Macro;
             KeyBindingStyleParam bindingParam = new KeyBindingStyleParam(0, 0);
             String keyContent = param.Content;
+            this._curMacroId = param.TgKeyTravelParam.FunctionId == BelteTor.HyKeyTravelFunctionIndex.Macro ? (Int32)param.TgKeyTravelParam.MacroId : -1;
             // The label falls back to param.Content unless the key is already a macro, a device is
             // present and a macro with MacroId exists.
             if (param.TgKeyTravelParam.FunctionId == BelteTor.HyKeyTravelFunctionIndex.Macro && _currentDevice != null)
