@@ -368,14 +368,14 @@ namespace CaldeLor.Pages.PageModule
 
         private void btnSynced_Click(object sender, RoutedEventArgs e)
         {
-            // Only LED devices other than this one are changed. Each must have a profile entry at
-            // ID, which is overwritten with this zone's entry and then applied through that
+            // Only LED devices other than this one that have region ID are changed. Their profile
+            // entry at ID is overwritten with this zone's entry and then applied through that
             // device's selected profile.
             foreach (var device in Global.AllDevices)
             {
                 if (device is ILed led)
                 {
-                    if (_currentDevice != device)
+                    if (_currentDevice != device && ID < led.RegionList.Count)
                     {
                         device.CurrentProfile.LedParams[ID].Copy(_currentProfile.LedParams[ID]);
                         led.SetLedEffectByProfile(device.sel_profile_id);
@@ -415,10 +415,9 @@ namespace CaldeLor.Pages.PageModule
                         {
                             if (paramItem.RegionId == regionId)
                             {
-                                // The call is made through this page's _currentLed for every
-                                // device, with only the profile argument taken from the loop
-                                // device.
-                                ret = _currentLed.SetLedBrigtness(device.sel_profile, regionId, level);
+                                // The call is made through the loop device's own LED interface,
+                                // with the profile argument taken from the loop device.
+                                ret = ((ILed)device).SetLedBrigtness(device.sel_profile, regionId, level);
                                 break;
                             }
                         }
@@ -482,7 +481,7 @@ namespace CaldeLor.Pages.PageModule
                                 // Speed has no call of its own, so the whole effect is re-sent
                                 // with the entry's effect, its Flag as the direction, its colors
                                 // and only the speed replaced.
-                                ret = _currentLed.SetLedEffect(
+                                ret = ((ILed)device).SetLedEffect(
                                     paramItem.RegionId,
                                     paramItem.ActiveEffect,
                                     paramItem.Flag,
