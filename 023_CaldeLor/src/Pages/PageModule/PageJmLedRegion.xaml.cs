@@ -136,8 +136,8 @@ namespace CaldeLor.Pages.PageModule
                 _sliderMouseDown = false;
 
                 // Slider positions run 1 to 8 and map to SleepTimeArray indexes 0 to 7. For
-                // example, position 4 gives index 3, value 10, which is sent as the byte 10, and
-                // position 8 sends 0.
+                // example, position 4 gives index 3, value 10, which is sent as the byte 60 (the
+                // read divides by 6), and position 8 sends 0.
                 int index = (int)(sender as Slider).Value - 1;
                 double value = SleepTimeArray[index];
                 JmDevice jmDevice = _currentDevice as JmDevice;
@@ -145,7 +145,7 @@ namespace CaldeLor.Pages.PageModule
                 {
                     // The profile comes from _currentDevice.CurrentProfile and the LED id from the
                     // region's LedId.
-                    jmDevice.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, _currentLed.RegionList[ID].LedId, (byte)value);
+                    jmDevice.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, _currentLed.RegionList[ID].LedId, (byte)(value * 6));
                 }
             }
         }
@@ -571,15 +571,15 @@ namespace CaldeLor.Pages.PageModule
 
         /// <summary>
         /// Copies this region's ProfileLedParam into the same region index of every other LED
-        /// device's current profile, then marks the region as synced. The button stays disabled
-        /// until SetSyncedButton or Loaded enables it again.
+        /// device's current profile that has that region, then marks the region as synced. The
+        /// button stays disabled until SetSyncedButton or Loaded enables it again.
         /// </summary>
         private void btnSynced_Click(object sender, RoutedEventArgs e)
         {
             foreach (DeviceBase device in Global.AllDevices)
             {
                 ILed led = device as ILed;
-                if (device != _currentDevice && led != null)
+                if (device != _currentDevice && led != null && ID < led.RegionList.Count)
                 {
                     // Copy is called on the target device's parameter object with this device's
                     // object as the source.
@@ -621,7 +621,7 @@ namespace CaldeLor.Pages.PageModule
                     {
                         if (param.RegionId == regionId)
                         {
-                            isSuccess = _currentLed.SetLedBrigtness(device.sel_profile, regionId, level);
+                            isSuccess = (device as ILed).SetLedBrigtness(device.sel_profile, regionId, level);
                             break;
                         }
                     }
@@ -682,7 +682,7 @@ namespace CaldeLor.Pages.PageModule
                             // then ends.
                             if (param != null && param.Speed != speed)
                             {
-                                isSuccess = _currentLed.SetLedEffect(param.RegionId, param.ActiveEffect, param.Flag, speed, param.ColorList, true);
+                                isSuccess = (device as ILed).SetLedEffect(param.RegionId, param.ActiveEffect, param.Flag, speed, param.ColorList, true);
                                 break;
                             }
                             break;
@@ -734,7 +734,7 @@ namespace CaldeLor.Pages.PageModule
             if (param.ActiveEffect == (byte)LedEffectIndex.Wave)
             {
                 btnDrctL2R.IsEnabled = btnDrctR2L.IsEnabled = btnDrctU2D.IsEnabled = btnDrctD2U.IsEnabled = true;
-                gdDirection.Visibility = Visibility.Hidden;
+                gdDirection.Visibility = Visibility.Visible;
                 // The saved Flag picks which direction button gets the highlighted border.
                 SetDirctionButtonState((param.Flag));
             }
