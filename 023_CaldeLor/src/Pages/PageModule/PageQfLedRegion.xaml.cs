@@ -127,15 +127,15 @@ namespace CaldeLor.Pages.PageModule
 
 
                 // Slider positions run from 1 to 8, so subtracting 1 gives the array index. For
-                // example, position 4 gives index 3, the entry 10, which is sent as byte 10;
-                // position 8 sends 0.
+                // example, position 4 gives index 3, the entry 10, which is sent as byte 60 (the
+                // read divides by 6); position 8 sends 0.
                 int index = (int)(sender as Slider).Value - 1;
                 Double sleeptime = SleepTimeArray[index];
 
                 // The write goes to the current profile's id and the region's LedId, and is
                 // skipped when the device is not a QfDevice.
                 if (_currentDevice as BelteTor.QfDevice is BelteTor.QfDevice qf)
-                    qf.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, _currentLed.RegionList[ID].LedId, (byte)sleeptime);
+                    qf.SetLedSleepTime(_currentDevice.CurrentProfile.ProfileId, _currentLed.RegionList[ID].LedId, (byte)(sleeptime * 6));
             }
         }
 
@@ -549,11 +549,11 @@ namespace CaldeLor.Pages.PageModule
         private void btnSynced_Click(object sender, RoutedEventArgs e)
         {
             // Copies this region's parameters (index ID of the current profile) into the same
-            // index of every other LED device's current profile.
+            // index of every other LED device's current profile that has region ID.
             foreach (BelteTor.DeviceBase device in Global.AllDevices)
             {
                 BelteTor.ILed led = device as BelteTor.ILed;
-                if (led != null && _currentDevice != device)
+                if (led != null && _currentDevice != device && ID < led.RegionList.Count)
                 {
                     device.CurrentProfile.LedParams[ID].Copy(_currentProfile.LedParams[ID]);
                 }
@@ -591,7 +591,7 @@ namespace CaldeLor.Pages.PageModule
                         {
                             if (ledParam.RegionId == regionId)
                             {
-                                ledEffectSet = _currentLed.SetLedBrigtness(device.sel_profile, regionId, level);
+                                ledEffectSet = (device as BelteTor.ILed).SetLedBrigtness(device.sel_profile, regionId, level);
                                 break;
                             }
                         }
@@ -660,14 +660,14 @@ namespace CaldeLor.Pages.PageModule
                                 {
                                     break;
                                 }
-                                ledEffectSet = _currentLed.SetLedEffect(ledParam.RegionId, ledParam.ActiveEffect, ledParam.Flag, speed, ledParam.ColorList, true);
+                                ledEffectSet = (device as BelteTor.ILed).SetLedEffect(ledParam.RegionId, ledParam.ActiveEffect, ledParam.Flag, speed, ledParam.ColorList, true);
                                 break;
                             }
+                        }
 
-                            if (!ledEffectSet)
-                            {
-                                break;
-                            }
+                        if (!ledEffectSet)
+                        {
+                            break;
                         }
                     }
                 }
@@ -710,7 +710,7 @@ namespace CaldeLor.Pages.PageModule
             if (param.ActiveEffect == 5)
             {
                 btnDrctD2U.IsEnabled = btnDrctU2D.IsEnabled = btnDrctL2R.IsEnabled = btnDrctR2L.IsEnabled = true;
-                gdDirection.Visibility = Visibility.Hidden;
+                gdDirection.Visibility = Visibility.Visible;
 
                 SetDirctionButtonState(param.Flag);
             }
