@@ -343,8 +343,8 @@ namespace CaldeLor.Pages.PageModule
 
         /// <summary>
         /// Every ILedTg device, including this one, has its dynamic params reset. Only the others
-        /// receive a copy of this region's param and reapply their profile. Devices that are not
-        /// ILedTg are left untouched.
+        /// that have this region receive a copy of this region's param and reapply their
+        /// profile. Devices that are not ILedTg are left untouched.
         /// </summary>
         private void btnSynced_Click(object sender, RoutedEventArgs e)
         {
@@ -354,10 +354,9 @@ namespace CaldeLor.Pages.PageModule
                 if (led != null)
                 {
                     led.InitLedDynamicParam();
-                    if (item != _currentDevice)
+                    // Devices without a region at this index are skipped.
+                    if (item != _currentDevice && ID < led.RegionList.Count)
                     {
-                        // Assumes each of those devices' profiles has a LedParams entry at this
-                        // index.
                         item.CurrentProfile.LedParams[ID].Copy(_currentProfile.LedParams[ID]);
                         led.SetLedEffectByProfile(item.sel_profile_id);
                     }
@@ -405,7 +404,7 @@ namespace CaldeLor.Pages.PageModule
                         {
                             if (param.RegionId == regionId)
                             {
-                                result = _currentLed.SetLedBrigtness(device.sel_profile, regionId, level);
+                                result = ((ILed)device).SetLedBrigtness(device.sel_profile, regionId, level);
                                 break;
                             }
                         }
@@ -450,7 +449,7 @@ namespace CaldeLor.Pages.PageModule
                             {
                                 if (param == null || param.Speed == speed)
                                     break;
-                                result = _currentLed.SetLedEffect(param.RegionId, param.ActiveEffect, param.Flag, speed, param.ColorList, true);
+                                result = ((ILed)device).SetLedEffect(param.RegionId, param.ActiveEffect, param.Flag, speed, param.ColorList, true);
                                 break;
                             }
                         }
