@@ -64,6 +64,7 @@ namespace CaldeLor.Pages
         public override void SetByProfile()
         {
             chkbMotionSync.IsChecked = _currentDevice.CurrentProfile.DpiParam.SensorParam.IsMotionSyncOn;
+            ShowStatus();
         }
 
 
