@@ -449,7 +449,6 @@ namespace CaldeLor.Pages
                 if (btnparam != null && btnparam.FunctionId == (byte)FunctionType.Mouse
                     && btnparam.Data[0] == (byte)MouseType.Left_Button)
                 {
-                    chkb.IsEnabled = true;
                     btnparam.IsEnabled = true;
                     if (chkb.IsChecked == false)
                         chkb.IsEnabled = true;
