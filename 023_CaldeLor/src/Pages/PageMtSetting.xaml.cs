@@ -147,7 +147,7 @@ namespace CaldeLor.Pages
                 // slider.
                 sliderDelay.Value = (int)param.HyKeyTravelParam.Delay_MT * 10; ;
             }
-            copyParam.SetKey(param.KeyId, param.HyKeyTravelParam.DKS_Key1, name);
+            copyParam.SetKey(param.KeyId, _hyBindingParam.DKS_Key1, name);
             chkbPressed.DataContext = copyParam;
 
             KeyBindingStyleParam copyClickParam = new KeyBindingStyleParam(0, 0);
@@ -190,7 +190,8 @@ namespace CaldeLor.Pages
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 _mouseLeftState |= 1;
-                _mouseLeftState &= ~4;
+                if (_pageAdvance.GetCurrentDragAdorner() == null)
+                    _mouseLeftState &= ~4;
                 _dragButton = btn;
                 DragAdorner adorner = _pageAdvance.GetCurrentDragAdorner();
                 if (adorner != null)
@@ -301,9 +302,13 @@ namespace CaldeLor.Pages
         private void Chkb_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox chkbSelected = sender as CheckBox;
-            _selectedButton = chkbSelected;
-            // The boxes are made exclusive only for a focused box under the mouse. _selectedButton
-            // is updated even when this condition fails.
+            // A checked box becomes selected and unchecking the selected box clears it, even when
+            // the condition below fails. The boxes are made exclusive only for a focused box under
+            // the mouse.
+            if (chkbSelected != null && chkbSelected.IsChecked == true)
+                _selectedButton = chkbSelected;
+            else if (_selectedButton == chkbSelected)
+                _selectedButton = null;
             if (chkbSelected != null && chkbSelected.IsFocused == true && chkbSelected.IsMouseOver == true)
             {
                 chkbSelected.IsChecked = true;
@@ -341,20 +346,20 @@ namespace CaldeLor.Pages
                     sliderDelay.Focus();
 
                     CharacterKey key = CharacterKey.GetKeyByUsageId(usageId);
-                    // UsageId 0 leaves the label unchanged, yet the slot below still receives 0.
+                    // UsageId 0 leaves both the label and the slot unchanged.
                     if (key.UsageId != 0)
                     {
                         SetDataContext(key, _selectedButton.DataContext);
-                    }
 
-                    if (_selectedButton == chkbPressed)
-                    {
+                        if (_selectedButton == chkbPressed)
+                        {
 
-                        _hyBindingParam.DKS_Key1 = (byte)key.UsageId;
-                    }
-                    else if (_selectedButton == chkbClick)
-                    {
-                        _hyBindingParam.DKS_Key2 = (byte)key.UsageId;
+                            _hyBindingParam.DKS_Key1 = (byte)key.UsageId;
+                        }
+                        else if (_selectedButton == chkbClick)
+                        {
+                            _hyBindingParam.DKS_Key2 = (byte)key.UsageId;
+                        }
                     }
                     // Each selection takes exactly one key press.
                     _selectedButton.IsChecked = false;
