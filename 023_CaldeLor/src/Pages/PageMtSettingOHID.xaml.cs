@@ -200,7 +200,7 @@ namespace CaldeLor.Pages
                 sliderDelay.Value = param.HyKeyTravelParam.Delay_MT * 10f;
             }
 
-            styleParam.SetKey(param.KeyId, param.HyKeyTravelParam.DKS_Key1, keyName);
+            styleParam.SetKey(param.KeyId, _hyBindingParam.DKS_Key1, keyName);
             chkbPressed.DataContext = styleParam;
 
             KeyBindingStyleParam styleParam1 = new KeyBindingStyleParam(0, 0);
@@ -258,7 +258,8 @@ namespace CaldeLor.Pages
             if (e.LeftButton == MouseButtonState.Pressed)//鼠标左键处于按下状态
             {
                 _mouseLeftState |= 0b_0001;
-                _mouseLeftState &= ~0b_0100;
+                if (_pageAdvance.GetCurrentDragAdorner() == null)
+                    _mouseLeftState &= ~0b_0100;
                 _dragButton = checkBox;
 
                 DragAdorner dragMyAdorner = _pageAdvance.GetCurrentDragAdorner();
@@ -381,9 +382,12 @@ namespace CaldeLor.Pages
         private void Chkb_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox button = sender as CheckBox;
-            // _selectedButton is recorded before the guard, so it is set for every check and
-            // uncheck, including ones made in code.
-            _selectedButton = button;
+            // _selectedButton is recorded before the guard: a checked slot becomes selected, and
+            // unchecking the selected slot clears it, including for changes made in code.
+            if (button != null && button.IsChecked == true)
+                _selectedButton = button;
+            else if (_selectedButton == button)
+                _selectedButton = null;
             if (button != null && button.IsFocused && button.IsMouseOver)
             {
                 // The slot is re-checked because a click on an already checked slot would toggle
@@ -438,23 +442,23 @@ namespace CaldeLor.Pages
                     // in Chkb_Checked no longer passes for that slot.
                     sliderDelay.Focus();
                     CharacterKey key = CharacterKey.GetKeyByUsageId(usageId);
-                    // Only a key with a nonzero UsageId updates the slot's display.
+                    // Only a key with a nonzero UsageId updates the slot's display and key.
                     if (key.UsageId != 0)
                     {
                         SetDataContext(key, _selectedButton.DataContext);
+
+                        if (_selectedButton == chkbPressed)
+                        {
+                            _hyBindingParam.DKS_Key1 = (byte)key.UsageId;
+                        }
+                        else if (_selectedButton == chkbClick)
+                        {
+                            _hyBindingParam.DKS_Key2 = (byte)key.UsageId;
+                        }
                     }
 
-                    if (_selectedButton == chkbPressed)
-                    {
-                        _hyBindingParam.DKS_Key1 = (byte)key.UsageId;
-                    }
-                    else if (_selectedButton == chkbClick)
-                    {
-                        _hyBindingParam.DKS_Key2 = (byte)key.UsageId;
-                    }
-
-                    // _selectedButton is cleared after the uncheck because the uncheck raises
-                    // Chkb_Checked, which assigns it again.
+                    // _selectedButton is cleared after the uncheck, which also raises
+                    // Chkb_Checked.
                     _selectedButton.IsChecked = false;
                     _selectedButton = null;
                 }
