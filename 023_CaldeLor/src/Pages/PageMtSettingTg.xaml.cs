@@ -157,7 +157,7 @@ namespace CaldeLor.Pages
                 str = CharacterKey.GetKeyNameByKeyId(param.TgKeyTravelParam.DKS_Key1);
                 sliderDelay.Value = param.TgKeyTravelParam.Delay_MT;
             }
-            p.SetKey(param.KeyId, param.TgKeyTravelParam.DKS_Key1,str);
+            p.SetKey(param.KeyId, _hyBindingParam.DKS_Key1,str);
 
             chkbPressed.DataContext = p;
 
@@ -205,7 +205,8 @@ namespace CaldeLor.Pages
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 _mouseLeftState |= 0x01;
-                _mouseLeftState &= ~0x04;
+                if (_pageAdvance.GetCurrentDragAdorner() == null)
+                    _mouseLeftState &= ~0x04;
                 _dragButton = btn;
                 DragAdorner dragAdorner = _pageAdvance.GetCurrentDragAdorner();
                 if (dragAdorner != null)
@@ -316,7 +317,11 @@ namespace CaldeLor.Pages
         private void Chkb_Checked(object sender, RoutedEventArgs e)
         {
             var btn = sender as CheckBox;
-            _selectedButton = btn;
+            // A checked box becomes selected, and unchecking the selected box clears it.
+            if (btn != null && btn.IsChecked == true)
+                _selectedButton = btn;
+            else if (_selectedButton == btn)
+                _selectedButton = null;
             // Only a real click passes this test. Programmatic IsChecked changes fail the focus or
             // mouse-over test and leave the other box alone.
             if (btn != null && btn.IsFocused == true && btn.IsMouseOver == true)
@@ -362,14 +367,14 @@ namespace CaldeLor.Pages
                 if (charactorKey.UsageId != 0)
                 {
                     SetDataContext(charactorKey, _selectedButton.DataContext);
-                }
-                if (_selectedButton == chkbPressed)
-                {
-                    _hyBindingParam.DKS_Key1 = (byte)charactorKey.KeyId;
-                }
-                else if(_selectedButton == chkbClick)
-                {
-                    _hyBindingParam.DKS_Key2 = (byte)charactorKey.KeyId;
+                    if (_selectedButton == chkbPressed)
+                    {
+                        _hyBindingParam.DKS_Key1 = (byte)charactorKey.KeyId;
+                    }
+                    else if(_selectedButton == chkbClick)
+                    {
+                        _hyBindingParam.DKS_Key2 = (byte)charactorKey.KeyId;
+                    }
                 }
                 _selectedButton.IsChecked = false;
                 // Each selection takes one key, so the box must be checked again for the next key.
