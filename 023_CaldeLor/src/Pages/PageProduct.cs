@@ -84,6 +84,8 @@ namespace CaldeLor.Pages
                     }
                 }
             }
+            else
+                result = false;
             // Stop on the first mismatch in the normal layer, so the Fn layer is not compared.
             if (!result)
                 return result;
@@ -99,6 +101,8 @@ namespace CaldeLor.Pages
                     }
                 }
             }
+            else
+                result = false;
             return result;
         }
     }
