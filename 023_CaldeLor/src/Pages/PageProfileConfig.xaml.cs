@@ -161,7 +161,8 @@ namespace CaldeLor.Pages
                 ProfileBase profile = item.DataContext as ProfileBase;
                 // PointToScreen returns device pixels, and dividing by DPI/96 converts them to WPF
                 // units. Example: at 144 DPI, 300 px becomes 200.
-                float num = Graphics.FromHwnd(System.IntPtr.Zero).DpiX;
+                float num;
+                using (Graphics g = Graphics.FromHwnd(System.IntPtr.Zero)) { num = g.DpiX; }
                 // The offset is one more than the menu width, so the menu opens just left of the
                 // item. Example: width 180 gives -181.
                 int dlgX = -141;
@@ -539,7 +540,7 @@ namespace CaldeLor.Pages
                 }
                 // Keeps the same profile selected where possible. Example: selected 3 and index 1
                 // deleted gives 2; selected 3 and index 4 deleted stays 3.
-                if (id <= old_idx)
+                if (id <= old_idx && old_idx > 0)
                     device.sel_profile_id = old_idx - 1;
                 else
                     device.sel_profile_id = old_idx;
