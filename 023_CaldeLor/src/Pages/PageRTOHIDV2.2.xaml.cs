@@ -76,8 +76,8 @@ namespace CaldeLor.Pages
         {
             Slider sldInitTrigger = sender as Slider;
 
-            // Truncates toward zero. For example, a value of 1.50 with a step of 0.01 gives 150.
-            _initTriggerTravel = (int)(sldInitTrigger.Value / _keyboard.TravelStep);
+            // Rounds to the nearest step. For example, a value of 1.50 with a step of 0.01 gives 150.
+            _initTriggerTravel = (int)Math.Round(sldInitTrigger.Value / _keyboard.TravelStep);
             this.sldInitTrigger.Tag = string.Format("{0:f2}mm", this.sldInitTrigger.Value);
             tbkInit.Text = string.Format("{0:f2}", this.sldInitTrigger.Value);
           
@@ -113,7 +113,7 @@ namespace CaldeLor.Pages
         {
             Slider sldPressStroke = sender as Slider;
 
-            _pressRTTravel = (int)(sldPressStroke.Value / _keyboard.RTTravelStep);
+            _pressRTTravel = (int)Math.Round(sldPressStroke.Value / _keyboard.RTTravelStep);
             this.sldPressStroke.Tag = string.Format("{0:f2}mm", this.sldPressStroke.Value);
 
             tbkPress.Text = string.Format("{0:f2}", this.sldPressStroke.Value);
@@ -158,7 +158,7 @@ namespace CaldeLor.Pages
         {
             Slider sldReleaseStroke = sender as Slider;
 
-            _releaseRTTravel = (int)(sldReleaseStroke.Value / _keyboard.RTTravelStep);
+            _releaseRTTravel = (int)Math.Round(sldReleaseStroke.Value / _keyboard.RTTravelStep);
             this.sldReleaseStroke.Tag = string.Format("{0:f2}mm", this.sldReleaseStroke.Value);
 
             tbkRelease.Text = string.Format("{0:f2}", this.sldReleaseStroke.Value);
