@@ -47,8 +47,9 @@ namespace CaldeLor.Pages
         private PageStroke _pageStroke;
         private HyOHIDKeyboard _keyboard;
         /// <summary>
-        /// Slider values expressed in device steps: Value divided by the step size and truncated,
-        /// so 2.0 with a step of 0.5 gives 4. These three fields are what OK sends.
+        /// Slider values expressed in device steps: Value divided by the step size and rounded to
+        /// the nearest step, so 2.0 with a step of 0.5 gives 4. These three fields are what OK
+        /// sends.
         /// </summary>
         private int _initTriggerTravel;
         private int _pressRTTravel;
@@ -94,7 +95,7 @@ namespace CaldeLor.Pages
         private void sldInitTrigger_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             Slider slder = sender as Slider;
-            _initTriggerTravel = (int)(slder.Value / _keyboard.TravelStep);
+            _initTriggerTravel = (int)Math.Round(slder.Value / _keyboard.TravelStep);
             sldInitTrigger.Tag = string.Format("{0:f2}mm", sldInitTrigger.Value);
             tbkInit.Text = string.Format("{0:f2}", sldInitTrigger.Value);
 
@@ -134,7 +135,7 @@ namespace CaldeLor.Pages
         private void sldPressStroke_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             Slider slder = sender as Slider;
-            _pressRTTravel = (int)(slder.Value / _keyboard.RTTravelStep);
+            _pressRTTravel = (int)Math.Round(slder.Value / _keyboard.RTTravelStep);
             sldPressStroke.Tag = string.Format("{0:f2}mm", sldPressStroke.Value);
             tbkPress.Text = string.Format("{0:f2}", sldPressStroke.Value);
 
@@ -178,7 +179,7 @@ namespace CaldeLor.Pages
         private void sldReleaseStroke_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             Slider slder = sender as Slider;
-            _releaseRTTravel = (int)(slder.Value / _keyboard.RTTravelStep);
+            _releaseRTTravel = (int)Math.Round(slder.Value / _keyboard.RTTravelStep);
             sldReleaseStroke.Tag = string.Format("{0:f2}mm", sldReleaseStroke.Value);
             tbkRelease.Text = string.Format("{0:f2}", sldReleaseStroke.Value);
 
