@@ -87,13 +87,13 @@ namespace CaldeLor.Pages
         {
             var slider = sender as Slider;
 
-            // Example: 1.20 mm with RT_Step 0.01 gives 120 steps. The cast truncates, so a value
-            // just below a step boundary rounds down.
-            this._initTriggerTravel = (int)(slider.Value / this._keyboard.TgTravelParam.RT_Step);
+            // Example: 1.20 mm with RT_Step 0.01 gives 120 steps. The quotient is rounded to the
+            // nearest step.
+            this._initTriggerTravel = (int)Math.Round(slider.Value / this._keyboard.TgTravelParam.RT_Step);
             sldInitTrigger.Tag = string.Format("{0:f2}mm", sldInitTrigger.Value);
             tbkInit.Text = string.Format("{0:f2}", sldInitTrigger.Value);
             // A tip shows when the value is within 0.5 mm of Single_Max or at most 0.5 mm. The tip
-            // text quotes the RT_Max range, not the Single range.
+            // text quotes that Single range.
             if (sldInitTrigger.Value > this._keyboard.TgTravelParam.Single_Max - 0.5 && this._isManual == true)
             {
                 gridTravelTips.Visibility = Visibility.Visible;
@@ -102,8 +102,8 @@ namespace CaldeLor.Pages
                 int offset = (int)(sldInitTrigger.Value * 9 - 30);
                 tbkTravelTips.Text = string.Format(
                     "{0:f2}~{1:f2}mm{2}",
-                    this._keyboard.TgTravelParam.RT_Max - 0.8,
-                    this._keyboard.TgTravelParam.RT_Max,
+                    this._keyboard.TgTravelParam.Single_Max - 0.5,
+                    this._keyboard.TgTravelParam.Single_Max,
                     LangLibrary.Language.GetText(LangKey.seting_xingcheng_hinttext2));
                 gridTravelTips.Margin = new Thickness(-75 + offset * 9, -100, 0, 0);
             }
@@ -124,7 +124,7 @@ namespace CaldeLor.Pages
         {
             var slider = sender as Slider;
 
-            this._pressRTTravel = (int)(slider.Value / this._keyboard.TgTravelParam.RT_Step);
+            this._pressRTTravel = (int)Math.Round(slider.Value / this._keyboard.TgTravelParam.RT_Step);
             sldPressStroke.Tag = string.Format("{0:f2}mm", sldPressStroke.Value);
             tbkPress.Text = string.Format("{0:f2}", sldPressStroke.Value);
             // The press upper threshold is RT_Max - 0.8, wider than the 0.5 used for release.
@@ -157,7 +157,7 @@ namespace CaldeLor.Pages
         {
             var slider = sender as Slider;
 
-            this._releaseRTTravel = (int)(slider.Value / this._keyboard.TgTravelParam.RT_Step);
+            this._releaseRTTravel = (int)Math.Round(slider.Value / this._keyboard.TgTravelParam.RT_Step);
             sldReleaseStroke.Tag = string.Format("{0:f2}mm", sldReleaseStroke.Value);
             tbkRelease.Text = string.Format("{0:f2}", sldReleaseStroke.Value);
             // The release upper threshold is RT_Max - 0.5, while the tip text still quotes RT_Max
@@ -336,12 +336,12 @@ namespace CaldeLor.Pages
         }
 
         /// <summary>
-        /// The reset uses the release RT default, not the pressed default that InitPage uses for
+        /// The reset uses the pressed RT default, the same default that InitPage uses for
         /// this slider.
         /// </summary>
         private void btnInitTriggerReset_Click(object sender, RoutedEventArgs e)
         {
-            sldInitTrigger.Value = this._keyboard.TgTravelParam.DefaultRtTravel_Release;
+            sldInitTrigger.Value = this._keyboard.TgTravelParam.DefaultRtTravel_Pressed;
         }
 
         private void btnPressStroke_Click(object sender, RoutedEventArgs e)
