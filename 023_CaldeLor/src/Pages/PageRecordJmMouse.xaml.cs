@@ -116,6 +116,8 @@ namespace CaldeLor.Pages
 		private JmDevice _jmDevice;
 		private bool _isManual = false;
 		private bool _isRecording;
+		private bool _resumeRecording;
+		private volatile Thread _liftedThread;
 
 		private bool _isBtnLeftClick;
 
@@ -156,6 +158,17 @@ namespace CaldeLor.Pages
 			Global.LanguageChanged += new Global.LanguageSelectChangedEvent(LanguageChanged);
 			MainWindow.MouseDataArrived += new MainWindow.MouseDataArrivedEvent(MouseDataArrived);
             fm.ProfileSelectedChanged += new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged);
+			if (_resumeRecording)
+			{
+				_resumeRecording = false;
+				_isRecording = true;
+				DataSource.SetMouseFileter(true);
+				if (fm is JmDevice)
+				{
+					(fm as JmDevice).SetMouseRecord(true);
+					ThreadGetLiftedCount();
+				}
+			}
 			LanguageChanged();
             SensitivityShow();
             SetAngleInfo();
@@ -167,6 +180,16 @@ namespace CaldeLor.Pages
 			Global.LanguageChanged -= new Global.LanguageSelectChangedEvent(LanguageChanged);
 			MainWindow.MouseDataArrived -= new MainWindow.MouseDataArrivedEvent(MouseDataArrived);
             fm.ProfileSelectedChanged -= new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged);
+			if (_isRecording)
+			{
+				_isRecording = false;
+				_resumeRecording = true;
+				DataSource.SetMouseFileter(false);
+				if (fm is JmDevice)
+				{
+					(fm as JmDevice).SetMouseRecord(false);
+				}
+			}
         }
 
 		/// <summary>
@@ -513,8 +536,7 @@ namespace CaldeLor.Pages
             Regex regex = new Regex(@"[0-9.-]+");
             if(!regex.IsMatch(e.Text))
                 e.Handled = true;
-            // As with sensitivity, only the final range check counts. The resulting text must
-            // parse as an int from -30 to 30.
+            // The resulting text must parse as an int from -30 to 30.
             int num = 0;
             if (int.TryParse(str, out num))
             {
@@ -523,6 +545,9 @@ namespace CaldeLor.Pages
             else
             {
                 e.Handled = true;
+                // A lone minus sign is kept so that a negative angle can be typed.
+                if (str != "-")
+                    return;
             }
 
             if (num >= -30 && num <= 30)
@@ -545,7 +570,8 @@ namespace CaldeLor.Pages
 			{
 				// An empty box sends nothing.
 				if (tbkX_P.Text == null || tbkX_P.Text.Length == 0) return;
-				float result = float.Parse(tbkX_P.Text);
+				float result;
+				if (!float.TryParse(tbkX_P.Text, out result)) return;
 				if (SetSensitivity(paramterType, result))
 				{
 					_xYSensitivity.X_Positive = result;
@@ -554,7 +580,8 @@ namespace CaldeLor.Pages
 			else if (paramterType == 1)
 			{
 				if (tbkX_N.Text == null || tbkX_N.Text.Length == 0) return;
-				float result = float.Parse(tbkX_N.Text);
+				float result;
+				if (!float.TryParse(tbkX_N.Text, out result)) return;
 				if (SetSensitivity(paramterType, result))
 				{
 					_xYSensitivity.X_Negative = result;
@@ -563,7 +590,8 @@ namespace CaldeLor.Pages
 			else if (paramterType == 2)
 			{
 				if (tbkY_P.Text == null || tbkY_P.Text.Length == 0) return;
-				float result = float.Parse(tbkY_P.Text);
+				float result;
+				if (!float.TryParse(tbkY_P.Text, out result)) return;
 				if (SetSensitivity(paramterType, result))
 				{
 					_xYSensitivity.Y_Positive= result;
@@ -572,7 +600,8 @@ namespace CaldeLor.Pages
 			else if(paramterType == 3)
             {
 				if (tbkY_N.Text == null || tbkY_N.Text.Length == 0) return;
-				float result = float.Parse(tbkY_N.Text);
+				float result;
+				if (!float.TryParse(tbkY_N.Text, out result)) return;
 				if (SetSensitivity(paramterType, result))
 				{
 					_xYSensitivity.Y_Negative = result;
@@ -582,19 +611,20 @@ namespace CaldeLor.Pages
 
 		public void ThreadGetLiftedCount()
 		{
-			new Thread(GetLiftedCallBack)
+			_liftedThread = new Thread(GetLiftedCallBack)
 			{
-				IsBackground = false
-			}.Start();
+				IsBackground = true
+			};
+			_liftedThread.Start();
 		}
 
 		/// <summary>
-		/// Polls the lift count every 300 ms. It runs on a foreground thread and ends only when
-		/// _isRecording turns false, so until recording stops it keeps the process alive.
+		/// Polls the lift count every 300 ms. It runs on a background thread and ends when
+		/// _isRecording turns false or a newer polling thread replaces it.
 		/// </summary>
 		public void GetLiftedCallBack()
 		{
-			while (_isRecording)
+			while (_isRecording && Thread.CurrentThread == _liftedThread)
 			{
 				int count;
 				(fm as JmDevice).GetMouseLifedCount(out count);
