@@ -218,13 +218,13 @@ namespace CaldeLor.Pages
         public void ReportRateChanged(byte speed,byte rate)
         {
             // rate is matched as one bit per child: the first child is bit Count-1 and the last is
-            // bit 0. With 4 children and rate 4, the second child is checked. Only CheckBox
+            // bit 0. With 4 children and rate 4, the second child is checked. Only RadioButton
             // children count down the index.
             int index = this.wpReportRate.Children.Count - 1;
 
             foreach (var item in this.wpReportRate.Children)
             {
-                CheckBox checkBox = item as CheckBox;
+                RadioButton checkBox = item as RadioButton;
                 if (checkBox != null)
                 {
                     checkBox.IsChecked = (1 << index) == rate ? true : false;
