@@ -61,16 +61,20 @@ namespace CaldeLor.Pages
 
         /// <summary>
         /// Rebuilds all four mode boxes so their labels use the new language. The selection is
-        /// restored from _hyBindingParam.STMode, not from _stModeChcbIndex.
+        /// restored from _stModeChcbIndex, so an unsaved choice is kept.
         /// </summary>
         public void LanguageChanged()
         {            
+            int index = _stModeChcbIndex;
             AddSTMode(Global.theme.Mode);
+            checkBoxes[index].IsChecked = true;
         }
 
         public void ThemeChanged()
         {
+            int index = _stModeChcbIndex;
             AddSTMode(Global.theme.Mode);
+            checkBoxes[index].IsChecked = true;
         }
 
         /// <summary>
