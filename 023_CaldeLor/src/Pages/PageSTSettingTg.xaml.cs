@@ -58,13 +58,18 @@ namespace CaldeLor.Pages
         public void LanguageChanged()
         {
            // AddSTMode rebuilds all four checkboxes, so labels and brushes follow the new language
-           // and theme. The selection is restored from _hyBindingParam.STMode.
+           // and theme. The selection is restored from _stModeChcbIndex, so an unsaved choice is
+           // kept.
+           int index = _stModeChcbIndex;
            AddSTMode(Global.theme.Mode);
+           checkBoxes[index].IsChecked = true;
         }
 
         public void ThemeChanged()
         {
+            int index = _stModeChcbIndex;
             AddSTMode(Global.theme.Mode);
+            checkBoxes[index].IsChecked = true;
         }
 
         public void InitPage(KeyTravelLabelParam param, ThemeColorIndex theme,MainWindow window)
@@ -169,7 +174,7 @@ namespace CaldeLor.Pages
                 {
                     chbx.Width = 76;
                     chbx.Height =25;
-                    this.FontSize = 10;
+                    chbx.FontSize = 10;
                 }
 
 
