@@ -561,7 +561,11 @@ namespace CaldeLor.Pages
 
                 // GetCursorPos gives physical pixels, and scaling by 96 / DPI gives WPF units. For
                 // example, x = 300 at 144 DPI becomes 200. The X DPI is used for both axes.
-                float dpiX = Graphics.FromHwnd(IntPtr.Zero).DpiX;
+                float dpiX;
+                using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    dpiX = g.DpiX;
+                }
                 p.X = p.X * 96 / dpiX;
                 p.Y = p.Y * 96 / dpiX;
 
@@ -605,7 +609,11 @@ namespace CaldeLor.Pages
 
                 };
 
-                float dpix = Graphics.FromHwnd(IntPtr.Zero).DpiX;
+                float dpix;
+                using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    dpix = g.DpiX;
+                }
                 p.X = p.X * 96 / dpix;
                 p.Y = p.Y * 96 / dpix;
 
@@ -712,16 +720,15 @@ namespace CaldeLor.Pages
                 {
                     CustomCaliParamArray.Remove(CustomCaliParamArray[_customeSelectedId]);
                     SensorCalibrateInterface.DeleteSensorCalibrationParam(sensorCalibrate, (_customeSelectedId + _defaultCaliCount));
-                    // A selection before the deleted slot keeps its index. Otherwise the selection
-                    // moves to the deleted index, which now holds the template that followed the
-                    // deleted one.
+                    // A selection before the deleted slot keeps its index. Otherwise the selected
+                    // template has moved down one place, so its index drops by one.
                     if (selectId < (_customeSelectedId + _defaultCaliCount))//没有跳到新选择位置
                     {
                         newId = selectId;//没有影响到当前选择控件的时候选择原先的位置
                     }
                     else
                     {
-                        newId = (_customeSelectedId + _defaultCaliCount);//删除的时候跳到删除位置
+                        newId = selectId - 1;//删除的时候保持原先选择的参数，索引前移一位
                         SensorCalibrateInterface.SensorCalibrationParamSelcetChange(sensorCalibrate, newId);
                     }
                 }
