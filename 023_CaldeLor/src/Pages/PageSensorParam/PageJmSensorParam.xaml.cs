@@ -381,7 +381,7 @@ namespace CaldeLor.Pages.PageSensorParam
                     {
                         spFrame2.Children.Add(frame);
                     }
-                    if (_modules.Count <= 2)
+                    if (_modules.Count <= 3)
                     {
                         rdModule.Height = new GridLength(0);
                     }
@@ -591,7 +591,7 @@ namespace CaldeLor.Pages.PageSensorParam
             {
                 if (mouse != null && mouse.GetSensorSleepTimeEnabled(out bool isEnableSleepTime))
                 {
-                    mouse.SetSensorMode(profile, isEnableSleepTime ? (byte)SensorModeType.Esport  : (byte)SensorModeType.Game, false);
+                    mouse.SetSensorMode(profile, idpi.SensorParam.Id, false);
                     SetModeStatus(isEnableSleepTime ? 2 : 1);
                 }
             }
@@ -602,12 +602,12 @@ namespace CaldeLor.Pages.PageSensorParam
                 {
                     if (getSensorMode)
                     {
-                        mouse.SetSensorMode(profile, (byte)SensorModeType.Office, true);
+                        mouse.SetSensorMode(profile, idpi.SensorParam.Id, true);
                         SetModeStatus(0);
                     }
                     else if (mouse.GetSensorSleepTimeEnabled(out bool isEnableSleepTime))
                     {
-                        mouse.SetSensorMode(profile, isEnableSleepTime ? (byte)SensorModeType.Esport : (byte)SensorModeType.Game, false);
+                        mouse.SetSensorMode(profile, idpi.SensorParam.Id, false);
                         SetModeStatus(isEnableSleepTime ? 2 : 1);
                     }
                 }
@@ -619,14 +619,14 @@ namespace CaldeLor.Pages.PageSensorParam
                 {
                     if (getSensorMode)
                     {
-                        mouse.SetSensorMode(profile, (byte)SensorModeType.Office, true);
+                        mouse.SetSensorMode(profile, idpi.SensorParam.Id, true);
 
                         SetModeStatus(0);
                     }
                     else
                     {
                         mouse.SetSensorSleepTimeEnabled(profile, idpi.SensorParam.Id, false);
-                        mouse.SetSensorMode(profile, (byte)SensorModeType.Game, false);
+                        mouse.SetSensorMode(profile, idpi.SensorParam.Id, false);
                         SetModeStatus(1);
                     }
                 }
@@ -671,7 +671,7 @@ namespace CaldeLor.Pages.PageSensorParam
                 // 0x01.
                 if ((_currentDpi.Rate & 0xf0) != 0)
                 {
-                    if (mouse.SetReportrate(profile.ProfileId, idpi.SensorParam.Id, 0x01, true))
+                    if (mouse.SetReportrate(profile.ProfileId, _currentDpi.Speed, 0x01, true))
                     {
                         foreach (var item in wpContent.Children)
                         {
@@ -697,7 +697,7 @@ namespace CaldeLor.Pages.PageSensorParam
                 // Any rate without high nibble bits is replaced by 0x01.
                 if ((_currentDpi.Rate & 0xf0) == 0)
                 {
-                    if (mouse.SetReportrate(profile.ProfileId, idpi.SensorParam.Id, 0x01, true))
+                    if (mouse.SetReportrate(profile.ProfileId, _currentDpi.Speed, 0x01, true))
                     {
                         foreach (var item in wpContent.Children)
                         {
@@ -722,7 +722,7 @@ namespace CaldeLor.Pages.PageSensorParam
                 // Esport requires high nibble 0x40; any other rate is replaced by 0x40.
                 if ((_currentDpi.Rate & 0xf0) != 0x40)
                 {
-                    if (mouse.SetReportrate(profile.ProfileId, idpi.SensorParam.Id, 0x40, true))
+                    if (mouse.SetReportrate(profile.ProfileId, _currentDpi.Speed, 0x40, true))
                     {
                         foreach (var item in wpContent.Children)
                         {
@@ -874,9 +874,9 @@ namespace CaldeLor.Pages.PageSensorParam
                         }
                     }
                 }
-                // 0x01 equals (byte)SensorModeType.Game, matching the button checked by
+                // A false sensor mode flag selects Game, matching the button checked by
                 // SetModeStatus(1).
-                mouse.SetSensorMode(profile, 0x01, false);
+                mouse.SetSensorMode(profile, (fm as IDpi).SensorParam.Id, false);
                 SetModeStatus(1);
             });
         }
