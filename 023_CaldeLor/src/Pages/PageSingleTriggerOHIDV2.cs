@@ -115,7 +115,11 @@ namespace CaldeLor.Pages
                     tbkPress.Text = string.Format("{0:f2}", _keyboard.TravelArray[0]);
                     e.Handled = true;
                 }
-                double nValue = double.Parse(tbkPress.Text);
+                if (!double.TryParse(tbkPress.Text, out double nValue))
+                {
+                    e.Handled = true;
+                    return;
+                }
                 // Out-of-range values leave the slider unchanged. Setting the slider raises
                 // ValueChanged, which rewrites the box with two decimals.
                 if (nValue >= _keyboard.TravelArray[0] && nValue <= _keyboard.TravelArray[1])
@@ -170,10 +174,10 @@ namespace CaldeLor.Pages
             // With no keys selected, nothing is sent to the device.
             if (keys.Count == 0)
                 return;
-            // Stored in units of TravelStep, truncated toward zero. With a step of 0.01, for
+            // Stored in units of TravelStep, rounded to the nearest step. With a step of 0.01, for
             // example, 1.50 becomes 150.
-            byte bTrigger = (byte)(sldStroke.Value / _keyboard.TravelStep);
-            bTrigger = bTrigger > 255 ? (byte)255 : bTrigger;
+            double dTrigger = Math.Round(sldStroke.Value / _keyboard.TravelStep);
+            byte bTrigger = dTrigger > 255 ? (byte)255 : (byte)dTrigger;
             List<byte> values = new List<byte>(keys.Count);
             // Every selected key gets the same value. The two lists are matched by position.
             foreach (var item in keys)
