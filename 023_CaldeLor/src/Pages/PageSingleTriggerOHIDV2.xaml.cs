@@ -135,7 +135,12 @@ namespace CaldeLor.Pages
                         tbkPress.Text = string.Format("{0:f2}", _keyboard.TravelArray[0]);
                         e.Handled = true;
                     }
-                    double ResultValue = double.Parse(tbkPress.Text);
+                    double ResultValue;
+                    if (!double.TryParse(tbkPress.Text, out ResultValue))
+                    {
+                        e.Handled = true;
+                        return;
+                    }
                     // Out-of-range values leave the slider unchanged.
                     if (ResultValue >= _keyboard.TravelArray[0] && ResultValue <= _keyboard.TravelArray[1])
                     {
@@ -196,7 +201,7 @@ namespace CaldeLor.Pages
                 return;
             }
             // Use Manual Setting
-            byte tempTravel = (byte)(sldStroke.Value / _keyboard.TravelStep);
+            byte tempTravel = (byte)Math.Min(Math.Round(sldStroke.Value / _keyboard.TravelStep), 255);
             tempTravel = (byte)(tempTravel > 255 ? 255 : tempTravel);
 
             // Every selected key gets the same step count. For example, 1.50 mm with a step of
