@@ -245,6 +245,7 @@ namespace CaldeLor.Pages
                         // This raises ValueChanged, which refreshes the shown label only while the
                         // page is loaded.
                         sliderSleepTime.Value = (index + 1);
+                        _sliderValueChanged = false;
                     }
                 }
             }
