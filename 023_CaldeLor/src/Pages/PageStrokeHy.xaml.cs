@@ -822,7 +822,7 @@ namespace CaldeLor.Pages
 
         private void btnSensitivity_Click(object sender, RoutedEventArgs e)
         {
-            sldSensitivity.Value = _keyboard.DefaultSensitivities[1];
+            sldSensitivity.Value = _keyboard.DefaultSensitivities[0];
             _keyboard.KeySensitivities.Dt_dB = (byte)(_keyboard.DefaultSensitivities[0] * 10);
             _keyboard.KeySensitivities.Dt_RdB = (byte)(_keyboard.DefaultSensitivities[0] * 10);
             _keyboard.SetDeviceSensitivity();
