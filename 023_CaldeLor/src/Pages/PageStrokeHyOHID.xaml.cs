@@ -214,6 +214,8 @@ namespace CaldeLor.Pages
             // The box always starts checked, so the rapid-trigger travel controls start out
             // visible.
             ckbQuickTrigger.IsChecked = true;
+            gdTravelSet.Visibility = Visibility.Visible;
+            btnSetQuickTrigger.Visibility = Visibility.Visible;
 
             var gameProfilePage = new PageHy.PageGameRecommend(fm, _keyboard.HyTravelProfileParam.GmType, this);
             frameGameRecommend.Navigate(gameProfilePage);
@@ -391,9 +393,9 @@ namespace CaldeLor.Pages
             _strokeSetValue = sldStroke.Value;
             lbStrokeValue.Content = string.Format("{0:f1}mm", _strokeSetValue);
             ChangeAxisByStroke(sldStroke, imgAxisTop);
-            // This is the inverse of the 0.02 mm scaling in InitController, and the cast truncates
-            // toward zero. For example, 2.0 mm becomes 100.
-            _keyboard.KeySensitivities.Dt_dB = (byte)(sldStroke.Value / 0.02);
+            // This is the inverse of the 0.02 mm scaling in InitController, rounded to the nearest
+            // step. For example, 2.0 mm becomes 100.
+            _keyboard.KeySensitivities.Dt_dB = (byte)Math.Round(sldStroke.Value / 0.02);
             _keyboard.SetDeviceSensitivity();
             // The value is committed only when the mouse is released, so a drag writes to the
             // device once rather than on every tick.
@@ -642,12 +644,12 @@ namespace CaldeLor.Pages
             List<byte> tList = new List<byte>();
             for (int i = 0; i < CheckSingTriggerKeys.Count; i++)
             {
-                tList.Add((byte)(SingTriggerTravel / 0.02));
+                tList.Add((byte)Math.Round(SingTriggerTravel / 0.02));
             }
             // The same per-key byte goes into both halves. For example, 2.0 mm gives 100, which
             // packs to 0x6464 (25700). From 128 upward the high byte sets the sign bit, so the
             // short is negative but keeps the same bit pattern.
-            short sum = (short)((byte)(SingTriggerTravel / 0.02) << 8 | (byte)(SingTriggerTravel / 0.02));
+            short sum = (short)((byte)Math.Round(SingTriggerTravel / 0.02) << 8 | (byte)Math.Round(SingTriggerTravel / 0.02));
 
             _keyboard.SaveKeysSingleTrigger(CheckSingTriggerKeys, sum);
             _unIncluedKeys = _keyboard.GetAllChangeKeyString();
@@ -821,7 +823,7 @@ namespace CaldeLor.Pages
 
         private void btnSensitivity_Click(object sender, RoutedEventArgs e)
         {
-            sldSensitivity.Value = _keyboard.DefaultSensitivities[1];
+            sldSensitivity.Value = _keyboard.DefaultSensitivities[0];
             _keyboard.KeySensitivities.Dt_dB = (byte)(_keyboard.DefaultSensitivities[0] * 10);
             _keyboard.KeySensitivities.Dt_RdB = (byte)(_keyboard.DefaultSensitivities[0] * 10);
             _keyboard.SetDeviceSensitivity();
