@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -154,7 +155,7 @@ namespace CaldeLor.Pages
 
                 this.lvText.Background = this.bdTextList.Background = this.bdTextEdit.Background = backgroundColor;
                 this.lvText.Foreground = this.lbText.Foreground = this.tbText.Foreground = new SolidColorBrush(Global.COLOR_BLACK);
-                this.tbText.Background = new SolidColorBrush(Color.FromRgb(240, 240, 240));
+                this.tbText.Background = this.btnEmoji.Background = this.btnWechatEmoji.Background = this.btnQQEmoji.Background = this.btnWeiboEmoji.Background = this.btnChar.Background = new SolidColorBrush(Color.FromRgb(240, 240, 240));
 
                 this.btnDel.Tag = "/Images/SmallButton/Macro_Del_Light.png";
                 this.btnAdd.Tag = "/Images/SmallButton/Macro_Add_Light.png";
@@ -301,7 +302,7 @@ namespace CaldeLor.Pages
             // IDs are renumbered to stay contiguous from 0 in list order. An entry whose ID is
             // about to change is deleted while it still holds its old ID, then exported under the
             // new one. Example: deleting ID 1 from 0, 1, 2 leaves 0 and 2; the old 2 is deleted
-            // and written again as 1.
+            // and written again as 1. Key assignments of both layers follow the ID.
             int index = 0;
             foreach (TextBase text1 in textCollections)
             {
@@ -309,6 +310,7 @@ namespace CaldeLor.Pages
                 {
                     Global.DeleteText(Global.TextsDirectory, text1);
                 }
+                MoveTextKeys(text1, index);
                 text1.ID = index;
                 Global.ExportText(Global.TextsDirectory, text1);
                 index++;
@@ -394,9 +396,11 @@ namespace CaldeLor.Pages
         //按下字符图标.
         private void btnChar_Click(object sender, RoutedEventArgs e)
         {
-            Process charMapProcess = new Process();
-            charMapProcess.StartInfo.FileName = "charmap.exe";
-            charMapProcess.Start();
+            using (Process charMapProcess = new Process())
+            {
+                charMapProcess.StartInfo.FileName = "charmap.exe";
+                charMapProcess.Start();
+            }
             tbText.Focus();
         }
 
@@ -458,6 +462,29 @@ namespace CaldeLor.Pages
             }
         }
 
+        /// <summary>
+        /// Moves the key assignments of both layers that point at text's ID to id, and rewrites
+        /// each changed profile to the backup and to disk.
+        /// </summary>
+        private static void MoveTextKeys(TextBase text, int id)
+        {
+            foreach (var device in Global.AllDevices)
+            {
+                foreach (var profile in device.ObscProfiles)
+                {
+                    foreach (var btnParam in profile.ButtonsParam.Concat(profile.FnButtonsParam))
+                    {
+                        if (btnParam.FunctionId == 210 && text.ID == btnParam.Data[0])
+                        {
+                            btnParam.Data[0] = (byte)(id);
+                            device.ObscProfileBackup[profile.ID] = device.Clone(profile);
+                            device.BackupHarddiskProfile(profile.ID, profile);
+                        }
+                    }
+                }
+            }
+        }
+
         //右键文本列表对应文本项.
         private void TextItem_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -490,7 +517,11 @@ namespace CaldeLor.Pages
             // The cursor position is in physical pixels. Scaling by 96 over the DPI converts it to
             // WPF units. Example: at 144 DPI, pixel 300 becomes 200. The horizontal DPI is used
             // for both axes.
-            float dpix = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
+            float dpix;
+            using (var graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                dpix = graphics.DpiX;
+            }
 
             pt.X = pt.X * 96 / dpix;
             pt.Y = pt.Y * 96 / dpix;
@@ -528,7 +559,11 @@ namespace CaldeLor.Pages
                 pt.X = point.X + 1;
                 pt.Y = point.Y;
 
-                float dpix = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).DpiX;
+                float dpix;
+                using (var graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    dpix = graphics.DpiX;
+                }
 
                 pt.X = pt.X * 96 / dpix;
                 pt.Y = pt.Y * 96 / dpix;
@@ -651,23 +686,9 @@ namespace CaldeLor.Pages
                         Global.DeleteText(Global.TextsDirectory, text1);
                     }
 
-                    // Before the ID is reassigned, normal key assignments pointing at the old ID
-                    // are moved to the new one. Only the first match in each profile is remapped.
-                    foreach (var device in Global.AllDevices)
-                    {
-                        foreach (var profile in device.ObscProfiles)
-                        {
-                            foreach (var btnParam in profile.ButtonsParam)
-                            {
-                                if (btnParam.FunctionId == 210 && text1.ID == btnParam.Data[0])
-                                {
-                                    btnParam.Data[0] = (byte)(id);
-                                    device.BackupHarddiskProfile(device.sel_profile_id, profile);
-                                    break;
-                                }
-                            }
-                        }
-                    }
+                    // Before the ID is reassigned, key assignments pointing at the old ID are moved
+                    // to the new one.
+                    MoveTextKeys(text1, id);
                     text1.ID = id;
                     Global.ExportText(Global.TextsDirectory, text1);
                     id++;
