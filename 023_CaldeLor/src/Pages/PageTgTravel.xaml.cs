@@ -293,7 +293,8 @@ namespace CaldeLor.Pages
                     {
                         // Converts millimetres to a count of Global_Step units. For example, 1.5 /
                         // 0.01 gives 150.
-                        byte value = (byte)(this._strokeSetValue / tgDevice.TgTravelParam.Global_Step);
+                        double steps = Math.Round(this._strokeSetValue / tgDevice.TgTravelParam.Global_Step);
+                        byte value = (byte)(steps > 0xFF ? 0xFF : steps);
                         if (value > 0xFF)
                         {
                             value = 0xFF;
@@ -302,7 +303,7 @@ namespace CaldeLor.Pages
                     }
                     else if (tgDevice is ITgTravelV2 || tgDevice is ITgTravelV3)
                     {
-                        ushort value = (ushort)(this._strokeSetValue / tgDevice.TgTravelParam.Global_Step);
+                        ushort value = (ushort)Math.Round(this._strokeSetValue / tgDevice.TgTravelParam.Global_Step);
                         tgDevice.SetGlobalTravel(value);
                     }
                     // Redraws the virtual keyboard after the write so the key colours reflect the
@@ -555,12 +556,21 @@ namespace CaldeLor.Pages
                             if (tgDevice != null)
                             {
                                 // Same millimetre-to-step conversion as the mouse-release path.
-                                byte value = (byte)(this.sldStroke.Value / tgDevice.TgTravelParam.Global_Step);
-                                if (value > 0xFF)
+                                if (tgDevice is ITgTravelV2 || tgDevice is ITgTravelV3)
                                 {
-                                    value = 0xFF;
+                                    ushort shortValue = (ushort)Math.Round(this.sldStroke.Value / tgDevice.TgTravelParam.Global_Step);
+                                    tgDevice.SetGlobalTravel(shortValue);
                                 }
-                                tgDevice.SetGlobalTravel(value);
+                                else
+                                {
+                                    double steps = Math.Round(this.sldStroke.Value / tgDevice.TgTravelParam.Global_Step);
+                                    byte value = (byte)(steps > 0xFF ? 0xFF : steps);
+                                    if (value > 0xFF)
+                                    {
+                                        value = 0xFF;
+                                    }
+                                    tgDevice.SetGlobalTravel(value);
+                                }
                                 this.ReloadKeyboardInformation();
                             }
                         }
