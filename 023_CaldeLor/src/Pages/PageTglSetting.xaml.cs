@@ -244,7 +244,7 @@ namespace CaldeLor.Pages
                 sliderDelay.Value = (param.HyKeyTravelParam.Delay_TGL * 10);
             }
 
-            styleParam.SetKey((byte)param.KeyId, (int)param.HyKeyTravelParam.DKS_Key1, keyName);
+            styleParam.SetKey((byte)param.KeyId, (int)_hyBindingParam.DKS_Key1, keyName);
             chkbTgl.DataContext = styleParam;
         }
 
@@ -277,9 +277,9 @@ namespace CaldeLor.Pages
         private void Chkb_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox chkb = sender as CheckBox;
-            // Runs for both Checked and Unchecked, so _selectedButton is set either way and the
-            // next keypress in ParseKeyboardData goes to this box.
-            _selectedButton = chkb;
+            // Runs for both Checked and Unchecked: a checked box takes the next keypress in
+            // ParseKeyboardData, an unchecked one does not.
+            _selectedButton = (chkb != null && chkb.IsChecked == true) ? chkb : null;
 
             if (chkb != null && chkb.IsFocused && chkb.IsMouseOver) //经过窗口激活的点击，不触发证明需要点击两次，第二次即为focus
                 chkb.IsChecked = true;
@@ -308,11 +308,12 @@ namespace CaldeLor.Pages
                     this.sliderDelay.Focus();
 
                     CharacterKey key = CharacterKey.GetKeyByUsageId(usageId);
-                    // A key with usage id 0 leaves the label as it is, but DKS_Key1 is still set
-                    // to 0.
+                    // A key with usage id 0 leaves the label and DKS_Key1 as they are.
                     if (key.UsageId != 0)
+                    {
                         SetDataContext(key, _selectedButton.DataContext);
-                    _hyBindingParam.DKS_Key1 = (byte)key.UsageId; ;
+                        _hyBindingParam.DKS_Key1 = (byte)key.UsageId; ;
+                    }
 
                     // Unchecking and clearing the selection means one keypress fills the box;
                     // later presses are ignored until it is selected again.
