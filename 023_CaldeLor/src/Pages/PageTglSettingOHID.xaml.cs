@@ -254,7 +254,7 @@ namespace CaldeLor.Pages
                 this.sliderDelay.Value = param.HyKeyTravelParam.Delay_TGL * 10;
             }
 
-            keyParam.SetKey(param.KeyId, param.HyKeyTravelParam.DKS_Key1, keyName);
+            keyParam.SetKey(param.KeyId, _hyBindingParam.DKS_Key1, keyName);
             chkbTgl.DataContext = keyParam;
         }
 
@@ -294,14 +294,14 @@ namespace CaldeLor.Pages
         }
 
         /// <summary>
-        /// Bound to both Checked and Unchecked in the XAML. It records the box as waiting for a
+        /// Bound to both Checked and Unchecked in the XAML. It records whether the box waits for a
         /// key, and re-checks a box that is focused and under the mouse, so a second click does not
         /// uncheck it.
         /// </summary>
         private void Chkb_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox chkb = sender as CheckBox;
-            _selectedButton = chkb;
+            _selectedButton = (chkb != null && chkb.IsChecked == true) ? chkb : null;
 
             if (chkb != null)
             {
@@ -339,11 +339,11 @@ namespace CaldeLor.Pages
                     if (key.UsageId != 0)
                     {
                         SetDataContext(key, _selectedButton.DataContext);
+                        _hyBindingParam.DKS_Key1 = (byte)key.UsageId;
                     }
-                    _hyBindingParam.DKS_Key1 = (byte)key.UsageId;
                     _selectedButton.IsChecked = false;
-                    // This must follow the uncheck, because Chkb_Checked runs on it and sets
-                    // _selectedButton back to the box.
+                    // Chkb_Checked also runs on the uncheck; this keeps the box no longer
+                    // waiting for a key.
                     _selectedButton = null;
                 }
             }
