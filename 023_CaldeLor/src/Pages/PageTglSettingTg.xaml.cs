@@ -224,7 +224,7 @@ namespace CaldeLor.Pages
                 content = CharacterKey.GetKeyNameByKeyId(param.TgKeyTravelParam.DKS_Key1);
                 sliderDelay.Value = param.TgKeyTravelParam.Delay_TGL;
             }
-            _param.SetKey(param.KeyId, param.TgKeyTravelParam.DKS_Key1, content);
+            _param.SetKey(param.KeyId, _hyBindingParam.DKS_Key1, content);
             chkbTgl.DataContext = _param;
         }
 
@@ -260,14 +260,14 @@ namespace CaldeLor.Pages
             }
         }
         /// <summary>
-        /// This handles both Checked and Unchecked, and the sender becomes the target for the next
-        /// key press. While the checkbox is focused and under the mouse it is forced back on, so a
-        /// click cannot uncheck it.
+        /// This handles both Checked and Unchecked; a checked sender becomes the target for the
+        /// next key press, an unchecked one stops being it. While the checkbox is focused and
+        /// under the mouse it is forced back on, so a click cannot uncheck it.
         /// </summary>
         private void Chkb_Checked(object sender, RoutedEventArgs e)
         {
             CheckBox chkb = sender as CheckBox;
-            _selectedButton = chkb;
+            _selectedButton = (chkb != null && chkb.IsChecked == true) ? chkb : null;
             if (chkb != null && chkb.IsFocused && chkb.IsMouseOver)
             {
                 chkb.IsChecked = true;
@@ -298,12 +298,10 @@ namespace CaldeLor.Pages
                 if (key.UsageId != 0)
                 {
                     SetDataContext(key, _selectedButton.DataContext);
+                    this._hyBindingParam.DKS_Key1 = (byte)key.KeyId;
                 }
 
-                this._hyBindingParam.DKS_Key1 = (byte)key.KeyId;
-
-                // Chkb_Checked runs on this uncheck and sets _selectedButton again, so it has to
-                // be cleared afterwards.
+                // Chkb_Checked also runs on this uncheck; the box no longer waits for a key.
                 _selectedButton.IsChecked = false;
                 _selectedButton = null;
             }
