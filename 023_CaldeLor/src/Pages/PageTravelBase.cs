@@ -473,10 +473,9 @@ namespace CaldeLor.Pages
                         keyIds.Add((byte)item.KeyCode);
                     }
                     double travel1 = travel;
-                    // Travel is sent in 0.02 steps, and the cast truncates toward zero. For
-                    // example, 0.36 / 0.02 gives 18, but 0.35 / 0.02 in double is 17.4999...,
-                    // which gives 17, so one step less than expected.
-                    short fun1 = (short)((travel1) / 0.02);
+                    // Travel is sent in 0.02 steps, rounded to the nearest step so that a
+                    // quotient landing just below a whole number in double is not cut short.
+                    short fun1 = (short)Math.Round((travel1) / 0.02);
                     dbase.SaveKeysSingleTrigger(keyIds, fun1);
                 }
             }
@@ -495,7 +494,7 @@ namespace CaldeLor.Pages
                     {
                         // The step count goes through ushort and is then cut to a byte, so a count
                         // above 255 wraps. For example, 300 is sent as 44.
-                        ushort old = (ushort)((travel1) / dbase.TgTravelParam.Single_Step);
+                        ushort old = (ushort)Math.Round((travel1) / dbase.TgTravelParam.Single_Step);
                         byte fun1 = (byte)old;
                         isok = dbase.SetMultiKeySingleFunction(keyIds.ToArray(), fun1);
                         // The || makes this second call run only when the first one returned
@@ -504,14 +503,14 @@ namespace CaldeLor.Pages
                     }
                     else if (dbase is ITgTravelV2)
                     {
-                        ushort fun1 = (ushort)((travel1) / dbase.TgTravelParam.Single_Step);
+                        ushort fun1 = (ushort)Math.Round((travel1) / dbase.TgTravelParam.Single_Step);
                         isok = dbase.SetMultiKeySingleFunction(keyIds.ToArray(), fun1);
                         isok = isok || dbase.SetMultiKeySingleFunction(keyIds.ToArray(), fun1);
                     }
                     else if (dbase is ITgTravelV3)
                     {
                         // V3 converts the single-point depth with RT_Step, not Single_Step.
-                        ushort fun1 = (ushort)((travel1) / dbase.TgTravelParam.RT_Step);
+                        ushort fun1 = (ushort)Math.Round((travel1) / dbase.TgTravelParam.RT_Step);
                         isok = dbase.SetMultiKeySingleFunction(keyIds.ToArray(), fun1);
                         isok = isok || dbase.SetMultiKeySingleFunction(keyIds.ToArray(), fun1);
                     }
@@ -535,13 +534,13 @@ namespace CaldeLor.Pages
                     {
                         keyIds.Add((byte)item.KeyCode);
                     }
-                    byte press = (byte)(pressTravel / dbase.RTTravelStep);
-                    byte release = (byte)(releaseTravel / dbase.RTTravelStep);
+                    byte press = (byte)Math.Round(pressTravel / dbase.RTTravelStep);
+                    byte release = (byte)Math.Round(releaseTravel / dbase.RTTravelStep);
                     // Packs the three distances into one int: init steps in bits 0-7, press in
                     // bits 8-15, release in bits 16-23. Init uses TravelStep while press and
                     // release use RTTravelStep. For example, init 10, press 3, release 5 gives
                     // 0x05030A.
-                    int fun1 = ((byte)(initTravel / dbase.TravelStep) & 0xff) | ((int)(press & 0xff) << 8) | ((int)(release & 0xff) << 16);
+                    int fun1 = ((byte)Math.Round(initTravel / dbase.TravelStep) & 0xff) | ((int)(press & 0xff) << 8) | ((int)(release & 0xff) << 16);
                     dbase.SaveRTTrigger(keyIds, fun1);
                     // The selection is emptied after a save on this path only. Clear raises a
                     // Reset with Count 0, so CurrentShowKeyParam keeps showing the last key.
@@ -560,11 +559,11 @@ namespace CaldeLor.Pages
                         {
                             keyIds.Add((byte)item.KeyCode);
                         }
-                        byte press = (byte)(pressTravel / dbase.TgTravelParam.RT_Step);
-                        byte release = (byte)(releaseTravel / dbase.TgTravelParam.RT_Step);
+                        byte press = (byte)Math.Round(pressTravel / dbase.TgTravelParam.RT_Step);
+                        byte release = (byte)Math.Round(releaseTravel / dbase.TgTravelParam.RT_Step);
                         // All three distances share RT_Step here and are packed in the same byte
                         // layout as the HyOHID path.
-                        int fun1 = ((byte)(initTravel / dbase.TgTravelParam.RT_Step) & 0xff) | ((int)(press & 0xff) << 8) | ((int)(release & 0xff) << 16);
+                        int fun1 = ((byte)Math.Round(initTravel / dbase.TgTravelParam.RT_Step) & 0xff) | ((int)(press & 0xff) << 8) | ((int)(release & 0xff) << 16);
                         isok = dbase.SetMultiKeyRTFunction(keyIds.ToArray(), fun1);
                     }
                     else if (Device is ITgTravelV2 || Device is ITgTravelV3)
@@ -576,9 +575,9 @@ namespace CaldeLor.Pages
                         }
                         // V2 and V3 send each value as a ushort, so there is no 255 limit as on
                         // the byte paths.
-                        ushort press = (ushort)(pressTravel / dbase.TgTravelParam.RT_Step);
-                        ushort release = (ushort)(releaseTravel / dbase.TgTravelParam.RT_Step);
-                        ushort init = (ushort)(initTravel / dbase.TgTravelParam.RT_Step);
+                        ushort press = (ushort)Math.Round(pressTravel / dbase.TgTravelParam.RT_Step);
+                        ushort release = (ushort)Math.Round(releaseTravel / dbase.TgTravelParam.RT_Step);
+                        ushort init = (ushort)Math.Round(initTravel / dbase.TgTravelParam.RT_Step);
                         // The order init, press, release is the order the device call receives, so
                         // it must not be changed.
                         ushort[] fun1 = new ushort[] { init, press, release };
