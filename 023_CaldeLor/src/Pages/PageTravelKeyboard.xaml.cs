@@ -1238,8 +1238,8 @@ namespace CaldeLor.Pages
         }
 
         /// <summary>
-        /// Writes the type to the selected keys 20 at a time, like GetAxisInformation. result holds
-        /// the outcome of the last batch sent. The local AxisKeyParams entries change only for
+        /// Writes the type to the selected keys 20 at a time, like GetAxisInformation. result is
+        /// false if any batch sent failed. The local AxisKeyParams entries change only for
         /// batches that succeeded. With an empty selection, or a device without IMultiAxisAdjust,
         /// nothing is sent and true is returned.
         /// </summary>
@@ -1260,8 +1260,9 @@ namespace CaldeLor.Pages
                 IMultiAxisAdjust DeviceIn = Device as IMultiAxisAdjust;
                 if (DeviceIn != null)
                 {
-                    result = DeviceIn.SetAxisType(kids, (byte)axisType);
-                    if (result)
+                    bool batchOk = DeviceIn.SetAxisType(kids, (byte)axisType);
+                    result &= batchOk;
+                    if (batchOk)
                     {
                         for (int j = 0; j < kids.Length; j++)
                         {
@@ -1287,8 +1288,9 @@ namespace CaldeLor.Pages
                 IMultiAxisAdjust DeviceIn = Device as IMultiAxisAdjust;
                 if (DeviceIn != null)
                 {
-                    result = DeviceIn.SetAxisType(kids, (byte)axisType);
-                    if (result)
+                    bool batchOk = DeviceIn.SetAxisType(kids, (byte)axisType);
+                    result &= batchOk;
+                    if (batchOk)
                     {
                         for (int j = 0; j < kids.Length; j++)
                         {
