@@ -374,7 +374,7 @@ namespace BelteTor
                     }
                     else
                     {
-                        for (int j = 0; j < ListLabelParams.Count; j++)
+                        for (int j = 0; j < ListFnLabelParams.Count; j++)
                         {
                             if (ListFnLabelParams[j].KeyId == 0x03 || ListFnLabelParams[j].KeyId == 0x0a ||
                                 ListFnLabelParams[j].KeyId == 0x0b)
@@ -432,7 +432,7 @@ namespace BelteTor
             }
             else
             {
-                for (int j = 0; j < ListLabelParams.Count; j++)
+                for (int j = 0; j < ListFnLabelParams.Count; j++)
                 {
                     if (ListFnLabelParams[j].KeyId == 0x03 || ListFnLabelParams[j].KeyId == 0x0a ||
                         ListFnLabelParams[j].KeyId == 0x0b)
