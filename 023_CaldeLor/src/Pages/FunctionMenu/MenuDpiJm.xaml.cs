@@ -47,10 +47,14 @@ namespace CaldeLor.Pages.FunctionMenu
         }
 
         /// <summary>
-        /// The mode last loaded or saved; Save stays disabled while the picked mode equals it and
-        /// the backup holds that function.
+        /// The mode last loaded, saved or restored by Cancel; Save stays disabled while the picked
+        /// mode equals it and the backup holds that function.
         /// </summary>
         private DpiSelectedMode _initDpiMode;
+        /// <summary>
+        /// _initDpiMode as it was when Save took the backup; Cancel restores it.
+        /// </summary>
+        private DpiSelectedMode _backupDpiMode;
 
         private bool _isXY = false;
 
@@ -167,10 +171,10 @@ namespace CaldeLor.Pages.FunctionMenu
             ComboBox cmbb = sender as ComboBox;
 
             int sel = cmbb.SelectedIndex;
-            // IsDropDownOpen limits this to choices made in the open list; selections set in code
-            // by ReLoad or SetCommboboxItem leave Save as it is. E.g. with the button on DPIUP,
-            // picking index 1 disables Save and index 2 enables it.
-            if (sel != -1 && cmbb.IsDropDownOpen == true)
+            // This handles choices made in the open list or with the keyboard; selections set in
+            // code by ReLoad or SetCommboboxItem leave Save as it is, or give it the same state.
+            // E.g. with the button on DPIUP, picking index 1 disables Save and index 2 enables it.
+            if (sel != -1 && (cmbb.IsDropDownOpen == true || cmbb.IsKeyboardFocusWithin))
             {
                 //是否存入过配置
                 btnSave.IsEnabled = _initDpiMode != (DpiSelectedMode)sel || buttonParamBackup.FunctionId != (byte)_dpiFunctionIndex[sel];
@@ -188,6 +192,7 @@ namespace CaldeLor.Pages.FunctionMenu
             // with the current button only after that copy.
             param.Copy(buttonParamBackup);
             buttonParamBackup.Copy(_currentDevice.CurrentButton);
+            _backupDpiMode = _initDpiMode;
             // All five data bytes are zero; the function id alone selects the DPI action.
             param.Data = new byte[] { 0x00, 00, 0x00, 0x00, 0x00 };
             int sel = cmbbDpi.SelectedIndex;
@@ -235,6 +240,7 @@ namespace CaldeLor.Pages.FunctionMenu
             if (_currentDevice.SetKeyButtonFunction(buttonParamBackup, false))
             {
                 KeyButtonFunctionChanged(buttonParamBackup, param);
+                _initDpiMode = _backupDpiMode;
                 btnSave.IsEnabled = true;
                 btnCancel.IsEnabled = false;
             }
@@ -282,8 +288,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 }
 
                 btnCancel.IsEnabled = false;
-                // Set last, while the list is closed, so the selection handler leaves Save as set
-                // above.
+                // Set last; the selection handler, if it runs, gives Save the state set above.
                 cmbbDpi.SelectedIndex = (int)_initDpiMode;
             }
         }
