@@ -94,6 +94,7 @@ public partial class MenuMacroQf
 
         cmbbMacro.SelectionChanged -= CmbbMacro_SelectionChanged;
         tbLoop.TextChanged -= TbLoop_TextChanged;
+        tbLoop.LostFocus -= TbLoop_LostFocus;
         Global.ThemeChanged -= ThemeChanged;
     }
 
@@ -219,14 +220,16 @@ public partial class MenuMacroQf
                 // The range check relies on the four macro function ids being contiguous from
                 // MACRO_LOOP to MACRO_PRESSES. If the button already runs a macro, the matching
                 // macro is preselected and Save starts off because nothing has changed yet. The
-                // index counts positions in DeviceBase.ObscMacroInfo and stays 0 when no id
-                // matches.
+                // index counts positions among the non-empty macros the combo box lists and stays
+                // 0 when no id matches.
                 if (_currentDevice.CurrentButton.FunctionId >= (int)FunctionIndex.MACRO_LOOP
                     && _currentDevice.CurrentButton.FunctionId <= (int)FunctionIndex.MACRO_PRESSES)
                 {
                     int i = 0;
                     foreach (MacroInfo macro in DeviceBase.ObscMacroInfo)
                     {
+                        if (macro.ItemCount <= 0)
+                            continue;
                         if (macro.TheId == _currentDevice.CurrentButton.Data[0])
                         {
                             index = i;
@@ -387,7 +390,7 @@ public partial class MenuMacroQf
             {
                 if (macro!.TheId == _currentDevice.CurrentButton.Data[0])
                 {
-                    canSave = ((_currentDevice.CurrentButton.Data[1] << 8) | _currentDevice.CurrentButton.Data[2]) != Convert.ToInt32(tbLoop.Text);
+                    canSave = Regex.IsMatch(tbLoop.Text, "^[0-9]{1,5}$") && ((_currentDevice.CurrentButton.Data[1] << 8) | _currentDevice.CurrentButton.Data[2]) != Convert.ToInt32(tbLoop.Text);
                 }
                 else
                 {
