@@ -81,6 +81,7 @@ namespace CaldeLor.Pages
 
         public override void SetByProfile()
         {
+            _liftedDistance.LiftedDistanceModeChanged -= LiftedDistanceModeChanged;
             if (_currentDevice.CurrentProfile.DpiParam.SensorParam.LiftedDistance == 3)
             {
                 _liftedDistance.Mode = LiftedDistanceIndex.Low;
@@ -95,6 +96,10 @@ namespace CaldeLor.Pages
             {
                 _liftedDistance.Mode = LiftedDistanceIndex.Default;
                 sliderLifted.Value = 2;
+            }
+            if (IsLoaded)
+            {
+                _liftedDistance.LiftedDistanceModeChanged += LiftedDistanceModeChanged;
             }
         }
 
