@@ -521,8 +521,8 @@ namespace CaldeLor.Pages
             }
             else
             {
-                _pageAdvance.Cursor = Cursors.Hand;
-                this.Cursor = Cursors.Hand;
+                _pageAdvance.Cursor = Cursors.None;
+                this.Cursor = null;
             }
         }
 
