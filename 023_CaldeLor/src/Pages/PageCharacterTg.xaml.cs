@@ -469,12 +469,12 @@ namespace CaldeLor.Pages
             // clicks that land on a key inside an expander.
             this._mouseLeftState |= 0x02;
             // The state is 0x0D when the button is pressed, a drag is running and the arm bit is
-            // still set. In that case the key is only being passed over mid-drag, so it gets the
-            // hand cursor and is not re-armed.
+            // still set. In that case the key is only being passed over mid-drag, so the cursor
+            // stays hidden and the key is not re-armed.
             if ((this._mouseLeftState & 0x0D) == 0x0D)
             {
-                this._pageAdvance.Cursor = Cursors.Hand;
-                this.Cursor = Cursors.Hand;
+                this._pageAdvance.Cursor = Cursors.None;
+                this.Cursor = null;
             }
             else
             {
