@@ -252,6 +252,7 @@ namespace CaldeLor.Pages
                     {
 
                         jmDevice.SetStageDpiValue(_currentProfile.ProfileId, (byte)stage, (int)DpiDataCurrent[stage - 1].X, (int)DpiDataCurrent[stage - 1].Y, true);
+                        DpiDataListToDpiParamList(DpiDataCurrent, ref _currentDpi.DpiValueList, _currentDpi.LevelCount, false);
                     }
                 }
                 else
@@ -259,6 +260,7 @@ namespace CaldeLor.Pages
                     if (DpiDataCurrent[stage - 1].XY != _currentDpi.DpiValueList[(stage - 1) * 2])
                     {
                         jmDevice.SetStageDpiValue(_currentProfile.ProfileId, (byte)stage, (int)DpiDataCurrent[stage - 1].XY, true);
+                        DpiDataListToDpiParamList(DpiDataCurrent, ref _currentDpi.DpiValueList, _currentDpi.LevelCount, true);
                     }
                 }
 
