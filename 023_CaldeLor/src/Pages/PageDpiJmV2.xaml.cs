@@ -246,6 +246,7 @@ namespace CaldeLor.Pages
                     {
                         DebugEx.DebugString(string.Format("检查参数设置 x:{0},y:{1}", (int)DpiDataCurrent[stage - 1].X, (int)DpiDataCurrent[stage - 1].Y));
                         jmDevice.SetStageDpiValue(_currentProfile.ProfileId, (byte)stage, (int)DpiDataCurrent[stage - 1].X, (int)DpiDataCurrent[stage - 1].Y, true);
+                        DpiDataListToDpiParamList(DpiDataCurrent, ref _currentDpi.DpiValueList, _currentDpi.LevelCount, false);
                     }
                 }
                 else
@@ -255,6 +256,7 @@ namespace CaldeLor.Pages
                     if (DpiDataCurrent[stage - 1].XY != _currentDpi.DpiValueList[(stage - 1) * 2])
                     {
                         jmDevice.SetStageDpiValue(_currentProfile.ProfileId, (byte)stage, (int)DpiDataCurrent[stage - 1].XY, true);
+                        DpiDataListToDpiParamList(DpiDataCurrent, ref _currentDpi.DpiValueList, _currentDpi.LevelCount, true);
                     }
                 }
 
