@@ -34,8 +34,7 @@ namespace CaldeLor.Pages
         /// <summary>
         /// Set by ClearCheckInfo so that the next uncheck resets the parent view to Default even
         /// while other boxes are still checked. It is cleared by the first uncheck event that sees
-        /// it. If no box was checked when ClearCheckInfo ran, no event fires and the flag stays set
-        /// until a later uncheck.
+        /// it, and at the end of ClearCheckInfo if no box was checked.
         /// </summary>
         private bool _isMausalSet = false;
         //----------------------------------------------------------
@@ -247,6 +246,7 @@ namespace CaldeLor.Pages
             if (num == 0 || _isMausalSet)
             {
                 _isMausalSet = false;
+                _profileType = ProfileType.Default;
                 if (_pageStrokeHy != null)
                 {
                     _pageStrokeHy.SetGameProfileView(ProfileType.Default);
@@ -286,6 +286,7 @@ namespace CaldeLor.Pages
                     advancedCb.IsChecked = false;
                 
             }
+            _isMausalSet = false;
         }
     }
 }
