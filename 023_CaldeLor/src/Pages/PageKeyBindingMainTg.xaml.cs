@@ -298,7 +298,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
                                     bool isSuccess = _hyKeyboard.SetKeyMAFunction(tgKeyTravelParam);
                                     if (isSuccess == false)
                                     {
-                                        break;
+                                        return;
                                     }
                                     advanceKeyParam.TgKeyTravelParam.FunctionId = HyKeyTravelFunctionIndex.None;
                                     advanceKeyParam.BindingType = HyKeyTravelFunctionIndex.None;
@@ -799,11 +799,14 @@ public partial class PageKeyBindingMainTg : NavigationPage
         bool isSave = false;
         if (param.FunctionId == HyKeyTravelFunctionIndex.DKS)
         {
-            // This updates the matching preset tick. The tick is set only when the manual DKS
-            // setup equals that preset.
-            CheckDKSAddInfo(param.KeyId, param);
-
             isSave = _hyKeyboard.SetKeyMAFunction(param);
+
+            // Once the write succeeds, this updates the matching preset tick. The tick is set only
+            // when the manual DKS setup equals that preset.
+            if (isSave)
+            {
+                CheckDKSAddInfo(param.KeyId, param);
+            }
         }
         else if (param.FunctionId == HyKeyTravelFunctionIndex.MT)
         {
@@ -855,6 +858,10 @@ public partial class PageKeyBindingMainTg : NavigationPage
 
                 SetCheckBoxSelected(chkb, false);
             }
+        }
+        else
+        {
+            HideConfigMenu();
         }
         gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Hidden;
 
