@@ -359,7 +359,11 @@ namespace CaldeLor.Pages
 
                 // GetCursorPos returns physical pixels, while WPF places windows in 96-per-inch
                 // units. Example: at 144 dpi, x = 300 becomes 200. Both axes are scaled by DpiX.
-                float dpiX = (float)Graphics.FromHwnd(IntPtr.Zero).DpiX;
+                float dpiX;
+                using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    dpiX = g.DpiX;
+                }
                 pos.X = pos.X * 96 / dpiX;
                 pos.Y = pos.Y * 96 / dpiX;
 
@@ -389,7 +393,11 @@ namespace CaldeLor.Pages
                 Win32.GetCursorPos(out point);
                 System.Windows.Point pos = new System.Windows.Point(point.X + 1, point.Y);
 
-                float dpiX = (float)Graphics.FromHwnd(IntPtr.Zero).DpiX;
+                float dpiX;
+                using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    dpiX = g.DpiX;
+                }
                 pos.X = pos.X * 96 / dpiX;
                 pos.Y = pos.Y * 96 / dpiX;
 
@@ -495,16 +503,15 @@ namespace CaldeLor.Pages
                 {
                     CustomCaliParamArray.Remove(CustomCaliParamArray[_customeSelectedId]);
                     SensorCalibrateInterface.DeleteSensorCalibrationParam(dcp, _customeSelectedId + _defaultCaliCount);
-                    // A selection before the deleted id keeps its id. Otherwise the deleted
-                    // preset's id is selected, which after removal holds the preset that followed
-                    // it.
+                    // A selection before the deleted id keeps its id. Otherwise the selected
+                    // preset has moved down one place, so its id drops by one.
                     if (currentId < _customeSelectedId + _defaultCaliCount)
                     {
                         index = currentId;
                     }
                     else
                     {
-                        index = _customeSelectedId + _defaultCaliCount;
+                        index = currentId - 1;
                         SensorCalibrateInterface.SensorCalibrationParamSelcetChange(dcp, index);
                     }
                 }
