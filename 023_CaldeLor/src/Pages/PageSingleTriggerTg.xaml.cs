@@ -200,7 +200,7 @@ namespace CaldeLor.Pages
             }
             // The device takes travel as a count of steps; for example, 2.0 mm with a 0.5 mm step
             // gives 4.
-            ushort stroke = (ushort)(sldStroke.Value / _tgDevice.TgTravelParam.Single_Step);
+            ushort stroke = (ushort)Math.Round(sldStroke.Value / _tgDevice.TgTravelParam.Single_Step);
             bool writeOk = false;
             if (_tgDevice is ITgTravel)
             {
