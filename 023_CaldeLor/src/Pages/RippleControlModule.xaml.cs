@@ -23,9 +23,9 @@ namespace CaldeLor.Pages
             // The checkbox is set before the Checked and Unchecked handlers are attached, so
             // loading the profile value never writes back to the device.
             chkbRippleControl.IsChecked = _currentDevice.CurrentProfile.DpiParam.SensorParam.IsRippleControlOn;
-            // Starting from enabled means only a later ReportRateChanged at 8000 or above greys
-            // the checkbox out.
-            SetControllerStatus(true);
+            // The enabled state follows the current report rate; a later ReportRateChanged
+            // updates it.
+            SetControllerStatus(GetReportRate() < 8000);
             ShowStatus();
             chkbRippleControl.Checked += ChkbMotionSync_CheckeChanged;
             chkbRippleControl.Unchecked += ChkbMotionSync_CheckeChanged;
@@ -101,6 +101,7 @@ namespace CaldeLor.Pages
                         // The checkbox is unchecked only after the device accepts the command; on
                         // failure it keeps its previous state while staying disabled.
                         chkbRippleControl.IsChecked = false;
+                        ShowStatus();
                     }
                 }
             }
