@@ -208,6 +208,7 @@ namespace CaldeLor.Pages
                     if (i < SleepTimeArray.Length)
                     {
                         sliderSleepTime.Value = i + 1;
+                        _sliderValueChanged = false;
                     }
                 }
             }
