@@ -951,7 +951,7 @@ namespace CaldeLor.Pages
                     }
                 }
 
-                this._fuctionMode.Mode = isdefault ? UserModeIndex.Custom : UserModeIndex.Default;
+                this._fuctionMode.Mode = isdefault ? UserModeIndex.Default : UserModeIndex.Custom;
             }
 
             //按键颜色改变
@@ -1647,6 +1647,7 @@ namespace CaldeLor.Pages
                 // through SetReportRate.
                 _isMausalReport = false;
                 cmbbxReportRate.SelectedIndex = rate;
+                _isMausalReport = true;
             }
         }
 
