@@ -617,9 +617,8 @@ namespace CaldeLor.Pages
             // Only TgKeyboard devices are written here.
             if (deadZoneAdjus != null && _device is TgKeyboard)
             {
-                // The cast truncates to whole steps. For example, 0.25mm with a step of 0.1 gives
-                // 2.
-                byte value = (byte)(sldDeadZone.Value / tgVSeries.TgTravelParam.RT_Step);
+                // Rounded to whole steps. For example, 0.3mm with a step of 0.1 gives 3.
+                byte value = (byte)Math.Round(sldDeadZone.Value / tgVSeries.TgTravelParam.RT_Step);
                 deadZoneAdjus.SetDeadZoneValue(value);
             }
         }
