@@ -941,7 +941,7 @@ namespace CaldeLor
                         gdEditArea.Background =
                         spResultOptArea.Background = new SolidColorBrush(Color.FromArgb(255, 224, 224, 224));
 
-                tbkLcdSwitchTips.Foreground = new SolidColorBrush(Color.FromArgb(96, 255, 255, 255));
+                tbkLcdSwitchTips.Foreground = new SolidColorBrush(Color.FromArgb(96, 0, 0, 0));
 
                 tbkLcdSwitch.Foreground =
                 tbkLcdSwitch.Foreground =
@@ -2120,10 +2120,22 @@ namespace CaldeLor
             ofd.Filter = "Imgage Files|*.gif;*.jpg;*.bmp;*.png";
             if (ofd.ShowDialog() == true)
             {
-                System.Drawing.Bitmap animatedGif = new System.Drawing.Bitmap(ofd.FileName);
-                // Frames are counted along the first frame dimension.
-                FrameDimension dimension = new FrameDimension(animatedGif.FrameDimensionsList[0]);
-                int frameCount = animatedGif.GetFrameCount(dimension);
+                System.Drawing.Bitmap animatedGif = null;
+                FrameDimension dimension;
+                int frameCount;
+                try
+                {
+                    animatedGif = new System.Drawing.Bitmap(ofd.FileName);
+                    // Frames are counted along the first frame dimension.
+                    dimension = new FrameDimension(animatedGif.FrameDimensionsList[0]);
+                    frameCount = animatedGif.GetFrameCount(dimension);
+                }
+                catch (Exception ex)
+                {
+                    animatedGif?.Dispose();
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
                 if (frameCount > 0)
                 {
                     /*寻找一个空的文件夹*/
@@ -2238,7 +2250,7 @@ namespace CaldeLor
             img.Create(_bigWidth, _bigHeight, _smallWidth, _smallHeight);
 
             imgFrames.Insert(index + 1, img);
-
+            _imgOptStack.Insert(index + 1, new ImgOptStack());
 
             // IDs are renumbered 1-based in list order, and the list is set to null and back to
             // refresh the display.
@@ -2251,9 +2263,6 @@ namespace CaldeLor
             }
             lvFrame.ItemsSource = imgFrames;
             lvFrame.SelectedItem = img;
-
-            // One more ImgOptStack keeps the stack count equal to the frame count.
-            _imgOptStack.Add(new ImgOptStack());
         }
 
         /// <summary> 复制帧 </summary>
@@ -2274,6 +2283,7 @@ namespace CaldeLor
             // The copy goes in right after its source, and IDs are renumbered.
             GifImage gifImg2 = new GifImage(gifImg1);
             imgFrames.Insert(index + 1, gifImg2);
+            _imgOptStack.Insert(index + 1, new ImgOptStack());
 
             lvFrame.ItemsSource = null;
             int id = 1;
@@ -2303,6 +2313,7 @@ namespace CaldeLor
             // The old index is kept so the frame that moves into that position gets selected.
             int index = lvFrame.SelectedIndex;
             imgFrames.Remove(gifImg);
+            _imgOptStack.RemoveAt(index);
             lvFrame.ItemsSource = null;
 
 
@@ -2389,11 +2400,13 @@ namespace CaldeLor
                 return;
             }
             // SetImageOperateStack may replace gifImg with the state stored on the stack. That
-            // state is then passed to Clone on the list item at position ID − 1, and both images
-            // are shown.
+            // state is then passed to Clone on the list item at the frame's position ID − 1, which
+            // keeps its ID, and both images are shown.
+            int id = (int)gifImg.ID;
             SetImageOperateStack(ref gifImg, ImageOperateIndex.Undo);
             List<GifImage> listImages = lvFrame.ItemsSource as List<GifImage>;
-            listImages[(int)gifImg.ID - 1].Clone(gifImg);
+            listImages[id - 1].Clone(gifImg);
+            listImages[id - 1].ID = id;
             imgBg.ImageSource = gifImg.ImageBackup;
             ImgPreview.Source = gifImg.ImagePreview;
         }
@@ -2406,6 +2419,7 @@ namespace CaldeLor
             {
                 return;
             }
+            int id = (int)gifImg.ID;
             SetImageOperateStack(ref gifImg, ImageOperateIndex.Redo);
             // Redo can hand back null when there is nothing to redo. Then the display is left as
             // it is.
@@ -2414,7 +2428,8 @@ namespace CaldeLor
                 return;
             }
             List<GifImage> listImages = lvFrame.ItemsSource as List<GifImage>;
-            listImages[(int)gifImg.ID - 1].Clone(gifImg);
+            listImages[id - 1].Clone(gifImg);
+            listImages[id - 1].ID = id;
             imgBg.ImageSource = gifImg.ImageBackup;
             ImgPreview.Source = gifImg.ImagePreview;
         }
@@ -2516,13 +2531,15 @@ namespace CaldeLor
         /// <param name="obj"></param>
         private void Task_SaveGifFile(object obj)
         {
-            // Runs on the UI thread. The folder is deleted and created again, then every frame is
+            // Runs on the UI thread. obj holds the frames and the thumbnail selected when the save
+            // was requested. The folder is deleted and created again, then every frame is
             // written as 000.bmp, 001.bmp and so on, so deleted or reordered frames leave no old
             // files.
             Application.Current.Dispatcher.BeginInvoke(new Action(delegate
             {
-                List<GifImage>imgFrames = obj as List<GifImage>;
-                GifThumb gifThmb = lvGifThumb.SelectedItem as GifThumb;
+                object[] args = obj as object[];
+                List<GifImage>imgFrames = args[0] as List<GifImage>;
+                GifThumb gifThmb = args[1] as GifThumb;
                 int index = lvFrame.SelectedIndex;
                 if (gifThmb != null)
                 {
@@ -2537,7 +2554,7 @@ namespace CaldeLor
                         // SaveText merges each frame's texts into its bitmap for good before the
                         // frame is written.
                         SaveText(imgFrames[i]);
-                        if (i == index)
+                        if (i == index && lvFrame.ItemsSource == imgFrames)
                         {
                             ImgPreview.Source = imgFrames[i].ImagePreview;
                         }
@@ -2577,10 +2594,11 @@ namespace CaldeLor
                         chkbox.IsChecked = false;
                     }
                 }
+                GifThumb gifThmb = lvGifThumb.SelectedItem as GifThumb;
                 Thread thread = new Thread(new ThreadStart(delegate
                 {
                     Thread.Sleep(500);
-                    Task_SaveGifFile(imgGifs);
+                    Task_SaveGifFile(new object[] { imgGifs, gifThmb });
                 }));
                 thread.Start();
             }
@@ -2607,13 +2625,15 @@ namespace CaldeLor
                 using (MemoryStream gifStream = new MemoryStream())
                 {
                     Gif89a gif = null;
+                    List<System.Drawing.Bitmap> frameBitmaps = new List<System.Drawing.Bitmap>();
                     try
                     {
                         gif = new Gif89a(gifStream, FrameOptimization.Default, 0, null);
                         foreach (GifImage item in imgGifs)
                         {
+                            frameBitmaps.Add(ImageOperator.BitmapFromSource(item.ImageSmall));
                             GifFrame frame = new GifFrame(
-                                ImageOperator.BitmapFromSource(item.ImageSmall),false,
+                                frameBitmaps[frameBitmaps.Count - 1],false,
                                 10, ColorQuantizationQuality.Reasonable);
                             gif.AddFrame(frame);
                         }
@@ -2623,6 +2643,12 @@ namespace CaldeLor
                         if (gif != null)
                         {
                             ((IDisposable)gif).Dispose();
+                        }
+                        // The encoder reads the frame bitmaps when it is disposed, so they are
+                        // released only after it.
+                        foreach (System.Drawing.Bitmap frameBitmap in frameBitmaps)
+                        {
+                            frameBitmap.Dispose();
                         }
                     }
 
