@@ -80,6 +80,7 @@ namespace CaldeLor.Pages
             // The overlay is built on Loaded, not here, because the key positions use the canvas's
             // ActualWidth and ActualHeight, which are 0 before layout.
             this.Loaded += PageVirtualKeyboard_Loaded;
+            this.PreviewMouseMove += PageVirtualKeyboard_PreviewMouseMove;
             this.Unloaded += PageVirtualKeyboard_Unloaded;
         }
         /// <summary>
@@ -97,6 +98,7 @@ namespace CaldeLor.Pages
             _openType = (OpenType)type;
             _pageLoadedEvent = pageLoadedEvent;
             InitPage(device);
+            this.PreviewMouseMove += PageVirtualKeyboard_PreviewMouseMove;
             this.Loaded += PageVirtualKeyboard_Loaded;
             this.Unloaded += PageVirtualKeyboard_Unloaded;
         }
@@ -167,6 +169,7 @@ namespace CaldeLor.Pages
                 // canvas is cleared so repeated calls do not stack boxes.
                 dev.ListTravelParams = drHy.KeyTravelToLabelParam((int)_openType);
                 cvButtons.Children.Clear();
+                _newSelectedKeys.Clear();
                 int len = dev.ListTravelParams.Count;
                 for (int i = 0; i < len; i++)
                 {
@@ -268,7 +271,8 @@ namespace CaldeLor.Pages
                         btnTemp.Style = (Style)this.FindResource("VirtualKeyStyle_RT");
                         // Keys the device already reports as quick-trigger are copied to the
                         // travel page's backup list.
-                        if (dev.ListTravelParams[i].BChecked == true)
+                        if (dev.ListTravelParams[i].BChecked == true
+                            && !_hyTravelPage.BackUpTriggerKeys.Contains((byte)dev.ListTravelParams[i].KeyId))
                         {
                             _hyTravelPage.BackUpTriggerKeys.Add((byte)dev.ListTravelParams[i].KeyId);
                         }
@@ -357,6 +361,12 @@ namespace CaldeLor.Pages
             }
         }
 
+        private void PageVirtualKeyboard_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Released)
+                imgProduct_PreviewMouseLeftButtonUp(sender, null);
+        }
+
 
         /// <summary>
         /// 取得所有选中的按键及其行程
@@ -366,7 +376,7 @@ namespace CaldeLor.Pages
             // Each child is cast to CheckBox and its IsChecked is read as a value.
             foreach (CheckBox chkb in cvButtons.Children)
             {
-                if (chkb.IsChecked.Value)
+                if (chkb.IsChecked.Value && chkb.Tag is int)
                 {
                     // The Tag text is parsed back into the key's byte id.
                     _hyTravelPage.CheckSingTriggerKeys.Add(byte.Parse(chkb.Tag.ToString()));
