@@ -40,6 +40,7 @@ namespace CaldeLor.Pages
             InitPage(device);
 
             Loaded += PageVirtualKeyboard_Loaded;
+            PreviewMouseMove += PageVirtualKeyboard_PreviewMouseMove;
             Unloaded += PageVirtualKeyboard_Unloaded;
 
         }
@@ -54,6 +55,7 @@ namespace CaldeLor.Pages
             InitPage(device);
 
             Loaded += PageVirtualKeyboard_Loaded;
+            PreviewMouseMove += PageVirtualKeyboard_PreviewMouseMove;
             Unloaded += PageVirtualKeyboard_Unloaded;
 
         }
@@ -109,6 +111,7 @@ namespace CaldeLor.Pages
             // The canvas is cleared first so a language change rebuilds the boxes instead of
             // stacking a second set.
             cvButtons.Children.Clear();
+            _newSelectedKeys.Clear();
             int iCount = dev.ListTravelParams.Count;
 
             for (int i = 0; i < iCount; i++)
@@ -264,6 +267,12 @@ namespace CaldeLor.Pages
             }
         }
 
+        private void PageVirtualKeyboard_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Released)
+                imgProduct_PreviewMouseLeftButtonUp(sender, null);
+        }
+
         /// <summary>
         /// 获取要快速触发的对应按键
         /// </summary>
@@ -308,7 +317,7 @@ namespace CaldeLor.Pages
             var selectKeys = new List<byte>();
             foreach (CheckBox checkbox in cvButtons.Children)
             {
-                if (checkbox.IsChecked.Value)
+                if (checkbox.IsChecked.Value && checkbox.Tag is int)
                 {
                     selectKeys.Add(byte.Parse(checkbox.Tag.ToString()));
                 }
