@@ -44,6 +44,7 @@ namespace CaldeLor.Pages {
 
             InitPage(device);
             Loaded += PageVirtualKeyboard_Loaded;
+            PreviewMouseMove += PageVirtualKeyboard_PreviewMouseMove;
             Unloaded += PageVirtualKeyboard_Unloaded;
         }
 
@@ -59,6 +60,7 @@ namespace CaldeLor.Pages {
 
             InitPage(device);
             Loaded += PageVirtualKeyboard_Loaded;
+            PreviewMouseMove += PageVirtualKeyboard_PreviewMouseMove;
             Unloaded += PageVirtualKeyboard_Unloaded;
         }
 
@@ -250,6 +252,11 @@ namespace CaldeLor.Pages {
             }
         }
 
+        private void PageVirtualKeyboard_PreviewMouseMove(object sender, MouseEventArgs e) {
+            if (e.LeftButton == MouseButtonState.Released)
+                imgProduct_PreviewMouseLeftButtonUp(sender, null);
+        }
+
         /// <summary>
         /// 获取选中按键的ID
         /// </summary>
@@ -260,7 +267,7 @@ namespace CaldeLor.Pages {
             var chbTemp = cvButtons.Children;
             foreach (var item in chbTemp) {
                 var chb = (CheckBox)item;
-                if (chb.IsChecked.Value) {
+                if (chb.IsChecked.Value && chb.Tag is int) {
                     selectedKeys.Add(byte.Parse(chb.Tag.ToString()));
                 }
             }
