@@ -38,6 +38,7 @@ namespace CaldeLor.Pages
 
             sliderSleepTime.AddHandler(PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonDown), true);
             sliderSleepTime.AddHandler(PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonUp), true);
+            sliderSleepTime.AddHandler(PreviewKeyUpEvent, new KeyEventHandler(SliderSleepTime_PreviewKeyUp), true);
             sliderSleepTime.ValueChanged += SliderSleepTime_ValueChanged;
         }
 
@@ -47,6 +48,7 @@ namespace CaldeLor.Pages
 
             sliderSleepTime.RemoveHandler(PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonDown));
             sliderSleepTime.RemoveHandler(PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonUp));
+            sliderSleepTime.RemoveHandler(PreviewKeyUpEvent, new KeyEventHandler(SliderSleepTime_PreviewKeyUp));
             sliderSleepTime.ValueChanged -= SliderSleepTime_ValueChanged;
         }
 
@@ -170,6 +172,15 @@ namespace CaldeLor.Pages
         private void SliderSleepTime_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             _sliderMouseDown = true;
+        }
+
+        private void SliderSleepTime_PreviewKeyUp(object sender, KeyEventArgs e)
+        {
+            if (_sliderValueChanged)
+            {
+                _sliderMouseDown = true;
+                SliderSleepTime_PreviewMouseLeftButtonUp(sender, null);
+            }
         }
 
         private void SliderSleepTime_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
