@@ -260,6 +260,7 @@ namespace CaldeLor.Pages
                             ckbRTAdaptive.IsChecked = value;
                         }
                         _isRTAdapativeOpen = res ? value : false;
+                        ckbRTAdaptive.IsChecked = _isRTAdapativeOpen;
                     }
                 }
                 else
@@ -367,6 +368,7 @@ namespace CaldeLor.Pages
                             ckbRTAdaptive.IsChecked = value;
                         }
                         _isRTAdapativeOpen = res ? value : false;
+                        ckbRTAdaptive.IsChecked = _isRTAdapativeOpen;
                     }
                 }
                 else
