@@ -64,11 +64,13 @@ namespace CaldeLor
             double dim = isVertical ? window.Height : window.Width;
 
             double newPosition = 0;
-            double inicialPosition = isVertical ? targetScreen.Bounds.Top : targetScreen.Bounds.Left;
+            double scale = isVertical ? SystemParameters.PrimaryScreenHeight / Forms.Screen.PrimaryScreen.Bounds.Height
+                : SystemParameters.PrimaryScreenWidth / Forms.Screen.PrimaryScreen.Bounds.Width;
+            double inicialPosition = (isVertical ? targetScreen.Bounds.Top : targetScreen.Bounds.Left) * scale;
             // This is the full monitor bounds. Example: for a 1920-wide screen at Left 0 and a
             // 400-wide window, the centre is 0 + 960 - 200 = 760, and the right edge with margin
             // 10 is 1920 - 400 - 10 = 1510.
-            double workingScreenArea = isVertical ? targetScreen.Bounds.Height : targetScreen.Bounds.Width;
+            double workingScreenArea = (isVertical ? targetScreen.Bounds.Height : targetScreen.Bounds.Width) * scale;
             switch (locateType)
             {
                 case LocateInnerType.BEGIN:
