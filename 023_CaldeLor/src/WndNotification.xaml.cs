@@ -28,10 +28,11 @@ namespace CaldeLor
         public int ID;
 
         /// <summary>
-        /// Static and shared by every notification: setting it true stops the stay timers of all
-        /// open notices, not just this one.
+        /// Static and shared by every notification; each notice's stay timer stops on its own
+        /// close flag instead.
         /// </summary>
         public static bool IsShowNotification = false;
+        private volatile bool _isClosed = false;
         public long timeStart;
 
         public WndNotification(MainWindow mainWindow, Window[] windows, DeviceBase device, Page page, int stayTime = -1)
@@ -41,6 +42,7 @@ namespace CaldeLor
             InitWindow(mainWindow, windows, device, page, stayTime);
             this.Loaded += WndNotification_Loaded;
             this.Unloaded += WndNotification_Unloaded;
+            this.Closed += (s, e) => _isClosed = true;
         }
 
         private void WndNotification_Loaded(object sender, RoutedEventArgs e)
@@ -146,10 +148,8 @@ namespace CaldeLor
             btnClose.SetResourceReference(ForegroundProperty, "Theme.Color.Foreground");
             btnClose.SetResourceReference(OneImageButtonEx.TipStringProperty, "LangKey.Close");
 
-            // Primary screen bounds are in device pixels while Width and Height are WPF units, so
-            // the placement only lines up at 100% scaling.
-            _screenWidth = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width);
-            _screenHeight = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height);
+            _screenWidth = (int)SystemParameters.PrimaryScreenWidth;
+            _screenHeight = (int)SystemParameters.PrimaryScreenHeight;
 
             Left = _screenWidth - Width;
             Top = 0;
@@ -182,7 +182,7 @@ namespace CaldeLor
                 animationClock.Completed -= AnimationShowCompleted;
             }
 
-            // Reset before the timer starts; this also resets the stop signal for other notices.
+            // Reset before the timer starts.
             WndNotification.IsShowNotification = false;
             new Thread(() =>
             {
@@ -193,7 +193,7 @@ namespace CaldeLor
                 TimerEx.GetCurrentTime(out t1);
 
                 timeStart = t1;
-                while (!WndNotification.IsShowNotification)
+                while (!_isClosed)
                 {
                     // Checks every 20 ms, so closing or a timer reset takes effect within about
                     // one tick.
@@ -211,7 +211,7 @@ namespace CaldeLor
 
                 // Slides out only on timeout; if a close set the flag, the window is already
                 // closing and is not animated.
-                if (!WndNotification.IsShowNotification)
+                if (!_isClosed)
                 {
                     Dispatcher.Invoke(() =>
                     {
@@ -235,7 +235,7 @@ namespace CaldeLor
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            // Set before Close so the timer thread stops instead of animating a closed window.
+            // Closing stops this notice's timer thread instead of animating a closed window.
             IsShowNotification = true;
             Close();
         }
