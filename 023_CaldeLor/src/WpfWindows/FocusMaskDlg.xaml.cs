@@ -107,15 +107,16 @@ namespace CaldeLor.WPFWindows
         private void FocusMaskDlg_Unloaded(object sender, RoutedEventArgs e)
         {
             DataSource.SetMouseFileter(false);
-            System.Windows.Input.Mouse.OverrideCursor = Cursors.Arrow;
+            System.Windows.Input.Mouse.OverrideCursor = null;
             exit = true;
+            graphics.Dispose();
         }
 
         public void mouseMoveEvent()
         {
             BelteTor.Win32.POINT pt = new BelteTor.Win32.POINT();
             BelteTor.Win32.GetCursorPos(out pt);
-            queuePt.Enqueue(new System.Drawing.Point((int)(96.0 * pt.X / graphics.DpiX), (int)(96.0 * pt.Y / graphics.DpiY)));
+            lock (queuePt) queuePt.Enqueue(new System.Drawing.Point((int)(96.0 * pt.X / graphics.DpiX), (int)(96.0 * pt.Y / graphics.DpiY)));
         }
 
         /// <summary>
@@ -127,7 +128,7 @@ namespace CaldeLor.WPFWindows
             diam = _diam;
             BelteTor.Win32.POINT pt = new BelteTor.Win32.POINT();
             BelteTor.Win32.GetCursorPos(out pt);
-            queuePt.Enqueue(new System.Drawing.Point((int)(96.0 * pt.X / graphics.DpiX), (int)(96.0 * pt.Y / graphics.DpiY)));
+            lock (queuePt) queuePt.Enqueue(new System.Drawing.Point((int)(96.0 * pt.X / graphics.DpiX), (int)(96.0 * pt.Y / graphics.DpiY)));
         }
 
         public void Exit()
@@ -149,7 +150,8 @@ namespace CaldeLor.WPFWindows
             {
                 if (0 < queuePt.Count)
                 {
-                    System.Drawing.Point pt = queuePt.Dequeue();
+                    System.Drawing.Point pt;
+                    lock (queuePt) pt = queuePt.Dequeue();
                     // Invoke blocks until the UI thread has redrawn, so at most one redraw is in
                     // flight.
                     this.Dispatcher.Invoke(new Action(() =>
