@@ -86,7 +86,7 @@ namespace CaldeLor.WPFWindows
             _mainWindow = mainWindow;
             this.Owner = mainWindow;
             this.ShowInTaskbar = false;
-            _screenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;//screen width
+            _screenWidth = SystemParameters.PrimaryScreenWidth;//screen width
             this.Top = 0;
             // Centres the bar on the primary screen; a 1920-wide screen gives Left = 575.
             this.Left = (_screenWidth - this.Width) / 2;
@@ -101,6 +101,7 @@ namespace CaldeLor.WPFWindows
             // English text is longer, so the bar widens to 920.
             if (Global.CurrentLang.LangKey == "EN")
                 this.Width = 770 + 150;
+            this.Left = (_screenWidth - this.Width) / 2;
             // Trapezoid whose top spans the full width and whose bottom is inset 20 on each side;
             // for width 770 the bottom runs from 20 to 750.
             string formatString = string.Format("M0,-2 L20,40 L{0},40 L{1},-2 z", this.Width - 20, this.Width);
