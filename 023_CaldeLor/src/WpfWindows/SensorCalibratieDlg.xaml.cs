@@ -35,6 +35,25 @@ namespace CaldeLor.WPFWindows
 
         protected override void OnClosed(EventArgs e)
         {
+            if (CalibrationStutas.Begin == _caliStutas)
+            {
+                if (0 != MIN_CALIBRATION_DATA)
+                {
+                    DataSource.SetMouseFileter(false);
+                }
+                _caliStutas = CalibrationStutas.Cancel;
+                this.StopMouseImageMoveAnimation();
+
+                ISensorCalibrate iSensorCalibrate = _currentDevice as ISensorCalibrate;
+                if (null != iSensorCalibrate)
+                {
+                    Byte[] buffer = new byte[iSensorCalibrate.ParamLength + 1];
+                    SensorCalibrateInterface.SetSensorManualCalibration<ISensorCalibrate>(iSensorCalibrate, MCalibrationCommand.FAIL, buffer);
+                }
+
+                LedController.StartLedEffect();
+            }
+            base.OnClosed(e);
         }
 
         private void SensorCalibratieDlg_Loaded(object sender, RoutedEventArgs e)
@@ -61,6 +80,7 @@ namespace CaldeLor.WPFWindows
         {
             this.btnClose.TipString = Global.CurrentLang.GetString(LangIndex.TIP_CLOSE);
             this.btnCalibrate.Content = Global.CurrentLang.MergeString(LangIndex.PICK_POSITION, LangIndex.SENSOR_CALIBRATION);
+            this.SetUiStutas(_caliStutas);
         }
 
         private void ThemeChanged()
@@ -79,6 +99,7 @@ namespace CaldeLor.WPFWindows
                 this.btnCalibrate.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
                 this.btnCalibrate.Background = new SolidColorBrush(Global.COLOR_WHITE);
                 this.tbxName.Foreground = new SolidColorBrush(Global.COLOR_BLACK);
+                this.tbxName.Background = new SolidColorBrush(Global.COLOR_WHITE);
             }
         }
 
