@@ -79,6 +79,7 @@ namespace BelteTor
         public override void SetDefaultParam()
         {
             ButtonsParam.Clear();
+            FnButtonsParam.Clear();
             // Reads FnKeyMap with the same index, so FnKeyMap needs at least as many entries as
             // KeyMap. Both hold nine.
             for(int i = 0; i < KeyMap.Length; i++)
