@@ -32,7 +32,7 @@ namespace BelteTor
             ButtonKeyIndex.DpiCtrl,
             ButtonKeyIndex.MinDpi,
             ButtonKeyIndex.Unknow,
-            ButtonKeyIndex.Unknow,
+            ButtonKeyIndex.EnterDpi,
         };
         /// <summary>
         /// Static, so every instance of this class and of TM00PWL shares one table, built by the
