@@ -702,7 +702,7 @@ namespace BelteTor
             if (result)
             {
                 // After the default buttons are set, key 14 and any button with function 0x16 are
-                // written again explicitly. result keeps only the outcome of the last write.
+                // written again explicitly. result is false if any of these writes fails.
                 result = SetKeyButtonDefault(curProfile);
                 byte[] data, tempBuffer;
                 int keyId;
@@ -712,13 +712,13 @@ namespace BelteTor
                     {
                         if (WelverenButtonToJm(item.FunctionId, item.Data, item.KeyId, out data, out tempBuffer, out keyId))
                         {
-                            result = HidDevice.SetButtonAssign((byte)curProfile.ID, keyId, data);
+                            result &= HidDevice.SetButtonAssign(curProfile.ProfileId, keyId, data);
                         }
                     }
                     else
                     if (item.FunctionId == 0x16 && WelverenButtonToJm(item.FunctionId, item.Data, item.KeyId, out data, out tempBuffer, out keyId))
                     {
-                        result = HidDevice.SetButtonAssign((byte)curProfile.ID, keyId, data);
+                        result &= HidDevice.SetButtonAssign(curProfile.ProfileId, keyId, data);
                     }
                 }
             }
@@ -796,7 +796,7 @@ namespace BelteTor
             byte[] data;
             byte[] tempBuffer;
             int keyId;
-            foreach (ProfileKeyButtonParam item in ProfileDefalut.ButtonsParam)
+            foreach (ProfileKeyButtonParam item in new TM00AProfile(profileID).ButtonsParam)
             {
                 // Key ids 32 to 39 are the positions covered here. Extra data is written only
                 // after the assignment succeeds and only when the converter produced some.
@@ -809,10 +809,10 @@ namespace BelteTor
                     param.Data = Clone(item.Data);
                     if (WelverenButtonToJm(param.FunctionId, param.Data, param.KeyId, out data, out tempBuffer, out keyId))
                     {
-                        if (HidDevice.SetButtonAssign(ObscProfileBackup[sel_profile_id].ProfileId, keyId, data))
+                        if (HidDevice.SetButtonAssign((byte)profileID, keyId, data))
                             if (tempBuffer != null)
                             {
-                                HidDevice.SetKeyButtonData(ObscProfileBackup[sel_profile_id].ProfileId, keyId, tempBuffer);
+                                HidDevice.SetKeyButtonData((byte)profileID, keyId, tempBuffer);
                             }
                     }
                 }
