@@ -66,6 +66,7 @@ namespace BelteTor
         public override void SetDefaultParam()
         {
             ButtonsParam.Clear();
+            FnButtonsParam.Clear();
             // FnKeyMap is read with KeyMap's index, so both tables must keep the same length.
             for (int i = 0; i < KeyMap.Length; i++)
             {
