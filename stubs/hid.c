@@ -40,7 +40,8 @@ static unsigned char Crc4(const unsigned char *data, unsigned len)
 
 /*
  * Test control: the next command on this handle answers busy for `busy` polls, then with `status`
- * (0 means 2, done). fault: 1 = class/command not echoed, 2 = wrong CRC, 4 = wrong sequence nibble.
+ * (0 means 2, done). fault: 1 = class/command not echoed, 2 = wrong CRC, 4 = wrong sequence nibble,
+ * 8 = the set itself fails once.
  */
 void HidStub_Next(int handle, int busy, int status, int fault)
 {
@@ -58,6 +59,11 @@ unsigned char HidD_SetFeature(int handle, unsigned char *report, unsigned length
     Device *d = Find(handle, length);
     if (!d)
         return 0;
+    if (d->nextFault & 8)
+    {
+        d->nextFault &= ~8;
+        return 0;
+    }
     memcpy(d->last, report, length);
     if (!(report[4] & 0x80))
         memcpy(d->store[report[3]], report, length);

@@ -141,9 +141,9 @@ namespace HidControl
             for (int i = 0; i < len; i++)
             {
                 byte value = data[i];
-                int index = ((crc << 4 ^ value >> 4) & 0x0f);
+                int index = ((crc ^ value >> 4) & 0x0f);
                 crc = (byte)(Crc4Table[index] & 0x0f);
-                index = ((crc << 4 ^ value) & 0x0f);
+                index = ((crc ^ value) & 0x0f);
                 crc = (byte)(Crc4Table[index] & 0x0f);
             }
 
@@ -426,7 +426,7 @@ namespace HidControl
                     flag = false;
                 }
             }
-            else
+            else if (setCounts <= 1)
             {
                 pkg.Result = CommanPackage.CommandResult.Fail;
             }

@@ -69,6 +69,8 @@ namespace CaldeLor.Tests
 
                 HidStub_Next(4, 0, 3, 0);
                 Assert.True(Send(retried, Report(0x05, 0x83)));
+                HidStub_Next(4, 0, 0, 8);
+                Assert.True(Send(retried, Report(0x05, 0x83)));
             }
             finally { usb.Free(); retried.Free(); }
         }
