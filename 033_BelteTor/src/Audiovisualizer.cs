@@ -117,6 +117,8 @@ namespace BelteTor
                 {
                     var enumerator = new MMDeviceEnumerator();
                     var device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Communications);
+                    device.Dispose();
+                    enumerator.Dispose();
 
                     _wasapiLoopbackCapture = new WasapiLoopbackCapture();
                     _wasapiLoopbackCapture.DataAvailable += SaveSamples;
@@ -124,6 +126,8 @@ namespace BelteTor
                     bitsPerSample = _wasapiLoopbackCapture.WaveFormat.BitsPerSample;
                     sampleRate = _wasapiLoopbackCapture.WaveFormat.SampleRate;
                     channelCount = _wasapiLoopbackCapture.WaveFormat.Channels;
+                    BitsPerSample = bitsPerSample;
+                    Channels = channelCount;
 
                     _wasapiLoopbackCapture.StartRecording();
 
@@ -252,7 +256,7 @@ namespace BelteTor
                 .Select((v, i) => new Complex { X = v })
                 .ToArray();
 
-            FastFourierTransform.FFT(false, powerOfTwo, fftFrame);
+            FastFourierTransform.FFT(true, powerOfTwo, fftFrame);
 
             double[] frequencyMagnitudes = fftFrame
                 .Select(v => Math.Sqrt(v.X * v.X + v.Y * v.Y))

@@ -62,8 +62,8 @@ namespace CaldeLor.Tests
             double[] frame = Assert.Single(levels);
             Assert.Equal(32, frame.Length);
             Assert.Equal(10, Peak(frame));
-            // magnitude 0.5 * 256 / 2 = 64, the first frame stored at 0.8 of it
-            Assert.Equal(51.2, frame[10], 3);
+            // magnitude 0.5 / 2 = 0.25 (the forward transform divides by the 256 samples), the first frame stored at 0.8 of it
+            Assert.Equal(0.2, frame[10], 3);
             Assert.True(frame[5] < 0.01 && frame[20] < 0.01);
         }
 
@@ -72,7 +72,7 @@ namespace CaldeLor.Tests
         {
             double[] frame = Capture(new Audiovisualizer(), 2, Sine(0.5, 0.0))[0];
 
-            Assert.Equal(25.6, frame[10], 3);
+            Assert.Equal(0.1, frame[10], 3);
         }
 
         [Fact]
@@ -81,9 +81,9 @@ namespace CaldeLor.Tests
             List<double[]> levels = Capture(new Audiovisualizer(), 1, Sine(0.5), Sine(0.5), Sine(0.25));
 
             Assert.Equal(3, levels.Count);
-            Assert.Equal(51.2, levels[0][10], 3);
-            Assert.Equal(51.2 + 0.8 * (64 - 51.2), levels[1][10], 3);
-            Assert.Equal(32, levels[2][10], 3);
+            Assert.Equal(0.2, levels[0][10], 3);
+            Assert.Equal(0.2 + 0.8 * (0.25 - 0.2), levels[1][10], 3);
+            Assert.Equal(0.125, levels[2][10], 3);
         }
     }
 }
