@@ -215,7 +215,10 @@ namespace BelteTor
                         if (step < 5)
                             step++;
                         else if (isSetFrameFinished)
+                        {
+                            isSetFrameFinished = false;
                             worker.ReportProgress(Interval, deviceInDoWork);
+                        }
                         else
                         {
                             // While a frame is still being built, this polls every 10 ms instead
@@ -427,12 +430,12 @@ namespace BelteTor
 
         #region Event Handlers --------------------
         /// <summary>
-        /// Buffers that arrive while capture is off are thrown away. Empty buffers are never
-        /// queued, so a dequeued buffer always holds at least one value.
+        /// Buffers that arrive while capture is off or the effect is paused are thrown away. Empty
+        /// buffers are never queued, so a dequeued buffer always holds at least one value.
         /// </summary>
         static void AudioDataArrived(double[] datas)
         {
-            if (!s_isRunning)
+            if (!s_isRunning || s_isPause)
             {
                 if (s_audioDatas.Count > 0)
                     s_audioDatas.Clear();
