@@ -209,7 +209,7 @@ namespace BelteTor
               " L " + (40*1) + " " + (ROW3+KEY_WIDTH) +
               " L " + (40*1) + " " + ROW3,
               "M " + (40*1+2) + " " + (ROW3+2) +     // Sumuzero Matrix
-              " L " + (40*1+2) + " " + (ROW3+KEY_WIDTH+2) +
+              " L " + (40*1+2) + " " + (ROW3+KEY_WIDTH-2) +
               " L " + (40*1+KEY_WIDTH-2) + " " + (ROW3+KEY_WIDTH-2) +
               " L " + (40*1+KEY_WIDTH-2) + " " + (ROW3 + 2) },
 
@@ -228,15 +228,15 @@ namespace BelteTor
               " L 0 " + (ROW4+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW4+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW4),
-              "M " + (40*1+2) + " " + (40*3+2) +     // Sumuzero Matrix
-              " L " + (40*1+2) + " " + (40*3+40-2) +
-              " L " + (40*1+40-2) + " " + (40*3+40-2) +
-              " L " + (40*1+40-2) + " " + (40*3+2) },
+              "M " + (40*1+2) + " " + (ROW4+2) +     // Sumuzero Matrix
+              " L " + (40*1+2) + " " + (ROW4+KEY_WIDTH-2) +
+              " L " + (40*1+40-2) + " " + (ROW4+KEY_WIDTH-2) +
+              " L " + (40*1+40-2) + " " + (ROW4+2) },
 
-            { "M " + (40*1) + " " + (40*3) +    // Key Matrix
-              " L " + (40*1) + " " + (40*3+40-2) +
-              " L " + (40*2) + " " + (40*3+40-2) +
-              " L " + (40*2) + " " + (40*3),
+            { "M " + (40*1) + " " + (ROW4) +    // Key Matrix
+              " L " + (40*1) + " " + (ROW4+KEY_WIDTH) +
+              " L " + (40*2) + " " + (ROW4+KEY_WIDTH) +
+              " L " + (40*2) + " " + (ROW4),
               "M " + (40*1+2) + " " + (ROW4+2) +     // Sumuzero Matrix
               " L " + (40*1+2) + " " + (ROW4+KEY_WIDTH-2) +
               " L " + (40*2-2) + " " + (ROW4+KEY_WIDTH-2) +
