@@ -440,10 +440,10 @@ namespace BelteTor
                 {
                     region.LedDynamic.RuninglightParam.Colour = _staticColors[_loopIndex_Run];
                     _loopIndex_Run++;
-                    // This wraps the colour index; the wrap value _loopIndex_Run - Length + 1
-                    // comes out as 1, so after the first round index 0 is skipped.
+                    // This wraps the colour index; the wrap value _loopIndex_Run - Length
+                    // comes out as 0, so every round starts again from the first colour.
                     _loopIndex_Run = _loopIndex_Run > _staticColors.Length - 1
-                        ? _loopIndex_Run - _staticColors.Length + 1
+                        ? _loopIndex_Run - _staticColors.Length
                         : _loopIndex_Run;
                 }
                 else
