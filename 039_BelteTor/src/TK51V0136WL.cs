@@ -319,7 +319,7 @@ namespace BelteTor
             ProfileBase selProfile = null;
             foreach (var item in ObscProfiles)
             {
-                if (item.ProfileId == firstSelProfileId)
+                if (item.ID == firstSelProfileId)
                 {
                     selProfile = item;
                     break;
@@ -329,6 +329,8 @@ namespace BelteTor
             if (selProfile == null)
             {
                 firstSelProfileId = 0;
+                _sel_profile_id = firstSelProfileId;
+                _proactiveSelProfileId = firstSelProfileId;
                 selProfile = ObscProfiles[0];
             }
             if (this is TK51V0136WL)
@@ -392,16 +394,17 @@ namespace BelteTor
 
         /// <summary>
         /// The switch runs on a background thread; IsSwitchProfileFinished stays false until it
-        /// completes, and it is only set back to true when the selection actually changed.
+        /// completes, and it is set back to true once the background work ends.
         /// </summary>
         protected override void ProfileSelectedChangedFunc(byte profileId, int selectedId, int oldSelId)
         {
             IsSwitchProfileFinished = false;
             ThreadStart thdStart = new ThreadStart(() =>
             {
-                // A negative selection does nothing, and IsSwitchProfileFinished remains false.
+                // A negative selection does nothing beyond marking the switch as finished.
                 if (selectedId < 0)
                 {
+                    IsSwitchProfileFinished = true;
                     return;
                 }
                 sel_fn_layer = 0;
@@ -446,10 +449,10 @@ namespace BelteTor
                         {
                             ProfileSelectedChanged(profileId, selectedId, oldSelId);
                         }
-                        IsSwitchProfileFinished = true;
                     }
                     profileActivedNativeId = this.ObscProfiles[oldSelId].ProfileId;
                 }
+                IsSwitchProfileFinished = true;
             });
             Thread thd = new Thread(thdStart);
             thd.Start();
