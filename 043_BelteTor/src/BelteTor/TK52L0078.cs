@@ -732,11 +732,11 @@ namespace BelteTor
 
         public override bool ResetProfile(byte profileId)
         {
-            // The result of the reset call is overwritten by the reload result, so only a failed
-            // reload stops the rebuild below.
+            // The reload runs only after a successful reset, so a failed reset or a failed reload
+            // stops the rebuild below.
             var ret = HidDevice.SetProfileReset(profileId);
 
-            ret = HidDevice.ReloadProfile();
+            ret = ret && HidDevice.ReloadProfile();
             if (ret && IsSupportMultiProfiles)
             {
                 // Every stored profile is overwritten with a fresh default, not just the one that
