@@ -291,7 +291,7 @@ namespace BelteTor
                     if (fnLayer)
                     {
                         para[0] = 0x01;
-                        para[2] = 10;
+                        para[2] = 16;
                         param = new ProfileKeyButtonParam(10, (byte)TMKeyFunction.KF_DpiLoop, para);
                     }
                     else
@@ -306,7 +306,7 @@ namespace BelteTor
                         // On both layers 0xFF in byte 0 sets key 11 apart from key 10, which uses
                         // 0x01.
                         para[0] = 0xFF;
-                        para[2] = 10;
+                        para[2] = 16;
                         param = new ProfileKeyButtonParam(11, (byte)TMKeyFunction.KF_DpiLoop, para);
                     }
                     else
