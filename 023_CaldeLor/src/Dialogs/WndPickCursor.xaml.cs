@@ -104,7 +104,8 @@ namespace CaldeLor.Dialogs
             this.Owner = mainWindow;
             this.ShowInTaskbar = false;
 
-            _screenWidth = Screen.PrimaryScreen.Bounds.Width;
+            Width = LangLibrary.Language.LangId == LanguageIndex.English ? 920 : 770;
+            _screenWidth = SystemParameters.PrimaryScreenWidth;
             double top = 0;
             double left = (_screenWidth - this.Width) / 2;
             this.Top = top;
@@ -112,8 +113,6 @@ namespace CaldeLor.Dialogs
 
             lbPosX.DataContext = this;
             lbPosY.DataContext = this;
-
-            Width = LangLibrary.Language.LangId == LanguageIndex.English ? 920 : 770;
 
             // Draws a trapezoid one pixel row above the top edge. For a width of 770: the top runs
             // 0 to 770 at y=-2, the bottom 20 to 750 at y=40.

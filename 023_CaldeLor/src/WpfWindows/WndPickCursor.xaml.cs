@@ -81,15 +81,15 @@ namespace CaldeLor.WPFWindows
             this.Owner = mainWindow;
             this.ShowInTaskbar = false;
 
-            _screenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+            // Width is set before Left and the path are computed so both match the final width.
+            this.Width = (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.Chinese) ? 920 : 770;
+            _screenWidth = SystemParameters.PrimaryScreenWidth;
             this.Top = 0;
             this.Left = (_screenWidth - this.Width) / 2;
 
             this.lbPosX.DataContext = this;
             this.lbPosY.DataContext = this;
 
-            // Width is set before the path is built so the path corners match the final width.
-            this.Width = (LangLibrary.Language.LangId == LangLibrary.LanguageIndex.Chinese) ? 920 : 770;
             // With Width 770 the outline is (0,-2), (20,40), (750,40), (770,-2). This tapers to
             // the bottom and starts 2 px above the window top.
             string data = $"M0,-2 L20,40 L{this.Width - 20},40 L{this.Width},-2 z";
