@@ -34,6 +34,7 @@ namespace CaldeLor.Pages
             imgProduct.Source = device.ImgTravel;
             // The key positions use the canvas size, which is known only after layout.
             Loaded += PageVirtualKeyboard_Loaded;
+            PreviewMouseMove += PageVirtualKeyboard_PreviewMouseMove;
             Unloaded += PageVirtualKeyboard_Unloaded;
         }
 
@@ -75,6 +76,7 @@ namespace CaldeLor.Pages
             }
             drHy.ListTravelParams = drHy.KeyTravelToLabelParam((int)_openType);
             cvButtons.Children.Clear();
+            _newSelectedKeys.Clear();
             double offsetLeft = System.Math.Max(cvButtons.ActualWidth - PRODUCT_IMAGE_WIDTH, 0) / 2;
             double offsetTop = System.Math.Max(cvButtons.ActualHeight - PRODUCT_IMAGE_HEIGHT, 0) / 2;
             foreach (KeyTravelLabelParam param in drHy.ListTravelParams)
@@ -88,7 +90,7 @@ namespace CaldeLor.Pages
                 if (_openType == PageStroke.OpenType.QuickTrigger)
                 {
                     // Keys already on quick trigger, so that the stroke page can tell which were dropped.
-                    if (param.BChecked)
+                    if (param.BChecked && !_hyTravelPage.BackUpTriggerKeys.Contains((byte)param.KeyId))
                     {
                         _hyTravelPage.BackUpTriggerKeys.Add((byte)param.KeyId);
                     }
@@ -128,6 +130,12 @@ namespace CaldeLor.Pages
             {
                 chkb.IsHitTestVisible = true;
             }
+        }
+
+        private void PageVirtualKeyboard_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Released)
+                imgProduct_PreviewMouseLeftButtonUp(sender, null);
         }
 
         /// <summary> Hands the selected single-trigger keys to the travel page </summary>
