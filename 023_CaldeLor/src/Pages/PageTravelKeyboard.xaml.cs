@@ -45,6 +45,7 @@ namespace CaldeLor.Pages
             // Passing None therefore builds no keys.
             SelIndex = index;
             this.Loaded += PageTravelKeyboard_Loaded;
+            this.PreviewMouseMove += PageTravelKeyboard_PreviewMouseMove;
             this.Unloaded += PageTravelKeyboard_Unloaded;
         }
         /// <summary>
@@ -932,6 +933,12 @@ namespace CaldeLor.Pages
                 CheckBox check = (CheckBox)chkb;
                 check.IsHitTestVisible = true;
             }
+        }
+
+        private void PageTravelKeyboard_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            if (e.LeftButton == MouseButtonState.Released)
+                imgProduct_PreviewMouseLeftButtonUp(sender, null);
         }
         /// <summary>
         /// 全选
