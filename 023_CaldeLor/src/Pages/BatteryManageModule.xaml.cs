@@ -92,6 +92,7 @@ namespace CaldeLor.Pages
             // it, the press and release would not reach these handlers.
             sliderSleepTime.AddHandler(System.Windows.UIElement.PreviewMouseLeftButtonDownEvent, new System.Windows.Input.MouseButtonEventHandler(this.SliderSleepTime_PreviewMouseLeftButtonDown), true);
             sliderSleepTime.AddHandler(System.Windows.UIElement.PreviewMouseLeftButtonUpEvent, new System.Windows.Input.MouseButtonEventHandler(this.SliderSleepTime_PreviewMouseLeftButtonUp), true);
+            sliderSleepTime.AddHandler(System.Windows.UIElement.PreviewKeyUpEvent, new System.Windows.Input.KeyEventHandler(this.SliderSleepTime_PreviewKeyUp), true);
             sliderSleepTime.ValueChanged += SliderSleepTime_ValueChanged;
         }
 
@@ -100,6 +101,7 @@ namespace CaldeLor.Pages
             Global.LanguageChanged -= LanguageChanged;
             sliderSleepTime.RemoveHandler(System.Windows.UIElement.PreviewMouseLeftButtonDownEvent, new System.Windows.Input.MouseButtonEventHandler(this.SliderSleepTime_PreviewMouseLeftButtonDown));
             sliderSleepTime.RemoveHandler(System.Windows.UIElement.PreviewMouseLeftButtonUpEvent, new System.Windows.Input.MouseButtonEventHandler(this.SliderSleepTime_PreviewMouseLeftButtonUp));
+            sliderSleepTime.RemoveHandler(System.Windows.UIElement.PreviewKeyUpEvent, new System.Windows.Input.KeyEventHandler(this.SliderSleepTime_PreviewKeyUp));
             sliderSleepTime.ValueChanged -= SliderSleepTime_ValueChanged;
         }
 
@@ -232,8 +234,17 @@ namespace CaldeLor.Pages
             _sliderMouseDown = true;
         }
 
+        private void SliderSleepTime_PreviewKeyUp(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (_sliderValueChanged == true)
+            {
+                _sliderMouseDown = true;
+                SliderSleepTime_PreviewMouseLeftButtonUp(sender, null);
+            }
+        }
+
         /// <summary>
-        /// Updates the label on every step. The device write waits for mouse-up.
+        /// Updates the label on every step. The device write waits for mouse-up or key-up.
         /// </summary>
         private void SliderSleepTime_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
         {
