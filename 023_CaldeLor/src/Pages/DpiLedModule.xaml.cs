@@ -91,6 +91,7 @@ namespace CaldeLor.Pages
             {
                 sliderSleepTime.AddHandler(PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonDown), true);
                 sliderSleepTime.AddHandler(PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonUp), true);
+                sliderSleepTime.AddHandler(PreviewKeyUpEvent, new KeyEventHandler(SliderSleepTime_PreviewKeyUp), true);
                 sliderSleepTime.ValueChanged += SliderSleepTime_ValueChanged;
             }
         }
@@ -115,6 +116,7 @@ namespace CaldeLor.Pages
             //SleepTime
             sliderSleepTime.RemoveHandler(PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonDown));
             sliderSleepTime.RemoveHandler(PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(SliderSleepTime_PreviewMouseLeftButtonUp));
+            sliderSleepTime.RemoveHandler(PreviewKeyUpEvent, new KeyEventHandler(SliderSleepTime_PreviewKeyUp));
             sliderSleepTime.ValueChanged -= SliderSleepTime_ValueChanged;
         }
 
@@ -196,6 +198,15 @@ namespace CaldeLor.Pages
             _sliderMouseDown = true;
         }
 
+        private void SliderSleepTime_PreviewKeyUp(object sender, KeyEventArgs e)
+        {
+            if (_sliderValueChanged)
+            {
+                _sliderMouseDown = true;
+                SliderSleepTime_PreviewMouseLeftButtonUp(sender, null);
+            }
+        }
+
         private void SliderSleepTime_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             Slider slider = sender as Slider;
@@ -203,7 +214,7 @@ namespace CaldeLor.Pages
             {
                 int index = (int)slider.Value - 1;
                 // The label updates on every change, including changes made in code, while the
-                // device is written only on mouse release.
+                // device is written only on mouse or key release.
                 sleepTimeData.SelectedValue = SleepTimeString[index];
             }
             _sliderValueChanged = true;
