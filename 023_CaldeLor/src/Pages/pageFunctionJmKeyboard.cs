@@ -434,8 +434,10 @@ namespace CaldeLor.Pages
                         item.SetImage("/Images/ButtonFunction/RunProgram_Light_Normal.png", "/Images/ButtonFunction/RunProgram_Hover.png");
                     else if (item.ID == (int)FunctionItem.TEXT)
                         item.SetImage("/Images/ButtonFunction/TextFunction_Light_Normal.png", "/Images/ButtonFunction/TextFunction_Hover.png");
+                    else if (item.ID == (int)FunctionItem.DIGITIZER)
+                        item.SetImage("/Images/ButtonFunction/Digitizer_Light_Normal.png", "/Images/ButtonFunction/Digitizer_Hover.png");
                     else if (item.ID == (int)FunctionItem.SOCD)
-                        item.SetImage("/Images/ButtonFunction/SOCD_Normal.png", "/Images/ButtonFunction/SOCD_Hover.png");
+                        item.SetImage("/Images/ButtonFunction/SOCD_Light_Normal.png", "/Images/ButtonFunction/SOCD_Hover.png");
                 }
             }
 
@@ -700,6 +702,7 @@ namespace CaldeLor.Pages
                 if (fm is JmKeyboard && ((JmKeyboard)fm).IsSupportReportRate)
                 {
                     ShowReportRateInfo();
+                    _isMausalReport = true;
                 }
                 else
                 {
@@ -1241,10 +1244,12 @@ namespace CaldeLor.Pages
                 fm.CurrentButton = fm.ObscKeyButtons[param.ID];
                 // CurrentButton was pointed at the partner key first because
                 // KeyButtonFunctionChanged copies the new values into fm.CurrentButton.
+                KeyButtonParamBase paramPrev = new KeyButtonParamBase(fm);
+                paramPrev.Copy(fm.CurrentButton);
                 rst = fm.SetKeyButtonFunction(paramTmp, true);
                 if (rst)
                 {
-                    KeyButtonFunctionChanged(paramTmp, fm.CurrentButton);
+                    KeyButtonFunctionChanged(paramTmp, paramPrev);
                 }
                 // The button ID is used as a position in ObscKeyButtons here and in the swap
                 // above.
@@ -1283,10 +1288,12 @@ namespace CaldeLor.Pages
 
                 //历遍按键获取对应功能的UI
                 fm.CurrentButton = fm.ObscKeyButtons[param.ID];
+                KeyButtonParamBase paramPrev = new KeyButtonParamBase(fm);
+                paramPrev.Copy(fm.CurrentButton);
                 rst = fm.SetKeyButtonFunction(paramTmp, true);
                 if (rst)
                 {
-                    KeyButtonFunctionChanged(paramTmp, fm.CurrentButton);
+                    KeyButtonFunctionChanged(paramTmp, paramPrev);
                 }
                 fm.CurrentButton = fm.ObscKeyButtons[paramOld.ID];
             }
