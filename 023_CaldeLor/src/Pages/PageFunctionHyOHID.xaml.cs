@@ -595,6 +595,7 @@ namespace CaldeLor.Pages
                 if (fm is HyOHIDKeyboard kbdHy && kbdHy.IsSupportReport)
                 {
                     ShowReportRateInfo();
+                    _isMausalReport = true;
                 }
                 else
                 {
