@@ -364,7 +364,7 @@ namespace BelteTor
                                 ListFnLabelParams[j].KeyId == 0x0b)
                             {
                                 ListFnLabelParams[j].IsEnabled = false;
-                                string str = ListFnLabelParams[j].Content;
+                                string str = ListFnLabelParams[j].Content.Replace(String.Format("({0})", GetLanguageString(179)), "");
                                 // Prefixes language string 179 in parentheses. The unlock branch
                                 // removes exactly this "(text)" form.
                                 ListFnLabelParams[j].Content = String.Format("({1}){0}", str, GetLanguageString(179));
