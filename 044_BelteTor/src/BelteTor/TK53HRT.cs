@@ -552,7 +552,7 @@ namespace BelteTor
                 {
                     region.LedDynamic.RuninglightParam.Colour = _staticColors[_loopIndex_Run];
                     _loopIndex_Run++;
-                    _loopIndex_Run = _loopIndex_Run > _staticColors.Length - 1 ? _loopIndex_Run - _staticColors.Length+1 : _loopIndex_Run;
+                    _loopIndex_Run = _loopIndex_Run > _staticColors.Length - 1 ? _loopIndex_Run - _staticColors.Length : _loopIndex_Run;
                 }
                 else
                 {
