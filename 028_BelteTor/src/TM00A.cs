@@ -62,9 +62,9 @@ namespace BelteTor
 
         protected override void Initialize()
         {
-            // Defaults are rebuilt for the device's current profile slot whenever the active
-            // profile changes.
-            ProfileDefalut = new TM00AProfile();
+            // Slot 1's defaults to start with; they are rebuilt for the device's current profile
+            // slot whenever the active profile changes.
+            ProfileDefalut = new TM00AProfile(1);
             ProductImage = new BitmapImage(new Uri("pack://application:,,,/TM00A;component/Images/TM00A.png"));
             ImgLedOff = new BitmapImage(new Uri("pack://application:,,,/TM00A;component/Images/TM00A.png"));
 
