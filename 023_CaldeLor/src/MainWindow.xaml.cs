@@ -1398,7 +1398,6 @@ namespace CaldeLor
             // Device notifications are unregistered last, using the static Handle set in
             // InitRawInput.
             var Windows = this.GetNotificationWindow();
-            WndNotification.IsShowNotification = true;
             foreach (WndNotification win in Windows)
             {
                 if (win != null)

@@ -28,10 +28,8 @@ namespace CaldeLor
         public int ID;
 
         /// <summary>
-        /// Static and shared by every notification; each notice's stay timer stops on its own
-        /// close flag instead.
+        /// Set when this notice closes; its stay timer stops on it.
         /// </summary>
-        public static bool IsShowNotification = false;
         private volatile bool _isClosed = false;
         public long timeStart;
 
@@ -128,7 +126,6 @@ namespace CaldeLor
 
         public void SetClose()
         {
-            IsShowNotification = true;
             Close();
         }
 
@@ -182,8 +179,6 @@ namespace CaldeLor
                 animationClock.Completed -= AnimationShowCompleted;
             }
 
-            // Reset before the timer starts.
-            WndNotification.IsShowNotification = false;
             new Thread(() =>
             {
                 long nFreq = 0;
@@ -236,7 +231,6 @@ namespace CaldeLor
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
             // Closing stops this notice's timer thread instead of animating a closed window.
-            IsShowNotification = true;
             Close();
         }
 
@@ -245,8 +239,6 @@ namespace CaldeLor
             CheckBox checkBox = sender as CheckBox;
             if (checkBox != null && checkBox.IsFocused)
             {
-                IsShowNotification = true;
-
                 PageNotice page = frame.Content as PageNotice;
                 if (page != null)
                 {
