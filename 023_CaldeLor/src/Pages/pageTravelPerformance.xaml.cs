@@ -252,14 +252,10 @@ namespace CaldeLor.Pages
                         // through the ref. If the read fails, the stored flag stays closed even
                         // when value was set.
                         var res = rTAdaptive.GetRTAdapative(ref value);
-                        if (value)
-                        {
-                            // Setting IsChecked raises ckbRTAdaptive_Checked. That handler writes
-                            // only when the box has focus, so loading the state sends nothing
-                            // back.
-                            ckbRTAdaptive.IsChecked = value;
-                        }
                         _isRTAdapativeOpen = res ? value : false;
+                        // Setting IsChecked raises ckbRTAdaptive_Checked. That handler writes
+                        // only when the box has focus, so loading the state sends nothing
+                        // back.
                         ckbRTAdaptive.IsChecked = _isRTAdapativeOpen;
                     }
                 }
@@ -363,10 +359,6 @@ namespace CaldeLor.Pages
                     {
                         bool value = false;
                         var res = rTAdaptive.GetRTAdapative(ref value);
-                        if (value)
-                        {
-                            ckbRTAdaptive.IsChecked = value;
-                        }
                         _isRTAdapativeOpen = res ? value : false;
                         ckbRTAdaptive.IsChecked = _isRTAdapativeOpen;
                     }
