@@ -20,7 +20,7 @@ namespace CaldeLor.Tests
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "CaldeLor.sln")))
                 dir = Path.GetDirectoryName(dir);
-            string xaml = File.ReadAllText(Path.Combine(dir, "023_CaldeLor", "src", "PageSettingsGeneral.xaml"));
+            string xaml = File.ReadAllText(Path.Combine(dir, "CaldeLor", "src", "PageSettingsGeneral.xaml"));
             var keys = Regex.Matches(xaml, @"LangEx Key=(\w+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
 
             Assert.Equal(11, keys.Count);

@@ -126,7 +126,7 @@ namespace BelteTor
         public TM270V2Dongle(object deviceObject) : base(0x260D, 0x1131, deviceObject)
         { }
     }
-#if LEFT_OUT_DUPLICATE // built copies: 029_BelteTor/src/TM270V2LcdDongle.cs, TM270V2LcdEnDongle.cs
+#if LEFT_OUT_DUPLICATE // built copies: TM270V2LCD/src/TM270V2LcdDongle.cs, TM270V2LcdEnDongle.cs
     /// <summary>
     /// Inherits the 0x1131 receiver IDs and the updater, and pairs with 0x1150. Its name is shared
     /// with TM270V2LcdEnDongle, so the paired product ID is what separates the two.

@@ -68,7 +68,7 @@ namespace BelteTor
         { }
     }
 
-#if LEFT_OUT_DUPLICATE // built copy: 038_BelteTor/src (TK51UDongle : TgCommonDongle0037)
+#if LEFT_OUT_DUPLICATE // built copy: TK51U/src (TK51UDongle : TgCommonDongle0037)
     /// <summary>
     /// Same receiver IDs as TgCommonDongle. It is told apart only by the paired product ID 0x39.
     /// </summary>
