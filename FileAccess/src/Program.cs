@@ -17,19 +17,19 @@ namespace FileAccess
 
         private static void Main(string[] args)
         {
-            string GameProcessName = "";
+            string appDirectory = "";
             if (args.Length != 0)
-                GameProcessName = string.Format("{0}", args[0]).Replace("\"", "");
+                appDirectory = string.Format("{0}", args[0]).Replace("\"", "");
             else
-                GameProcessName = Directory.GetCurrentDirectory();
+                appDirectory = Directory.GetCurrentDirectory();
 
-            if (Directory.Exists(GameProcessName))
+            if (Directory.Exists(appDirectory))
             {
-                DebugString(string.Format("Set File Access, App Directory={0}", GameProcessName));
-                AddSecurity(GameProcessName);
+                DebugString(string.Format("Set File Access, App Directory={0}", appDirectory));
+                AddSecurity(appDirectory);
             }
             else
-                DebugString(string.Format("Set File Access Fail! App Directory do not exsit! - {0}", GameProcessName));
+                DebugString(string.Format("Set File Access Fail! App Directory do not exsit! - {0}", appDirectory));
         }
 
         public static void AddSecurity(string dirPath)
