@@ -41,7 +41,7 @@ namespace UsbHidDevice
         /// 65 - 4 = 61 bytes. The report is one report ID byte plus 64 bytes, of which head,
         /// length, command and checksum take four.
         /// </summary>
-        public readonly static uint DATA_SIZE =  ((uint)REPORT_SIZE - 4);
+        public readonly static uint DATA_SIZE =  (REPORT_SIZE - 4);
 
         public volatile byte[] SetReportData;
         public volatile byte[] GetReportData;
@@ -952,7 +952,7 @@ namespace UsbHidDevice
             {
                 if (buffer[IDX_DATA] == 0)
                 {
-                    address = (byte)buffer[IDX_DATA + 2];
+                    address = buffer[IDX_DATA + 2];
                     address = (byte)((address << 8) + buffer[IDX_DATA + 1]);
                     len = buffer[IDX_DATA + 3];
                     macroData = new byte[len * KB2_MACRO_SIZE];
@@ -1963,7 +1963,7 @@ namespace UsbHidDevice
 
             // The boot command carries start address 0, the image size and the CRC16, so the
             // device can verify the image before running it.
-            kb2M_bl_boot(ref pack, 0, fw_size, (ushort)fw_crc16_val);
+            kb2M_bl_boot(ref pack, 0, fw_size, fw_crc16_val);
             // send out
             byte[] reportData = pack.ComboReportData();
             reportData[0] = 0x04; // report ID
@@ -2270,10 +2270,10 @@ namespace UsbHidDevice
         // The key words are re-derived from the first-round result and the unlock words. The
         // requested unlock state is added to each, so every unlock stage produces a different
         // signature for the same serial number.
-        dat[0] = (uint)FF(dat[0], v[0], bl_signature_unlock[0]) + (uint)unlock;
-        dat[1] = (uint)GG(dat[1], v[1], bl_signature_unlock[1]) + (uint)unlock;
-        dat[2] = (uint)HH(dat[2], v[2], bl_signature_unlock[2]) + (uint)unlock;
-        dat[3] = (uint)II(dat[3], v[3], bl_signature_unlock[3]) + (uint)unlock;
+        dat[0] = FF(dat[0], v[0], bl_signature_unlock[0]) + (uint)unlock;
+        dat[1] = GG(dat[1], v[1], bl_signature_unlock[1]) + (uint)unlock;
+        dat[2] = HH(dat[2], v[2], bl_signature_unlock[2]) + (uint)unlock;
+        dat[3] = II(dat[3], v[3], bl_signature_unlock[3]) + (uint)unlock;
 
         signature_iteration(ref v, 0, dat);
         signature_iteration(ref v, 1, dat);
@@ -2401,7 +2401,7 @@ namespace UsbHidDevice
 
         // start to write file
         // calcuate per wblockSize by report's size
-        wblockSize = (int)(KB2_DATA_SIZE - 4 - 2);
+        wblockSize = KB2_DATA_SIZE - 4 - 2;
         // This keeps every block, and so every write address, 4-byte aligned.
         wblockSize &= 0x00FFFFFC;
 
