@@ -195,7 +195,7 @@ namespace UsbHidDevice
         void InitCmd(CommandIndex CmdIndex)
         {
             this._package = new Package();
-            this._package.Head = 0x5C;
+            this._package.Head = (byte)KB2_PACK_HEAD;
             this._package.Cmd = (byte)CmdIndex;
             this._package.Data = new byte[DATA_SIZE];
             this._package.Len = 0; // 0 length packet.
@@ -448,11 +448,11 @@ namespace UsbHidDevice
         /// </summary>
         public Boolean GetDeviceInformation(out Byte[] data)
         {
-            Int32 BufferSize = (Int32)(REPORT_SIZE - 5);
+            Int32 BufferSize = (Int32)(REPORT_SIZE - IDX_DATA);
             data = new byte[BufferSize];
             Byte[] ReportData = new byte[REPORT_SIZE];
 
-            ReportData[IDX_HEAD] = 0x5C;
+            ReportData[IDX_HEAD] = (byte)KB2_PACK_HEAD;
             ReportData[IDX_LENGTH] = (byte)2;
             ReportData[IDX_COMMAND] = (byte)CommandIndex.CMD_SYNC;
             ReportData[IDX_DATA] = 0xFF;
@@ -1488,8 +1488,8 @@ namespace UsbHidDevice
         cs += cntData;
         cs += data[IDX_COMMAND];
 
-        if (cntData > 0 && cntData <= (REPORT_SIZE - 5))
-            cs += data[5 + cntData - 1];
+        if (cntData > 0 && cntData <= (REPORT_SIZE - IDX_DATA))
+            cs += data[IDX_DATA + cntData - 1];
 
         return cs;
     }
@@ -2093,7 +2093,7 @@ namespace UsbHidDevice
         pack.Data = new byte[KB2_DATA_SIZE];
         pack.Head = (byte)KB2_PACK_HEAD;
         pack.Len = 0; // 0 length packet.
-        pack.Cmd = 0xC;
+        pack.Cmd = (byte)CommandIndex.CMD_BL_WRITE;
         pack.CheckSum = 0;
 
         kb2_add_32b(ref pack, address);
@@ -2332,7 +2332,7 @@ namespace UsbHidDevice
         if (bSize < 4)
             return -1;
 
-        if (t.Head != 0x5C)
+        if (t.Head != KB2_PACK_HEAD)
             return -2;
 
         if (t.Len >= DATA_SIZE)
@@ -2448,7 +2448,7 @@ namespace UsbHidDevice
 
         dataBuff[0] = (byte)KB2_PACK_HEAD;
         dataBuff[1] = (byte)(hSize - 4);
-        dataBuff[2] = (byte)0xC;
+        dataBuff[2] = (byte)CommandIndex.CMD_BL_WRITE;
 
         dataBuff[4] = (byte)(address & 0xFF);
         dataBuff[5] = (byte)((address >> 8) & 0xFF);
@@ -2468,12 +2468,12 @@ namespace UsbHidDevice
         // that is four reports of 64, 64, 64 and 62 bytes.
         for (int i = 0; i < hSize; i += 64)
         {
-            byte[] buff = new byte[65];
+            byte[] buff = new byte[REPORT_SIZE];
             buff[0] = 0x04;
             int cnt = (hSize - i) > 64 ? 64 : (hSize - i);
 
             Buffer.BlockCopy(dataBuff, i, buff, 1, cnt);
-            for (int j = cnt + 1; j < 65; j++)
+            for (int j = cnt + 1; j < REPORT_SIZE; j++)
                 buff[j] = 0xFF;
 
             if (!Write(buff, REPORT_SIZE, 0))
