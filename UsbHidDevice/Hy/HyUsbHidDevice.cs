@@ -1769,14 +1769,14 @@ namespace UsbHidDevice
         pack.CheckSum = GetCheckSum(pack);
     }
 
-    public uint get_crc(uint address, uint len, byte reportRate, uint delay_ms)
+    public uint get_crc(uint address, uint len, byte reportId, uint delay_ms)
     {
         Package pack = new Package();
         uint crc = 0;
 
         kb2M_bl_crc(ref pack, address, len);
         byte[] reportData = pack.ComboReportData();
-        reportData[0] = reportRate; // report ID
+        reportData[0] = reportId; // report ID
         if (CmdProcess(ref reportData, REPORT_SIZE, 0) && reportData[IDX_DATA] == 0)
         {
             pack = new Package(reportData);
