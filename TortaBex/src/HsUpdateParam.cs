@@ -44,8 +44,7 @@ namespace TortaBex
                 RedirectStandardOutput = true,
                 FileName = toolPath
             };
-            string arguner = string.Format("/b /f");
-            startInfo.Arguments = arguner;
+            startInfo.Arguments = string.Format("/b /f");
             // The Process is kept alive with EnableRaisingEvents set, so Exited is raised when the tool ends.
             Process process = Process.Start(startInfo);
             {

@@ -459,8 +459,7 @@ namespace TortaBex
         /// </summary>
         protected override void OnSourceInitialized(EventArgs e)
         {
-            WindowInteropHelper wih = new WindowInteropHelper(this);
-            wpfHwnd = wih.Handle;
+            wpfHwnd = new WindowInteropHelper(this).Handle;
             (PresentationSource.FromVisual(this) as HwndSource)?.AddHook(new HwndSourceHook(WndProc));
             RegisterCanDevice();
         }
@@ -689,8 +688,7 @@ namespace TortaBex
         public static string GetIniData(string language,string key)
         {
             IniOperate iniDta = new IniOperate(tempIniPath);
-            var value = iniDta.IniReadValue(language, key);
-            return value;
+            return iniDta.IniReadValue(language, key);
         }
 
         public void GetIniFile(LANGUAGE lan)
@@ -817,8 +815,7 @@ namespace TortaBex
         /// </summary>
         public void RegisterCanDevice()
         {
-            Guid usbGuid = Win32Usb.HIDGuid;
-            h_Notification = Win32Usb.RegisterForUsbEvents(wpfHwnd, usbGuid);
+            h_Notification = Win32Usb.RegisterForUsbEvents(wpfHwnd, Win32Usb.HIDGuid);
         }
 
         public void UnRegisterCanDevice()
