@@ -236,7 +236,7 @@ namespace TortaBex
 
         void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            UnRegisterCanDevice();
+            UnregisterUsbEvents();
         }
 
         /// <summary>
@@ -461,7 +461,7 @@ namespace TortaBex
         {
             wpfHwnd = new WindowInteropHelper(this).Handle;
             (PresentationSource.FromVisual(this) as HwndSource)?.AddHook(new HwndSourceHook(WndProc));
-            RegisterCanDevice();
+            RegisterUsbEvents();
         }
 
         /// <summary>
@@ -813,12 +813,12 @@ namespace TortaBex
         /// This registers for HID interface arrival and removal messages on this window. The handle
         /// is kept so that Closing can unregister it.
         /// </summary>
-        public void RegisterCanDevice()
+        public void RegisterUsbEvents()
         {
             h_Notification = Win32Usb.RegisterForUsbEvents(wpfHwnd, Win32Usb.HIDGuid);
         }
 
-        public void UnRegisterCanDevice()
+        public void UnregisterUsbEvents()
         {
             Win32Usb.UnregisterForUsbEvents(h_Notification);
         }
