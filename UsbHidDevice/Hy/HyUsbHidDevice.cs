@@ -2003,7 +2003,7 @@ namespace UsbHidDevice
         if (RetRead == CommandParameter.ReadWriteResult.Timeout || RetRead == CommandParameter.ReadWriteResult.Error)
         {
             CloseDeviceHandle();
-            ret = OpenDevice(FilePath, (ushort)ReportSize);
+            ret = OpenDevice(FilePath, ReportSize);
         }
 
         if (ret == true)
