@@ -1062,7 +1062,7 @@ namespace LangLibrary
         JmSOCDTips,
         MapleStoryGameMode,
         TravelReset,
-        // Keys that CaldeLor (023) uses and no copy of this enum holds, appended so that no number above moves.
+        // Keys that CaldeLor uses and no copy of this enum holds, appended so that no number above moves.
         A_ClickSetQuickTrigger,
         A_CompetitiveMode,
         A_GameCompetitive,
