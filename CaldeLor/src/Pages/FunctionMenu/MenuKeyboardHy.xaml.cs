@@ -399,7 +399,7 @@ namespace CaldeLor.Pages.FunctionMenu
         {
             KeyButtonParamBase newParam;
 
-            int index = (int)cmbbKeySource.SelectedIndex;
+            int index = cmbbKeySource.SelectedIndex;
             if (index == 0) //  自定义按键
             {
                 // Nothing has been captured yet, so Save is disabled instead of sending an empty

@@ -433,7 +433,7 @@ namespace CaldeLor.Pages.FunctionMenu
                     byte m_asVKeyCode = Encoding.ASCII.GetBytes(strKey)[0];
                     int key = 0;
                     KeysOperator.ASCallToUsageId((System.Windows.Forms.Keys)m_asVKeyCode, ref key);
-                    dictCurrentKeys.Add((int)key, string.Format("{0}", KeysOperator.GetKeyString((byte)key)));
+                    dictCurrentKeys.Add(key, string.Format("{0}", KeysOperator.GetKeyString((byte)key)));
                 }
                 else
                 {
