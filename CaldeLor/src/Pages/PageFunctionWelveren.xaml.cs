@@ -150,13 +150,13 @@ namespace CaldeLor.Pages {
             if (fm is TgKeyboard) {
                 TgKeyboard keyboard = (TgKeyboard)fm;
                 if (keyboard.IsSupportReport) {
-                    byte num = 0;
-                    byte num2 = 0;
+                    byte speed = 0;
+                    byte rate = 0;
                     byte nChlProfID = 0;
                     keyboard.HidDevice.GetProfileActive(ref nChlProfID);
-                    if (keyboard.HidDevice.GetDevicePollingRate(nChlProfID, ref num, ref num2)) {
+                    if (keyboard.HidDevice.GetDevicePollingRate(nChlProfID, ref speed, ref rate)) {
                         foreach (KeyValuePair<int, int> pair in keyboard.KeyboardReport) {
-                            if (pair.Key == num2) {
+                            if (pair.Key == rate) {
                                 this._isManual = false;
                                 this.cmbbxReportRate.SelectedItem = $"{pair.Value}Hz";
                                 this._isManual = true;
@@ -316,9 +316,9 @@ namespace CaldeLor.Pages {
                     this.lbKeyConfig.Content = LangLibrary.Language.GetText(LangKey.ButtonSetting);
                 }
                 // No selection (-1) falls back to 0, the entry that shows every key.
-                int num = this.cmbbDistribution.SelectedIndex;
-                if (num < 0) {
-                    num = 0;
+                int selectedIndex = this.cmbbDistribution.SelectedIndex;
+                if (selectedIndex < 0) {
+                    selectedIndex = 0;
                 }
                 List<string> source = new List<string>();
                 if (base.fm.DevType == DeviceType.MOUSE) {
@@ -329,8 +329,8 @@ namespace CaldeLor.Pages {
                     source.Add(LangLibrary.Language.GetText(LangKey.CustomKeys));
                 }
                 this.cmbbDistribution.ItemsSource = source;
-                this.cmbbDistribution.SelectedIndex = num;
-                num = this.lvBtnFunction.SelectedIndex;
+                this.cmbbDistribution.SelectedIndex = selectedIndex;
+                selectedIndex = this.lvBtnFunction.SelectedIndex;
                 // The first fifteen entries, IDs 0 to 14, are always added in ID order. Code that
                 // indexes this list by position, such as _listBtnFuncData[10] for Fn, depends on
                 // that. The chatbot and SOCD entries are optional and come after them.
@@ -509,31 +509,31 @@ namespace CaldeLor.Pages {
                 // Restoring the index raises SelectionChanged, but LvBtnFunction_SelectionChanged
                 // ignores it unless the pointer is over the list.
                 this.lvBtnFunction.ItemsSource = this._listBtnFuncData;
-                this.lvBtnFunction.SelectedIndex = num;
-                num = this.lvDistribution.SelectedIndex;
+                this.lvBtnFunction.SelectedIndex = selectedIndex;
+                selectedIndex = this.lvDistribution.SelectedIndex;
                 // Key data is re-read so names come in the new language. Restoring the key
                 // selection afterwards re-runs LvDistribution_SelectionChanged for that key.
                 device.GetFunctionParam();
-                this.lvDistribution.SelectedIndex = num;
+                this.lvDistribution.SelectedIndex = selectedIndex;
                 this.pageProduct.InitButtonInfo<DeviceBase>(base.fm);
-                num = this.cmbbSensorFnMode.SelectedIndex;
+                selectedIndex = this.cmbbSensorFnMode.SelectedIndex;
                 // Only when nothing is selected yet does the device's stored sensor Fn mode become
                 // the selection. The cast requires every IGesture device here to be a TgMouse.
-                if ((num < 0) && (this.fm is IGesture)) {
-                    num = ((TgMouse)this.fm).SensorParam.FnMode;
+                if ((selectedIndex < 0) && (this.fm is IGesture)) {
+                    selectedIndex = ((TgMouse)this.fm).SensorParam.FnMode;
                 }
                 // List position is the mode byte sent by SetSensorFnMode. SensorFnModeTips5 sits
                 // at index 3, the index CmbbSensorFnMode_SelectionChanged and btnFnMode_Click
                 // treat as the gesture mode.
-                List<string> list2 = new List<string>();
-                list2.Add(LangLibrary.Language.GetText(LangKey.Default));
-                list2.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips1));
-                list2.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips2));
-                list2.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips5));
-                list2.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips3));
-                list2.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips4));
-                this.cmbbSensorFnMode.ItemsSource = list2;
-                this.cmbbSensorFnMode.SelectedIndex = num;
+                List<string> fnModes = new List<string>();
+                fnModes.Add(LangLibrary.Language.GetText(LangKey.Default));
+                fnModes.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips1));
+                fnModes.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips2));
+                fnModes.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips5));
+                fnModes.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips3));
+                fnModes.Add(LangLibrary.Language.GetText(LangKey.SensorFnModeTips4));
+                this.cmbbSensorFnMode.ItemsSource = fnModes;
+                this.cmbbSensorFnMode.SelectedIndex = selectedIndex;
             } else {
                 // Same language: refresh texts and key info from the device, clear the key
                 // selection and close the function panel at once, without animation.
@@ -694,9 +694,9 @@ namespace CaldeLor.Pages {
                 this.btnSOCDTip.Foreground = new SolidColorBrush(Global.COLOR_BLACK);
                 this.btnSOCDTip.Tag = "#F0F0F0";
                 this.btnSOCDTip.BorderBrush = new SolidColorBrush(Color.FromRgb(0x31, 0x31, 0x31));
-                List<MenuItemData> list5 = this.lvBtnFunction.ItemsSource as List<MenuItemData>;
-                if (list5 != null) {
-                    foreach (MenuItemData data in list5) {
+                List<MenuItemData> itemsSource = this.lvBtnFunction.ItemsSource as List<MenuItemData>;
+                if (itemsSource != null) {
+                    foreach (MenuItemData data in itemsSource) {
                         switch (data.ID) {
                             case 0:
                                 data.SetImage("/Images/ButtonFunction/Default_Light_Normal.png", "/Images/ButtonFunction/Default_Hover.png");
@@ -890,13 +890,13 @@ namespace CaldeLor.Pages {
                         list.Add($"{pair.Value.ToString()}{"Hz"}");
                     }
                     this.cmbbxReportRate.ItemsSource = list;
-                    byte num = 0;
-                    byte num2 = 0;
+                    byte speed = 0;
+                    byte rate = 0;
                     // The rate is read here for fm.sel_profile_id. PageFunction_Loaded and
                     // ProfileSelectedChanged read it for the profile GetProfileActive returns.
-                    if (keyboard.HidDevice.GetDevicePollingRate((byte)this.fm.sel_profile_id, ref num, ref num2)) {
+                    if (keyboard.HidDevice.GetDevicePollingRate((byte)this.fm.sel_profile_id, ref speed, ref rate)) {
                         foreach (KeyValuePair<int, int> pair2 in keyboard.KeyboardReport) {
-                            if (pair2.Key == num2) {
+                            if (pair2.Key == rate) {
                                 this._isManual = false;
                                 this.cmbbxReportRate.SelectedItem = $"{pair2.Value}Hz";
                                 this._isManual = true;
@@ -959,10 +959,10 @@ namespace CaldeLor.Pages {
                     this.radioSOCDOff.Margin = new Thickness(150.0, 0.0, 0.0, 0.0);
                     this.gdFuncCol_2.Width = new GridLength(3.0, GridUnitType.Pixel);
                     ISOCDSingle single2 = (ISOCDSingle)keyboard;
-                    bool flag2 = false;
-                    single2.GetSOCDMode(ref flag2);
+                    bool socdOn = false;
+                    single2.GetSOCDMode(ref socdOn);
                     this._isManual = false;
-                    if (flag2) {
+                    if (socdOn) {
                         this.radioSOCDOn.IsChecked = true;
                     } else {
                         this.radioSOCDOff.IsChecked = true;
@@ -972,16 +972,16 @@ namespace CaldeLor.Pages {
                     this.cmbbxReportRate.Visibility = Visibility.Visible;
                     this.lbReportRate.Margin = new Thickness(-90.0, 0.0, 0.0, 0.0);
                     this.cmbbxReportRate.Margin = new Thickness(-60.0, 0.0, 0.0, 0.0);
-                    List<string> list2 = new List<string>();
+                    List<string> list = new List<string>();
                     foreach (KeyValuePair<int, int> pair3 in keyboard.KeyboardReport) {
-                        list2.Add($"{pair3.Value.ToString()}{"Hz"}");
+                        list.Add($"{pair3.Value.ToString()}{"Hz"}");
                     }
-                    this.cmbbxReportRate.ItemsSource = list2;
-                    byte num3 = 0;
-                    byte num4 = 0;
-                    if (keyboard.HidDevice.GetDevicePollingRate((byte)this.fm.sel_profile_id, ref num3, ref num4)) {
+                    this.cmbbxReportRate.ItemsSource = list;
+                    byte speed = 0;
+                    byte rate = 0;
+                    if (keyboard.HidDevice.GetDevicePollingRate((byte)this.fm.sel_profile_id, ref speed, ref rate)) {
                         foreach (KeyValuePair<int, int> pair4 in keyboard.KeyboardReport) {
-                            if (pair4.Key == num4) {
+                            if (pair4.Key == rate) {
                                 this._isManual = false;
                                 this.cmbbxReportRate.SelectedItem = $"{pair4.Value}Hz";
                                 this._isManual = true;
@@ -1028,13 +1028,13 @@ namespace CaldeLor.Pages {
                 if (this.fm is TgKeyboard) {
                     TgKeyboard keyboard = (TgKeyboard)this.fm;
                     if (keyboard.IsSupportReport) {
-                        byte num = 0;
-                        byte num2 = 0;
+                        byte speed = 0;
+                        byte rate = 0;
                         byte nChlProfID = 0;
                         keyboard.HidDevice.GetProfileActive(ref nChlProfID);
-                        if (keyboard.HidDevice.GetDevicePollingRate(nChlProfID, ref num, ref num2)) {
+                        if (keyboard.HidDevice.GetDevicePollingRate(nChlProfID, ref speed, ref rate)) {
                             foreach (KeyValuePair<int, int> pair in keyboard.KeyboardReport) {
-                                if (pair.Key == num2) {
+                                if (pair.Key == rate) {
                                     this._isManual = false;
                                     this.cmbbxReportRate.SelectedItem = $"{pair.Value}Hz";
                                     this._isManual = true;
@@ -1065,8 +1065,8 @@ namespace CaldeLor.Pages {
                 }
             } else {
                 int profileID = 0;
-                bool flag2 = currentProfile.CompareKeyButtonParam(this.fm.ProfileDefalut);
-                if ((profileID == 0) && flag2) {
+                bool sameAsDefault = currentProfile.CompareKeyButtonParam(this.fm.ProfileDefalut);
+                if ((profileID == 0) && sameAsDefault) {
                     this.fm.SetFunctionBackup();
                     device.GetFunctionParam();
                     this.pageProduct.InitButtonInfo<DeviceBase>(this.fm);
@@ -1097,8 +1097,8 @@ namespace CaldeLor.Pages {
                 }
             } else {
                 int profileID = 0;
-                bool flag2 = base2.CompareKeyButtonParam(this.fm.ProfileDefalut);
-                if ((profileID == 0) && flag2) {
+                bool sameAsDefault = base2.CompareKeyButtonParam(this.fm.ProfileDefalut);
+                if ((profileID == 0) && sameAsDefault) {
                     this.fm.SetFunctionBackup();
                     device.GetFunctionParam();
                     this.lvDistribution.ItemsSource = null;
@@ -1135,10 +1135,10 @@ namespace CaldeLor.Pages {
         /// </summary>
         private void KeyButton_Click(object sender, RoutedEventArgs e)
         {
-            int num = Convert.ToInt32((sender as CheckBox).Tag);
+            int keyId = Convert.ToInt32((sender as CheckBox).Tag);
             int selectedIndex = 0;
             foreach (KeyButtonParamBase base2 in this.fm.ObscKeyButtons) {
-                if (base2.KeyId == num) {
+                if (base2.KeyId == keyId) {
                     this.lvDistribution.SelectedIndex = selectedIndex;
                     this.lvDistribution.ScrollIntoView(this.lvDistribution.SelectedItem);
                     break;
@@ -1178,8 +1178,8 @@ namespace CaldeLor.Pages {
                 }
                 // Keys with KeyId 16 to 19 (0x10 to 0x13) are listed only in mode 3; every other
                 // row gets height 36.
-                foreach (object obj2 in this.lvDistribution.ItemsSource) {
-                    KeyButtonParamBase base2 = obj2 as KeyButtonParamBase;
+                foreach (object item in this.lvDistribution.ItemsSource) {
+                    KeyButtonParamBase base2 = item as KeyButtonParamBase;
                     if (((index != 3) && (base2.KeyId >= 0x10)) && (base2.KeyId <= 0x13)) {
                         base2.ItemHight = 0;
                     } else {
@@ -1287,25 +1287,25 @@ namespace CaldeLor.Pages {
             if (this.fm.CurrentButton.IsCustom) {
                 this.fuctionMode.Mode = UserModeIndex.Custom;
             } else if (this.fuctionMode.Mode == UserModeIndex.Custom) {
-                bool flag = true;
+                bool allDefault = true;
                 ObservableCollection<KeyButtonParamBase> obscKeyButtons = this.fm.ObscKeyButtons;
                 ObservableCollection<KeyButtonParamBase> obscFnKeyButtons = this.fm.ObscFnKeyButtons;
                 foreach (KeyButtonParamBase base3 in obscKeyButtons) {
                     if (base3.IsCustom) {
-                        flag = false;
+                        allDefault = false;
                         break;
                     }
                 }
                 foreach (KeyButtonParamBase base4 in obscFnKeyButtons) {
-                    if (!flag) {
+                    if (!allDefault) {
                         break;
                     }
                     if (base4.IsCustom) {
-                        flag = false;
+                        allDefault = false;
                         break;
                     }
                 }
-                this.fuctionMode.Mode = flag ? UserModeIndex.Default : UserModeIndex.Custom;
+                this.fuctionMode.Mode = allDefault ? UserModeIndex.Default : UserModeIndex.Custom;
             }
             this.pageProduct.SetKeyButtonState(paramNew.KeyId);
             this.pageProduct.FunctionChanged<KeyButtonParamBase>(this.fm.CurrentButton);
@@ -1621,10 +1621,10 @@ namespace CaldeLor.Pages {
             // again.
             this.lvDistribution.ItemsSource = null;
             this.lvDistribution.ItemsSource = (base.fm.sel_fn_layer == 0) ? base.fm.ObscKeyButtons : base.fm.ObscFnKeyButtons;
-            int num = this.cmbbDistribution.SelectedIndex;
+            int filterIndex = this.cmbbDistribution.SelectedIndex;
             foreach (KeyButtonParamBase base2 in (base.fm.sel_fn_layer == 0) ? base.fm.ObscKeyButtons : base.fm.ObscFnKeyButtons) {
                 // A row is visible if its key is custom or the filter shows all keys.
-                base2.ItemHight = (base2.IsCustom || (num == 0)) ? 0x24 : 0;
+                base2.ItemHight = (base2.IsCustom || (filterIndex == 0)) ? 0x24 : 0;
             }
             this.lbSensorFnMode.Visibility = Visibility.Hidden;
             this.cmbbSensorFnMode.Visibility = Visibility.Hidden;
@@ -1655,9 +1655,9 @@ namespace CaldeLor.Pages {
             }
             this.lvDistribution.ItemsSource = null;
             this.lvDistribution.ItemsSource = (base.fm.sel_fn_layer == 0) ? base.fm.ObscKeyButtons : base.fm.ObscFnKeyButtons;
-            int num = this.cmbbDistribution.SelectedIndex;
+            int filterIndex = this.cmbbDistribution.SelectedIndex;
             foreach (KeyButtonParamBase base2 in (base.fm.sel_fn_layer == 0) ? base.fm.ObscKeyButtons : base.fm.ObscFnKeyButtons) {
-                base2.ItemHight = (base2.IsCustom || (num == 0)) ? 0x24 : 0;
+                base2.ItemHight = (base2.IsCustom || (filterIndex == 0)) ? 0x24 : 0;
             }
             this.lbSensorFnMode.Visibility = this.bdConfigArea.Visibility = this.cmbbSensorFnMode.Visibility = (this.fm is IGesture) ? Visibility.Visible : Visibility.Hidden;
             this.spGestureShow.Visibility = (this.cmbbSensorFnMode.SelectedIndex == 3) ? Visibility.Visible : Visibility.Hidden;
@@ -1698,8 +1698,8 @@ namespace CaldeLor.Pages {
             if (e.LeftButton == MouseButtonState.Pressed) {
                 Frame frame = sender as Frame;
                 Point position = e.MouseDevice.GetPosition(frame);
-                double num = this._clickPoint.X - position.X;
-                this.scvProduct.ScrollToHorizontalOffset(this.scvProduct.HorizontalOffset + num);
+                double offsetX = this._clickPoint.X - position.X;
+                this.scvProduct.ScrollToHorizontalOffset(this.scvProduct.HorizontalOffset + offsetX);
             }
         }
 
@@ -1734,20 +1734,20 @@ namespace CaldeLor.Pages {
             if ((fm != null) && this._isManual) {
                 int length = str.IndexOf('H');
                 str = str.Substring(0, length);
-                int num2 = int.Parse(str);
-                int num3 = 0;
+                int rateValue = int.Parse(str);
+                int rateCode = 0;
                 foreach (KeyValuePair<int, int> pair in ((TgKeyboard)fm).KeyboardReport) {
-                    if (pair.Value == num2) {
-                        num3 = pair.Key;
+                    if (pair.Value == rateValue) {
+                        rateCode = pair.Key;
                         break;
                     }
                 }
                 byte nChlProfID = 0;
                 fm.HidDevice.GetProfileActive(ref nChlProfID);
                 if (!(fm is ITgTravelV2) && !(fm is ITgTravelV3)) {
-                    fm.HidDevice.SetDevicePollingRate(nChlProfID, 1, (byte)num3);
+                    fm.HidDevice.SetDevicePollingRate(nChlProfID, 1, (byte)rateCode);
                 } else {
-                    fm.HidDevice.SetDevicePollingRate(nChlProfID, 0, (byte)num3);
+                    fm.HidDevice.SetDevicePollingRate(nChlProfID, 0, (byte)rateCode);
                 }
             }
         }

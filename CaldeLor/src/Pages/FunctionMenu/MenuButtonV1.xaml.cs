@@ -111,9 +111,9 @@ public partial class MenuButtonV1 : MenuButton
 		{
 			return;
 		}
-		int num = lv.SelectedIndex;
+		int itemIndex = lv.SelectedIndex;
 		// Nothing is selected, so the turbo controls follow the device's current function.
-		if (-1 == num)
+		if (-1 == itemIndex)
 		{
 			SetTurboController(_currentDevice.CurrentButton);
 			return;
@@ -121,7 +121,7 @@ public partial class MenuButtonV1 : MenuButton
 		// This also overwrites the selectedId field. Picking the function already assigned only
 		// refreshes the turbo controls and writes nothing.
 		selectedId = CetFunctionSelectedIndex(buttonParamBackup);
-		if (num == selectedId)
+		if (itemIndex == selectedId)
 		{
 			SetTurboController(buttonParamBackup);
 			return;
@@ -132,49 +132,49 @@ public partial class MenuButtonV1 : MenuButton
 		keyButtonParamBase.Copy(_currentDevice.CurrentButton);
 		// The saved turbo rate is reused only when the picked item is the function last saved with
 		// turbo, on the same key.
-		bool flag = num == CetFunctionSelectedIndex(lastTurboParam) && keyButtonParamBase.KeyId == (int)lastTurboParam.KeyId;
+		bool reuseTurbo = itemIndex == CetFunctionSelectedIndex(lastTurboParam) && keyButtonParamBase.KeyId == (int)lastTurboParam.KeyId;
 		selectedId = CetFunctionSelectedIndex(buttonParamBackup);
 		// Fresh zeroed data, so bytes from the previous function do not carry over. Five bytes
 		// cover Data[4], where the cursor interval lives.
 		tmpParam.Data = new byte[5];
-		switch ((BUTTON_ITEM)num)
+		switch ((BUTTON_ITEM)itemIndex)
 		{
 		case BUTTON_ITEM.leftButton:
 		case BUTTON_ITEM.rightButton:
 		case BUTTON_ITEM.middleButton:
 			// Items 0 to 2 map to button codes 1 to 3.
-			tmpParam.Data[0] = (byte)(num + 1);
-			if (flag)
+			tmpParam.Data[0] = (byte)(itemIndex + 1);
+			if (reuseTurbo)
 			{
 				tmpParam.Data[1] = lastTurboParam.Data[1];
 				tmpParam.Data[2] = lastTurboParam.Data[2];
 			}
 			// Not custom only when the key gets its own button function without turbo.
-			tmpParam.IsCustom = tmpParam.KeyId != num + 1 || flag;
-			tmpParam.Name = $"{MouseBase.GetMouseButtonString(num + 1)}";
-			tmpParam.FunctionId = (byte)(flag ? 3 : 1);
+			tmpParam.IsCustom = tmpParam.KeyId != itemIndex + 1 || reuseTurbo;
+			tmpParam.Name = $"{MouseBase.GetMouseButtonString(itemIndex + 1)}";
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 3 : 1);
 			break;
 		case BUTTON_ITEM.forwardButton:
 			tmpParam.Data[0] = 5;
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[1] = lastTurboParam.Data[1];
 				tmpParam.Data[2] = lastTurboParam.Data[2];
 			}
-			tmpParam.IsCustom = tmpParam.KeyId != 5 || flag;
+			tmpParam.IsCustom = tmpParam.KeyId != 5 || reuseTurbo;
 			tmpParam.Name = $"{MouseBase.GetMouseButtonString(5)}";
-			tmpParam.FunctionId = (byte)(flag ? 3 : 1);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 3 : 1);
 			break;
 		case BUTTON_ITEM.backwardButton:
 			tmpParam.Data[0] = 4;
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[1] = lastTurboParam.Data[1];
 				tmpParam.Data[2] = lastTurboParam.Data[2];
 			}
-			tmpParam.IsCustom = tmpParam.KeyId != 4 || flag;
+			tmpParam.IsCustom = tmpParam.KeyId != 4 || reuseTurbo;
 			tmpParam.Name = $"{MouseBase.GetMouseButtonString(4)}";
-			tmpParam.FunctionId = (byte)(flag ? 3 : 1);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 3 : 1);
 			break;
 		case BUTTON_ITEM.doubleClick:
 			tmpParam.Data[0] = 1;
@@ -184,89 +184,89 @@ public partial class MenuButtonV1 : MenuButton
 			break;
 		case BUTTON_ITEM.scrollUp:
 			tmpParam.Data[0] = 1;
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[1] = lastTurboParam.Data[1];
 				tmpParam.Data[2] = lastTurboParam.Data[2];
 			}
-			tmpParam.IsCustom = tmpParam.KeyId != 10 || flag;
+			tmpParam.IsCustom = tmpParam.KeyId != 10 || reuseTurbo;
 			tmpParam.Name = $"{MouseBase.GetMouseButtonString(10)}";
-			tmpParam.FunctionId = (byte)(flag ? 5 : 4);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 5 : 4);
 			break;
 		case BUTTON_ITEM.scrollDown:
 			tmpParam.Data[0] = byte.MaxValue;
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[1] = lastTurboParam.Data[1];
 				tmpParam.Data[2] = lastTurboParam.Data[2];
 			}
-			tmpParam.IsCustom = tmpParam.KeyId != 11 || flag;
+			tmpParam.IsCustom = tmpParam.KeyId != 11 || reuseTurbo;
 			tmpParam.Name = $"{MouseBase.GetMouseButtonString(11)}";
-			tmpParam.FunctionId = (byte)(flag ? 5 : 4);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 5 : 4);
 			break;
 		case BUTTON_ITEM.scrollLeft:
 			tmpParam.Data[0] = byte.MaxValue;
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[1] = lastTurboParam.Data[1];
 				tmpParam.Data[2] = lastTurboParam.Data[2];
 			}
 			tmpParam.IsCustom = true;
 			tmpParam.Name = $"{MouseBase.GetMouseButtonString(12)}";
-			tmpParam.FunctionId = (byte)(flag ? 5 : 34);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 5 : 34);
 			break;
 		case BUTTON_ITEM.scrollRight:
 			tmpParam.Data[0] = 1;
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[1] = lastTurboParam.Data[1];
 				tmpParam.Data[2] = lastTurboParam.Data[2];
 			}
 			tmpParam.IsCustom = true;
 			tmpParam.Name = $"{MouseBase.GetMouseButtonString(13)}";
-			tmpParam.FunctionId = (byte)(flag ? 5 : 34);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 5 : 34);
 			break;
 		case BUTTON_ITEM.cursorUp:
 			// CetFunctionSelectedIndex reads Data[0..1] as horizontal and Data[2..3] as vertical,
 			// so a negative vertical means up.
 			Global.ByteFromShort(0, (short)(-1 * Global.CURSOR_UNIT), ref tmpParam.Data);
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
 			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORUP);
-			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 32 : 31);
 			break;
 		case BUTTON_ITEM.cursorDown:
 			Global.ByteFromShort(0, (short)Global.CURSOR_UNIT, ref tmpParam.Data);
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
 			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORDOWN);
-			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 32 : 31);
 			break;
 		case BUTTON_ITEM.cursorLeft:
 			Global.ByteFromShort((short)(-1 * Global.CURSOR_UNIT), 0, ref tmpParam.Data);
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
 			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORLEFT);
-			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 32 : 31);
 			break;
 		case BUTTON_ITEM.cursorRight:
 			Global.ByteFromShort((short)Global.CURSOR_UNIT, 0, ref tmpParam.Data);
-			if (flag)
+			if (reuseTurbo)
 			{
 				tmpParam.Data[4] = lastTurboParam.Data[4];
 			}
 			tmpParam.IsCustom = true;
 			tmpParam.Name = LangLibrary.Language.GetText(LangKey.MB_CURSORRIGHT);
-			tmpParam.FunctionId = (byte)(flag ? 32 : 31);
+			tmpParam.FunctionId = (byte)(reuseTurbo ? 32 : 31);
 			break;
 		}
 		// Every function on this device type is marked custom.
@@ -281,7 +281,7 @@ public partial class MenuButtonV1 : MenuButton
             // Save or Cancel works relative to it.
             KeyButtonFunctionChanged(tmpParam, buttonParamBackup);
 			buttonParamBackup.Copy(_currentDevice.CurrentButton);
-			selectedId = num;
+			selectedId = itemIndex;
 		}
 	}
 
@@ -465,30 +465,30 @@ public partial class MenuButtonV1 : MenuButton
 		keyButtonParamBase.Copy(_currentDevice.CurrentButton);
 		// The backup holds the function as it was before this Save, for Cancel to restore.
 		buttonParamBackup.Copy(_currentDevice.CurrentButton);
-		bool flag = chkbTurbo.IsChecked == true;
-		if (flag)
+		bool turboOn = chkbTurbo.IsChecked == true;
+		if (turboOn)
 		{
-			double num;
-			if (!double.TryParse(tbTurbo.Text, out num))
+			double turboRate;
+			if (!double.TryParse(tbTurbo.Text, out turboRate))
 			{
-				num = 1.0;
+				turboRate = 1.0;
 				tbTurbo.Text = "1";
 			}
-			if (num > 100.0)
+			if (turboRate > 100.0)
 			{
-				num = 100.0;
+				turboRate = 100.0;
 				tbTurbo.Text = maxTurbo.ToString();
 			}
-			else if (num < 1.0)
+			else if (turboRate < 1.0)
 			{
-				num = 1.0;
+				turboRate = 1.0;
 				tbTurbo.Text = "1";
 			}
-			sliderTurbo.Value = Math.Round(num);
-			turboPre = num;
+			sliderTurbo.Value = Math.Round(turboRate);
+			turboPre = turboRate;
 			// The rate becomes an interval in milliseconds, truncated. Example: 30 per second
 			// gives 33, which reads back as round(1000/33) = 30.
-			int num2 = (int)(1000.0 / num);
+			int intervalMs = (int)(1000.0 / turboRate);
 			if (keyButtonParamBase.FunctionId == 31)
 			{
 				keyButtonParamBase.FunctionId = 32;
@@ -505,14 +505,14 @@ public partial class MenuButtonV1 : MenuButton
 			{
 				// The cursor interval has only one byte, so rates 1 to 3 (1000 to 333 ms) are
 				// stored as 255 and read back as round(1000/255) = 4.
-				keyButtonParamBase.Data[4] = (byte)((num2 > 255) ? 255 : num2);
+				keyButtonParamBase.Data[4] = (byte)((intervalMs > 255) ? 255 : intervalMs);
 			}
 			else if (keyButtonParamBase.FunctionId == 3 || keyButtonParamBase.FunctionId == 5)
 			{
 				// High byte first, matching the read-back in SetTurboController. Example: 1 per
 				// second gives 1000, so Data[1]=3 and Data[2]=232.
-				keyButtonParamBase.Data[1] = (byte)((num2 >> 8) & 0xFF);
-				keyButtonParamBase.Data[2] = (byte)(num2 & 0xFF);
+				keyButtonParamBase.Data[1] = (byte)((intervalMs >> 8) & 0xFF);
+				keyButtonParamBase.Data[2] = (byte)(intervalMs & 0xFF);
 			}
 		}
 		else if (keyButtonParamBase.FunctionId == 32)
@@ -539,7 +539,7 @@ public partial class MenuButtonV1 : MenuButton
 			btnSave.IsEnabled = false;
 			return;
 		}
-		if (flag)
+		if (turboOn)
 		{
 			lastTurboParam.Copy(keyButtonParamBase);
 		}
@@ -722,21 +722,21 @@ public partial class MenuButtonV1 : MenuButton
 		}
 		else if (param.FunctionId == 31 || (int)param.FunctionId == 32)
 		{
-			int num = Global.ByteToShort(param.Data[0], param.Data[1]);
-			int num2 = Global.ByteToShort(param.Data[2], param.Data[3]);
-			if (num == 0 && num2 < 0)
+			int moveX = Global.ByteToShort(param.Data[0], param.Data[1]);
+			int moveY = Global.ByteToShort(param.Data[2], param.Data[3]);
+			if (moveX == 0 && moveY < 0)
 			{
 				selectedId = 10;
 			}
-			else if (num == 0 && num2 > 0)
+			else if (moveX == 0 && moveY > 0)
 			{
 				selectedId = 11;
 			}
-			else if (num < 0 && num2 == 0)
+			else if (moveX < 0 && moveY == 0)
 			{
 				selectedId = 12;
 			}
-			else if (num > 0 && num2 == 0)
+			else if (moveX > 0 && moveY == 0)
 			{
 				selectedId = 13;
 			}

@@ -978,18 +978,18 @@ namespace CaldeLor.Pages.FunctionMenu
                 }
             }
 
-            string str1 = "";
+            string keysText = "";
             int count1 = 0;
             foreach (KeyValuePair<int, string> p in dictCurrentKeys)
             {
                 if (count1 == 0)
-                    str1 = p.Value;
+                    keysText = p.Value;
                 else
-                    str1 += " + " + p.Value;
+                    keysText += " + " + p.Value;
 
                 count1++;
             }
-            tbKeyInput.Text = str1;
+            tbKeyInput.Text = keysText;
             // Turbo can be offered once something is assigned or a list group is chosen.
             chkbTurbo.IsEnabled = count1 > 0 || cmbbKeySource.SelectedIndex > 0;
             if (param.FunctionId == (int)KeyButtonParamBase.KeyFunctionIndex.Turbo)
@@ -1192,7 +1192,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 if ((flags & 0x01) != 0x01)
                 {
                     string str = string.Format("{0}", KeysOperator.GetKeyString((byte)usageId));
-                    string str1 = "";
+                    string keysText = "";
 
                     // A held key repeats its key-down. preUsageId and the dictKeys check drop
                     // those repeats and any key already held.
@@ -1251,14 +1251,14 @@ namespace CaldeLor.Pages.FunctionMenu
                     foreach (KeyValuePair<int, string> p in dictKeys)
                     {
                         if (count1 == 0)
-                            str1 = p.Value;
+                            keysText = p.Value;
                         else
-                            str1 += " + " + p.Value;
+                            keysText += " + " + p.Value;
                         dictCurrentKeys.Add(p.Key, p.Value);
                         count1++;
                     }
 
-                    tbKeyInput.Text = str1;
+                    tbKeyInput.Text = keysText;
                     btnSave.IsEnabled = true;
                     CheckTurboIsEnabled();
                 }

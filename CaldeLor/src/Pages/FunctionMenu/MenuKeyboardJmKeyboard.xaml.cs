@@ -641,17 +641,17 @@ namespace CaldeLor.Pages.FunctionMenu
 
             bool supportTurbo = chkbTurbo.IsChecked == true;
             int f = 0;
-            string str0 = "";
+            string keysText = "";
             int cnt = 0;
             List<int> codeList = new List<int>();
 
             foreach (KeyValuePair<int, string> v in dictCurrentKeys)
             {
                 if (cnt == 0)
-                    str0 = v.Value;
+                    keysText = v.Value;
                 else
                 {
-                    str0 = str0 + " + " + v.Value;
+                    keysText = keysText + " + " + v.Value;
                 }
 
                 // Modifiers 224 to 231 go into the bitmask. Every other key is queued in codeList
@@ -740,7 +740,7 @@ namespace CaldeLor.Pages.FunctionMenu
                     btnParam.Data[2] = (byte)codeList[1];
                 }
             }
-            btnParam.Name = str0;
+            btnParam.Name = keysText;
             btnParam.IsCustom = true;
             btnParam.FunctionId = (supportTurbo) ? CustomTurboFunction : CustomSingleFunction;
 
@@ -943,19 +943,19 @@ namespace CaldeLor.Pages.FunctionMenu
                     dictCurrentKeys.Add(param.Data[1], string.Format("{0}", (KeysOperator.GetKeyString(param.Data[1]))));
                 }
             }
-            string str1 = "";
+            string keysText = "";
             int cnt = 0;
             foreach (KeyValuePair<int, string> v in dictCurrentKeys)
             {
                 if (cnt == 0)
-                    str1 = v.Value;
+                    keysText = v.Value;
                 else
                 {
-                    str1 = str1 + " + " + v.Value;
+                    keysText = keysText + " + " + v.Value;
                 }
                 ++cnt;
             }
-            tbKeyInput.Text = str1;
+            tbKeyInput.Text = keysText;
 
             // Turbo is offered when a combination exists or a list source is selected, except for
             // wheel and gesture buttons.
@@ -1005,7 +1005,7 @@ namespace CaldeLor.Pages.FunctionMenu
                 {
                     string str = string.Format("{0}", (KeysOperator.GetKeyString((byte)usageId)));
 
-                    string str1 = "";
+                    string keysText = "";
                     // Auto-repeat of the held key is ignored.
                     if (preUsageId == usageId)
                         return;
@@ -1050,16 +1050,16 @@ namespace CaldeLor.Pages.FunctionMenu
                     foreach (KeyValuePair<int, string> v in dictKeys)
                     {
                         if (cnt == 0)
-                            str1 = v.Value;
+                            keysText = v.Value;
                         else
                         {
-                            str1 = str1 + " + " + v.Value;
+                            keysText = keysText + " + " + v.Value;
                         }
                         dictCurrentKeys.Add(v.Key, v.Value);
                         ++cnt;
                     }
 
-                    tbKeyInput.Text = str1;
+                    tbKeyInput.Text = keysText;
                     btnSave.IsEnabled = true;
                 }
                 else if ((flags & 0x01) != 0)//key up
