@@ -113,38 +113,38 @@ namespace CaldeLor.Pages
                 }
                 // Places the middle channel between min and max on a 0..255 scale; for (255,128,0)
                 // sorted [0,128,255] this gives 255*128/255 = 128.
-                int g3 = (int)(255 * (colors[0] - colors[1]) / Convert.ToDouble(colors[0] - colors[2]));
+                int middleLevel = (int)(255 * (colors[0] - colors[1]) / Convert.ToDouble(colors[0] - colors[2]));
               
                 Color leftColor = System.Windows.Media.Color.FromRgb(r, g, b); 
                 Color rightColor = System.Windows.Media.Color.FromRgb(r1, g1, b1); 
-                var R = listColor.FindIndex(x => x.Equals(leftColor)); ;
-                var S = listColor.FindIndex(x => x.Equals(rightColor));
+                var leftIndex = listColor.FindIndex(x => x.Equals(leftColor)); ;
+                var rightIndex = listColor.FindIndex(x => x.Equals(rightColor));
                 // When two channels tie, both bracket colors are the same key color, so the next
                 // index is used as its neighbour.
                 if (leftColor == rightColor)
-                    S = R + 1;
+                    rightIndex = leftIndex + 1;
                 // Index i maps to offset i/6; the 5-to-0 pair is the wrap from the last key color
                 // back to the first.
-                if (R <= S || (R == 5 && S == 0))
+                if (leftIndex <= rightIndex || (leftIndex == 5 && rightIndex == 0))
                 {
-                    secondValue = (double)R / (double)6;
-                    // If the left bracket is brighter, g3 is measured from the other end, so it is
+                    secondValue = (double)leftIndex / (double)6;
+                    // If the left bracket is brighter, middleLevel is measured from the other end, so it is
                     // complemented.
                     if (leftColor.R + leftColor.G + leftColor.B > rightColor.R + rightColor.G + rightColor.B)
                     {
-                        g3 = 255 - g3;
+                        middleLevel = 255 - middleLevel;
                     }
-                    // 1530 is 6*255, so g3 adds at most 1/6, one key-color segment.
-                    secondValue = secondValue + (g3 / (double)1530);
+                    // 1530 is 6*255, so middleLevel adds at most 1/6, one key-color segment.
+                    secondValue = secondValue + (middleLevel / (double)1530);
                 }
                 else
                 {
-                    secondValue = (double)S / (double)6;
+                    secondValue = (double)rightIndex / (double)6;
                     if (rightColor.R + rightColor.G + rightColor.B > leftColor.R + leftColor.G + leftColor.B)
                     {
-                        g3 = g3 * (-1);
+                        middleLevel = middleLevel * (-1);
                     }
-                    secondValue = secondValue + (g3 / (double)1530);
+                    secondValue = secondValue + (middleLevel / (double)1530);
                 }
                 // Keeps the result inside 0..1 after the wrap.
                 if (secondValue > 1)

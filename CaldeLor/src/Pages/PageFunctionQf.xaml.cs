@@ -639,8 +639,8 @@ namespace CaldeLor.Pages
                 int cnt = 0;
                 // Custom chosen: only a profile still equal to ProfileDefalut gets
                 // SetFunctionBackup. A profile that already differs keeps its buttons as they are.
-                bool flag = profile.CompareKeyButtonParamWithoutResponseTime(this.fm.ProfileDefalut);
-                if (cnt == 0 && flag)
+                bool sameAsDefault = profile.CompareKeyButtonParamWithoutResponseTime(this.fm.ProfileDefalut);
+                if (cnt == 0 && sameAsDefault)
                 {
                     this.fm.SetFunctionBackup();
                     devInput.GetFunctionParam();
@@ -676,8 +676,8 @@ namespace CaldeLor.Pages
             else
             {   // 避免从默认状态切换到自定义状态配置数据状态错误，默认状态不显示时载入备份
                 int cnt = 0;
-                bool flag = profile.CompareKeyButtonParamWithoutResponseTime(this.fm.ProfileDefalut);
-                if (cnt == 0 && flag)
+                bool sameAsDefault = profile.CompareKeyButtonParamWithoutResponseTime(this.fm.ProfileDefalut);
+                if (cnt == 0 && sameAsDefault)
                 {
                     this.fm.SetFunctionBackup();
                     devInput.GetFunctionParam();
@@ -829,27 +829,27 @@ namespace CaldeLor.Pages
             }
             else if (this._fuctionMode.Mode == UserModeIndex.Default)
             {
-                bool flag = true;
+                bool allDefault = true;
                 var kbt = this.fm.ObscKeyButtons;
                 var fnKbt = this.fm.ObscFnKeyButtons;
                 foreach (var button in kbt)
                 {
                     if (button.IsCustom)
                     {
-                        flag = false;
+                        allDefault = false;
                         break;
                     }
                 }
                 foreach (var button in fnKbt)
                 {
-                    if (!flag) break;
+                    if (!allDefault) break;
                     if (button.IsCustom)
                     {
-                        flag = false;
+                        allDefault = false;
                         break;
                     }
                 }
-                this._fuctionMode.Mode = flag ? UserModeIndex.Default : UserModeIndex.Custom;
+                this._fuctionMode.Mode = allDefault ? UserModeIndex.Default : UserModeIndex.Custom;
             }
 
             // Selects the key on the product picture and shows its new function there.
