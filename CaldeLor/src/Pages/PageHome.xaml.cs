@@ -27,7 +27,7 @@ namespace CaldeLor.Pages
 
         #region 私有字段
        
-        private double _dwY;
+        private double _lastPointerX;
         private bool _isBreak;
         private bool _isExit;
         private ObservableCollection<MenuBox> _listMenuBox;
@@ -36,9 +36,9 @@ namespace CaldeLor.Pages
         private double _showerWidth;
         private readonly int _offset = 135;
 
-        private double _ccR;
-        private double _cR;
-        private double _rad;
+        private double _currentAngle;
+        private double _targetAngle;
+        private double _angleStep;
         private double _minWidth = 200;
 
         private const double _size = 220;
@@ -236,7 +236,7 @@ namespace CaldeLor.Pages
                     break;
             }
 
-            _rad = Math.PI * 2 / devCount;
+            _angleStep = Math.PI * 2 / devCount;
             cvsProduct.Children.Clear();
             int devId = 0;
             for (int i = 0;i < devCount; i++)
@@ -252,7 +252,7 @@ namespace CaldeLor.Pages
 
                 // Keeps each item's base angle in [0, 2PI). Selecting an item uses it to compute
                 // the target angle.
-                item.rotate = (_rad * i + (Math.PI * 2)) % (Math.PI * 2);
+                item.rotate = (_angleStep * i + (Math.PI * 2)) % (Math.PI * 2);
                 item.PreviewMouseDown += item_MouseDown;
                 item.PreviewMouseUp += item_MouseUp;
                 item.MouseLeave += item_MouseLeave;
@@ -263,8 +263,8 @@ namespace CaldeLor.Pages
             }
 
             // Asin(1) is PI/2, so item 0 starts at the front with both angles equal. It also keeps
-            // _cR non-zero for the snap test in rotate.
-            _cR = _ccR = Math.Asin(1);
+            // _targetAngle non-zero for the snap test in rotate.
+            _targetAngle = _currentAngle = Math.Asin(1);
 
             AnimationEffect.OpacityAnimationShow(cvsProduct, 0, 1, 200, null);
         }
@@ -374,26 +374,26 @@ namespace CaldeLor.Pages
         #region 不重要的动画方法
 
         /// <summary>
-        /// Called on every 10 ms tick and on drag. It moves _ccR a sixth of the way toward _cR
+        /// Called on every 10 ms tick and on drag. It moves _currentAngle a sixth of the way toward _targetAngle
         /// along the shorter arc. For example, a gap of 0.6 rad moves 0.1 rad on this tick.
         /// </summary>
         public void rotate()
         {
-            _ccR = (_ccR + Math.PI * 2) % (Math.PI * 2);
+            _currentAngle = (_currentAngle + Math.PI * 2) % (Math.PI * 2);
 
-            // Raises _cR so that it is at least _ccR. The test below can then choose between the
+            // Raises _targetAngle so that it is at least _currentAngle. The test below can then choose between the
             // forward and the wrap-around direction.
-            if (_cR - _ccR < 0) _cR += Math.PI * 2;
+            if (_targetAngle - _currentAngle < 0) _targetAngle += Math.PI * 2;
 
-            if (_cR - _ccR < Math.PI) _ccR += (_cR - _ccR) / 6;
-            else _ccR -= (Math.PI * 2 + _ccR - _cR) / 6;
+            if (_targetAngle - _currentAngle < Math.PI) _currentAngle += (_targetAngle - _currentAngle) / 6;
+            else _currentAngle -= (Math.PI * 2 + _currentAngle - _targetAngle) / 6;
 
             // Snaps when the angles are within half a degree (PI/360). Setting _isBreak then stops
             // the timer loop from calling rotate until a click clears it.
-            if (_cR != 0 && 
-                Math.Abs((_cR + Math.PI * 2) % (Math.PI * 2) - (_ccR + Math.PI * 2) % (Math.PI * 2)) < Math.PI / 360)
+            if (_targetAngle != 0 && 
+                Math.Abs((_targetAngle + Math.PI * 2) % (Math.PI * 2) - (_currentAngle + Math.PI * 2) % (Math.PI * 2)) < Math.PI / 360)
             {
-                _ccR = _cR;
+                _currentAngle = _targetAngle;
                 _isBreak = true;
 
                 if (_currentItem != null)
@@ -429,10 +429,10 @@ namespace CaldeLor.Pages
                     MenuBox item = _listMenuBox[i];
                     if(item != null)
                     {
-                        double sin = Math.Sin(_rad * i + _ccR);
-                        double cos = Math.Cos(_rad * i + _ccR);
+                        double sin = Math.Sin(_angleStep * i + _currentAngle);
+                        double cos = Math.Cos(_angleStep * i + _currentAngle);
 
-                        // Item i sits at angle _rad*i + _ccR. Width runs from 0 at the back (sin =
+                        // Item i sits at angle _angleStep*i + _currentAngle. Width runs from 0 at the back (sin =
                         // -1) to 440 at the front (sin = 1, angle PI/2).
                         double nWidth = _size + _size * sin;//scale得到数值(0~2*_size)
                         double width = nWidth;
@@ -533,7 +533,7 @@ namespace CaldeLor.Pages
 
                 // This brings the chosen item to angle PI/2, where sin is 1 and it is widest, at
                 // the front.
-                _cR = Math.PI / 2 - _itemChoose.rotate;
+                _targetAngle = Math.PI / 2 - _itemChoose.rotate;
 
                 _isBreak = false;
 
@@ -567,7 +567,7 @@ namespace CaldeLor.Pages
 
                 var item = sender as MenuBox;
 
-                _cR = Math.PI / 2 - item.rotate;
+                _targetAngle = Math.PI / 2 - item.rotate;
                 _switchState |= SWITCH_SELCTED;
                 if (_itemChoose != null)
                 {
@@ -605,26 +605,26 @@ namespace CaldeLor.Pages
             if(e.LeftButton == MouseButtonState.Pressed)
             {
                 double nX = e.GetPosition(cvsProduct).X;
-                // _dwY holds the pointer X from the last event. Each pixel turns the carousel 0.01
-                // rad, so a 100 px drag is about 1 rad. Dragging right lowers _cR.
-                if(nX > _dwY)
+                // _lastPointerX holds the pointer X from the last event. Each pixel turns the carousel 0.01
+                // rad, so a 100 px drag is about 1 rad. Dragging right lowers _targetAngle.
+                if(nX > _lastPointerX)
                 {
-                    double addNum = (nX - _dwY) * 0.01;
-                    _cR = (_cR - addNum + Math.PI * 2) % (Math.PI * 2);
+                    double addNum = (nX - _lastPointerX) * 0.01;
+                    _targetAngle = (_targetAngle - addNum + Math.PI * 2) % (Math.PI * 2);
                 }
-                else if(nX != _dwY)
+                else if(nX != _lastPointerX)
                 {
-                    double addNum = (_dwY - nX) * 0.01;
-                    _cR = (_cR + addNum + Math.PI * 2) % (Math.PI * 2);
+                    double addNum = (_lastPointerX - nX) * 0.01;
+                    _targetAngle = (_targetAngle + addNum + Math.PI * 2) % (Math.PI * 2);
                 }
-                _dwY = nX;
+                _lastPointerX = nX;
                 rotate();
             }
         }
 
         private void cvsProduct_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            _dwY = e.GetPosition(cvsProduct).X;
+            _lastPointerX = e.GetPosition(cvsProduct).X;
         }
 
         private new void Window_Closed(object sender,EventArgs e)
