@@ -67,7 +67,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
         public void LanguageChanged()
         {
-            LinkParm.LinkText = LangLibrary.Language.GetText(98);
+            LinkParm.LinkText = LangLibrary.Language.GetText(LangLibrary.LangKey.TextTemplateManager);
         }
 
         private void ThemeChanged()
@@ -122,7 +122,7 @@ namespace CaldeLor.Pages.FunctionMenu
         private void InitPage()
         {
             LinkParm = new LinkParam();
-            LinkParm.LinkText = LangLibrary.Language.GetText(98);
+            LinkParm.LinkText = LangLibrary.Language.GetText(LangLibrary.LangKey.TextTemplateManager);
             cmbbText.DataContext = this;
             btnTextsConfig.DataContext = LinkParm;
         }
