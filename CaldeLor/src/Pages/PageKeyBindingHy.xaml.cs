@@ -268,7 +268,7 @@ namespace CaldeLor.Pages
 			KeyTravelLabelParam keyTravelLabelParam = null;
 			foreach (UIElement child in cvButtons.Children)
 			{
-				if (child is CheckBox checkBox && checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam2 && ((TravelLabelParam)keyTravelLabelParam2).KeyId == num)
+				if (child is CheckBox checkBox && checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam2 && keyTravelLabelParam2.KeyId == num)
 				{
 					keyTravelLabelParam = keyTravelLabelParam2;
 					SetCheckBoxSelected(checkBox, isSelected: true);
@@ -314,7 +314,7 @@ namespace CaldeLor.Pages
 					bool failed = false;
 					foreach (UIElement child in cvButtons.Children)
 					{
-						if (!(child is CheckBox checkBox) || !(checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam) || ((TravelLabelParam)keyTravelLabelParam).KeyId != num)
+						if (!(child is CheckBox checkBox) || !(checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam) || keyTravelLabelParam.KeyId != num)
 						{
 							continue;
 						}
@@ -326,14 +326,14 @@ namespace CaldeLor.Pages
 								// Macro bindings also live in the profile's button table. That
 								// entry is reset to the default profile's entry, and the profile
 								// is then copied into ObscProfileBackup and BackupHarddiskProfile.
-								_currentProfile.ButtonsParam[((TravelLabelParam)keyTravelLabelParam).ID].Copy(fm.ProfileDefalut.ButtonsParam[((TravelLabelParam)keyTravelLabelParam).ID]);
+								_currentProfile.ButtonsParam[keyTravelLabelParam.ID].Copy(fm.ProfileDefalut.ButtonsParam[keyTravelLabelParam.ID]);
 								((DeviceBase)_hyKeyboard).ObscProfileBackup[_currentProfile.ID] = ((DeviceBase)_hyKeyboard).Clone(_currentProfile);
 								((DeviceBase)_hyKeyboard).BackupHarddiskProfile(_currentProfile.ID, _currentProfile);
 							}
 							// The label's BindingType and the shared HyKeyParams entry are both
 							// reset, so the box and the device model agree.
 							keyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.None;
-							((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID].FunctionId = HyKeyTravelFunctionIndex.None;
+							_hyKeyboard.HyKeyParams[keyTravelLabelParam.ID].FunctionId = HyKeyTravelFunctionIndex.None;
 							CheckDeleteInfo(keyTravelLabelParam.HyKeyTravelParam.KeyId, flag: false);
 						}
 						else
@@ -449,7 +449,7 @@ namespace CaldeLor.Pages
 			}
 			// The three buffers are reused by reference across all keys, and each successful read
 			// refills one of them.
-			foreach (HyKeyParam hyKeyParam in ((HyDeviceBase)_hyKeyboard).HyKeyParams)
+			foreach (HyKeyParam hyKeyParam in _hyKeyboard.HyKeyParams)
 			{
 				switch (hyKeyParam.FunctionId)
 				{
@@ -576,8 +576,8 @@ namespace CaldeLor.Pages
 				// The matrix id indexes the 128-byte travel array, so it must be below 128.
 				int matrixId = keyboard.GetMatrixId(list[i].KeyId);
 				KeyTravelLabelParam keyTravelLabelParam = KeyLabelToTravelLabel(list[i] as KeyLabelParam, matrixId, array[matrixId]);
-				keyTravelLabelParam.HyKeyTravelParam = ((HyDeviceBase)_hyKeyboard).HyKeyParams[i];
-				keyTravelLabelParam.BindingType = ((HyDeviceBase)_hyKeyboard).HyKeyParams[i].FunctionId;
+				keyTravelLabelParam.HyKeyTravelParam = _hyKeyboard.HyKeyParams[i];
+				keyTravelLabelParam.BindingType = _hyKeyboard.HyKeyParams[i].FunctionId;
 				if (keyTravelLabelParam.BindingType != HyKeyTravelFunctionIndex.None)
 				{
 					KeyBindingItems.Add(new KeyBindingItemParam(keyTravelLabelParam));
@@ -593,10 +593,10 @@ namespace CaldeLor.Pages
 					checkBox.Style = (System.Windows.Style)FindResource("AdvanceKeyStyle");
 				}
 				checkBox.DataContext = keyTravelLabelParam;
-				checkBox.Width = ((TravelLabelParam)keyTravelLabelParam).Width;
-				checkBox.Height = ((TravelLabelParam)keyTravelLabelParam).Height;
-				checkBox.Tag = ((TravelLabelParam)keyTravelLabelParam).KeyId;
-				checkBox.Content = ((TravelLabelParam)keyTravelLabelParam).Content;
+				checkBox.Width = keyTravelLabelParam.Width;
+				checkBox.Height = keyTravelLabelParam.Height;
+				checkBox.Tag = keyTravelLabelParam.KeyId;
+				checkBox.Content = keyTravelLabelParam.Content;
 				// Hooked to Checked, not Click, so CheckBox_Click runs only when a box becomes
 				// checked.
 				checkBox.Checked += CheckBox_Click;
@@ -609,9 +609,9 @@ namespace CaldeLor.Pages
 				// Horizontal offset is half of the canvas width beyond 830. For example, a canvas
 				// 1030 wide moves each key right by 100; a canvas narrower than 830 adds nothing.
 				double num2 = ((actualWidth - PRODUCT_IMAGE_WIDTH > 0.0) ? (actualWidth - PRODUCT_IMAGE_WIDTH) : 0.0);
-				double num3 = ((TravelLabelParam)keyTravelLabelParam).Left + num2 / 2.0;
+				double num3 = keyTravelLabelParam.Left + num2 / 2.0;
 				num2 = ((actualHeight - PRODUCT_IMAGE_HEIGHT > 0.0) ? (actualHeight - PRODUCT_IMAGE_HEIGHT) : 0.0);
-				double num4 = ((TravelLabelParam)keyTravelLabelParam).Top + num2 / 2.0;
+				double num4 = keyTravelLabelParam.Top + num2 / 2.0;
 				Canvas.SetLeft(checkBox, num3);
 				Canvas.SetTop(checkBox, num4);
 				cvButtons.Children.Add(checkBox);
@@ -812,7 +812,7 @@ namespace CaldeLor.Pages
 				keyButtonParamBase.Copy(keyButtonParamBase2);
 				keyButtonParamBase.IsCustom = true;
 				keyButtonParamBase.Data = new byte[5];
-				int theId = ((HyDeviceBase)_hyKeyboard).MacroAdreesToIndex(param.MacroAddress);
+				int theId = _hyKeyboard.MacroAdreesToIndex(param.MacroAddress);
 				foreach (MacroInfo item in DeviceBase.ObscMacroInfo)
 				{
 					if (theId == item.TheId)
@@ -840,16 +840,16 @@ namespace CaldeLor.Pages
 					if (keyTravelLabelParam.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None)
 					{
 						keyTravelLabelParam.HyKeyTravelParam = param;
-						((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID] = param;
+						_hyKeyboard.HyKeyParams[keyTravelLabelParam.ID] = param;
 						KeyBindingItems.Add(new KeyBindingItemParam(keyTravelLabelParam));
 					}
 					else
 					{
 						keyTravelLabelParam.HyKeyTravelParam = param;
-						((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID] = param;
+						_hyKeyboard.HyKeyParams[keyTravelLabelParam.ID] = param;
 						for (int i = 0; i < KeyBindingItems.Count; i++)
 						{
-							if (KeyBindingItems[i].KeyId == ((TravelLabelParam)keyTravelLabelParam).KeyId)
+							if (KeyBindingItems[i].KeyId == keyTravelLabelParam.KeyId)
 							{
 								KeyBindingItems[i] = new KeyBindingItemParam(keyTravelLabelParam);
 								break;
@@ -906,10 +906,10 @@ namespace CaldeLor.Pages
 					if (keyTravelLabelParam != null)
 					{
 						keyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.None;
-						((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID].FunctionId = HyKeyTravelFunctionIndex.None;
+						_hyKeyboard.HyKeyParams[keyTravelLabelParam.ID].FunctionId = HyKeyTravelFunctionIndex.None;
 						foreach (KeyBindingItemParam item in KeyBindingItems)
 						{
-							if (item.KeyId == ((TravelLabelParam)keyTravelLabelParam).KeyId)
+							if (item.KeyId == keyTravelLabelParam.KeyId)
 							{
 								KeyBindingItems.Remove(item);
 								CheckDeleteInfo(keyTravelLabelParam.HyKeyTravelParam.KeyId, flag: false);
@@ -1116,15 +1116,15 @@ namespace CaldeLor.Pages
 					if (keyTravelLabelParam.HyKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None)
 					{
 						keyTravelLabelParam.HyKeyTravelParam = param;
-						((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID] = param;
+						_hyKeyboard.HyKeyParams[keyTravelLabelParam.ID] = param;
 						KeyBindingItems.Add(new KeyBindingItemParam(keyTravelLabelParam));
 						continue;
 					}
 					keyTravelLabelParam.HyKeyTravelParam = param;
-					((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID] = param;
+					_hyKeyboard.HyKeyParams[keyTravelLabelParam.ID] = param;
 					for (int i = 0; i < KeyBindingItems.Count; i++)
 					{
-						if (KeyBindingItems[i].KeyId == ((TravelLabelParam)keyTravelLabelParam).KeyId)
+						if (KeyBindingItems[i].KeyId == keyTravelLabelParam.KeyId)
 						{
 							KeyBindingItems[i] = new KeyBindingItemParam(keyTravelLabelParam);
 							break;
@@ -1161,10 +1161,10 @@ namespace CaldeLor.Pages
 						continue;
 					}
 					keyTravelLabelParam.BindingType = HyKeyTravelFunctionIndex.None;
-					((HyDeviceBase)_hyKeyboard).HyKeyParams[((TravelLabelParam)keyTravelLabelParam).ID].FunctionId = HyKeyTravelFunctionIndex.None;
+					_hyKeyboard.HyKeyParams[keyTravelLabelParam.ID].FunctionId = HyKeyTravelFunctionIndex.None;
 					foreach (KeyBindingItemParam item in KeyBindingItems)
 					{
-						if (item.KeyId == ((TravelLabelParam)keyTravelLabelParam).KeyId)
+						if (item.KeyId == keyTravelLabelParam.KeyId)
 						{
 							KeyBindingItems.Remove(item);
 							break;
@@ -1186,7 +1186,7 @@ namespace CaldeLor.Pages
 		{
 			DKSPresetsParam dKSPresetsParam = new DKSPresetsParam();
 			dKSPresetsParam.SetTheme(ThemeColorIndex.Dark);
-			foreach (HyKeyParam key in ((HyDeviceBase)_hyKeyboard).HyKeyParams)
+			foreach (HyKeyParam key in _hyKeyboard.HyKeyParams)
 			{
 				if (key.FunctionId != HyKeyTravelFunctionIndex.DKS)
 				{

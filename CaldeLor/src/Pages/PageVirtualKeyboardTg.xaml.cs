@@ -133,7 +133,7 @@ namespace CaldeLor.Pages {
                 int sourceLen = dev.ListTravelParams.Count;
                 for (int i = 0; i < sourceLen; i++) {
                     CheckBox chkb = new CheckBox();
-                    TgTravelKeyParam travelKeyParam = dev_tg.TgTravelParam.TgTravelKeyParams.First(p => p.KeyId == (byte)((TravelLabelParam)(dev.ListTravelParams[i])).KeyId);
+                    TgTravelKeyParam travelKeyParam = dev_tg.TgTravelParam.TgTravelKeyParams.First(p => p.KeyId == (byte)dev.ListTravelParams[i].KeyId);
                     // Keys bound to one of these five functions get the bound style and an icon
                     // path in Tag. No Checked or Unchecked handlers are attached, so they never
                     // enter _newSelectedKeys.
@@ -154,8 +154,8 @@ namespace CaldeLor.Pages {
                         } else if (travelKeyParam.FunctionId == HyKeyTravelFunctionIndex.ST) {
                             chkb.Tag = "/Images/KeyTravel/ST_Purple.png";
                         }
-                        chkb.Width = ((TravelLabelParam)(dev.ListTravelParams[i])).Width;
-                        chkb.Height = ((TravelLabelParam)(dev.ListTravelParams[i])).Height;
+                        chkb.Width = dev.ListTravelParams[i].Width;
+                        chkb.Height = dev.ListTravelParams[i].Height;
 
                         double wndWidth = cvButtons.ActualWidth;
                         double wndHeight = cvButtons.ActualHeight;
@@ -164,9 +164,9 @@ namespace CaldeLor.Pages {
                         // canvas 1030 wide gives an offset of 100, so Left 50 is placed at 150. A
                         // smaller canvas gives 0, never a negative shift.
                         var tempWidth = wndWidth - PRODUCT_IMAGE_WIDTH > 0 ? wndWidth - PRODUCT_IMAGE_WIDTH : 0;
-                        var tempDevX = ((TravelLabelParam)(dev.ListTravelParams[i])).Left + tempWidth / 2;
+                        var tempDevX = dev.ListTravelParams[i].Left + tempWidth / 2;
                         var tempHeight = wndHeight - PRODUCT_IMAGE_HEIGHT > 0 ? wndHeight - PRODUCT_IMAGE_HEIGHT : 0;
-                        var tempDevY = ((TravelLabelParam)(dev.ListTravelParams[i])).Top + tempHeight / 2;
+                        var tempDevY = dev.ListTravelParams[i].Top + tempHeight / 2;
 
                         Canvas.SetLeft(chkb, tempDevX);
                         Canvas.SetTop(chkb, tempDevY);
@@ -179,20 +179,20 @@ namespace CaldeLor.Pages {
                     chkb.Unchecked += Chkb_Unchecked;
                     // Chkb_Checked and Chkb_Unchecked unbox Tag as int, so the key id must be
                     // stored boxed as int.
-                    chkb.Tag = ((TravelLabelParam)dev.ListTravelParams[i]).KeyId;
+                    chkb.Tag = dev.ListTravelParams[i].KeyId;
                     chkb.PreviewMouseMove += Chkb_PreviewMouseMove;
                     dev.ListTravelParams[i].CheckMarkVisibility = Visibility.Hidden;
                     chkb.DataContext = dev.ListTravelParams[i];
-                    chkb.Width = ((TravelLabelParam)(dev.ListTravelParams[i])).Width;
-                    chkb.Height = ((TravelLabelParam)(dev.ListTravelParams[i])).Height;
+                    chkb.Width = dev.ListTravelParams[i].Width;
+                    chkb.Height = dev.ListTravelParams[i].Height;
 
                     {
                         double wndWidth = cvButtons.ActualWidth;
                         double wndHeight = cvButtons.ActualHeight;
                         var tempWidth = wndWidth - PRODUCT_IMAGE_WIDTH > 0 ? wndWidth - PRODUCT_IMAGE_WIDTH : 0;
-                        var tempDevX = ((TravelLabelParam)(dev.ListTravelParams[i])).Left + tempWidth / 2;
+                        var tempDevX = dev.ListTravelParams[i].Left + tempWidth / 2;
                         var tempHeight = wndHeight - PRODUCT_IMAGE_HEIGHT > 0 ? wndHeight - PRODUCT_IMAGE_HEIGHT : 0;
-                        var tempDevY = ((TravelLabelParam)(dev.ListTravelParams[i])).Top + tempHeight / 2;
+                        var tempDevY = dev.ListTravelParams[i].Top + tempHeight / 2;
 
                         Canvas.SetLeft(chkb, tempDevX);
                         Canvas.SetTop(chkb, tempDevY);
