@@ -176,7 +176,7 @@ namespace CaldeLor.Pages
 			PagePresetDKS.DKSPrstChanged += DksPrsetChanged;
 			if (fm != null)
 			{
-				((DeviceBase)fm).ProfileSelectedChanged = (DeviceBase.ProfileSelectedChangedEvent)Delegate.Combine(((DeviceBase)fm).ProfileSelectedChanged, new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged));
+				fm.ProfileSelectedChanged = (DeviceBase.ProfileSelectedChangedEvent)Delegate.Combine(fm.ProfileSelectedChanged, new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged));
 			}
 		}
 
@@ -195,7 +195,7 @@ namespace CaldeLor.Pages
 			PagePresetDKS.DKSPrstChanged -= DksPrsetChanged;
 			if (fm != null)
 			{
-				((DeviceBase)fm).ProfileSelectedChanged = (DeviceBase.ProfileSelectedChangedEvent)Delegate.Remove(((DeviceBase)fm).ProfileSelectedChanged, new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged));
+				fm.ProfileSelectedChanged = (DeviceBase.ProfileSelectedChangedEvent)Delegate.Remove(fm.ProfileSelectedChanged, new DeviceBase.ProfileSelectedChangedEvent(ProfileSelectedChanged));
 			}
 		}
 
@@ -212,7 +212,7 @@ namespace CaldeLor.Pages
 			{
 				return;
 			}
-			((HyDeviceBase)hyKeyboard).ReadLayoutInfo(ref ((HyDeviceBase)hyKeyboard).HyKeyParams);
+			hyKeyboard.ReadLayoutInfo(ref hyKeyboard.HyKeyParams);
 			GetKeyTravelParams();
 			if (System.Windows.Application.Current.Dispatcher.CheckAccess())
 			{
@@ -327,8 +327,8 @@ namespace CaldeLor.Pages
 								// entry is reset to the default profile's entry, and the profile
 								// is then copied into ObscProfileBackup and BackupHarddiskProfile.
 								_currentProfile.ButtonsParam[keyTravelLabelParam.ID].Copy(fm.ProfileDefalut.ButtonsParam[keyTravelLabelParam.ID]);
-								((DeviceBase)_hyKeyboard).ObscProfileBackup[_currentProfile.ID] = ((DeviceBase)_hyKeyboard).Clone(_currentProfile);
-								((DeviceBase)_hyKeyboard).BackupHarddiskProfile(_currentProfile.ID, _currentProfile);
+								_hyKeyboard.ObscProfileBackup[_currentProfile.ID] = _hyKeyboard.Clone(_currentProfile);
+								_hyKeyboard.BackupHarddiskProfile(_currentProfile.ID, _currentProfile);
 							}
 							// The label's BindingType and the shared HyKeyParams entry are both
 							// reset, so the box and the device model agree.
@@ -829,7 +829,7 @@ namespace CaldeLor.Pages
 			}
 			if (flag)
 			{
-				((DeviceBase)_hyKeyboard).SaveProfiles();
+				_hyKeyboard.SaveProfiles();
 				CheckBox selectedCheckBox = GetSelectedCheckBox();
 				if (selectedCheckBox != null)
 				{
@@ -890,12 +890,12 @@ namespace CaldeLor.Pages
 				// it by the label's ID.
 				int keyIndex = _hyKeyboard.GetKeyIndex(param.KeyId);
 				_currentProfile.ButtonsParam[keyIndex].Copy(fm.ProfileDefalut.ButtonsParam[keyIndex]);
-				((DeviceBase)_hyKeyboard).ObscProfileBackup[_currentProfile.ID] = ((DeviceBase)_hyKeyboard).Clone(_currentProfile);
-				((DeviceBase)_hyKeyboard).BackupHarddiskProfile(_currentProfile.ID, _currentProfile);
+				_hyKeyboard.ObscProfileBackup[_currentProfile.ID] = _hyKeyboard.Clone(_currentProfile);
+				_hyKeyboard.BackupHarddiskProfile(_currentProfile.ID, _currentProfile);
 			}
 			if (flag2)
 			{
-				((DeviceBase)_hyKeyboard).SaveProfiles();
+				_hyKeyboard.SaveProfiles();
 			}
 			if (flag2)
 			{
@@ -1104,7 +1104,7 @@ namespace CaldeLor.Pages
 			byte[] data = new byte[9] { param.DKS_Key1, param.DKS_Key2, param.DKS_Key3, param.DKS_Key4, param.TriggerCondition1, param.TriggerCondition2, param.TriggerCondition3, param.TriggerCondition4, param.Sensitivity_DKS };
 			if (_hyKeyboard.SetTdksFunction(param.KeyId, data))
 			{
-				((DeviceBase)_hyKeyboard).SaveProfiles();
+				_hyKeyboard.SaveProfiles();
 				foreach (UIElement child in cvButtons.Children)
 				{
 					KeyTravelLabelParam keyTravelLabelParam = ((CheckBox)child).DataContext as KeyTravelLabelParam;
@@ -1149,7 +1149,7 @@ namespace CaldeLor.Pages
 			bool flag = _hyKeyboard.SetKeyFunction(param.KeyId, travelFunctionData);
 			if (flag)
 			{
-				((DeviceBase)_hyKeyboard).SaveProfiles();
+				_hyKeyboard.SaveProfiles();
 			}
 			if (flag)
 			{
