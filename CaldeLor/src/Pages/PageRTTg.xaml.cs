@@ -382,7 +382,7 @@ namespace CaldeLor.Pages
                     // release << 16. Example: 20, 15 and 30 give 0x1E0F14. Counts above 255 keep
                     // only their low byte.
                     var value = (_initTriggerTravel & 0xff) | ((_pressRTTravel & 0xff) << 8) | ((_releaseRTTravel & 0xff) << 16);
-                    ((TgDeviceBase)this._keyboard).SetMultiKeyRTFunction(selectKeys.ToArray(), value);
+                    this._keyboard.SetMultiKeyRTFunction(selectKeys.ToArray(), value);
 
                     // _pageStroke must be a PageTgTravel here; the cast throws otherwise.
                     _pageStroke.ReloadKeyboardInformation();
@@ -396,7 +396,7 @@ namespace CaldeLor.Pages
                     values[0] = (ushort)(_initTriggerTravel & 0xFFFF);
                     values[1] = (ushort)(_pressRTTravel & 0xFFFF);
                     values[2] = (ushort)(_releaseRTTravel & 0xFFFF);
-                    ((TgDeviceBase)this._keyboard).SetMultiKeyRTFunction(selectKeys.ToArray(), values);
+                    this._keyboard.SetMultiKeyRTFunction(selectKeys.ToArray(), values);
                     _pageStroke.ReloadKeyboardInformation();
                     ((PageTgTravel)_pageStroke).ShowNotIncludeKeyString();
                 }
