@@ -264,11 +264,11 @@ namespace CaldeLor.Pages
 			{
 				return;
 			}
-			int num = Convert.ToInt32(((Button)sender).Tag);
+			int keyId = Convert.ToInt32(((Button)sender).Tag);
 			KeyTravelLabelParam keyTravelLabelParam = null;
 			foreach (UIElement child in cvButtons.Children)
 			{
-				if (child is CheckBox checkBox && checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam2 && keyTravelLabelParam2.KeyId == num)
+				if (child is CheckBox checkBox && checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam2 && keyTravelLabelParam2.KeyId == keyId)
 				{
 					keyTravelLabelParam = keyTravelLabelParam2;
 					SetCheckBoxSelected(checkBox, isSelected: true);
@@ -304,17 +304,17 @@ namespace CaldeLor.Pages
 			// Continues only when the dialog returned true; a null or false result cancels.
 			if (!(!flag.HasValue || !flag.Value))
 			{
-				int num = Convert.ToInt32(((Button)sender).Tag);
+				int keyId = Convert.ToInt32(((Button)sender).Tag);
 				foreach (KeyBindingItemParam item in KeyBindingItems)
 				{
-					if (item.KeyId != num)
+					if (item.KeyId != keyId)
 					{
 						continue;
 					}
 					bool failed = false;
 					foreach (UIElement child in cvButtons.Children)
 					{
-						if (!(child is CheckBox checkBox) || !(checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam) || keyTravelLabelParam.KeyId != num)
+						if (!(child is CheckBox checkBox) || !(checkBox.DataContext is KeyTravelLabelParam keyTravelLabelParam) || keyTravelLabelParam.KeyId != keyId)
 						{
 							continue;
 						}
@@ -440,9 +440,9 @@ namespace CaldeLor.Pages
 		/// </summary>
 		private void GetKeyTravelParams()
 		{
-			byte[] value = default(byte[]);
-			byte[] value2 = default(byte[]);
-			byte[] value3 = default(byte[]);
+			byte[] dksData = default(byte[]);
+			byte[] mtData = default(byte[]);
+			byte[] tglData = default(byte[]);
 			if (_hyKeyboard == null)
 			{
 				return;
@@ -454,32 +454,32 @@ namespace CaldeLor.Pages
 				switch (hyKeyParam.FunctionId)
 				{
 				case HyKeyTravelFunctionIndex.DKS:
-					if (_hyKeyboard.GetTdksFunction(hyKeyParam.KeyId, out value))
+					if (_hyKeyboard.GetTdksFunction(hyKeyParam.KeyId, out dksData))
 					{
-						hyKeyParam.DKS_Key1 = value[0];
-						hyKeyParam.DKS_Key2 = value[1];
-						hyKeyParam.DKS_Key3 = value[2];
-						hyKeyParam.DKS_Key4 = value[3];
-						hyKeyParam.TriggerCondition1 = value[4];
-						hyKeyParam.TriggerCondition2 = value[5];
-						hyKeyParam.TriggerCondition3 = value[6];
-						hyKeyParam.TriggerCondition4 = value[7];
-						hyKeyParam.Sensitivity_DKS = value[8];
+						hyKeyParam.DKS_Key1 = dksData[0];
+						hyKeyParam.DKS_Key2 = dksData[1];
+						hyKeyParam.DKS_Key3 = dksData[2];
+						hyKeyParam.DKS_Key4 = dksData[3];
+						hyKeyParam.TriggerCondition1 = dksData[4];
+						hyKeyParam.TriggerCondition2 = dksData[5];
+						hyKeyParam.TriggerCondition3 = dksData[6];
+						hyKeyParam.TriggerCondition4 = dksData[7];
+						hyKeyParam.Sensitivity_DKS = dksData[8];
 					}
 					break;
 				case HyKeyTravelFunctionIndex.MT:
-					if (_hyKeyboard.GetMtFunction(hyKeyParam.KeyId, out value2))
+					if (_hyKeyboard.GetMtFunction(hyKeyParam.KeyId, out mtData))
 					{
-						hyKeyParam.DKS_Key1 = value2[0];
-						hyKeyParam.DKS_Key2 = value2[1];
-						hyKeyParam.Delay_MT = (short)value2[2];
+						hyKeyParam.DKS_Key1 = mtData[0];
+						hyKeyParam.DKS_Key2 = mtData[1];
+						hyKeyParam.Delay_MT = (short)mtData[2];
 					}
 					break;
 				case HyKeyTravelFunctionIndex.TGL:
-					if (_hyKeyboard.GetTglFunction(hyKeyParam.KeyId, out value3))
+					if (_hyKeyboard.GetTglFunction(hyKeyParam.KeyId, out tglData))
 					{
-						hyKeyParam.DKS_Key1 = value3[0];
-						hyKeyParam.Delay_TGL = (short)value3[1];
+						hyKeyParam.DKS_Key1 = tglData[0];
+						hyKeyParam.Delay_TGL = (short)tglData[1];
 					}
 					break;
 				}
@@ -608,12 +608,12 @@ namespace CaldeLor.Pages
 				double actualHeight = cvButtons.ActualHeight;
 				// Horizontal offset is half of the canvas width beyond 830. For example, a canvas
 				// 1030 wide moves each key right by 100; a canvas narrower than 830 adds nothing.
-				double num2 = ((actualWidth - PRODUCT_IMAGE_WIDTH > 0.0) ? (actualWidth - PRODUCT_IMAGE_WIDTH) : 0.0);
-				double num3 = keyTravelLabelParam.Left + num2 / 2.0;
-				num2 = ((actualHeight - PRODUCT_IMAGE_HEIGHT > 0.0) ? (actualHeight - PRODUCT_IMAGE_HEIGHT) : 0.0);
-				double num4 = keyTravelLabelParam.Top + num2 / 2.0;
-				Canvas.SetLeft(checkBox, num3);
-				Canvas.SetTop(checkBox, num4);
+				double excess = ((actualWidth - PRODUCT_IMAGE_WIDTH > 0.0) ? (actualWidth - PRODUCT_IMAGE_WIDTH) : 0.0);
+				double left = keyTravelLabelParam.Left + excess / 2.0;
+				excess = ((actualHeight - PRODUCT_IMAGE_HEIGHT > 0.0) ? (actualHeight - PRODUCT_IMAGE_HEIGHT) : 0.0);
+				double top = keyTravelLabelParam.Top + excess / 2.0;
+				Canvas.SetLeft(checkBox, left);
+				Canvas.SetTop(checkBox, top);
 				cvButtons.Children.Add(checkBox);
 			}
 		}
@@ -1192,32 +1192,32 @@ namespace CaldeLor.Pages
 				{
 					continue;
 				}
-				int num = -1;
-				int num2 = -1;
+				int slot = -1;
+				int presetIndex = -1;
 				if (key.KeyId == 26)
 				{
-					num = 0;
-					num2 = 2;
+					slot = 0;
+					presetIndex = 2;
 				}
 				else if (key.KeyId == 4)
 				{
-					num = 1;
-					num2 = 0;
+					slot = 1;
+					presetIndex = 0;
 				}
 				else if (key.KeyId == 22)
 				{
-					num = 2;
-					num2 = 3;
+					slot = 2;
+					presetIndex = 3;
 				}
 				else if (key.KeyId == 7)
 				{
-					num = 3;
-					num2 = 1;
+					slot = 3;
+					presetIndex = 1;
 				}
-				if (num != -1)
+				if (slot != -1)
 				{
-					bool flag = CompareDksParam(dKSPresetsParam.DksKeysList[num2], key);
-					_PresetDksPage.SetCheckBoxFlag(num, flag);
+					bool flag = CompareDksParam(dKSPresetsParam.DksKeysList[presetIndex], key);
+					_PresetDksPage.SetCheckBoxFlag(slot, flag);
 				}
 			}
 		}
@@ -1241,26 +1241,26 @@ namespace CaldeLor.Pages
 		/// </summary>
 		public void CheckDeleteInfo(int KeyId, bool flag)
 		{
-			int num = -1;
+			int slot = -1;
 			if (KeyId == 26)
 			{
-				num = 0;
+				slot = 0;
 			}
 			else if (KeyId == 4)
 			{
-				num = 1;
+				slot = 1;
 			}
 			else if (KeyId == 22)
 			{
-				num = 2;
+				slot = 2;
 			}
 			else if (KeyId == 7)
 			{
-				num = 3;
+				slot = 3;
 			}
-			if (num != -1)
+			if (slot != -1)
 			{
-				_PresetDksPage.SetCheckBoxFlag(num, flag);
+				_PresetDksPage.SetCheckBoxFlag(slot, flag);
 			}
 		}
 
@@ -1270,33 +1270,33 @@ namespace CaldeLor.Pages
 		/// </summary>
 		public void CheckDKSAddInfo(int KeyId, HyKeyParam param)
 		{
-			int num = -1;
-			int num2 = -1;
+			int slot = -1;
+			int presetIndex = -1;
 			if (KeyId == 26)
 			{
-				num = 0;
-				num2 = 2;
+				slot = 0;
+				presetIndex = 2;
 			}
 			else if (KeyId == 4)
 			{
-				num = 1;
-				num2 = 0;
+				slot = 1;
+				presetIndex = 0;
 			}
 			else if (KeyId == 22)
 			{
-				num = 2;
-				num2 = 3;
+				slot = 2;
+				presetIndex = 3;
 			}
 			else if (KeyId == 7)
 			{
-				num = 3;
-				num2 = 1;
+				slot = 3;
+				presetIndex = 1;
 			}
-			if (num != -1)
+			if (slot != -1)
 			{
 				DKSPresetsParam paramDks = new DKSPresetsParam();
-				bool state = CompareDksParam(paramDks.DksKeysList[num2], param);
-				_PresetDksPage.SetCheckBoxFlag(num, state);
+				bool state = CompareDksParam(paramDks.DksKeysList[presetIndex], param);
+				_PresetDksPage.SetCheckBoxFlag(slot, state);
 			}
 		}
 
