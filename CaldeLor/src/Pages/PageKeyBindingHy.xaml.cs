@@ -278,7 +278,7 @@ namespace CaldeLor.Pages
 					break;
 				}
 			}
-			Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = Visibility.Visible));
+			gdMask.Visibility = gdSelectedKey.Visibility = Visibility.Visible;
 			frameBinding.Navigate(new PageKeyBinding(this, keyTravelLabelParam));
 			// Grows editor row 1 to the height of gdConfig in 200; the completion handler then
 			// fixes the final height.
@@ -658,11 +658,11 @@ namespace CaldeLor.Pages
 				double x = point.X + checkBox.Width / 2.0 - gdKeyConfigMenuFrame.Width / 2.0;
 				double y = point.Y + checkBox.Height - 15.0;
 				gdKeyConfigMenuFrame.Margin = new Thickness(x, y, 0.0, 0.0);
-				Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = (gdKeyConfigMenu.Visibility = Visibility.Visible)));
+				gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Visible;
 			}
 			else
 			{
-				Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = Visibility.Visible));
+				gdMask.Visibility = gdSelectedKey.Visibility = Visibility.Visible;
 				gdKeyConfigMenu.Visibility = Visibility.Collapsed;
 				frameBinding.Navigate(new PageKeyBinding(this, keyTravelLabelParam));
 				AnimationEffect.GridColumnHeightScale(gdKeyConfig.RowDefinitions[1], gdConfig.ActualHeight, 200.0, GridColumnHeightScale_Completed);
@@ -752,7 +752,7 @@ namespace CaldeLor.Pages
 		/// </summary>
 		public void HideConfigMenu()
 		{
-			Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = (gdKeyConfigMenu.Visibility = Visibility.Collapsed)));
+			gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Collapsed;
 			CheckBox selectedCheckBox = GetSelectedCheckBox();
 			if (selectedCheckBox != null)
 			{
@@ -863,7 +863,7 @@ namespace CaldeLor.Pages
 			{
 				HideConfigMenu();
 			}
-			Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = (gdKeyConfigMenu.Visibility = Visibility.Collapsed)));
+			gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Collapsed;
 			AnimationEffect.GridColumnHeightScale(gdKeyConfig.RowDefinitions[1], 0.0, 200.0, GridColumnHeightScale_Completed);
 		}
 
@@ -922,7 +922,7 @@ namespace CaldeLor.Pages
 					SetCheckBoxSelected(selectedCheckBox, isSelected: false);
 				}
 			}
-			Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = (gdKeyConfigMenu.Visibility = Visibility.Collapsed)));
+			gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Collapsed;
 			AnimationEffect.GridColumnHeightScale(gdKeyConfig.RowDefinitions[1], 0.0, 200.0, GridColumnHeightScale_Completed);
 		}
 
@@ -1132,7 +1132,7 @@ namespace CaldeLor.Pages
 					}
 				}
 			}
-			Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = (gdKeyConfigMenu.Visibility = Visibility.Collapsed)));
+			gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Collapsed;
 			AnimationEffect.GridColumnHeightScale(gdKeyConfig.RowDefinitions[1], 0.0, 200.0, GridColumnHeightScale_Completed);
 		}
 
@@ -1172,7 +1172,7 @@ namespace CaldeLor.Pages
 					}
 				}
 			}
-			Visibility visibility = (gdMask.Visibility = (gdSelectedKey.Visibility = (gdKeyConfigMenu.Visibility = Visibility.Collapsed)));
+			gdMask.Visibility = gdSelectedKey.Visibility = gdKeyConfigMenu.Visibility = Visibility.Collapsed;
 			AnimationEffect.GridColumnHeightScale(gdKeyConfig.RowDefinitions[1], 0.0, 200.0, GridColumnHeightScale_Completed);
 		}
 
