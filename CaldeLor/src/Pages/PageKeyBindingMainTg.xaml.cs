@@ -375,7 +375,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         this.fm = device;
         this.imgProduct.Width = PRODUCT_IMAGE_WIDTH;
         this.imgProduct.Height = PRODUCT_IMAGE_HEIGHT;
-        this.imgProduct.Source = (System.Windows.Media.ImageSource)((TgDevice)device).ImgTravel;
+        this.imgProduct.Source = ((TgDevice)device).ImgTravel;
 
         this.BindingItem.ItemsSource = this.KeyBindingItems;
         DksMenu.Icon = "/Images/KeyTravel/DKS.png";

@@ -108,7 +108,7 @@ namespace CaldeLor.Pages
                 frameCharacter.Navigate(new PageSTKeyListTg(param, DevBase, pageStSetting._stModeChcbIndex));
             }
 
-            btnDelete.Visibility = ((HyKeyParam)param.TgKeyTravelParam).FunctionId == HyKeyTravelFunctionIndex.None ? Visibility.Hidden : Visibility.Visible;
+            btnDelete.Visibility = param.TgKeyTravelParam.FunctionId == HyKeyTravelFunctionIndex.None ? Visibility.Hidden : Visibility.Visible;
         }
 
         /// <summary>
@@ -120,9 +120,9 @@ namespace CaldeLor.Pages
             PageKeySettingTg page = frameBindingPage.Content as PageKeySettingTg;
             if (page != null && _pageAdvance != null)
             {
-                if (((HyKeyParam)page.HyBindingParam).FunctionId == HyKeyTravelFunctionIndex.ST)
+                if (page.HyBindingParam.FunctionId == HyKeyTravelFunctionIndex.ST)
                 {
-                    page.UpdateSOCDNumsList(((HyKeyParam)page.HyBindingParam).STMode);
+                    page.UpdateSOCDNumsList(page.HyBindingParam.STMode);
                 }
                 _pageAdvance.DeleteKeyBindingConfig(page.HyBindingParam);
             }

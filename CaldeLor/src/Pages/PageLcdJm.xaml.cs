@@ -1820,7 +1820,7 @@ namespace CaldeLor.Pages
         {
             GifImage img = lvFrame.SelectedItem as GifImage;
             if (img == null) return;
-            int id = (int)img.ID;
+            int id = img.ID;
             SetImageOperateStack(ref img, ImageOperateIndex.Undo);
             List<GifImage> gifImages = lvFrame.ItemsSource as List<GifImage>;
             // Undo hands back the snapshot as a separate object. Clone copies it into the instance
@@ -1835,7 +1835,7 @@ namespace CaldeLor.Pages
         {
             GifImage img = lvFrame.SelectedItem as GifImage;
             if (img == null) return;
-            int id = (int)img.ID;
+            int id = img.ID;
             SetImageOperateStack(ref img, ImageOperateIndex.Redo);
             // Redo may hand back null; then the frame is left as it is.
             if (img == null)
@@ -1850,7 +1850,7 @@ namespace CaldeLor.Pages
         }
         private void RecordImageOperate(GifImage gifImg)
         {
-            int index = (int)gifImg.ID - 1;
+            int index = gifImg.ID - 1;
             // The stacks were sized when the animation was loaded and follow frame inserts and
             // deletes. A frame whose ID - 1 lies past the end gets no undo record.
             if (_imgOptStack == null || index >= _imgOptStack.Count)
@@ -1864,7 +1864,7 @@ namespace CaldeLor.Pages
         }
         private void SetImageOperateStack(ref GifImage img, ImageOperateIndex Opt)
         {
-            int index = (int)img.ID - 1;
+            int index = img.ID - 1;
             if (_imgOptStack == null || index >= _imgOptStack.Count)
             {
                 return;

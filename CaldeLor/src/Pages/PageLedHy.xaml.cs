@@ -301,7 +301,7 @@ namespace CaldeLor.Pages
                 // valid indexes into LedParams.
                 foreach (TgLedRegion region in _currentLed.RegionList)
                 {
-                    SetLedRegionPageController((int)region.ID, _currentProfile.LedParams[(int)region.ID]);
+                    SetLedRegionPageController(region.ID, _currentProfile.LedParams[region.ID]);
                 }
                 // Runs after all region pages are set so the colour panel reflects the current
                 // region's parameters.

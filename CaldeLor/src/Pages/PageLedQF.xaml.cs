@@ -167,7 +167,7 @@ namespace CaldeLor.Pages
             // Device region ids are mapped to the index used by LedParams, _pageRegions and
             // RegionList.
             int sel = _currentLed.RegionIdToSelectedId(regionId);
-            ProfileLedParam currentLedParam = _currentProfile.LedParams[(int) sel];
+            ProfileLedParam currentLedParam = _currentProfile.LedParams[sel];
             currentLedParam.ActiveEffect = effect;
             this.SetLedRegionPageController(sel, currentLedParam);
             if (_currentLed.RegionList[sel].LedType == (byte)TgKeyboard.DeviceDefineLedType.DEVICE_LED_TYPE_RGB_MATRIX_LED
@@ -231,7 +231,7 @@ namespace CaldeLor.Pages
                 // the page navigated to just below.
                 button.IsEnabled = (index != 0);
                 button.Click += this.RegionBtn_Click;
-                this.spRegion.Children.Add((UIElement)button);
+                this.spRegion.Children.Add(button);
             }
             frameRegion.Navigate(this._pageRegions[0]);
 
@@ -275,7 +275,7 @@ namespace CaldeLor.Pages
                 (Action<Color>)((color) =>
                 {
                     if (this._currenCustomButton != null)
-                        this._currenCustomButton.Background = (Brush)new SolidColorBrush(color);
+                        this._currenCustomButton.Background = new SolidColorBrush(color);
                 }), (Action<Color>)((color) =>
                 {
                     this.CurrentColor = color;
@@ -306,11 +306,11 @@ namespace CaldeLor.Pages
                 button.Height = 18d;
                 // The buttons are labelled 1 to 8 in palette order.
                 button.Content = (object)string.Format("{0}", (object)(index + 1));
-                button.Background = (Brush)new SolidColorBrush(colors[index]);
+                button.Background = new SolidColorBrush(colors[index]);
                 button.Click += btnColorBlock_Click;
                 Style style = (Style)this.FindResource("ButtonColorBlockStyle");
                 button.Style = style;
-                this.wpColors.Children.Add((UIElement)button);
+                this.wpColors.Children.Add(button);
             }
             this.HideCustomColorParam();
         }
@@ -358,7 +358,7 @@ namespace CaldeLor.Pages
             this._currentColorId = 0;
             this.GenerateCustomColorButton(effectId, this._obscCustomColor.Count);
             // Shows CurrentColor in the picker; this list rebuild does not change CurrentColor.
-            this._pageColorPicker.SetColor((Color)this.CurrentColor);
+            this._pageColorPicker.SetColor(this.CurrentColor);
         }
 
         private void SetCustomColorControllerEnableState(ColorSelecteMode mode)
@@ -372,8 +372,8 @@ namespace CaldeLor.Pages
                 this.gdMaskMain.Visibility = Visibility.Visible;
                 this.gdMaskCombobox.Visibility = Visibility.Visible;
                 this.gdMaskBottom.Visibility = Visibility.Visible;
-                Panel.SetZIndex((UIElement)this.gdMaskCombobox, 2);
-                Panel.SetZIndex((UIElement)this.cmbbColorMode, 3);
+                Panel.SetZIndex(this.gdMaskCombobox, 2);
+                Panel.SetZIndex(this.cmbbColorMode, 3);
             }
             else if (ColorSelecteMode.Custom == mode)
             {
@@ -384,8 +384,8 @@ namespace CaldeLor.Pages
                 this.gdMaskMain.Visibility = Visibility.Hidden;
                 this.gdMaskCombobox.Visibility = Visibility.Hidden;
                 this.gdMaskBottom.Visibility = Visibility.Hidden;
-                Panel.SetZIndex((UIElement)this.gdMaskCombobox, 3);
-                Panel.SetZIndex((UIElement)this.cmbbColorMode, 2);
+                Panel.SetZIndex(this.gdMaskCombobox, 3);
+                Panel.SetZIndex(this.cmbbColorMode, 2);
             }
             else
             {
@@ -396,8 +396,8 @@ namespace CaldeLor.Pages
                 this.gdMaskMain.Visibility = Visibility.Visible;
                 this.gdMaskCombobox.Visibility = Visibility.Visible;
                 this.gdMaskBottom.Visibility = Visibility.Visible;
-                Panel.SetZIndex((UIElement)this.gdMaskCombobox, 3);
-                Panel.SetZIndex((UIElement)this.cmbbColorMode, 2);
+                Panel.SetZIndex(this.gdMaskCombobox, 3);
+                Panel.SetZIndex(this.cmbbColorMode, 2);
             }
         }
 
@@ -459,7 +459,7 @@ namespace CaldeLor.Pages
             stringList.Add(LangLibrary.Language.GetText((LangKey) 660));
             // The list position is the index that the rest of the page casts to and from
             // ColorSelecteMode.
-            this.cmbbColorMode.ItemsSource = (IEnumerable) stringList;
+            this.cmbbColorMode.ItemsSource = stringList;
             if (selectedIndex != -1)
                 this.cmbbColorMode.SelectedIndex = selectedIndex;
             foreach (PageQfLedRegion pageRegion in this._pageRegions)
@@ -475,7 +475,7 @@ namespace CaldeLor.Pages
             // theme RGB 224,224,224.
             if (Global.theme.Mode == ThemeColorIndex.Dark)
             {
-                Brush brush = (Brush) new SolidColorBrush(Color.FromRgb((byte)49, (byte)49, (byte)49));
+                Brush brush = new SolidColorBrush(Color.FromRgb((byte)49, (byte)49, (byte)49));
                 this.gdMaskBottom.Background = brush;
                 this.gdMaskCombobox.Background = brush;
                 this.gdMaskMain.Background = brush;
@@ -484,7 +484,7 @@ namespace CaldeLor.Pages
             }
             else
             {
-                Brush brush = (Brush) new SolidColorBrush(Color.FromRgb((byte) 224, (byte) 224, (byte) 224));
+                Brush brush = new SolidColorBrush(Color.FromRgb((byte) 224, (byte) 224, (byte) 224));
                 this.gdMaskBottom.Background = brush;
                 this.gdMaskCombobox.Background = brush;
                 this.gdMaskMain.Background = brush;
@@ -531,7 +531,7 @@ namespace CaldeLor.Pages
                 return;
             clockGroup.Completed -= new EventHandler(this.GridColumnHeightScale_Completed);
             GridLengthAnimation timeline = (GridLengthAnimation)clockGroup.Children[0].Timeline;
-            (System.Windows.Media.Animation.Storyboard.GetTarget((DependencyObject)timeline) as RowDefinition).Height = timeline.To;
+            (System.Windows.Media.Animation.Storyboard.GetTarget(timeline) as RowDefinition).Height = timeline.To;
         }
 
         private void ScvLedEffect_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
@@ -561,7 +561,7 @@ namespace CaldeLor.Pages
             // always returns true.
             bool handled = false;
             int sel = _currentLed.RegionIdToSelectedId(regionId);
-            ProfileLedParam currentLedParam = _currentProfile.LedParams[(int) sel];
+            ProfileLedParam currentLedParam = _currentProfile.LedParams[sel];
             currentLedParam.ActiveEffect = effect;
             this.SetLedRegionPageController(sel, currentLedParam);
             // ColorSelectedModeChanged works on _currentRegionId, so the colour panel is only
@@ -616,7 +616,7 @@ namespace CaldeLor.Pages
             // single column.
             this.gdExtand.Visibility = Visibility.Hidden;
             this.gdColorParam.Visibility = Visibility.Visible;
-            Grid.SetColumnSpan((UIElement)this.gdDevice, 1);
+            Grid.SetColumnSpan(this.gdDevice, 1);
         }
 
         private void PickColorChanged(Color color)
@@ -625,7 +625,7 @@ namespace CaldeLor.Pages
             // button only.
             if (this._currenCustomButton == null)
                 return;
-            this._currenCustomButton.Background = (Brush) new SolidColorBrush(color);
+            this._currenCustomButton.Background = new SolidColorBrush(color);
         }
 
         private void PickColorComfirm(Color color)
@@ -913,7 +913,7 @@ namespace CaldeLor.Pages
             {
                 if (num % 3 == 0)
                 {
-                    Color color = Color.FromRgb((byte) _colorList[num], (byte) _colorList[num + 1], (byte) _colorList[num + 2]);
+                    Color color = Color.FromRgb(_colorList[num], _colorList[num + 1], _colorList[num + 2]);
                     observableCollection.Add(color);
                 }
                 ++num;
@@ -985,8 +985,8 @@ namespace CaldeLor.Pages
                 button.Tag = (object)index;
                 button.Click += btnCustomColor_Click;
                 button.MouseRightButtonDown += btn_MouseRightButtonDown;
-                button.Background = (Brush)new SolidColorBrush(this._obscCustomColor[index]);
-                this.wpColor.Children.Add((UIElement)button);
+                button.Background = new SolidColorBrush(this._obscCustomColor[index]);
+                this.wpColor.Children.Add(button);
             }
             // An add button (Tag -1) is appended only while effect 2 or effect 11 has fewer than
             // two colours.
@@ -996,8 +996,8 @@ namespace CaldeLor.Pages
                 button.Style = (Style)this.FindResource("LedCustomColorAddButtonStyle");
                 button.Tag = (object)-1;
                 button.Click += btnCustomColor_Click;
-                button.Background = (Brush)new SolidColorBrush(Global.COLOR_THEME);
-                this.wpColor.Children.Add((UIElement)button);
+                button.Background = new SolidColorBrush(Global.COLOR_THEME);
+                this.wpColor.Children.Add(button);
             }
         }
 
@@ -1015,13 +1015,13 @@ namespace CaldeLor.Pages
                 if (tag == selectedId)
                 {
                     this._currenCustomButton = child;
-                    child.BorderBrush = (Brush)new SolidColorBrush(Global.COLOR_THEME);
-                    child.Foreground = (Brush)new SolidColorBrush(Global.COLOR_THEME);
+                    child.BorderBrush = new SolidColorBrush(Global.COLOR_THEME);
+                    child.Foreground = new SolidColorBrush(Global.COLOR_THEME);
                 }
                 else
                 {
-                    child.BorderBrush = (Brush)new SolidColorBrush(Global.COLOR_WHITE);
-                    child.Foreground = (Brush)new SolidColorBrush(Global.COLOR_SECONDARY);
+                    child.BorderBrush = new SolidColorBrush(Global.COLOR_WHITE);
+                    child.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
                 }
             }
         }
@@ -1115,19 +1115,19 @@ namespace CaldeLor.Pages
             // be clicked; the other button gets dark grey with white text.
             if (bFront)
             {
-                this.btnFront.Background = (Brush)new SolidColorBrush(Global.COLOR_THEME);
-                this.btnFront.Foreground = (Brush)new SolidColorBrush(Global.COLOR_SECONDARY);
-                this.btnSide.Background = (Brush)new SolidColorBrush(Color.FromRgb((byte)33, (byte)33, (byte)33));
-                this.btnSide.Foreground = (Brush)new SolidColorBrush(Color.FromRgb((byte)byte.MaxValue, (byte)byte.MaxValue, (byte)byte.MaxValue));
+                this.btnFront.Background = new SolidColorBrush(Global.COLOR_THEME);
+                this.btnFront.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
+                this.btnSide.Background = new SolidColorBrush(Color.FromRgb((byte)33, (byte)33, (byte)33));
+                this.btnSide.Foreground = new SolidColorBrush(Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue));
                 this.btnFront.IsEnabled = false;
                 this.btnSide.IsEnabled = true;
             }
             else
             {
-                this.btnFront.Background = (Brush)new SolidColorBrush(Color.FromRgb((byte)33, (byte)33, (byte)33));
-                this.btnFront.Foreground = (Brush)new SolidColorBrush(Color.FromRgb((byte)byte.MaxValue, (byte)byte.MaxValue, (byte)byte.MaxValue));
-                this.btnSide.Background = (Brush)new SolidColorBrush(Global.COLOR_THEME);
-                this.btnSide.Foreground = (Brush)new SolidColorBrush(Global.COLOR_SECONDARY);
+                this.btnFront.Background = new SolidColorBrush(Color.FromRgb((byte)33, (byte)33, (byte)33));
+                this.btnFront.Foreground = new SolidColorBrush(Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue));
+                this.btnSide.Background = new SolidColorBrush(Global.COLOR_THEME);
+                this.btnSide.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
                 this.btnFront.IsEnabled = true;
                 this.btnSide.IsEnabled = false;
             }

@@ -2218,31 +2218,31 @@ namespace CaldeLor.Pages
                 {
                     byte bt = 0xff;
                     int state = 0;
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton1);
                         bt = 0;
                         state = (int)MouseDataIndex.LeftButtonDown;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton2);
                         bt = 1;
                         state = (int)MouseDataIndex.RightButtonDown;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton3);
                         bt = 2;
                         state = (int)MouseDataIndex.MiddleButtonDown;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton5);
                         bt = 4;
                         state = (int)MouseDataIndex.Mouse5ButtonDown;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_DOWN & data.ButtonFlags) != 0)
                     {
                         tbInsertParam.Text = LangLibrary.Language.GetText(LangKey.MouseButton4);
                         bt = 3;
@@ -2414,7 +2414,7 @@ namespace CaldeLor.Pages
                     // right gives both bits; releasing left leaves only the right bit. When one
                     // report carries several flags, each flag adds its bytes, but only the last
                     // one sets mdMouse. The rows are rebuilt from the bytes when recording stops.
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.LeftButtonDown;
@@ -2425,7 +2425,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_UP & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.LEFT_BUTTON_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.LeftButtonDown;
@@ -2436,7 +2436,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.RightButtonDown;
@@ -2447,7 +2447,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_UP & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.RIGHT_BUTTON_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.RightButtonDown;
@@ -2458,7 +2458,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.MiddleButtonDown;
@@ -2469,7 +2469,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_UP & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.MIDDLE_BUTTON_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.MiddleButtonDown;
@@ -2480,7 +2480,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.Mouse5ButtonDown;
@@ -2491,7 +2491,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_UP & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_5_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.Mouse5ButtonDown;
@@ -2502,7 +2502,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_DOWN & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_DOWN & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState |= (int)MouseDataIndex.Mouse4ButtonDown;
@@ -2513,7 +2513,7 @@ namespace CaldeLor.Pages
                         mdMouse.Keycode = btnId + 0x100;
                         mdMouse.KeyState = _mouseButtonState;
                     }
-                    if ((int)((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_UP & data.ButtonFlags) != 0)
+                    if (((ushort)MOUSE_INPUT_DATA.RI_MOUSE.BUTTON_4_UP & data.ButtonFlags) != 0)
                     {
                         _recodingData.Add(0x01);
                         _mouseButtonState &= ~(int)MouseDataIndex.Mouse4ButtonDown;

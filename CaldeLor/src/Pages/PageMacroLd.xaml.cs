@@ -1355,7 +1355,7 @@ namespace CaldeLor.Pages
                 Filter = string.Format("Macro File|*.{0}", MacroBase.FILE_EXT),
             };
 
-            if (openFileDialog.ShowDialog((Window)Global.MainWndHadle) == true)
+            if (openFileDialog.ShowDialog(Global.MainWndHadle) == true)
             {
                 MacroPackage macroPackage = ImportMacro(openFileDialog.FileName);
 

@@ -113,7 +113,7 @@ namespace CaldeLor.Pages
                 if(macro.TheId == macroId)
                 {
                     MacroId = macroId;
-                    _hyBindingParam.MacroAddress = (short)(_currentDevice.MacroIndexToAddress((int)macro.TheId));
+                    _hyBindingParam.MacroAddress = _currentDevice.MacroIndexToAddress((int)macro.TheId);
                     _hyBindingParam.MacroName = _currentDevice.MacroAdreesToName(_hyBindingParam.MacroAddress);
                     _hyBindingParam.MacroId = macro.TheId;
 

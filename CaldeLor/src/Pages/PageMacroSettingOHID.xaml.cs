@@ -101,7 +101,7 @@ namespace CaldeLor.Pages
                 {
                     //记录设置信息
                     MacroId = macroId;
-                    _hyBindingParam.MacroAddress = (short)_currentDevice.MacroIndexToAddress((int)info.TheId);
+                    _hyBindingParam.MacroAddress = _currentDevice.MacroIndexToAddress((int)info.TheId);
                     _hyBindingParam.MacroName = _currentDevice.MacroAdreesToName(_hyBindingParam.MacroAddress);
                     _hyBindingParam.MacroId = info.TheId;
 

@@ -192,7 +192,7 @@ namespace CaldeLor.Pages
                 bool deleteEnabled = id != 0;
                 if(_currentDevice is TgDevice)
                 {
-                    deleteEnabled = ((TgDeviceBase)(_currentDevice as TgDevice)).IsSupportAddProfile;
+                    deleteEnabled = (_currentDevice as TgDevice).IsSupportAddProfile;
                 }
                 else
                 {

@@ -540,7 +540,7 @@ namespace CaldeLor.Pages
                     // bits 8-15, release in bits 16-23. Init uses TravelStep while press and
                     // release use RTTravelStep. For example, init 10, press 3, release 5 gives
                     // 0x05030A.
-                    int fun1 = ((byte)Math.Round(initTravel / dbase.TravelStep) & 0xff) | ((int)(press & 0xff) << 8) | ((int)(release & 0xff) << 16);
+                    int fun1 = ((byte)Math.Round(initTravel / dbase.TravelStep) & 0xff) | ((press & 0xff) << 8) | ((release & 0xff) << 16);
                     dbase.SaveRTTrigger(keyIds, fun1);
                     // The selection is emptied after a save on this path only. Clear raises a
                     // Reset with Count 0, so CurrentShowKeyParam keeps showing the last key.
@@ -563,7 +563,7 @@ namespace CaldeLor.Pages
                         byte release = (byte)Math.Round(releaseTravel / dbase.TgTravelParam.RT_Step);
                         // All three distances share RT_Step here and are packed in the same byte
                         // layout as the HyOHID path.
-                        int fun1 = ((byte)Math.Round(initTravel / dbase.TgTravelParam.RT_Step) & 0xff) | ((int)(press & 0xff) << 8) | ((int)(release & 0xff) << 16);
+                        int fun1 = ((byte)Math.Round(initTravel / dbase.TgTravelParam.RT_Step) & 0xff) | ((press & 0xff) << 8) | ((release & 0xff) << 16);
                         isok = dbase.SetMultiKeyRTFunction(keyIds.ToArray(), fun1);
                     }
                     else if (Device is ITgTravelV2 || Device is ITgTravelV3)

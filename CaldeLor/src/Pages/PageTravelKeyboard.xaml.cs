@@ -268,7 +268,7 @@ namespace CaldeLor.Pages
                             // so every key in ListTravelParams needs a matching HyKeyParam.
                             param = wrDevice.HyKeyParams.First(p =>
                             {
-                                return p.KeyId == (byte)(dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                                return p.KeyId == (byte)dev.ListTravelParams[i].KeyId;
                             });
                         }
                         if (param != null)
@@ -282,7 +282,7 @@ namespace CaldeLor.Pages
                                 || param.FunctionId == HyKeyTravelFunctionIndex.ST)
                             {
                                 chkb.Style = (Style)FindResource("VirtualKeyStyle_Binded");
-                                wrDevice.KeyUsageIdToKeyId((short)(dev.ListTravelParams[i] as TravelLabelParam).KeyId);
+                                wrDevice.KeyUsageIdToKeyId((short)dev.ListTravelParams[i].KeyId);
                                 if (param.FunctionId == HyKeyTravelFunctionIndex.DKS)
                                 {
                                     chkb.Tag = "/Images/KeyTravel/Dks_Purple.png";
@@ -303,8 +303,8 @@ namespace CaldeLor.Pages
                                 {
                                     chkb.Tag = "/Images/KeyTravel/ST_Purple.png";
                                 }
-                                chkb.Width = (dev.ListTravelParams[i] as TravelLabelParam).Width;
-                                chkb.Height = (dev.ListTravelParams[i] as TravelLabelParam).Height;
+                                chkb.Width = dev.ListTravelParams[i].Width;
+                                chkb.Height = dev.ListTravelParams[i].Height;
                                 double cavW = cvButtons.ActualWidth;
                                 double cavH = cvButtons.ActualHeight;
                                 // Keys are placed in picture coordinates and shifted by half the
@@ -314,9 +314,9 @@ namespace CaldeLor.Pages
                                 // shift. ActualWidth and ActualHeight are 0 before the first
                                 // layout, which also gives no shift.
                                 double x = (cavW - PRODUCT_IMAGE_WIDTH) > 0 ? (cavW - PRODUCT_IMAGE_WIDTH) : 0;
-                                double left = (dev.ListTravelParams[i] as TravelLabelParam).Left + x / 2;
+                                double left = dev.ListTravelParams[i].Left + x / 2;
                                 x = (cavH - PRODUCT_IMAGE_HEIGHT) > 0 ? (cavH - PRODUCT_IMAGE_HEIGHT) : 0;
-                                double top = (dev.ListTravelParams[i] as TravelLabelParam).Top + x / 2;
+                                double top = dev.ListTravelParams[i].Top + x / 2;
                                 Canvas.SetLeft(chkb, left);
                                 Canvas.SetTop(chkb, top);
                                 cvButtons.Children.Add(chkb);
@@ -330,20 +330,20 @@ namespace CaldeLor.Pages
                         chkb.FontSize = wrDevice.TravelFontSize;
                         chkb.Checked += Chkb_Checked;
                         chkb.Unchecked += Chkb_Unchecked;
-                        chkb.Tag = (dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                        chkb.Tag = dev.ListTravelParams[i].KeyId;
                         chkb.PreviewMouseMove += Chkb_PreviewMouseMove;
                         dev.ListTravelParams[i].CheckMarkVisibility = Visibility.Hidden;
                         KeyParam param1 = KeyTravelParam2KeyParam(dev.ListTravelParams[i]);
                         chkb.DataContext = param1;
 
-                        chkb.Width = (dev.ListTravelParams[i] as TravelLabelParam).Width;
-                        chkb.Height = (dev.ListTravelParams[i] as TravelLabelParam).Height;
+                        chkb.Width = dev.ListTravelParams[i].Width;
+                        chkb.Height = dev.ListTravelParams[i].Height;
                         double cavW1 = cvButtons.ActualWidth;
                         double cavH1 = cvButtons.ActualHeight;
                         double x1 = (cavW1 - PRODUCT_IMAGE_WIDTH) > 0 ? (cavW1 - PRODUCT_IMAGE_WIDTH) : 0;
-                        double left1 = (dev.ListTravelParams[i] as TravelLabelParam).Left + x1 / 2;
+                        double left1 = dev.ListTravelParams[i].Left + x1 / 2;
                         x1 = (cavH1 - PRODUCT_IMAGE_HEIGHT) > 0 ? (cavH1 - PRODUCT_IMAGE_HEIGHT) : 0;
-                        double top1 = (dev.ListTravelParams[i] as TravelLabelParam).Top + x1 / 2;
+                        double top1 = dev.ListTravelParams[i].Top + x1 / 2;
                         Canvas.SetLeft(chkb, left1);
                         Canvas.SetTop(chkb, top1);
                         cvButtons.Children.Add(chkb);
@@ -365,7 +365,7 @@ namespace CaldeLor.Pages
                         // every key in ListTravelParams needs a matching TgTravelKeyParam.
                         TgTravelKeyParam param = tgDevice.TgTravelParam.TgTravelKeyParams.First(p =>
                         {
-                            return p.KeyId == (byte)(dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                            return p.KeyId == (byte)dev.ListTravelParams[i].KeyId;
                         });
                         if (param != null)
                         {
@@ -398,14 +398,14 @@ namespace CaldeLor.Pages
                                     // the ST icon.
                                     chkb.Tag = "/Images/KeyTravel/SOCD_Purple.png";
                                 }
-                                chkb.Width = (dev.ListTravelParams[i] as TravelLabelParam).Width;
-                                chkb.Height = (dev.ListTravelParams[i] as TravelLabelParam).Height;
+                                chkb.Width = dev.ListTravelParams[i].Width;
+                                chkb.Height = dev.ListTravelParams[i].Height;
                                 double cavW = cvButtons.ActualWidth;
                                 double cavH = cvButtons.ActualHeight;
                                 double x = (cavW - PRODUCT_IMAGE_WIDTH) > 0 ? (cavW - PRODUCT_IMAGE_WIDTH) : 0;
-                                double left = (dev.ListTravelParams[i] as TravelLabelParam).Left + x / 2;
+                                double left = dev.ListTravelParams[i].Left + x / 2;
                                 x = (cavH - PRODUCT_IMAGE_HEIGHT) > 0 ? (cavH - PRODUCT_IMAGE_HEIGHT) : 0;
-                                double top = (dev.ListTravelParams[i] as TravelLabelParam).Top + x / 2;
+                                double top = dev.ListTravelParams[i].Top + x / 2;
                                 Canvas.SetLeft(chkb, left);
                                 Canvas.SetTop(chkb, top);
                                 cvButtons.Children.Add(chkb);
@@ -425,20 +425,20 @@ namespace CaldeLor.Pages
                         chkb.FontSize = tgDevice.TravelFontSize;
                         chkb.Checked += Chkb_Checked;
                         chkb.Unchecked += Chkb_Unchecked;
-                        chkb.Tag = (dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                        chkb.Tag = dev.ListTravelParams[i].KeyId;
                         chkb.PreviewMouseMove += Chkb_PreviewMouseMove;
                         dev.ListTravelParams[i].CheckMarkVisibility = Visibility.Hidden;
                         KeyParam param1 = KeyTravelParam2KeyParam(dev.ListTravelParams[i]);
                         chkb.DataContext = param1;
 
-                        chkb.Width = (dev.ListTravelParams[i] as TravelLabelParam).Width;
-                        chkb.Height = (dev.ListTravelParams[i] as TravelLabelParam).Height;
+                        chkb.Width = dev.ListTravelParams[i].Width;
+                        chkb.Height = dev.ListTravelParams[i].Height;
                         double cavW1 = cvButtons.ActualWidth;
                         double cavH1 = cvButtons.ActualHeight;
                         double x1 = (cavW1 - PRODUCT_IMAGE_WIDTH) > 0 ? (cavW1 - PRODUCT_IMAGE_WIDTH) : 0;
-                        double left1 = (dev.ListTravelParams[i] as TravelLabelParam).Left + x1 / 2;
+                        double left1 = dev.ListTravelParams[i].Left + x1 / 2;
                         x1 = (cavH1 - PRODUCT_IMAGE_HEIGHT) > 0 ? (cavH1 - PRODUCT_IMAGE_HEIGHT) : 0;
-                        double top1 = (dev.ListTravelParams[i] as TravelLabelParam).Top + x1 / 2;
+                        double top1 = dev.ListTravelParams[i].Top + x1 / 2;
                         Canvas.SetLeft(chkb, left1);
                         Canvas.SetTop(chkb, top1);
                         cvButtons.Children.Add(chkb);
@@ -519,7 +519,7 @@ namespace CaldeLor.Pages
                         chkb.DataContext = dev.ListTravelParams[i];
 
                         chkb.IsEnabled = false;
-                        item.KeyId = (short)(dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                        item.KeyId = (short)dev.ListTravelParams[i].KeyId;
                         // The key id is the key's layout place (HyDeviceBase): its row and column
                         // are those GetTravelCalibrationData reports it at.
                         item.Row = item.KeyId / 21;
@@ -527,14 +527,14 @@ namespace CaldeLor.Pages
                         // Tag holds the key id so calibration updates can find the box by parsing
                         // it.
                         chkb.Tag = item.KeyId;
-                        chkb.Width = (dev.ListTravelParams[i] as TravelLabelParam).Width;
-                        chkb.Height = (dev.ListTravelParams[i] as TravelLabelParam).Height;
+                        chkb.Width = dev.ListTravelParams[i].Width;
+                        chkb.Height = dev.ListTravelParams[i].Height;
                         double cavW = cvButtons.ActualWidth;
                         double cavH = cvButtons.ActualHeight;
                         double x = (cavW - PRODUCT_IMAGE_WIDTH) > 0 ? (cavW - PRODUCT_IMAGE_WIDTH) : 0;
-                        double left = (dev.ListTravelParams[i] as TravelLabelParam).Left + x / 2;
+                        double left = dev.ListTravelParams[i].Left + x / 2;
                         x = (cavH - PRODUCT_IMAGE_HEIGHT) > 0 ? (cavH - PRODUCT_IMAGE_HEIGHT) : 0;
-                        double top = (dev.ListTravelParams[i] as TravelLabelParam).Top + x / 2;
+                        double top = dev.ListTravelParams[i].Top + x / 2;
                         Canvas.SetLeft(chkb, left);
                         Canvas.SetTop(chkb, top);
                         cvButtons.Children.Add(chkb);
@@ -585,16 +585,16 @@ namespace CaldeLor.Pages
                         chkb.DataContext = dev.ListTravelParams[i];
 
                         chkb.IsEnabled = false;
-                        item.KeyId = (short)(dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                        item.KeyId = (short)dev.ListTravelParams[i].KeyId;
                         chkb.Tag = item.KeyId;
-                        chkb.Width = (dev.ListTravelParams[i] as TravelLabelParam).Width;
-                        chkb.Height = (dev.ListTravelParams[i] as TravelLabelParam).Height;
+                        chkb.Width = dev.ListTravelParams[i].Width;
+                        chkb.Height = dev.ListTravelParams[i].Height;
                         double cavW = cvButtons.ActualWidth;
                         double cavH = cvButtons.ActualHeight;
                         double x = (cavW - PRODUCT_IMAGE_WIDTH) > 0 ? (cavW - PRODUCT_IMAGE_WIDTH) : 0;
-                        double left = (dev.ListTravelParams[i] as TravelLabelParam).Left + x / 2;
+                        double left = dev.ListTravelParams[i].Left + x / 2;
                         x = (cavH - PRODUCT_IMAGE_HEIGHT) > 0 ? (cavH - PRODUCT_IMAGE_HEIGHT) : 0;
-                        double top = (dev.ListTravelParams[i] as TravelLabelParam).Top + x / 2;
+                        double top = dev.ListTravelParams[i].Top + x / 2;
                         Canvas.SetLeft(chkb, left);
                         Canvas.SetTop(chkb, top);
                         cvButtons.Children.Add(chkb);
@@ -636,10 +636,10 @@ namespace CaldeLor.Pages
                         dev.ListTravelParams[i].CheckMarkVisibility = Visibility.Hidden;
                         chkb.DataContext = dev.ListTravelParams[i];
 
-                        item.KeyId = (short)(dev.ListTravelParams[i] as TravelLabelParam).KeyId;
+                        item.KeyId = (short)dev.ListTravelParams[i].KeyId;
                         chkb.Tag = item.KeyId;
-                        chkb.Width = (dev.ListTravelParams[i] as TravelLabelParam).Width;
-                        chkb.Height = (dev.ListTravelParams[i] as TravelLabelParam).Height;
+                        chkb.Width = dev.ListTravelParams[i].Width;
+                        chkb.Height = dev.ListTravelParams[i].Height;
                         chkb.Checked += AxisChkb_Checked;
                         chkb.Unchecked += AxisChkb_Unchecked;
                         chkb.PreviewMouseMove += AxisChkb_PreviewMouseMove;
@@ -647,9 +647,9 @@ namespace CaldeLor.Pages
                         double cavW = cvButtons.ActualWidth;
                         double cavH = cvButtons.ActualHeight;
                         double x = (cavW - PRODUCT_IMAGE_WIDTH) > 0 ? (cavW - PRODUCT_IMAGE_WIDTH) : 0;
-                        double left = (dev.ListTravelParams[i] as TravelLabelParam).Left + x / 2;
+                        double left = dev.ListTravelParams[i].Left + x / 2;
                         x = (cavH - PRODUCT_IMAGE_HEIGHT) > 0 ? (cavH - PRODUCT_IMAGE_HEIGHT) : 0;
-                        double top = (dev.ListTravelParams[i] as TravelLabelParam).Top + x / 2;
+                        double top = dev.ListTravelParams[i].Top + x / 2;
                         Canvas.SetLeft(chkb, left);
                         Canvas.SetTop(chkb, top);
                         cvButtons.Children.Add(chkb);

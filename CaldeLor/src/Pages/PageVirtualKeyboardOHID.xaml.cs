@@ -137,7 +137,7 @@ namespace CaldeLor.Pages
             this.imgProduct.Width = PRODUCT_IMAGE_WIDTH;
             this.imgProduct.Height = PRODUCT_IMAGE_HEIGHT;
             // The device's travel picture is cast to an ImageSource and shown at the fixed size.
-            this.imgProduct.Source = (System.Windows.Media.ImageSource)dr.ImgTravel;
+            this.imgProduct.Source = dr.ImgTravel;
         }
 
         /// <summary>
