@@ -906,17 +906,17 @@ namespace CaldeLor.Pages
         private ObservableCollection<Color> ColorByteToCollection(List<byte> _colorList)
         {
             ObservableCollection<Color> observableCollection = new ObservableCollection<Color>();
-            int num = 0;
+            int index = 0;
             // Reads each group of three bytes as R, G, B: [255,0,0, 0,0,255] becomes red, then
             // blue.
-            foreach (byte num1 in _colorList)
+            foreach (byte colorByte in _colorList)
             {
-                if (num % 3 == 0)
+                if (index % 3 == 0)
                 {
-                    Color color = Color.FromRgb(_colorList[num], _colorList[num + 1], _colorList[num + 2]);
+                    Color color = Color.FromRgb(_colorList[index], _colorList[index + 1], _colorList[index + 2]);
                     observableCollection.Add(color);
                 }
-                ++num;
+                ++index;
             }
             return observableCollection;
         }
@@ -1141,21 +1141,21 @@ namespace CaldeLor.Pages
         {
             // Returns 1 for effects 1, 2, 4, 6 and 9, which take custom colours, and -1 for every
             // other effect.
-            int num = -1;
+            int result = -1;
             if (effect == 1 || effect == 2)
-                num = 1;
+                result = 1;
             else if (effect == 4 || effect == 6 || effect == 9)
-                num = 1;
-            return num;
+                result = 1;
+            return result;
         }
 
         private int IsNotSupportCustomColor_Old(byte effect)
         {
             // Same contract as IsNotSupportCustomColor but accepts only effects 1 and 2.
-            int num = -1;
+            int result = -1;
             if (effect == 1 || effect == 2)
-                num = 1;
-            return num;
+                result = 1;
+            return result;
         }
 
         private int CheckCustomColorCount(byte effect, int count)

@@ -161,8 +161,8 @@ namespace CaldeLor.Pages
                 ProfileBase profile = item.DataContext as ProfileBase;
                 // PointToScreen returns device pixels, and dividing by DPI/96 converts them to WPF
                 // units. Example: at 144 DPI, 300 px becomes 200.
-                float num;
-                using (Graphics g = Graphics.FromHwnd(System.IntPtr.Zero)) { num = g.DpiX; }
+                float dpiX;
+                using (Graphics g = Graphics.FromHwnd(System.IntPtr.Zero)) { dpiX = g.DpiX; }
                 // The offset is one more than the menu width, so the menu opens just left of the
                 // item. Example: width 180 gives -181.
                 int dlgX = -141;
@@ -179,8 +179,8 @@ namespace CaldeLor.Pages
                 }
                 System.Windows.Point pt = new System.Windows.Point(dlgX, 0);
                 pt = item.PointToScreen(pt);
-                pt.X = pt.X * 96 / num;
-                pt.Y = pt.Y * 96 / num;
+                pt.X = pt.X * 96 / dpiX;
+                pt.Y = pt.Y * 96 / dpiX;
                 int id = profile.ID;
                 bool renameEnabled = true;
                 bool exportEnabled = true;
@@ -571,7 +571,7 @@ namespace CaldeLor.Pages
             device.ObscProfiles[id].IsOnBoard = true;
             ObservableCollection<ProfileBase> tmpFuncs = new ObservableCollection<ProfileBase>();
             ObservableCollection<ProfileInfomation> tmpInfos = new ObservableCollection<ProfileInfomation>();
-            int num = 0;
+            int position = 0;
             int index = 0;
             // The list is rebuilt with onboard profiles first and the rest after, each group in
             // its old order, and ID is renumbered to the new position. Example: [A onboard, B, C,
@@ -582,41 +582,41 @@ namespace CaldeLor.Pages
                 {
                     if (ele.ProfileId == newId)
                     {
-                        index = num;
+                        index = position;
                     }
-                    ProfileBase obj = device.Clone<ProfileBase>(ele);
-                    obj.ID = num;
-                    obj.LinkPath = ele.LinkPath;
-                    obj.IsLink = ele.IsLink;
-                    tmpFuncs.Add(obj);
-                    tmpInfos.Add(new ProfileInfomation(num, obj.ProfileId, obj.Name));
-                    num++;
+                    ProfileBase copy = device.Clone<ProfileBase>(ele);
+                    copy.ID = position;
+                    copy.LinkPath = ele.LinkPath;
+                    copy.IsLink = ele.IsLink;
+                    tmpFuncs.Add(copy);
+                    tmpInfos.Add(new ProfileInfomation(position, copy.ProfileId, copy.Name));
+                    position++;
                 }
             }
             foreach (ProfileBase ele in device.ObscProfiles)
             {
                 if (!ele.IsOnBoard)
                 {
-                    ProfileBase obj = device.Clone<ProfileBase>(ele);
-                    obj.ID = num;
-                    obj.LinkPath = ele.LinkPath;
-                    obj.IsLink = ele.IsLink;
-                    tmpFuncs.Add(obj);
-                    tmpInfos.Add(new ProfileInfomation(num, obj.ProfileId, obj.Name));
-                    num++;
+                    ProfileBase copy = device.Clone<ProfileBase>(ele);
+                    copy.ID = position;
+                    copy.LinkPath = ele.LinkPath;
+                    copy.IsLink = ele.IsLink;
+                    tmpFuncs.Add(copy);
+                    tmpInfos.Add(new ProfileInfomation(position, copy.ProfileId, copy.Name));
+                    position++;
                 }
             }
-            num = 0;
+            position = 0;
             foreach (ProfileBase ele in tmpFuncs)
             {
                 // The existing objects are overwritten in place rather than replaced, so the items
                 // bound to lvProfile stay the same instances. This needs tmpFuncs to have the same
                 // count as ObscProfiles, which holds because the two loops above split every
                 // profile into onboard or not.
-                device.ObscProfiles[num].Copy(ele);
-                device.ObscProfiles[num].SetToolTip();
-                device.ObscProfiles[num].SetIcon(Global.theme.Mode);
-                num++;
+                device.ObscProfiles[position].Copy(ele);
+                device.ObscProfiles[position].SetToolTip();
+                device.ObscProfiles[position].SetIcon(Global.theme.Mode);
+                position++;
             }
             // Runs after the reorder and before the backup clone below, so the backup includes the
             // rewritten buttons. It rewrites every KeyProfileSwitch button whose Data[1] equals
@@ -661,19 +661,19 @@ namespace CaldeLor.Pages
             int newId = device.ObscProfiles[id].ProfileId;
             ObservableCollection<ProfileBase> tmpFuncs = new ObservableCollection<ProfileBase>();
             ObservableCollection<ProfileInfomation> tmpInfos = new ObservableCollection<ProfileInfomation>();
-            int num = 0;
+            int position = 0;
             int index = 0;
             foreach (ProfileBase ele in device.ObscProfiles)
             {
                 if (ele.IsOnBoard)
                 {
-                    ProfileBase obj = device.Clone<ProfileBase>(ele);
-                    obj.ID = num;
-                    obj.LinkPath = ele.LinkPath;
-                    obj.IsLink = ele.IsLink;
-                    tmpFuncs.Add(obj);
-                    tmpInfos.Add(new ProfileInfomation(num, obj.ProfileId, obj.Name));
-                    num++;
+                    ProfileBase copy = device.Clone<ProfileBase>(ele);
+                    copy.ID = position;
+                    copy.LinkPath = ele.LinkPath;
+                    copy.IsLink = ele.IsLink;
+                    tmpFuncs.Add(copy);
+                    tmpInfos.Add(new ProfileInfomation(position, copy.ProfileId, copy.Name));
+                    position++;
                 }
             }
             index=0;
@@ -686,25 +686,25 @@ namespace CaldeLor.Pages
                     // carries 0.
                     if(ele.ProfileId==newId)
                     {
-                        index=num;
+                        index=position;
                         ele.ProfileId=0x0;
                     }
-                    ProfileBase obj = device.Clone<ProfileBase>(ele);
-                    obj.ID = num;
-                    obj.LinkPath = ele.LinkPath;
-                    obj.IsLink = ele.IsLink;
-                    tmpFuncs.Add(obj);
-                    tmpInfos.Add(new ProfileInfomation(num, obj.ProfileId, obj.Name));
-                    num++;
+                    ProfileBase copy = device.Clone<ProfileBase>(ele);
+                    copy.ID = position;
+                    copy.LinkPath = ele.LinkPath;
+                    copy.IsLink = ele.IsLink;
+                    tmpFuncs.Add(copy);
+                    tmpInfos.Add(new ProfileInfomation(position, copy.ProfileId, copy.Name));
+                    position++;
                 }
             }
-            num = 0;
+            position = 0;
             foreach (ProfileBase ele in tmpFuncs)
             {
-                device.ObscProfiles[num].Copy(ele);
-                device.ObscProfiles[num].SetToolTip();
-                device.ObscProfiles[num].SetIcon(Global.theme.Mode);
-                num++;
+                device.ObscProfiles[position].Copy(ele);
+                device.ObscProfiles[position].SetToolTip();
+                device.ObscProfiles[position].SetIcon(Global.theme.Mode);
+                position++;
             }
             device.ObscProfileBackup = device.Clone<ObservableCollection<ProfileBase>>(device.ObscProfiles);
             device.ObscProfileInfo = tmpInfos;
