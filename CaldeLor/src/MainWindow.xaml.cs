@@ -134,8 +134,8 @@ namespace CaldeLor
 
             #region 数据结构
             /// <summary>
-            /// WndProc compares the parse result with literal numbers equal to these values, so
-            /// renumbering here changes nothing there.
+            /// What DataSource.ParseRawInputHidData makes of a WM_INPUT report; WndProc
+            /// dispatches on it.
             /// </summary>
             private enum HidDataType : int
             {
@@ -2184,42 +2184,39 @@ namespace CaldeLor
                 if (!Global.IsResetting)
                 {
                     var riDevice = new RIDevice();
-                    // The result is compared against literals equal to HidDataType's values: 1
-                    // Vendor, 2 Notification, 3 JmNotification, 4 HyNotification, 5
-                    // AlexsaNotification, 6 and 7 keyboard and mouse input, 8 HyOHIDNotification,
-                    // 9 QfNotification. Codes 6 and 7 get no handling here; HyOHID's notifications
-                    // go to HyNotificationProc with the Hy ones.
-                    var u = DataSource.ParseRawInputHidData(lParam, (int)&riDevice);
-                    if (u == 1)
+                    // Keyboard and mouse input get no handling here; HyOHID's notifications go to
+                    // HyNotificationProc with the Hy ones.
+                    var dataType = (HidDataType)DataSource.ParseRawInputHidData(lParam, (int)&riDevice);
+                    if (dataType == HidDataType.Vendor)
                     {
                         this.DealWithHidDataFunction(riDevice);
                     }
-                    else if (u == 2)
+                    else if (dataType == HidDataType.Notification)
                     {
                         this.NotificationProc(riDevice);
 
                     }
-                    else if (u == 3)
+                    else if (dataType == HidDataType.JmNotification)
                     {
                         this.JmNotificationProc(riDevice);
                     }
-                    else if (u == 4)
+                    else if (dataType == HidDataType.HyNotification)
                     {
                         this.HyNotificationProc(riDevice);
                     }
-                    else if (u == 8)
+                    else if (dataType == HidDataType.HyOHIDNotification)
                     {
                         this.HyNotificationProc(riDevice);
                     }
-                    else if (u == 5)
+                    else if (dataType == HidDataType.AlexsaNotification)
                     {
                         this.AlexsaNotificationProc(riDevice);
                     }
-                    else if (u == 6 || u == 7)
+                    else if (dataType == HidDataType.KeyBoardInputData || dataType == HidDataType.MouseInputData)
                     {
 
                     }
-                    else if (u == 9)
+                    else if (dataType == HidDataType.QfNotification)
                     {
                         this.QfNotificationProc(riDevice);
                     }
