@@ -87,11 +87,11 @@ namespace CaldeLor
                 // the middle one is 255 in color1 and 0 in color2.
                 if (color.R == tempCol[2])
                 {
-                    usedRed = (byte)(red1 = (byte)255);
+                    usedRed = red1 = (byte)255;
                 }
                 else if (color.R == tempCol[0])
                 {
-                    usedRed = (byte)(red1 = (byte)0);
+                    usedRed = red1 = (byte)0;
                 }
                 else
                 {
@@ -102,11 +102,11 @@ namespace CaldeLor
                 byte green1, usedGreen;
                 if (color.G == tempCol[2])
                 {
-                    usedGreen = (byte)(green1 = (byte)255);
+                    usedGreen = green1 = (byte)255;
                 }
                 else if (color.G == tempCol[0])
                 {
-                    usedGreen = (byte)(green1 = (byte)0);
+                    usedGreen = green1 = (byte)0;
                 }
                 else
                 {
@@ -117,11 +117,11 @@ namespace CaldeLor
                 byte blue1, usedBlue;
                 if (color.B == tempCol[2])
                 {
-                    usedBlue = (byte)(blue1 = (byte)255);
+                    usedBlue = blue1 = (byte)255;
                 }
                 else if (color.B == tempCol[0])
                 {
-                    usedBlue = (byte)(blue1 = (byte)0);
+                    usedBlue = blue1 = (byte)0;
                 }
                 else
                 {
@@ -133,8 +133,8 @@ namespace CaldeLor
                 // Highest exceeds lowest here, so no division by zero. (255,128,0) gives 128.
                 int rateRGB = (int)(255*(tempCol[0] - tempCol[1]) / Convert.ToDouble((tempCol[0] - tempCol[2])));
 
-                var color1 = Color.FromRgb((byte)(red1), (byte)(green1), (byte)(blue1));
-                var color2 = Color.FromRgb((byte)(usedRed), (byte)(usedGreen), (byte)(usedBlue));
+                var color1 = Color.FromRgb(red1, green1, blue1);
+                var color2 = Color.FromRgb(usedRed, usedGreen, usedBlue);
 
                 int index1 = listColor.FindIndex(x => x.Equals(color1));
                 int index2 = listColor.FindIndex(x => x.Equals(color2));

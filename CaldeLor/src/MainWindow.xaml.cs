@@ -2366,11 +2366,11 @@ namespace CaldeLor
                             var pid = Win32API.UsbHidCtrl.GetUsbPid(devicePath);
                             // vid and pid are packed as vid << 16 | pid to look up AllVidPid.
                             // Example: vid 0x260D and pid 0x1234 give 0x260D1234.
-                            var devVP = (uint)vid << 16 | pid;
+                            var devVP = vid << 16 | pid;
                             // 9741 equals 0x260D, the vid WelverenDeviceChanged also tests. Known
                             // pairs and 0x260D:0xFFFA are passed on with type 0, and all others
                             // with type 2. The wireless notifications use type 1.
-                            if (Global.AllVidPid.Contains((uint)devVP)
+                            if (Global.AllVidPid.Contains(devVP)
                                 || (vid == 9741 && pid == 0xfffa)
                                 )
                             {
@@ -2549,7 +2549,7 @@ namespace CaldeLor
                 // 266 grows the focus circle by 10 up to 540, and 267 shrinks it by 10 down to 20.
                 // Each change is saved under System/FocusDiam. Example: 535 becomes 540, not 545,
                 // and 25 becomes 20, not 15.
-                if ((int)keyParam == 266)
+                if (keyParam == 266)
                 {
                     Global.FocusDiam += 10;
                     if (Global.FocusDiam > 540)
@@ -2561,7 +2561,7 @@ namespace CaldeLor
                     return;
 
                 }
-                if ((int)keyParam == 267)
+                if (keyParam == 267)
                 {
                     Global.FocusDiam -= 10;
                     if (Global.FocusDiam < 20)
@@ -2579,11 +2579,11 @@ namespace CaldeLor
                 // Without the mask, 266 passes 1 and 267 passes 0 to DataSource.DealWithWheel; any
                 // other value passes 1.
                 byte param = 1;
-                if ((int)keyParam == 266)
+                if (keyParam == 266)
                 {
                     param = 1;
                 }
-                else if ((int)keyParam == 267)
+                else if (keyParam == 267)
                 {
                     param = 0;
                 }
@@ -3011,7 +3011,7 @@ namespace CaldeLor
                             {
                                 foreach (var profile in device.ObscProfiles)
                                 {
-                                    if (profile.IsOnBoard && profileId == (int)profile.ID)
+                                    if (profile.IsOnBoard && profileId == profile.ID)
                                     {
                                         device.sel_profile_id = profileId;
                                     }
@@ -3099,7 +3099,7 @@ namespace CaldeLor
 
                     if (device.IsSupportNotification)
                     {
-                        var led_dev = Global.AllDevices[(int)devId] as ILed;
+                        var led_dev = Global.AllDevices[devId] as ILed;
                         if (led_dev != null)
                         {
                             int regionId = 0; //LED分区ID，n分区设置为n-1
@@ -3173,13 +3173,13 @@ namespace CaldeLor
         {
             if (devId < Global.WirelessDongles.Count)
             {
-                TgDongle tgRadio = Global.WirelessDongles[(int)devId] as TgDongle;
-                TgRTDongle osdRadio = Global.WirelessDongles[(int)devId] as TgRTDongle;
+                TgDongle tgRadio = Global.WirelessDongles[devId] as TgDongle;
+                TgRTDongle osdRadio = Global.WirelessDongles[devId] as TgRTDongle;
                 if (tgRadio != null)
                 {
                     if (data[2] == 1)//connected
                     {
-                        int pid = (int)(((int)data[4] << 8) | (int)data[5]);
+                        int pid = ((int)data[4] << 8) | (int)data[5];
 
                         foreach (var param in tgRadio.ConnectParam)
                         {
@@ -3210,7 +3210,7 @@ namespace CaldeLor
                     }
                     else if (data[2] == 2)
                     {//disconnected
-                        int pid = (int)(((int)data[4] << 8) | (int)data[5]);
+                        int pid = ((int)data[4] << 8) | (int)data[5];
                         int j = 0;
                         foreach (var param in tgRadio.ConnectParam)
                         {
@@ -3263,7 +3263,7 @@ namespace CaldeLor
                     if (data[2] == 1)//connected
                     {
                         
-                        int pid = (int)(((int)data[4] << 8) | (int)data[5]);
+                        int pid = ((int)data[4] << 8) | (int)data[5];
 
                         foreach (var param in osdRadio.ConnectParam)
                         {
@@ -3290,7 +3290,7 @@ namespace CaldeLor
                     }
                     else if (data[2] == 2)
                     {//disconnected
-                        int pid = (int)(((int)data[4] << 8) | (int)data[5]);
+                        int pid = ((int)data[4] << 8) | (int)data[5];
                         int j = 0;
                         foreach (var param in osdRadio.ConnectParam)
                         {
@@ -4270,8 +4270,8 @@ namespace CaldeLor
                     byte sensorId = (byte)(data[11] + 1);
                     var dpiParam = device.CurrentProfile.DpiParam;
                     Byte preStage = dpiParam.ActiveStage;
-                    dpiParam.ActiveStage = (byte)(sensorId);
-                    Byte newStage = (byte)(sensorId);
+                    dpiParam.ActiveStage = sensorId;
+                    Byte newStage = sensorId;
                     (device as IDpi).SaveSensorDpiParam(dpiParam.ActiveStage, dpiParam.DpiValueList, dpiParam.LevelCount);
 
                     if (preStage != newStage)
@@ -4373,8 +4373,8 @@ namespace CaldeLor
         private unsafe IntPtr SupportMouseProc(int devId, InterceptionData itt, byte[] data, ref bool handled)
         {
             IntPtr result = IntPtr.Zero;
-            DeviceBase device = Global.AllDevices[(int)devId];
-            var iMouse = Global.AllDevices[(int)devId] as IMouse;
+            DeviceBase device = Global.AllDevices[devId];
+            var iMouse = Global.AllDevices[devId] as IMouse;
             if (iMouse != null)
             {
                 // keyParam 0 is pointer movement. A nonzero keyParam is a button, with the code in
@@ -4419,13 +4419,13 @@ namespace CaldeLor
                     // between. IsPressed is set only for codes below 0x0a.
                     if (((itt.keyParam >> 8) & 0x01) == 0x01)
                     {
-                        iMouse.KeyFnState[(int)matrix] = isFnMode;
-                        iMouse.IsPressed[(int)matrix] = (itt.keyParam & 0x00ff) < 0x0a ? true : false;
+                        iMouse.KeyFnState[matrix] = isFnMode;
+                        iMouse.IsPressed[matrix] = (itt.keyParam & 0x00ff) < 0x0a ? true : false;
                     }
                     else
                     {
-                        isFnMode = iMouse.KeyFnState[(int)matrix];
-                        iMouse.IsPressed[(int)matrix] = false;
+                        isFnMode = iMouse.KeyFnState[matrix];
+                        iMouse.IsPressed[matrix] = false;
                     }
 
                     // FnButtonsParam is chosen when the latched Fn state is set or when
@@ -4476,19 +4476,19 @@ namespace CaldeLor
                         {
                             if (device is TgDevice)
                             {
-                                if ((device as TgDevice).MainRegion.LedDynamic.KeyDown[(int)matrix] == 0)
+                                if ((device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] == 0)
                                 {
-                                    (device as TgDevice).MainRegion.LedDynamic.KeyDown[(int)matrix] = (byte)1;
+                                    (device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] = (byte)1;
                                     (device as TgDevice).MainRegion.LedDynamic.ReactiveParams[0].Step = (byte)0;
                                     // KeyDown and ReactiveParams take matrix as is, but
                                     // AreaReactiveParams may be shorter, so an index past its end
                                     // falls back to 0. From here on matrix no longer names the
                                     // pressed button.
-                                    if ((int)matrix >= (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams.Count)
+                                    if (matrix >= (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams.Count)
                                     {
                                         matrix = 0;
                                     }
-                                    (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[(int)matrix].Step = (byte)0;
+                                    (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[matrix].Step = (byte)0;
                                 }
                             }
                         }
@@ -4502,13 +4502,13 @@ namespace CaldeLor
                         {
                             if (device is TgDevice)
                             {
-                                (device as TgDevice).MainRegion.LedDynamic.KeyDown[(int)matrix] = (byte)0;
+                                (device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] = (byte)0;
                                 (device as TgDevice).MainRegion.LedDynamic.ReactiveParams[0].Step = (byte)2;
-                                if ((int)matrix >= (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams.Count)
+                                if (matrix >= (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams.Count)
                                 {
                                     matrix = 0;
                                 }
-                                (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[(int)matrix].Step = (byte)1;
+                                (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[matrix].Step = (byte)1;
                             }
                         }
 
@@ -4558,10 +4558,10 @@ namespace CaldeLor
         private unsafe IntPtr SupportKeyboardProc(int devId, InterceptionData itt, byte[] data,IntPtr wparam, ref bool handled)
         {
             IntPtr result = IntPtr.Zero;
-            DeviceBase device = Global.AllDevices[(int)devId];
-            var _wParam = (IntPtr)wparam;
+            DeviceBase device = Global.AllDevices[devId];
+            var _wParam = wparam;
             var keyBoardInputdata = ToolLibrary.ObjectOperator.ByteToStructure<KEYBOARD_INPUT_DATA>(data);
-            var iKeyboard=Global.AllDevices[(int)devId] as IKeyboard;
+            var iKeyboard=Global.AllDevices[devId] as IKeyboard;
             if (device.DevType == BelteTor.DeviceType.KeyBoard && iKeyboard!=null&& device.CurrentProfile != null)
             {
                 bool isKeyDown = (keyBoardInputdata.Flags & BelteTor.KeyBoardFlag.FROM_COM_DRIVER) > 0 ? true : false;
@@ -4572,7 +4572,7 @@ namespace CaldeLor
                 var ck = BelteTor.Win32.MapVirtualKeyEx((uint)keyBoardInputdata.MakeCode, keyBoardInputdata.MakeCode == 91 || keyBoardInputdata.MakeCode == 92 || keyBoardInputdata.MakeCode == 93 ? (uint)0 : 3, IntPtr.Zero);
                 int myCode = (int)ck;
                 bool isExtened = false;
-                var corVk = (int)BelteTor.KeysOperator.VirtualKeyCorrection(myCode, isKeyDown, keyBoardInputdata.MakeCode, ref isExtened, keyBoardInputdata.Flags);
+                var corVk = BelteTor.KeysOperator.VirtualKeyCorrection(myCode, isKeyDown, keyBoardInputdata.MakeCode, ref isExtened, keyBoardInputdata.Flags);
                 // A corrected key of 255 means no usable virtual key. Such events skip remapping
                 // and are answered in the else branch at the end.
                 if (255 != corVk)
@@ -4682,23 +4682,23 @@ namespace CaldeLor
                         // the release clears KeyFirstDown and IsPressed.
                         if (((itt.keyParam >> 8) & 0x01) == 0x01)
                         {
-                            if (iKeyboard.KeyFirstDown[(int)matrix] == false)
+                            if (iKeyboard.KeyFirstDown[matrix] == false)
                             {
-                                iKeyboard.KeyFirstDown[(int)matrix] = true;
+                                iKeyboard.KeyFirstDown[matrix] = true;
 
-                                iKeyboard.IsPressed[(int)matrix] = true;
-                                iKeyboard.KeyFnState[(int)matrix] = isFnMode;
+                                iKeyboard.IsPressed[matrix] = true;
+                                iKeyboard.KeyFnState[matrix] = isFnMode;
                             }
                             else
                             {
-                                isFnMode = iKeyboard.KeyFnState[(int)matrix];
+                                isFnMode = iKeyboard.KeyFnState[matrix];
                             }
                         }
                         else
                         {
-                            isFnMode = iKeyboard.KeyFnState[(int)matrix];
-                            iKeyboard.KeyFirstDown[(int)matrix] = false;
-                            iKeyboard.IsPressed[(int)matrix] = false;
+                            isFnMode = iKeyboard.KeyFnState[matrix];
+                            iKeyboard.KeyFirstDown[matrix] = false;
+                            iKeyboard.IsPressed[matrix] = false;
                         }
 
                         bool isKeyBindingFn = DataSource.IsKyeBindingFn(param.KeyId, 1);
@@ -4831,7 +4831,7 @@ namespace CaldeLor
             var ck = BelteTor.Win32.MapVirtualKeyEx((uint)keyBoardInputdata.MakeCode, keyBoardInputdata.MakeCode == 91 || keyBoardInputdata.MakeCode == 92 || keyBoardInputdata.MakeCode == 93 ? (uint)0 : 3, IntPtr.Zero);
             int myCode = (int)ck;
             bool isExtened = false;
-            var corVk = (int)BelteTor.KeysOperator.VirtualKeyCorrection(myCode, isKeyDown, keyBoardInputdata.MakeCode, ref isExtened, keyBoardInputdata.Flags);
+            var corVk = BelteTor.KeysOperator.VirtualKeyCorrection(myCode, isKeyDown, keyBoardInputdata.MakeCode, ref isExtened, keyBoardInputdata.Flags);
 
             int usageId = 0;
             BelteTor.KeysOperator.ASCallToUsageId((System.Windows.Forms.Keys)corVk, ref usageId, isKeyDown);

@@ -2402,7 +2402,7 @@ namespace CaldeLor
             // SetImageOperateStack may replace gifImg with the state stored on the stack. That
             // state is then passed to Clone on the list item at the frame's position ID − 1, which
             // keeps its ID, and both images are shown.
-            int id = (int)gifImg.ID;
+            int id = gifImg.ID;
             SetImageOperateStack(ref gifImg, ImageOperateIndex.Undo);
             List<GifImage> listImages = lvFrame.ItemsSource as List<GifImage>;
             listImages[id - 1].Clone(gifImg);
@@ -2419,7 +2419,7 @@ namespace CaldeLor
             {
                 return;
             }
-            int id = (int)gifImg.ID;
+            int id = gifImg.ID;
             SetImageOperateStack(ref gifImg, ImageOperateIndex.Redo);
             // Redo can hand back null when there is nothing to redo. Then the display is left as
             // it is.
@@ -2438,7 +2438,7 @@ namespace CaldeLor
         private void RecordImageOperate(GifImage gifImg)
         {
             // ID − 1 finds the frame's stack. A frame with no stack at that index is not recorded.
-            int index = (int)gifImg.ID - 1;
+            int index = gifImg.ID - 1;
             if (_imgOptStack == null || index >= _imgOptStack.Count)
             {
                 return;
@@ -2453,7 +2453,7 @@ namespace CaldeLor
         /// <summary> 允许或禁用撤销重做工具按钮 </summary>
         private void SetImageOperateStack(ref GifImage img, ImageOperateIndex Opt)
         {
-            int index = (int)img.ID - 1;
+            int index = img.ID - 1;
             if (_imgOptStack == null || index >= _imgOptStack.Count)
             {
                 return;
@@ -2511,7 +2511,7 @@ namespace CaldeLor
                 gifImg.ResetImage();
                 gifImg.BigImageToSmall();
                 ImgPreview.Source = gifImg.ImagePreview;
-                int frameId = (int)lvFrame.SelectedIndex;
+                int frameId = lvFrame.SelectedIndex;
                 GifThumb gifThmb = lvGifThumb.SelectedItem as GifThumb;
                 string savePath = string.Format("{0}\\{1:D3}.bmp", gifThmb.Dir, frameId);
 
