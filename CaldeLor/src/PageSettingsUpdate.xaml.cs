@@ -117,8 +117,8 @@ namespace CaldeLor
                             continue;
                         case FirmwareType.DONGLE_KEYBOARD_UPGRADE:
                             {
-                                var tgdfu = new HyDFU(device);
-                                devices.Add(tgdfu);
+                                var hyDfu = new HyDFU(device);
+                                devices.Add(hyDfu);
                             }
                             break;
                     }
@@ -430,8 +430,8 @@ namespace CaldeLor
                             continue;
                         case FirmwareType.DONGLE_KEYBOARD_UPGRADE:
                             {
-                                var tgdfu = new HyDFU(device);
-                                devices.Add(tgdfu);
+                                var hyDfu = new HyDFU(device);
+                                devices.Add(hyDfu);
                             }
                             break;
                     }

@@ -19,7 +19,7 @@ namespace CaldeLor
         /// Starts false so the first PickColorChanged call is ignored and the starting colour stays
         /// in the preview. Every later call updates it.
         /// </summary>
-        private bool _Mausl = false;
+        private bool _firstChangeSkipped = false;
         private Color _currentColor;//当前选色颜色
         private Brush _pickLbBackground;//当前选色画刷
         #endregion
@@ -82,7 +82,7 @@ namespace CaldeLor
         private void PickColorChanged(Color color)
         {
             //如果是第一次触发,则跳过!
-            if (_Mausl)
+            if (_firstChangeSkipped)
             {
                 _currentColor = color;
                 _pickLbBackground = new SolidColorBrush(color);
@@ -90,7 +90,7 @@ namespace CaldeLor
             }
             else
             {
-                _Mausl = true;
+                _firstChangeSkipped = true;
             }
         }
 

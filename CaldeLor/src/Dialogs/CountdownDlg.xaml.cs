@@ -17,7 +17,7 @@ namespace CaldeLor.Dialogs
         private DispatcherTimer _timer = new DispatcherTimer();
 
         private int _countDownTime;
-        private int _temp;
+        private int _tickCount;
         private int _hotKeyId;
 
         public CountdownDlg(int time, int keyId)
@@ -38,8 +38,8 @@ namespace CaldeLor.Dialogs
         {
             // The timer ticks every 500 ms and only odd ticks decrement, so the shown count drops
             // once per second; the text is rewritten on every tick.
-            _temp++;
-            if (_temp % 2 == 1)
+            _tickCount++;
+            if (_tickCount % 2 == 1)
             {
                 _countDownTime--;
             }
