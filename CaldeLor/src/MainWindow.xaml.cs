@@ -3404,18 +3404,18 @@ namespace CaldeLor
                 if (device != null)
                 {
                     var profileCount = device.ObscProfiles.Count;
-                    bool isToast = false;
+                    bool isWinLockChanged = false;
 
-                    bool isToast2 = false;
+                    bool isMacModeChanged = false;
                     if (device.IsWinLock != (data[2] == 1))
                     {
                         device.IsWinLock = data[2] == 1;
-                        isToast = true;
+                        isWinLockChanged = true;
                     }
                     if (device.IsMacMode != (data[3] == 1))
                     {
                         device.IsMacMode = data[3] == 1;
-                        isToast2 = true;
+                        isMacModeChanged = true;
                     }
                     Global.DebugString(string.Format("IsWinLock={0}, IsMacMode={1}",device.IsWinLock,device.IsMacMode));
                     for (int i = 0; i < profileCount; i++)
@@ -3425,7 +3425,7 @@ namespace CaldeLor
                         device.ObscProfiles[i].Copy(profile);
                     }
 
-                    if (isToast)
+                    if (isWinLockChanged)
                     {
                         if (device.IsWinLock)
                         {
@@ -3436,7 +3436,7 @@ namespace CaldeLor
                             ShowNotification(LangLibrary.Language.GetText(LangKey.PopupWinUnlock), true, NotificationIndex.None);
                         }
                     }
-                    else if (isToast2)
+                    else if (isMacModeChanged)
                     {
                         ShowNotification(LangLibrary.Language.GetText(LangKey.MacOsChanged), true, NotificationIndex.None);
                     }
