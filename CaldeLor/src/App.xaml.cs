@@ -127,8 +127,8 @@ namespace CaldeLor
                 mergedDictionaries.Add(md);
             }
 
-            string requestedCulture = @"Resources/LanbeRioCustomColor.xaml";
-            var resourceDictionary = mergedDictionaries.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+            string customColorSource = @"Resources/LanbeRioCustomColor.xaml";
+            var resourceDictionary = mergedDictionaries.FirstOrDefault(d => d.Source.OriginalString.Equals(customColorSource));
             Current.Resources.MergedDictionaries.Remove(resourceDictionary);
             // Removing and re-adding moves this dictionary to the end of MergedDictionaries, and
             // later dictionaries win key lookups, so its colours override those of earlier themes.
