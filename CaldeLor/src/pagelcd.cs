@@ -2662,7 +2662,7 @@ namespace CaldeLor
                 }
 
                 MsgBoxDlg dlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.exportSuccessRestart),
-                    "", 0);
+                    "", (int)MsgButton.OK);
                 dlg.Owner = Global.MainWndHadle;
                 dlg.ShowDialog();
             }
@@ -3145,7 +3145,7 @@ namespace CaldeLor
         {
             // The restore runs only after the user confirms overwriting the current videos.
             string str = string.Format("{0}", LangLibrary.Language.GetText(LangKey.resetVideoSettingCoverCurrent));
-            MsgBoxDlg msgDlg = new MsgBoxDlg(str, "", 1);
+            MsgBoxDlg msgDlg = new MsgBoxDlg(str, "", (int)MsgButton.YesNo);
             msgDlg.ShowInTaskbar = false;
             msgDlg.Owner = Global.MainWndHadle;
             if (msgDlg.ShowDialog() == true)
