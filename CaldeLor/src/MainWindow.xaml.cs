@@ -2229,12 +2229,12 @@ namespace CaldeLor
                 var cds = (COPYDATASTRUCT)Marshal.PtrToStructure(lParam, typeof(COPYDATASTRUCT));
                 if (Win32.UM_DATA == (int)cds.dwData)
                 {
-                    var itt = (InterceptionData)Marshal.PtrToStructure(cds.lpData, typeof(InterceptionData));
+                    var interception = (InterceptionData)Marshal.PtrToStructure(cds.lpData, typeof(InterceptionData));
                     var data = new byte[24];
                     // The handlers reinterpret these 24 bytes as KEYBOARD_INPUT_DATA or
                     // MOUSE_INPUT_DATA, so 24 must be at least the size of either.
-                    Marshal.Copy((IntPtr)itt.stoke, data, 0, 24);
-                    int tgId=itt.tgId;
+                    Marshal.Copy((IntPtr)interception.stoke, data, 0, 24);
+                    int tgId=interception.tgId;
                     // tgId indexes AllDevices. A negative tgId sends the event to the NotSupport
                     // handlers.
                     if (tgId >= 0)
@@ -2247,11 +2247,11 @@ namespace CaldeLor
                             if (Global.AllDevices[tgId] is HyDevice || Global.AllDevices[tgId] is HyOHIDDevice
                                 || Global.AllDevices[tgId] is JmKeyboard)
                             {
-                                if (itt.type == 0)
+                                if (interception.type == 0)
                                 {
-                                    result = NotSupportMouseProc(itt, data, ref handled);
+                                    result = NotSupportMouseProc(interception, data, ref handled);
                                 }
-                                else if (itt.type == 1)
+                                else if (interception.type == 1)
                                 {
                                     result = NotSupportKeyboardProc(wParam, data, ref handled);
                                     // NotSupportKeyboardProc's result of 2 is replaced by 1 on
@@ -2261,13 +2261,13 @@ namespace CaldeLor
                             }
                             else
                             {
-                                if (itt.type == 0)
+                                if (interception.type == 0)
                                 {
-                                    result = SupportMouseProc(tgId, itt, data, ref handled);
+                                    result = SupportMouseProc(tgId, interception, data, ref handled);
                                 }
-                                else if (itt.type == 1)
+                                else if (interception.type == 1)
                                 {
-                                    result = SupportKeyboardProc(tgId, itt, data, wParam, ref handled);
+                                    result = SupportKeyboardProc(tgId, interception, data, wParam, ref handled);
                                 }
                             }
                         }
@@ -2284,11 +2284,11 @@ namespace CaldeLor
                     {
                         // Type 0 is handled as mouse input and type 1 as keyboard input. Any other
                         // type leaves result 0 and handled untouched.
-                        if (itt.type == 0)
+                        if (interception.type == 0)
                         {
-                            result = NotSupportMouseProc(itt, data, ref handled);
+                            result = NotSupportMouseProc(interception, data, ref handled);
                         }
-                        else if (itt.type == 1)
+                        else if (interception.type == 1)
                         {
                             result = NotSupportKeyboardProc(wParam, data, ref handled);
                         }
@@ -4370,7 +4370,7 @@ namespace CaldeLor
             return Process.Start(path) == null;
         }
 
-        private unsafe IntPtr SupportMouseProc(int devId, InterceptionData itt, byte[] data, ref bool handled)
+        private unsafe IntPtr SupportMouseProc(int devId, InterceptionData interception, byte[] data, ref bool handled)
         {
             IntPtr result = IntPtr.Zero;
             DeviceBase device = Global.AllDevices[devId];
@@ -4380,7 +4380,7 @@ namespace CaldeLor
                 // keyParam 0 is pointer movement. A nonzero keyParam is a button, with the code in
                 // the low byte and bit 8 set on press. Example: 0x0103 is code 3 pressed, and
                 // 0x0003 is the same code released.
-                if (itt.keyParam > 0)
+                if (interception.keyParam > 0)
                 {
                      ProfileBase profile = device.CurrentProfile;                   
                     if (profile == null)
@@ -4388,7 +4388,7 @@ namespace CaldeLor
                         return result;
                     }
 
-                    int matrix = iMouse.GetKeyIndex(itt.keyParam & 0x00ff);                    
+                    int matrix = iMouse.GetKeyIndex(interception.keyParam & 0x00ff);                    
                     ProfileBase fnprofileDefault = device.ProfileDefalut;
                     // A code that maps outside ButtonsParam is swallowed (handled, result 1)
                     // unless the focus mask is open, in which case it returns result 0.
@@ -4417,10 +4417,10 @@ namespace CaldeLor
                     // The Fn state is latched at press and read back at release. A press and its
                     // release therefore go through the same table, even if Fn mode changes in
                     // between. IsPressed is set only for codes below 0x0a.
-                    if (((itt.keyParam >> 8) & 0x01) == 0x01)
+                    if (((interception.keyParam >> 8) & 0x01) == 0x01)
                     {
                         iMouse.KeyFnState[matrix] = isFnMode;
-                        iMouse.IsPressed[matrix] = (itt.keyParam & 0x00ff) < 0x0a ? true : false;
+                        iMouse.IsPressed[matrix] = (interception.keyParam & 0x00ff) < 0x0a ? true : false;
                     }
                     else
                     {
@@ -4439,7 +4439,7 @@ namespace CaldeLor
                     // result 0 with handled false.
                     if (!param.Compare(valParam))
                     {
-                        VirtualFunctionParam Param = GetVirtualFunctionParam(param, itt.vid, itt.pid, itt.keyParam, isFnMode,devId);
+                        VirtualFunctionParam Param = GetVirtualFunctionParam(param, interception.vid, interception.pid, interception.keyParam, isFnMode,devId);
 
                         if (_winFocusMask == null)
                         {
@@ -4470,7 +4470,7 @@ namespace CaldeLor
                     }
 
                     // 光效响应
-                    if ((itt.keyParam >> 8) == 1)//按下状态
+                    if ((interception.keyParam >> 8) == 1)//按下状态
                     {
                         if (device.IsSupportLed)
                         {
@@ -4555,7 +4555,7 @@ namespace CaldeLor
             return result;
         }
 
-        private unsafe IntPtr SupportKeyboardProc(int devId, InterceptionData itt, byte[] data,IntPtr wparam, ref bool handled)
+        private unsafe IntPtr SupportKeyboardProc(int devId, InterceptionData interception, byte[] data,IntPtr wparam, ref bool handled)
         {
             IntPtr result = IntPtr.Zero;
             DeviceBase device = Global.AllDevices[devId];
@@ -4569,8 +4569,8 @@ namespace CaldeLor
                 // make code with type 3 (scan code to a left/right-specific virtual key).
                 // VirtualKeyCorrection then adjusts the result and reports whether the key is
                 // extended.
-                var ck = BelteTor.Win32.MapVirtualKeyEx((uint)keyBoardInputdata.MakeCode, keyBoardInputdata.MakeCode == 91 || keyBoardInputdata.MakeCode == 92 || keyBoardInputdata.MakeCode == 93 ? (uint)0 : 3, IntPtr.Zero);
-                int myCode = (int)ck;
+                var mappedKey = BelteTor.Win32.MapVirtualKeyEx((uint)keyBoardInputdata.MakeCode, keyBoardInputdata.MakeCode == 91 || keyBoardInputdata.MakeCode == 92 || keyBoardInputdata.MakeCode == 93 ? (uint)0 : 3, IntPtr.Zero);
+                int myCode = (int)mappedKey;
                 bool isExtened = false;
                 var corVk = BelteTor.KeysOperator.VirtualKeyCorrection(myCode, isKeyDown, keyBoardInputdata.MakeCode, ref isExtened, keyBoardInputdata.Flags);
                 // A corrected key of 255 means no usable virtual key. Such events skip remapping
@@ -4643,7 +4643,7 @@ namespace CaldeLor
                             // keyParam; a set bit counts as a release. keyParam is rebuilt here
                             // from the flags, replacing the value that came with the interception
                             // data.
-                            itt.keyParam = 0x0100;
+                            interception.keyParam = 0x0100;
                             if (device != null)
                             {
                                 if (device.IsSupportLed && device is TgDevice)
@@ -4668,7 +4668,7 @@ namespace CaldeLor
                         }
                         else
                         {
-                            itt.keyParam = 0x0000;
+                            interception.keyParam = 0x0000;
                             if (device.IsSupportLed && device is TgDevice)
                             {
                                 (device as TgDevice).MainRegion.LedDynamic.KeyDown[SideId] = 0;
@@ -4680,7 +4680,7 @@ namespace CaldeLor
                         // KeyFirstDown separates the first press from repeats. The Fn state is
                         // latched on the first press only. Repeats and the release reuse it, and
                         // the release clears KeyFirstDown and IsPressed.
-                        if (((itt.keyParam >> 8) & 0x01) == 0x01)
+                        if (((interception.keyParam >> 8) & 0x01) == 0x01)
                         {
                             if (iKeyboard.KeyFirstDown[matrix] == false)
                             {
@@ -4711,7 +4711,7 @@ namespace CaldeLor
                         {
                             // With the focus mask open, functions 211 and 4 are queued; any other
                             // remapped key closes the mask and is not sent.
-                            VirtualFunctionParam Param = GetVirtualFunctionParam(param, itt.vid, itt.pid, itt.keyParam, isFnMode, devId);
+                            VirtualFunctionParam Param = GetVirtualFunctionParam(param, interception.vid, interception.pid, interception.keyParam, isFnMode, devId);
                             if (_winFocusMask != null)
                             {
                                 if (param.FunctionId == 211 || param.FunctionId == 4)
@@ -4784,16 +4784,16 @@ namespace CaldeLor
             return result;
         }
 
-        private IntPtr NotSupportMouseProc(InterceptionData itt, byte[] data, ref bool handled)
+        private IntPtr NotSupportMouseProc(InterceptionData interception, byte[] data, ref bool handled)
         {
             IntPtr result = IntPtr.Zero;
-            if (itt.keyParam > 0)
+            if (interception.keyParam > 0)
             {
                 // 266 and 267 are the only button codes handled specially here; they resize the
                 // focus mask or go to DataSource.DealWithWheel. Any other button closes the mask.
-                if (itt.keyParam == 266 || itt.keyParam == 267)
+                if (interception.keyParam == 266 || interception.keyParam == 267)
                 {
-                    DealWithWheelData(itt.keyParam);
+                    DealWithWheelData(interception.keyParam);
                 }
                 else
                 {
@@ -4828,8 +4828,8 @@ namespace CaldeLor
         {
             var keyBoardInputdata = ToolLibrary.ObjectOperator.ByteToStructure<KEYBOARD_INPUT_DATA>(data);
             bool isKeyDown = (keyBoardInputdata.Flags & BelteTor.KeyBoardFlag.FROM_COM_DRIVER) > 0 ? true : false;
-            var ck = BelteTor.Win32.MapVirtualKeyEx((uint)keyBoardInputdata.MakeCode, keyBoardInputdata.MakeCode == 91 || keyBoardInputdata.MakeCode == 92 || keyBoardInputdata.MakeCode == 93 ? (uint)0 : 3, IntPtr.Zero);
-            int myCode = (int)ck;
+            var mappedKey = BelteTor.Win32.MapVirtualKeyEx((uint)keyBoardInputdata.MakeCode, keyBoardInputdata.MakeCode == 91 || keyBoardInputdata.MakeCode == 92 || keyBoardInputdata.MakeCode == 93 ? (uint)0 : 3, IntPtr.Zero);
+            int myCode = (int)mappedKey;
             bool isExtened = false;
             var corVk = BelteTor.KeysOperator.VirtualKeyCorrection(myCode, isKeyDown, keyBoardInputdata.MakeCode, ref isExtened, keyBoardInputdata.Flags);
 
