@@ -1110,7 +1110,7 @@ namespace CaldeLor
         }
 
         /// <summary> 遍历指定目录下的文件夹 </summary>
-        public void File_Copy(string Sdir, ref List<string> listGifName, bool findSuc = false)
+        public void AddSubfolderNames(string Sdir, ref List<string> listGifName, bool findSuc = false)
         {
             // Adds the name of every entry in Sdir that is not a FileInfo, that is every
             // subfolder, to listGifName. Files are skipped. A missing folder returns with the list
@@ -1166,7 +1166,7 @@ namespace CaldeLor
         {
             bool rel = true;
             List<string> ListgifFiles = new List<string>();
-            File_Copy(gifDir, ref ListgifFiles);
+            AddSubfolderNames(gifDir, ref ListgifFiles);
 
             // Cleared before scanning, so the list always mirrors the folders on disk.
             _obscGifThumb.Clear();
