@@ -248,7 +248,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
         Button btn = sender as Button;
         if (btn != null)
         {
-            MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Tip), LangLibrary.Language.GetText(LangKey.Tip_DeleteKeyInfo), 1);
+            MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Tip), LangLibrary.Language.GetText(LangKey.Tip_DeleteKeyInfo), (int)MsgButton.YesNo);
             msgBoxDlg.ShowInTaskbar = false;
             msgBoxDlg.Owner = _mainWindow;
             bool? result = msgBoxDlg.ShowDialog();
@@ -910,7 +910,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
 
     public void DeleteKeyBindingConfig(TgTravelKeyParam param)
     {
-        MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Tip), LangLibrary.Language.GetText(LangKey.Tip_DeleteKeyInfo), 1);
+        MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.Tip), LangLibrary.Language.GetText(LangKey.Tip_DeleteKeyInfo), (int)MsgButton.YesNo);
         msgBoxDlg.ShowInTaskbar = false;
         msgBoxDlg.Owner = _mainWindow;
         bool? result = msgBoxDlg.ShowDialog();
@@ -1032,7 +1032,7 @@ public partial class PageKeyBindingMainTg : NavigationPage
     private void btnDeleteAll_Click(object sender, RoutedEventArgs e)
     {
 
-        MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TravelTip0), LangLibrary.Language.GetText(LangKey.TravelTip1), 1);
+        MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TravelTip0), LangLibrary.Language.GetText(LangKey.TravelTip1), (int)MsgButton.YesNo);
         msgBoxDlg.ShowInTaskbar = false;
         msgBoxDlg.Owner = _mainWindow;
         bool? result = msgBoxDlg.ShowDialog();

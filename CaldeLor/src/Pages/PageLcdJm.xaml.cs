@@ -2045,7 +2045,7 @@ namespace CaldeLor.Pages
                         stream.WriteTo(fs);
                     }
                 }
-                MsgBoxDlg msgBox = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.export_succeed), string.Empty, 0);
+                MsgBoxDlg msgBox = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.export_succeed), string.Empty, (int)MsgButton.OK);
                 msgBox.Owner = Global.MainWndHadle;
                 msgBox.ShowDialog();
             }
@@ -2357,7 +2357,7 @@ namespace CaldeLor.Pages
         /// </summary>
         private void btnRestore_Click(object sender, RoutedEventArgs e)
         {
-            bool? result = new MsgBoxDlg(string.Format("{0}", LangLibrary.Language.GetText(LangKey.restor_imgage)), "", 1)
+            bool? result = new MsgBoxDlg(string.Format("{0}", LangLibrary.Language.GetText(LangKey.restor_imgage)), "", (int)MsgButton.YesNo)
             {
                 ShowInTaskbar = false,
                 Owner = Global.MainWndHadle

@@ -2395,7 +2395,7 @@ namespace CaldeLor.Pages
                 {
                     Dispatcher.Invoke(new Action(() =>
                     {
-                        MsgBoxDlg dialog = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.macro_exceed), "", 0);
+                        MsgBoxDlg dialog = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.macro_exceed), "", (int)MsgButton.OK);
                         dialog.Topmost = true;
                         dialog.Owner = Global.MainWndHadle;
                         dialog.ShowDialog();
@@ -2519,7 +2519,7 @@ namespace CaldeLor.Pages
                                     btnRecord_PreviewMouseLeftButtonDown(null, null);
                                     btnRecord_PreviewMouseLeftButtonUp(null, null);
 
-                                    MsgBoxDlg dialog = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.macro_exceed), "", 0);
+                                    MsgBoxDlg dialog = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.macro_exceed), "", (int)MsgButton.OK);
                                     dialog.Topmost = true;
                                     dialog.Owner = Global.MainWndHadle;
                                     dialog.ShowDialog();
@@ -2541,7 +2541,7 @@ namespace CaldeLor.Pages
                             {
                                 Dispatcher.Invoke(new Action(() =>
                                 {
-                                    MsgBoxDlg dialog = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.macro_exceed), "", 0);
+                                    MsgBoxDlg dialog = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.macro_exceed), "", (int)MsgButton.OK);
                                     dialog.Topmost = true;
                                     dialog.Owner = Global.MainWndHadle;
                                     dialog.ShowDialog();
@@ -3061,7 +3061,7 @@ namespace CaldeLor.Pages
 
             // Clearing asks for confirmation with the macro's name, and the rows are recorded in
             // the undo history before they are cleared.
-            MsgBoxDlg dialog = new MsgBoxDlg(string.Format("{0}", LangLibrary.Language.GetText(LangKey.delete_real_mini)), info.Name, 1);
+            MsgBoxDlg dialog = new MsgBoxDlg(string.Format("{0}", LangLibrary.Language.GetText(LangKey.delete_real_mini)), info.Name, (int)MsgButton.YesNo);
             dialog.ShowInTaskbar = false;
             dialog.Owner = this._mainWindow;
             if (dialog.ShowDialog() == true)

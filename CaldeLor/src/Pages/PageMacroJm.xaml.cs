@@ -1559,7 +1559,7 @@ namespace CaldeLor.Pages
             {
                 this.Dispatcher.Invoke(new ThreadStart(delegate
                 {
-                    MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.CurrentMacroLengthTip), "", 0);
+                    MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.CurrentMacroLengthTip), "", (int)MsgButton.OK);
                     cd.Topmost = true;
                     cd.Owner = Global.MainWndHadle;
                     cd.ShowDialog();
@@ -2178,7 +2178,7 @@ namespace CaldeLor.Pages
                 {
                     this.Dispatcher.Invoke(new ThreadStart(delegate
                     {
-                        MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TriggerFullTip), "", 0);
+                        MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TriggerFullTip), "", (int)MsgButton.OK);
                         cd.Topmost = true;
                         cd.Owner = Global.MainWndHadle;
                         cd.ShowDialog();
@@ -2294,7 +2294,7 @@ namespace CaldeLor.Pages
                                     btnRecord_PreviewMouseLeftButtonUp(null, null);
 
                                     //开始状态点一下录制，结束状态再点录制
-                                    MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TriggerFullTip), "", 0);
+                                    MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TriggerFullTip), "", (int)MsgButton.OK);
                                     cd.Topmost = true;
                                     cd.Owner = Global.MainWndHadle;
                                     cd.ShowDialog();
@@ -2312,7 +2312,7 @@ namespace CaldeLor.Pages
                             this.Dispatcher.Invoke(new ThreadStart(delegate
                             {
                                 //开始状态点一下录制，结束状态再点录制
-                                MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TriggerFullTip), "", 0);
+                                MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.TriggerFullTip), "", (int)MsgButton.OK);
                                 cd.Topmost = true;
                                 cd.Owner = Global.MainWndHadle;
                                 cd.ShowDialog();
@@ -2636,7 +2636,7 @@ namespace CaldeLor.Pages
             {
                 this.Dispatcher.Invoke(new ThreadStart(delegate
                 {
-                    MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.CurrentMacroLengthTip), "", 0);
+                    MsgBoxDlg cd = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.CurrentMacroLengthTip), "", (int)MsgButton.OK);
                     cd.Topmost = true;
                     cd.Owner = Global.MainWndHadle;
                     cd.ShowDialog();
@@ -2757,7 +2757,7 @@ namespace CaldeLor.Pages
             MacroInfo macroInfo = lvMacro.SelectedItem as MacroInfo;
             // Asks for confirmation first. Since a snapshot is recorded before clearing, the clear
             // can be undone.
-            MsgBoxDlg cd = new MsgBoxDlg(String.Format("{0}", LangLibrary.Language.GetText(LangKey.ConfirmClear)), macroInfo.Name, 1);
+            MsgBoxDlg cd = new MsgBoxDlg(String.Format("{0}", LangLibrary.Language.GetText(LangKey.ConfirmClear)), macroInfo.Name, (int)MsgButton.YesNo);
             cd.ShowInTaskbar = false;
             cd.Owner = _mainWindow;
             if (cd.ShowDialog() == true)

@@ -2210,7 +2210,7 @@ namespace CaldeLor.Pages
                     {
                         this.Dispatcher.Invoke(new ThreadStart(() =>
                         {
-                            MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.已达宏项目上限), "", 0)
+                            MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.已达宏项目上限), "", (int)MsgButton.OK)
                             {
                                 Topmost = true,
                                 Owner = Global.MainWndHadle
@@ -2317,7 +2317,7 @@ namespace CaldeLor.Pages
                                     btnRecord_PreviewMouseLeftButtonDown(null, null);
                                     btnRecord_PreviewMouseLeftButtonUp(null, null);
 
-                                    MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.已达宏项目上限), "", 0)
+                                    MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.已达宏项目上限), "", (int)MsgButton.OK)
                                     {
                                         Topmost = true,
                                         Owner = Global.MainWndHadle
@@ -2345,7 +2345,7 @@ namespace CaldeLor.Pages
                         {
                             this.Dispatcher.Invoke(new ThreadStart(() =>
                             {
-                                MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.已达宏项目上限), "", 0)
+                                MsgBoxDlg msgBoxDlg = new MsgBoxDlg(LangLibrary.Language.GetText(LangKey.已达宏项目上限), "", (int)MsgButton.OK)
                                 {
                                     Topmost = true,
                                     Owner = Global.MainWndHadle
@@ -2765,7 +2765,7 @@ namespace CaldeLor.Pages
 
             MacroInfo macroInfo = lvMacro.SelectedItem as MacroInfo;
             MsgBoxDlg msgBoxDlg = new MsgBoxDlg(String.Format("{0}",
-                LangLibrary.Language.GetText(LangKey.确认清空动作)), macroInfo.Name, 1)
+                LangLibrary.Language.GetText(LangKey.确认清空动作)), macroInfo.Name, (int)MsgButton.YesNo)
             {
                 ShowInTaskbar = false, //不显示在任务栏
                 Owner = _mainWindow //继承父窗口
