@@ -711,7 +711,7 @@ namespace CaldeLor.Pages
         /// Collects the names of the subdirectories of Sdir into listGifName; it copies nothing.
         /// Files in Sdir are ignored. A missing directory leaves the list as it was.
         /// </summary>
-        public void File_Copy(string Sdir, ref List<string> listGifName, bool findSuc = false)
+        public void AddSubfolderNames(string Sdir, ref List<string> listGifName, bool findSuc = false)
         {
             DirectoryInfo dir = new DirectoryInfo(Sdir);
             try
@@ -757,7 +757,7 @@ namespace CaldeLor.Pages
         {
             bool ret = true;
             List<string> listDir = new List<string>();
-            File_Copy(gifDir, ref listDir, false);
+            AddSubfolderNames(gifDir, ref listDir, false);
             _obscGifThumb.Clear();
             int i = 0;
             try
