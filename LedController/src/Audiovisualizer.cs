@@ -377,11 +377,11 @@ namespace BelteTor
                     case 8:
                         return buffer[offset];
                     case 16:
-                        return (double)((Int16)BitConverter.ToInt16(buffer, offset));
+                        return (double)BitConverter.ToInt16(buffer, offset);
                     case 24:
-                        return ((Int32)BitConverter.ToInt32(buffer, offset)) & 0x00FFFFFF;
+                        return BitConverter.ToInt32(buffer, offset) & 0x00FFFFFF;
                     case 32:
-                        return ((Int32)BitConverter.ToInt32(buffer, offset));
+                        return BitConverter.ToInt32(buffer, offset);
                 }
             }
             catch (Exception e) { _ExceptionLogAction?.Invoke(e); }
@@ -450,8 +450,8 @@ namespace BelteTor
                 FastFourierTransform.FFT(true, (int)Math.Log(powerOfTwo, 2.0), dataLeft);
                 FastFourierTransform.FFT(true, (int)Math.Log(powerOfTwo, 2.0), dataRight);
 
-                DataFftLeft = new double[(int)powerOfTwo / 2];
-                DataFftRight = new double[(int)powerOfTwo / 2];
+                DataFftLeft = new double[powerOfTwo / 2];
+                DataFftRight = new double[powerOfTwo / 2];
 
                 for (int i = 0; i < powerOfTwo / 2; i++)
                 {

@@ -29,7 +29,7 @@ namespace BelteTor
         /// </summary>
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         private static Version s_version = TK51QU0090.Assembly.GetName().Version;
-        private static int s_swVersion = (int)s_version.Major << 24 | (int)s_version.Minor << 16 | (int)s_version.Build << 8 | (int)s_version.Revision;
+        private static int s_swVersion = s_version.Major << 24 | s_version.Minor << 16 | s_version.Build << 8 | s_version.Revision;
         /// <summary>
         /// One default profile is shared by every instance of this class and built once from the
         /// assembly at type initialization.
@@ -76,10 +76,10 @@ namespace BelteTor
             // New profiles take their function parameters from the shared default, not from any
             // existing profile.
             profile.CopyFunctionParam(TK51QU0090.s_profileDefault);
-            return (ProfileBase)profile;
+            return profile;
         }
 
-        public override ProfileBase CreateProfile(ProfileBase profile) => (ProfileBase)new TgLedKeyboardProfile(profile);
+        public override ProfileBase CreateProfile(ProfileBase profile) => new TgLedKeyboardProfile(profile);
         public KeyUnit[] _keyUnitArray;
 
         public override KeyUnit[] KeyUnitArray => _keyUnitArray;

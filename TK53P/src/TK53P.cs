@@ -52,7 +52,7 @@ namespace BelteTor
 
 
         private static Version s_version = Assembly.GetName().Version;
-        private static int s_swVersion = (int)(s_version.Major << 24 | s_version.Minor << 16 | s_version.Build << 8 | s_version.Revision);
+        private static int s_swVersion = s_version.Major << 24 | s_version.Minor << 16 | s_version.Build << 8 | s_version.Revision;
         private static ProfileBase s_profileDefault = new TgLedKeyboardProfile(Assembly);
         public override string ProductName
         {

@@ -12,7 +12,7 @@ namespace BelteTor
 
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         private static Version s_version = Assembly.GetName().Version;
-        private static int s_swVersion = (int)(s_version.Major << 24 | s_version.Minor << 16 | s_version.Build << 8 | s_version.Revision);
+        private static int s_swVersion = s_version.Major << 24 | s_version.Minor << 16 | s_version.Build << 8 | s_version.Revision;
         /// <summary>
         /// Product ids this receiver will accept a keyboard connection from. Only 0x210 is listed.
         /// </summary>

@@ -20,7 +20,7 @@ namespace BelteTor
         /// </summary>
         public static Assembly Assembly = Assembly.GetExecutingAssembly();
         private static Version s_version = Assembly.GetName().Version;
-        private static int s_swVersion = ((int)s_version.Major << 24) | ((int)s_version.Minor << 16) | ((int)s_version.Build << 8) | s_version.Revision;
+        private static int s_swVersion = (s_version.Major << 24) | (s_version.Minor << 16) | (s_version.Build << 8) | s_version.Revision;
 
         /// <summary>
         /// One default profile is shared by all instances. The setter replaces it for every device

@@ -402,7 +402,7 @@ namespace BelteTor
 
                             string name = string.Format("Profile {0}", profileId);
                             ProfileBase profile = this.CreateProfile(j, profileId, name, isOnBoard);
-                            profile.ID = (int)j;
+                            profile.ID = j;
                             _obscProfiles.Add(Clone(profile));
                             BackupHarddiskProfile(profile.ID, profile);
                         }
@@ -747,7 +747,7 @@ namespace BelteTor
                     // profile id too, so both give "Profile 0" for slot 0.
                     string name = string.Format("Profile {0}", j);
                     ProfileBase profile = this.CreateProfile(j, (byte)j, name, true);
-                    profile.ID = (int)j;
+                    profile.ID = j;
                     profile.ProfileId = (byte)j;
                     BackupHarddiskProfile(profile.ID, profile);
                 }
