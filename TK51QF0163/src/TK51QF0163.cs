@@ -85,8 +85,7 @@ namespace BelteTor
 
         public override ProfileBase CreateProfile(ProfileBase profile)
         {
-            ProfileBase newProfile = new TgLedKeyboardProfile(profile);
-            return newProfile;
+            return new TgLedKeyboardProfile(profile);
         }
         public override KeyUnit[] KeyUnitArray { get { return _keyUnitArray; } }
         public override HidKeyParameter[] HidKeyMap { get { return _hidKeyMap; } }

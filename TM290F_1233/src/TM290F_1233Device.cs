@@ -102,8 +102,7 @@ namespace BelteTor
 
         public override System.Runtime.Serialization.SerializationBinder newBinder()
         {
-            TgBinder Tgbinder = new TgBinder();
-            return Tgbinder;
+            return new TgBinder();
         }
 
         protected override void InitButtonLabelPosition()

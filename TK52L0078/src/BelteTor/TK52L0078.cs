@@ -716,10 +716,7 @@ namespace BelteTor
 
         public bool SetDeadZoneValue(byte value)
         {
-            bool ret;
-
-            ret = HidDevice.SetDeadZoneValue(value);
-            return ret;
+            return HidDevice.SetDeadZoneValue(value);
         }
 
         public byte GetDeadZoneValue()
