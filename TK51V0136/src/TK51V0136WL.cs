@@ -144,18 +144,18 @@ namespace BelteTor
             // their results do not change the return value.
             if (ret && this is IBattery)
             {
-                IBattery obj = this as IBattery;
+                IBattery battery = this as IBattery;
                 byte batteryLevel = 0, chargeStatus = 0, batteryHealth = 0, batteryHealthStatus = 0;
-                obj.GetBattery(ref batteryLevel, ref chargeStatus, ref batteryHealth, ref batteryHealthStatus);
+                battery.GetBattery(ref batteryLevel, ref chargeStatus, ref batteryHealth, ref batteryHealthStatus);
             }
             if (ret && this is IPerformaceInterface)
             {
                 byte status = 0;
                 HidDevice.GetPerformaceStatus(ref status);
-                var obj = this as IPerformaceInterface;
-                if (obj != null)
+                var performaceInterface = this as IPerformaceInterface;
+                if (performaceInterface != null)
                 {
-                    obj.PerformaceStatus = status;
+                    performaceInterface.PerformaceStatus = status;
                 }
             }
             return ret;
@@ -271,8 +271,8 @@ namespace BelteTor
                     }
                     else
                     {
-                        ProfileBase obj = CreateProfile(i, ids[i], string.Format("Profile {0}", i), true);
-                        harddiskprf = Clone<ProfileBase>(obj);
+                        ProfileBase profile = CreateProfile(i, ids[i], string.Format("Profile {0}", i), true);
+                        harddiskprf = Clone<ProfileBase>(profile);
                     }
                     // If the active-slot read still fails after retries, the whole load is
                     // abandoned and false is returned.
@@ -335,29 +335,29 @@ namespace BelteTor
             }
             if (this is TK51V0136WL)
             {
-                TK51V0136WL obj = this;
-                if (obj != null && obj.IsSuportWinLock)
+                TK51V0136WL keyboard = this;
+                if (keyboard != null && keyboard.IsSuportWinLock)
                 {
                     //同步win/mac模式状态
                     bool winlock = false, macmode = false;
-                    if (obj.IsSuportWinLock)
+                    if (keyboard.IsSuportWinLock)
                     {
-                        obj.GetWinMacStatus(ref winlock, ref macmode);
+                        keyboard.GetWinMacStatus(ref winlock, ref macmode);
                     }
-                    obj.IsWinLock = winlock;
-                    obj.IsMacMode = macmode;
+                    keyboard.IsWinLock = winlock;
+                    keyboard.IsMacMode = macmode;
 
                     bool needUpdate1 = false;
                     //同步工作模式 win/mac硬件工作模式
                     for (int i = 0, len = ObscProfiles.Count; i < len; i++)
                     {
-                        ProfileBase obj1 = Clone<ProfileBase>(ObscProfiles[i]);
+                        ProfileBase profile = Clone<ProfileBase>(ObscProfiles[i]);
                         // Each profile whose Mac flag differs from the hardware mode is rewritten
                         // through a clone, so the hardware state wins over the stored one.
-                        if (obj1 != null && obj.IsMacMode != obj1.IsMacMode)
+                        if (profile != null && keyboard.IsMacMode != profile.IsMacMode)
                         {
-                            obj.SetWinMacStatus(obj.IsWinLock, obj.IsMacMode, ref obj1);
-                            ObscProfiles[i].Copy(obj1);
+                            keyboard.SetWinMacStatus(keyboard.IsWinLock, keyboard.IsMacMode, ref profile);
+                            ObscProfiles[i].Copy(profile);
                             needUpdate1 = true;
                         }
                     }
