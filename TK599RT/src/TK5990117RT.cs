@@ -426,13 +426,13 @@ namespace BelteTor
                 region.LedDynamic.LedTimer++;
             }
 
-            if (ledParam.Speed == 1)
+            if (ledParam.Speed == LedSpeed.Slow)
             {
                 // Speed 1 shortens the step to two thirds and speed 3 doubles it, e.g. an interval
                 // of 30 gives 20 or 60. Other speeds use the interval unchanged.
                 intervalTmr = (int)(interval * 2 / 3.0);
             }
-            else if (ledParam.Speed == 3)
+            else if (ledParam.Speed == LedSpeed.Fast)
             {
                 intervalTmr = (int)(interval * 4 / 2.0);
             }
@@ -466,11 +466,11 @@ namespace BelteTor
             const int step = 140;
             // The phase wraps at GradientValue and DelayTmr moves 140 per call. A cycle takes
             // about 86 calls at 12000, 57 at 8000 and 21 at 3000.
-            if (ledParam.Speed == 1)
+            if (ledParam.Speed == LedSpeed.Slow)
             {
                 region.LedDynamic.FluxayParam.GradientValue = 12000;
             }
-            else if (ledParam.Speed == 3)
+            else if (ledParam.Speed == LedSpeed.Fast)
             {
                 region.LedDynamic.FluxayParam.GradientValue = 3000;
             }

@@ -366,11 +366,11 @@ namespace BelteTor
             }
 
             //变速
-            if (ledParam.Speed == 1)
+            if (ledParam.Speed == LedSpeed.Slow)
             {
                 region.LedDynamic.LedTimer += (int)(interval * 2 / 3.0);
             }
-            else if (ledParam.Speed == 3)
+            else if (ledParam.Speed == LedSpeed.Fast)
             {
                 region.LedDynamic.LedTimer += (int)(interval * 3 / 2.0);
             }
@@ -562,11 +562,11 @@ namespace BelteTor
 
             //变速
             int limit;
-            if (ledParam.Speed == 1)
+            if (ledParam.Speed == LedSpeed.Slow)
             {
                 limit = 80;
             }
-            else if (ledParam.Speed == 3)
+            else if (ledParam.Speed == LedSpeed.Fast)
             {
                 limit = 40;
             }
@@ -662,11 +662,11 @@ namespace BelteTor
             else
             {
                 double g_fick;
-                if (ledParam.Speed == 1)
+                if (ledParam.Speed == LedSpeed.Slow)
                 {
                     g_fick = 0.025;
                 }
-                else if (ledParam.Speed == 3)
+                else if (ledParam.Speed == LedSpeed.Fast)
                 {
                     g_fick = 0.07;
                 }
@@ -805,11 +805,11 @@ namespace BelteTor
             }
 
             int i;
-            if (ledParam.Speed == 1)
+            if (ledParam.Speed == LedSpeed.Slow)
             {
                 i = (int)(interval * 2 / 3.0);
             }
-            else if (ledParam.Speed == 3)
+            else if (ledParam.Speed == LedSpeed.Fast)
             {
                 i = (int)(interval * 4 / 2.0);
             }
@@ -856,11 +856,11 @@ namespace BelteTor
             }
 
             int i;
-            if (ledParam.Speed == 1)
+            if (ledParam.Speed == LedSpeed.Slow)
             {
                 i = (int)(interval * 2 / 3.0);
             }
-            else if (ledParam.Speed == 3)
+            else if (ledParam.Speed == LedSpeed.Fast)
             {
                 i = (int)(interval * 4 / 2.0);
             }
@@ -907,11 +907,11 @@ namespace BelteTor
             }
 
             int i;
-            if (ledParam.Speed == 1)
+            if (ledParam.Speed == LedSpeed.Slow)
             {
                 i = (int)(interval * 2 / 3.0);
             }
-            else if (ledParam.Speed == 3)
+            else if (ledParam.Speed == LedSpeed.Fast)
             {
                 i = (int)(interval * 4 / 2.0);
             }
