@@ -564,18 +564,18 @@ namespace BelteTor
             }
             else
             {
-                double amtoplus;
+                double fadeStep;
                 if (ledParam.Speed == LedSpeed.Slow)
                 {
-                    amtoplus = 0.025;
+                    fadeStep = 0.025;
                 }
                 else if (ledParam.Speed == LedSpeed.Fast)
                 {
-                    amtoplus = 0.07;
+                    fadeStep = 0.07;
                 }
                 else
                 {
-                    amtoplus = 0.05;
+                    fadeStep = 0.05;
                 }
                 bool isEffective = false;
                 int cnt = 0;
@@ -624,7 +624,7 @@ namespace BelteTor
                             }
                             else if (led.Step == 2)
                             {
-                                led.Opacity -= amtoplus;
+                                led.Opacity -= fadeStep;
                                 if (led.Opacity <= 0.0)
                                 {
                                     led.Opacity = 0.0;

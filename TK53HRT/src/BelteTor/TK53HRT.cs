@@ -661,18 +661,18 @@ namespace BelteTor
             }
             else
             {
-                double g_fick;
+                double fadeStep;
                 if (ledParam.Speed == LedSpeed.Slow)
                 {
-                    g_fick = 0.025;
+                    fadeStep = 0.025;
                 }
                 else if (ledParam.Speed == LedSpeed.Fast)
                 {
-                    g_fick = 0.07;
+                    fadeStep = 0.07;
                 }
                 else
                 {
-                    g_fick = 0.05;
+                    fadeStep = 0.05;
                 }
 
                 bool state = false;
@@ -715,7 +715,7 @@ namespace BelteTor
                         }
                         else if (param.Step == 2)
                         {
-                            param.Opacity -= g_fick;
+                            param.Opacity -= fadeStep;
                             if (param.Opacity <= 0)
                             {
                                 param.Opacity = 0;
