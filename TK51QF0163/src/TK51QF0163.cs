@@ -229,12 +229,12 @@ namespace BelteTor
 
             if (status && this != null)
             {
-                TK51QF0163 deviceWL = this as TK51QF0163;
+                TK51QF0163 device = this as TK51QF0163;
                 byte power_lvl = 0;
                 byte power_sta = 0;
                 byte chg_sta = 0;
                 byte led_soft_onoff = 0;
-                BatteryInterface.GetBattery<IBattery>(deviceWL, ref power_lvl, ref power_sta, ref chg_sta, ref led_soft_onoff);
+                BatteryInterface.GetBattery<IBattery>(device, ref power_lvl, ref power_sta, ref chg_sta, ref led_soft_onoff);
             }
 
             return status;
