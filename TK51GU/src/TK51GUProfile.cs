@@ -3,7 +3,7 @@ using System;
 namespace BelteTor
 {
     /// <summary>
-    /// Profile of TK51GUProfile: the Hy travel keyboard defaults (one LED region, id 1).
+    /// Profile of TK51GU: the Hy travel keyboard defaults (one LED region, id 1).
     /// </summary>
     [Serializable]
     public class TK51GUProfile : HyKeyboardTravelProfile

@@ -3,7 +3,7 @@ using System;
 namespace BelteTor
 {
     /// <summary>
-    /// Profile of TK51GU8K_HYProfile: the Hy travel keyboard defaults (one LED region, id 1).
+    /// Profile of TK51GU8K_HY: the Hy travel keyboard defaults (one LED region, id 1).
     /// </summary>
     [Serializable]
     public class TK51GU8K_HYProfile : HyKeyboardTravelProfile

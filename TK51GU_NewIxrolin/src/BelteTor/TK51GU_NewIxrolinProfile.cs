@@ -3,7 +3,7 @@ using System;
 namespace BelteTor
 {
     /// <summary>
-    /// Profile of TK51GU_NewIxrolinProfile: the Hy travel keyboard defaults (one LED region, id 1).
+    /// Profile of TK51GU_NewIxrolin: the Hy travel keyboard defaults (one LED region, id 1).
     /// </summary>
     [Serializable]
     public class TK51GU_NewIxrolinProfile : HyKeyboardTravelProfile

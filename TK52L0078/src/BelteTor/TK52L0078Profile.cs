@@ -3,7 +3,7 @@ using System;
 namespace BelteTor
 {
     /// <summary>
-    /// Profile of TK52L0078Profile: the Hy travel keyboard defaults (one LED region, id 1).
+    /// Profile of TK52L0078: the Hy travel keyboard defaults (one LED region, id 1).
     /// </summary>
     [Serializable]
     public class TK52L0078Profile : HyKeyboardTravelProfile
