@@ -13,15 +13,13 @@ namespace BelteTor
         public override Type BindToType(string assemblyName, string typeName)
         {
             var executingAssembly = Assembly.GetExecutingAssembly();
-            var reType = executingAssembly.GetType(typeName);
-            return reType;
+            return executingAssembly.GetType(typeName);
         }
 
         public static int GetSoftwareVersion()
         {
             var ev = Assembly.GetExecutingAssembly().GetName().Version;
-            var version = (ev.Major << 24) | (ev.Minor << 16) | (ev.Build << 8) | ev.Revision;
-            return version;
+            return (ev.Major << 24) | (ev.Minor << 16) | (ev.Build << 8) | ev.Revision;
         }
     }
 }

@@ -12,8 +12,7 @@ namespace BelteTor
         {
             //versoin, culture, publickeytoken 정보를 모두 빼버림
             Assembly belteTor = Assembly.GetExecutingAssembly();
-            Type type = belteTor.GetType(typeName);
-            return type;
+            return belteTor.GetType(typeName);
         }
     }
 }

@@ -14,8 +14,7 @@ namespace BelteTor
             // The assembly name recorded in the stream is ignored and the type name is looked up
             // in this assembly only; Assembly.GetType returns null for a name not defined here.
             Assembly asm = Assembly.GetExecutingAssembly();
-            Type type = asm.GetType(typeName);
-            return type;
+            return asm.GetType(typeName);
         }
     }
 
