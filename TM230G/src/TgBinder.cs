@@ -11,8 +11,8 @@ namespace BelteTor
         public override Type BindToType(string assemblyName, string typeName)
         {
             //versoin, culture, publickeytoken 정보를 모두 빼버림
-            Assembly belteTor = Assembly.GetExecutingAssembly();
-            return belteTor.GetType(typeName);
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            return assembly.GetType(typeName);
         }
     }
 }

@@ -8,8 +8,8 @@ namespace BelteTor
     {
         public override Type BindToType(string assemblyName, string typeName)
         {
-            Assembly ass = Assembly.GetExecutingAssembly();
-            return ass.GetType(typeName);
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            return assembly.GetType(typeName);
         }
 
         public static int GetSoftwareVersion()

@@ -11,8 +11,8 @@ namespace BelteTor
         /// </summary>
         public override Type BindToType(string assemblyName, string typeName)
         {
-            Assembly ass = Assembly.GetExecutingAssembly();
-            return ass.GetType(typeName);
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            return assembly.GetType(typeName);
         }
     }
 }

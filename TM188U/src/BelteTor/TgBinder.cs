@@ -11,8 +11,8 @@ namespace BelteTor
         /// </summary>
         public override Type BindToType(string assemblyName, string typeName)
         {
-            Assembly t = Assembly.GetExecutingAssembly();
-            return t.GetType(typeName);
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            return assembly.GetType(typeName);
         }
     }
 }
