@@ -792,11 +792,11 @@ namespace BelteTor
             // The rainbow wave steps each time the accumulated time passes 100.
             if (region.LedDynamic.LedTimer > 100)
             {
-                ILedTg TgDevice = this as ILedTg;
+                ILedTg tgDevice = this as ILedTg;
                 region.LedDynamic.LedTimer -= 100;
 
                 Color[] ca = new Color[region.MatrixX * region.MatrixY];
-                LedInterface.RainbowWRun(TgDevice.RainbowArray, region.LedDynamic.RainbowWParam.RandColor, ref ca, (int)region.MatrixX, (int)region.MatrixY, ref region.LedDynamic.RainbowWParam.Flag, ref region.LedDynamic.RainbowWParam.Offset);
+                LedInterface.RainbowWRun(tgDevice.RainbowArray, region.LedDynamic.RainbowWParam.RandColor, ref ca, (int)region.MatrixX, (int)region.MatrixY, ref region.LedDynamic.RainbowWParam.Flag, ref region.LedDynamic.RainbowWParam.Offset);
 
                 for (int i = 0; i < region.MatrixX; i++)
                 {
