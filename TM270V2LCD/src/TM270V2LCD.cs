@@ -340,23 +340,23 @@ namespace BelteTor
                 // labels as they are.
                 if (result && sel_fn_layer == 0)
                 {
-                    int num = 0;
-                    bool NumIdx = false;
+                    int countDpiCycleOn = 0;
+                    bool isDpiGesture = false;
                     foreach (ProfileKeyButtonParam p in buttonParams)
                     {
                         // Counts base-layer buttons with function 0x0a and first data byte 0x4d.
                         // Every button's Data must hold at least one byte here.
                         if (p.FunctionId == 0x0a && p.Data[0] == 0x4d)
                         {
-                            num++;
-                            if (p.KeyId == 0x0e) NumIdx = true;
+                            countDpiCycleOn++;
+                            if (p.KeyId == 0x0e) isDpiGesture = true;
                         }
                     }
                     #region
                     // The Fn labels for keys 0x03, 0x0a and 0x0b are locked only when exactly one
                     // such button exists and it is key 0x0E. Two such buttons, or one on another
                     // key, unlock them.
-                    if (num == 1 & NumIdx)
+                    if (countDpiCycleOn == 1 & isDpiGesture)
                     {
                         for (int j = 0; j < ListFnLabelParams.Count; j++)
                         {
@@ -405,18 +405,18 @@ namespace BelteTor
         /// </summary>
         public override void CheckButtonLabelParams()
         {
-            int num = 0;
-            bool NumIdx = false;
+            int countDpiCycleOn = 0;
+            bool isDpiGesture = false;
             foreach (ProfileKeyButtonParam p in CurrentProfile.ButtonsParam)
             {
                 if (p.FunctionId == 0x0a && p.Data[0] == 0x4d)
                 {
-                    num++;
-                    if (p.KeyId == 0x0e) NumIdx = true;
+                    countDpiCycleOn++;
+                    if (p.KeyId == 0x0e) isDpiGesture = true;
                 }
             }
             #region
-            if (num == 1 & NumIdx)
+            if (countDpiCycleOn == 1 & isDpiGesture)
             {
                 for (int j = 0; j < ListFnLabelParams.Count; j++)
                 {
