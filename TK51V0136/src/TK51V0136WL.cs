@@ -175,19 +175,19 @@ namespace BelteTor
             byte nativeId = (byte)(ret ? selId + 1 : 1);
 
             byte[] name = new byte[121];
-            uint num = HidDevice.GetProfileName(nativeId, ref name, (byte)name.Length);
+            uint nameLength = HidDevice.GetProfileName(nativeId, ref name, (byte)name.Length);
             string itemTitle = "";
-            if (num > 0)
+            if (nameLength > 0)
             {
                 // A leading zero byte makes decoding start at offset 1, shifting the UTF-16
                 // pairing by one byte.
                 if (name[0] != 0)
                 {
-                    itemTitle = Encoding.Unicode.GetString(name, 0, (int)num);
+                    itemTitle = Encoding.Unicode.GetString(name, 0, (int)nameLength);
                 }
                 else
                 {
-                    itemTitle = Encoding.Unicode.GetString(name, 1, (int)num);
+                    itemTitle = Encoding.Unicode.GetString(name, 1, (int)nameLength);
                 }
             }
             if ("" == itemTitle)
@@ -208,16 +208,16 @@ namespace BelteTor
         public override bool GetProfiles()
         {
             bool ret = false;
-            int num;
+            int profileCount;
             byte[] ids;
-            num = (int)base.GetProfileIdList(out ids);
-            if (num == 0)
+            profileCount = (int)base.GetProfileIdList(out ids);
+            if (profileCount == 0)
             {
                 return false;
             }
             // Only one profile slot is handled: the id list is replaced with native ID 1 once the
             // device reports any profiles.
-            num = 1;
+            profileCount = 1;
             ids = new byte[] { 1 };
             byte activeNativeId = 1;
             ret = HidDevice.GetProfileActive(ref activeNativeId);
@@ -229,7 +229,7 @@ namespace BelteTor
             TakeDefaultKeys(null);
 
             bool needUpdate = false;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < profileCount; i++)
             {
                 ProfileBase harddiskprf = null;
                 foreach (var item in _obscProfiles)
