@@ -96,15 +96,15 @@ namespace BelteTor
         /// </summary>
         public override void SetVirtualLedEffectFrame(int regionId, object obj)
         {
-            var o = obj as System.Windows.Controls.Image;
-            if (o != null)
+            var image = obj as System.Windows.Controls.Image;
+            if (image != null)
             {
                 var region = RegionList[regionId];
                 if (region.LedType == 1)
                 {
                     double rgbScale = CurrentProfile.LedParams[region.ID].Brightness / 255.0;
                     var c = region.LedFramMatrix;
-                    o.Opacity = rgbScale * c[0, 0].R / 255.0;
+                    image.Opacity = rgbScale * c[0, 0].R / 255.0;
                 }
             }
         }
