@@ -30,7 +30,7 @@ namespace BelteTor
         public static byte[] MacroPackageToByte(MacroPackage macroPackage, FirmwareType fwType)
         {
             List<byte> data = new List<byte>(new byte[HEAD_SIZE]);
-            data[0] = (byte)macroPackage.macroInfo.TheId;
+            data[0] = macroPackage.macroInfo.TheId;
             data[1] = (byte)fwType;
             data[2] = (byte)(macroPackage.macroData.Count >> 8);
             data[3] = (byte)macroPackage.macroData.Count;

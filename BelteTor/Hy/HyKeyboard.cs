@@ -42,7 +42,7 @@ namespace BelteTor
         /// <summary> Takes the single trigger off all keys (LAYOUT_DB0 to 0: they follow the global travel) </summary>
         public bool ResetAllSingKeyTriggerParam()
         {
-            return SetKeysLayout(HyKeyParams.ConvertAll(p => (byte)p.KeyId), HyUsbHidDevice.LayoutIndex.LAYOUT_DB0, 0);
+            return SetKeysLayout(HyKeyParams.ConvertAll(p => p.KeyId), HyUsbHidDevice.LayoutIndex.LAYOUT_DB0, 0);
         }
 
         private bool SetKeysLayout(List<byte> keys, HyUsbHidDevice.LayoutIndex layout, short value)

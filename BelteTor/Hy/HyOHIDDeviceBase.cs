@@ -128,11 +128,11 @@ namespace BelteTor
                     // Sub-values not listed leave 0.
                     switch (data[0])
                     {
-                        case 0x01: Code = (short)HID_MOUSE_BT_LEFT; break;
-                        case 0x02: Code = (short)HID_MOUSE_BT_RIGHT; break;
-                        case 0x03: Code = (short)HID_MOUSE_BT_MIDDLE; break;
-                        case 0x05: Code = (short)HID_MOUSE_BT_BACK; break;
-                        case 0x04: Code = (short)HID_MOUSE_BT_FORWARD; break;
+                        case 0x01: Code = HID_MOUSE_BT_LEFT; break;
+                        case 0x02: Code = HID_MOUSE_BT_RIGHT; break;
+                        case 0x03: Code = HID_MOUSE_BT_MIDDLE; break;
+                        case 0x05: Code = HID_MOUSE_BT_BACK; break;
+                        case 0x04: Code = HID_MOUSE_BT_FORWARD; break;
 
                     }
                     break;
@@ -164,52 +164,52 @@ namespace BelteTor
                     Code = (short)(data[1] | ((data[0]|0xC0) << 8));
                     break;
                 case 30:
-                    Code = (short)HID_FK_RGB;
+                    Code = HID_FK_RGB;
                     break;
                 case 4:
                     // Only 0xFF selects ZVL; every other value selects ZVR.
                     if (data[0] == 0xFF)
                     {
-                        Code = (short)HID_MOUSE_BT_ZVL;
+                        Code = HID_MOUSE_BT_ZVL;
                     }
                     else
                     {
-                        Code = (short)HID_MOUSE_BT_ZVR;
+                        Code = HID_MOUSE_BT_ZVR;
                     }
                     break;
                 case 34:
                     // Only 0xFF selects ZHL; every other value selects ZHR.
                     if (data[0] == 0xFF)
                     {
-                        Code = (short)HID_MOUSE_BT_ZHL;
+                        Code = HID_MOUSE_BT_ZHL;
                     }
                     else
                     {
-                        Code = (short)HID_MOUSE_BT_ZHR;
+                        Code = HID_MOUSE_BT_ZHR;
                     }
                     break;
                 case 42:
                     // Only 0x01 selects USB; every other value selects RF pairing.
                     if (data[0] == 0x01)
-                        Code = (short)HID_FK_MODE_USB;
+                        Code = HID_FK_MODE_USB;
                     else
-                        Code = (short)HID_FK_MODE_PAIR_RF;
+                        Code = HID_FK_MODE_PAIR_RF;
                     break;
                 case 41:
                     // Values above 0x02 leave 0.
                     if (data[0] == 0x00)
-                        Code = (short)HID_FK_MODE_PAIR_BLE1;
+                        Code = HID_FK_MODE_PAIR_BLE1;
                     else if (data[0] == 0x01)
-                        Code = (short)HID_FK_MODE_PAIR_BLE2;
+                        Code = HID_FK_MODE_PAIR_BLE2;
                     else if (data[0] == 0x02)
-                        Code = (short)HID_FK_MODE_PAIR_BLE3;
+                        Code = HID_FK_MODE_PAIR_BLE3;
                     break;
                 case 0x30:
                     // This id reads data[1], not data[0].
                     if (data[1] == 1)
-                        Code = (short)HID_FK_RGB_SPEEDH;
+                        Code = HID_FK_RGB_SPEEDH;
                     else
-                        Code = (short)HID_FK_RGB_SPEEDL;
+                        Code = HID_FK_RGB_SPEEDL;
                     break;
                 case 0x36:
                     // data[0] == 1 is the main region and anything else the side region. For the
@@ -217,18 +217,18 @@ namespace BelteTor
                     if (data[0] == 1)
                     {
                         if (data[1] == 1)
-                            Code = (short)HID_FK_RGB_LIGHT;   
+                            Code = HID_FK_RGB_LIGHT;   
                         else if (data[2] == 1)
-                            Code = (short)HID_FK_RGB_LIGHTH;//main region brightness up
+                            Code = HID_FK_RGB_LIGHTH;//main region brightness up
                         else
-                            Code = (short)HID_FK_RGB_LIGHTL;//main region brightness down
+                            Code = HID_FK_RGB_LIGHTL;//main region brightness down
                     }
                     else
                     {
                         if (data[2] == 0)//side region brightness up
-                            Code = (short)HID_FK_RGB_SIDE_LIGHTH;
+                            Code = HID_FK_RGB_SIDE_LIGHTH;
                         else
-                            Code = (short)HID_FK_RGB_SIDE_LIGHTL;//side region brightness down
+                            Code = HID_FK_RGB_SIDE_LIGHTL;//side region brightness down
 
                     }
 
@@ -238,45 +238,45 @@ namespace BelteTor
                     if (data[0] == 1)
                     {
                         if (data[1] == 255)
-                            Code = (short)HID_FK_RGB_ALL_WRITE;//all region all light
+                            Code = HID_FK_RGB_ALL_WRITE;//all region all light
                         else
-                            Code = (short)HID_FK_RGB_COLOR;
+                            Code = HID_FK_RGB_COLOR;
                     }
                     else if (data[0] == 0)
                     {
-                        Code = (short)HID_FK_RGB_SIDE_COLOR;//side region
+                        Code = HID_FK_RGB_SIDE_COLOR;//side region
                     }
                     break;
                 case 212:
-                    Code = (short)HID_FK_RATE_CHANGE;
+                    Code = HID_FK_RATE_CHANGE;
                     break;
                 case 215:
-                    Code = (short)HID_FK_RGB_STRIP_MODE;
+                    Code = HID_FK_RGB_STRIP_MODE;
                     break;
                 case 216:
                     // Only 1 to 4 map; anything else leaves 0.
                     if (data[0] == 1)
-                        Code = (short)HID_FK_PARAM_1;
+                        Code = HID_FK_PARAM_1;
                     else if (data[0] == 2)
-                        Code = (short)HID_FK_PARAM_2;
+                        Code = HID_FK_PARAM_2;
                     else if (data[0] == 3)
-                        Code = (short)HID_FK_PARAM_3;
+                        Code = HID_FK_PARAM_3;
                     else if (data[0] == 4)
-                        Code = (short)HID_FK_PARAM_4;
+                        Code = HID_FK_PARAM_4;
                     break;
                 case 217:
-                    Code = (short)HID_FK_RF_TEST;
+                    Code = HID_FK_RF_TEST;
                     break;
                 case 219:
-                    Code = (short)HID_FK_QUICK_SCAN;
+                    Code = HID_FK_QUICK_SCAN;
                     break;
                 case 10:
                     // Only 0x40 maps to FN1; any other value leaves 0.
                     if (data[0] == 0x40)
-                        Code = (short)HID_FK_FN1;
+                        Code = HID_FK_FN1;
                     break;
                 case 0:
-                    Code = (short)HID_INVALID;
+                    Code = HID_INVALID;
                     break;
             }
 

@@ -94,7 +94,7 @@ namespace BelteTor
         /// <summary> Puts all keys (HyKeyParams) back on the keyboard-wide travel </summary>
         public bool ResetAllSingKeyTriggerParam()
         {
-            return SaveKeysGlobalTrigger(HyKeyParams.ConvertAll(p => (byte)p.KeyId));
+            return SaveKeysGlobalTrigger(HyKeyParams.ConvertAll(p => p.KeyId));
         }
 
         /// <summary> Writes the same RT travel (packed as for SaveRTTrigger) to all selected keys </summary>

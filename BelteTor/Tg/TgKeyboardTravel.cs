@@ -193,7 +193,7 @@ namespace BelteTor
         /// <summary> Travel settings of the key IDs </summary>
         protected List<TgTravelKeyParam> FindTravelKeyParams(byte[] keyIds)
         {
-            return TgTravelParam.TgTravelKeyParams.FindAll(p => Array.IndexOf(keyIds, (byte)p.KeyId) >= 0);
+            return TgTravelParam.TgTravelKeyParams.FindAll(p => Array.IndexOf(keyIds, p.KeyId) >= 0);
         }
 
         private static void SetRTTravel(TgTravelKeyParam param, ushort init, ushort press, ushort release)
@@ -257,19 +257,19 @@ namespace BelteTor
         /// </summary>
         public bool SetKeyMAFunction(TgTravelKeyParam param)
         {
-            byte keyId = (byte)param.KeyId;
+            byte keyId = param.KeyId;
             switch (param.FunctionId)
             {
                 case HyKeyTravelFunctionIndex.DKS:
                     return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_DKS_FUNCTION, keyId,
-                        (byte)param.DKS_Key1, (byte)param.DKS_Key2, (byte)param.DKS_Key3, (byte)param.DKS_Key4,
+                        param.DKS_Key1, param.DKS_Key2, param.DKS_Key3, param.DKS_Key4,
                         param.TriggerCondition1, param.TriggerCondition2, param.TriggerCondition3, param.TriggerCondition4, param.Sensitivity_DKS);
                 case HyKeyTravelFunctionIndex.MT:
                     return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_MT_FUNCTION, keyId,
-                        (byte)param.DKS_Key1, (byte)param.DKS_Key2, (byte)param.Delay_MT, (byte)(param.Delay_MT >> 8));
+                        param.DKS_Key1, param.DKS_Key2, (byte)param.Delay_MT, (byte)(param.Delay_MT >> 8));
                 case HyKeyTravelFunctionIndex.TGL:
                     return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_TGL_FUNCTION, keyId,
-                        (byte)param.DKS_Key1, (byte)param.Delay_TGL, (byte)(param.Delay_TGL >> 8));
+                        param.DKS_Key1, (byte)param.Delay_TGL, (byte)(param.Delay_TGL >> 8));
                 case HyKeyTravelFunctionIndex.ST:
                     return HidDevice.SetKeyFunction(sel_profile, HidCommandID.CMD_ST_FUNCTION, keyId, param.STMode, param.STKey);
             }
@@ -283,7 +283,7 @@ namespace BelteTor
         public bool GetKeyMAFunction(TgTravelKeyParam param)
         {
             byte[] data = new byte[9];
-            Func<byte, bool> read = cmdId => HidDevice.GetKeyFunctionData(sel_profile, cmdId, (byte)param.KeyId, data);
+            Func<byte, bool> read = cmdId => HidDevice.GetKeyFunctionData(sel_profile, cmdId, param.KeyId, data);
             switch (param.FunctionId)
             {
                 case HyKeyTravelFunctionIndex.DKS:
@@ -333,7 +333,7 @@ namespace BelteTor
         /// <summary> Puts every key back to the global trigger (Normal Trigger) </summary>
         public bool SetAllKeyGlobalTrigger()
         {
-            byte[] keyIds = TgTravelParam.TgTravelKeyParams.ConvertAll(p => (byte)p.KeyId).ToArray();
+            byte[] keyIds = TgTravelParam.TgTravelKeyParams.ConvertAll(p => p.KeyId).ToArray();
             if (!HidDevice.SetNormalTrigger(sel_profile, keyIds))
             {
                 return false;
