@@ -203,9 +203,7 @@ namespace HidControl
             buf[IDX_HDR_CRC - 2] = 0x00;
 
             byte Crcbyte = isCrc4 ? GetCrc4(buf) : GetCrc8(buf, report.Length - 2);
-            bool flag = Crcbyte == report[IDX_HDR_CRC];
-
-            return flag;
+            return Crcbyte == report[IDX_HDR_CRC];
         }
 
         /// <summary>
