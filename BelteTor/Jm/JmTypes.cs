@@ -80,7 +80,7 @@ namespace BelteTor
     /// Function ids of the Jm mice's key maps, under the names each product's profile uses: the
     /// mouse button (data0: the button), the normal layer's DPI key (data0: 1 up, 0xFF down), the
     /// Fn layer's DPI key (data2: the step), and the product's two own keys (the device's keys 8
-    /// and 15), with the values 017 (TM270F_1212) and 028 (TM00A) write out.
+    /// and 15), with the values TM270F_1212 and TM00A write out.
     /// </summary>
     public enum KeyFuncId
     {

@@ -11,7 +11,7 @@ namespace BelteTor
     /// Base of the Tg keyboards: the key ids read from the device, the key and LED tables each
     /// product fills (KeyUnitArray, HidKeyMap, LED region types, effect tables), the LED regions
     /// and effects (sent through HidDevice; the software effects are drawn frame by frame by
-    /// 033's LedController through SetLedFrame and the MultiLedEffect* methods), travel / RT /
+    /// LedController through SetLedFrame and the MultiLedEffect* methods), travel / RT /
     /// SOCD, battery and Win lock.
     /// </summary>
     public abstract partial class TgKeyboard : TgDevice
@@ -254,7 +254,7 @@ namespace BelteTor
         /// <summary>
         /// LedRegionType of the products whose GetHardWare puts it in place of the type the device
         /// reports. No file gives the types (chosen): every region is an RGB matrix (the keys, and
-        /// the side strip 044 and 045 draw as one), for each region a LED ID List can report.
+        /// the side strip TK53HRT and TK53P draw as one), for each region a LED ID List can report.
         /// </summary>
         protected static List<byte> MatrixRegionTypes()
         {

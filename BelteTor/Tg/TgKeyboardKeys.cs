@@ -11,7 +11,7 @@ namespace BelteTor
     {
         #region Enums
         /// <summary>
-        /// Key ids named by the products (035). No file gives their values: they are numbered in
+        /// Key ids named by the products (TK51QF0163). No file gives their values: they are numbered in
         /// order from 1 (0 is the empty key).
         /// </summary>
         public enum RealKeyIndex
@@ -23,7 +23,7 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Multimedia key ids (035). No file gives their values: they are numbered in order from
+        /// Multimedia key ids (TK51QF0163). No file gives their values: they are numbered in order from
         /// 0x100, above the byte ids the device reports, so that none equals a real key id.
         /// </summary>
         public enum MultimediaKeyIndex
@@ -33,7 +33,7 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Ids of the keys that other key ids stand in for (036 GetRealKeyId). No file gives their
+        /// Ids of the keys that other key ids stand in for (TK51QRT0179's GetRealKeyId). No file gives their
         /// values: they are numbered in order from 0x100, above the byte ids the device reports.
         /// </summary>
         public enum KeyIdEnum
@@ -45,8 +45,8 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Effect ids of the regions (039). No file gives their values. Ids below EffectIdEnd are
-        /// the device's own effects: 044 keeps the ids below 23 in the same place, so EffectIdEnd
+        /// Effect ids of the regions (TK51V0136). No file gives their values. Ids below EffectIdEnd are
+        /// the device's own effects: TK53HRT keeps the ids below 23 in the same place, so EffectIdEnd
         /// is 23; the others are numbered in order from 128, the first id of LedEffectIndex's
         /// software range.
         /// </summary>
@@ -80,7 +80,7 @@ namespace BelteTor
         }
 
         /// <summary>
-        /// Effect ids the wireless 039 keeps from the device's list (the other version read them
+        /// Effect ids the wireless TK51V0136 keeps from the device's list (the other version read them
         /// from the program's Global.LedEffect). No file gives their values: NumberOfEffect is the
         /// same bound as EffectId.EffectIdEnd, and the effects after it are numbered in order.
         /// </summary>
@@ -110,7 +110,7 @@ namespace BelteTor
         #endregion
 
         /// <summary>
-        /// The string shown on each key (Value: key id). 023's keyboard page rewrites the keys
+        /// The string shown on each key (Value: key id). CaldeLor's keyboard page rewrites the keys
         /// whose symbol depends on the language; no file gives the strings of the others.
         /// </summary>
         public static KeyUnit[] KEY_ID_STRING_ARRAY = new KeyUnit[]

@@ -119,7 +119,7 @@ namespace BelteTor
         private const int DIFF_LED_NUM = MAX_RUN_LED / 2;
 
         /// <summary>
-        /// One step of the steady stream (as 044 draws it): a trail of MAX_RUN_LED LEDs, fading
+        /// One step of the steady stream (as TK53HRT draws it): a trail of MAX_RUN_LED LEDs, fading
         /// by DECAY_RATE percent per LED, runs along the rows and back; row k takes colorArray[k],
         /// and odd rows run the other way. timer counts 0 to 2y.
         /// </summary>

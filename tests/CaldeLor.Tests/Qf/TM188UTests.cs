@@ -3,7 +3,7 @@ using Xunit;
 
 namespace CaldeLor.Tests
 {
-    // TM188U (022), the one Qf mouse: the default key a function page puts back on a button.
+    // TM188U, the one Qf mouse: the default key a function page puts back on a button.
     public class TM188UTests
     {
         [Fact]
