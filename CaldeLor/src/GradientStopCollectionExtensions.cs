@@ -87,45 +87,45 @@ namespace CaldeLor
                 // the middle one is 255 in color1 and 0 in color2.
                 if (color.R == tempCol[2])
                 {
-                    usedRed = red1 = (byte)255;
+                    usedRed = red1 = 255;
                 }
                 else if (color.R == tempCol[0])
                 {
-                    usedRed = red1 = (byte)0;
+                    usedRed = red1 = 0;
                 }
                 else
                 {
-                    red1 = (byte)255;
+                    red1 = 255;
                     usedRed = 0;
                 }
 
                 byte green1, usedGreen;
                 if (color.G == tempCol[2])
                 {
-                    usedGreen = green1 = (byte)255;
+                    usedGreen = green1 = 255;
                 }
                 else if (color.G == tempCol[0])
                 {
-                    usedGreen = green1 = (byte)0;
+                    usedGreen = green1 = 0;
                 }
                 else
                 {
-                    green1 = (byte)255;
+                    green1 = 255;
                     usedGreen = 0;
                 }
 
                 byte blue1, usedBlue;
                 if (color.B == tempCol[2])
                 {
-                    usedBlue = blue1 = (byte)255;
+                    usedBlue = blue1 = 255;
                 }
                 else if (color.B == tempCol[0])
                 {
-                    usedBlue = blue1 = (byte)0;
+                    usedBlue = blue1 = 0;
                 }
                 else
                 {
-                    blue1 = (byte)255;
+                    blue1 = 255;
                     usedBlue = 0;
                 }
 

@@ -3217,7 +3217,7 @@ namespace CaldeLor
                             if (param.Pid == pid)
                             {
                                 ConnectParameter cp = new ConnectParameter();
-                                cp.Status = (byte)0;
+                                cp.Status = 0;
                                 cp.Vid = param.Vid;
                                 cp.Pid = param.Pid;
                                 // The entry is replaced through index j, which counts alongside
@@ -3297,7 +3297,7 @@ namespace CaldeLor
                             if (param.Pid == pid)
                             {
                                 ConnectParameter cp = new ConnectParameter();
-                                cp.Status = (byte)0;
+                                cp.Status = 0;
                                 cp.Vid = param.Vid;
                                 cp.Pid = param.Pid;
                                 osdRadio.ConnectParam[j] = cp;
@@ -4478,8 +4478,8 @@ namespace CaldeLor
                             {
                                 if ((device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] == 0)
                                 {
-                                    (device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] = (byte)1;
-                                    (device as TgDevice).MainRegion.LedDynamic.ReactiveParams[0].Step = (byte)0;
+                                    (device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] = 1;
+                                    (device as TgDevice).MainRegion.LedDynamic.ReactiveParams[0].Step = 0;
                                     // KeyDown and ReactiveParams take matrix as is, but
                                     // AreaReactiveParams may be shorter, so an index past its end
                                     // falls back to 0. From here on matrix no longer names the
@@ -4488,7 +4488,7 @@ namespace CaldeLor
                                     {
                                         matrix = 0;
                                     }
-                                    (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[matrix].Step = (byte)0;
+                                    (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[matrix].Step = 0;
                                 }
                             }
                         }
@@ -4502,13 +4502,13 @@ namespace CaldeLor
                         {
                             if (device is TgDevice)
                             {
-                                (device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] = (byte)0;
-                                (device as TgDevice).MainRegion.LedDynamic.ReactiveParams[0].Step = (byte)2;
+                                (device as TgDevice).MainRegion.LedDynamic.KeyDown[matrix] = 0;
+                                (device as TgDevice).MainRegion.LedDynamic.ReactiveParams[0].Step = 2;
                                 if (matrix >= (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams.Count)
                                 {
                                     matrix = 0;
                                 }
-                                (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[matrix].Step = (byte)1;
+                                (device as TgDevice).MainRegion.LedDynamic.AreaReactiveParams[matrix].Step = 1;
                             }
                         }
 

@@ -66,7 +66,7 @@ namespace CaldeLor
             {
                 // Calibration mode 1 is sent before polling so the first read already reflects
                 // calibration.
-                hyOHIDkeyboard.SetTravelCalibrationMode((byte)1);
+                hyOHIDkeyboard.SetTravelCalibrationMode(1);
 
                 _getCalibrationTimer = new DispatcherTimer();
                 _getCalibrationTimer.Tick += TimeCycle;
@@ -87,7 +87,7 @@ namespace CaldeLor
             {
                 // This also runs on unload, so mode 0 and a profile save are sent even when
                 // calibration never started.
-                hyOHIDkeyboard.SetTravelCalibrationMode((byte)0);
+                hyOHIDkeyboard.SetTravelCalibrationMode(0);
                 hyOHIDkeyboard.SaveProfiles();
             }
 
@@ -130,7 +130,7 @@ namespace CaldeLor
             if (hyOHIDkeyboard != null)
             {
                 imgProduct.Source = hyOHIDkeyboard.ProductImage;
-                device.ListTravelParams = hyOHIDkeyboard.KeyTravelToLabelParam((byte)0);
+                device.ListTravelParams = hyOHIDkeyboard.KeyTravelToLabelParam(0);
                 
                 cvButtons.Children.Clear();
                 int count = device.ListTravelParams.Count;

@@ -51,7 +51,7 @@ namespace CaldeLor.Dialogs
         {
             // Opening animation scales from 0 to 1 around the window centre (0.5, 0.5) over 150
             // ms.
-            AnimationEffect.ScaleEasingAnimationShow(this, 0.5, 0.5, 0, 1, 5, new System.TimeSpan(0, 0, 0, 0, 150), (System.EventHandler)LoadWindowScaleAnimation_Completed);
+            AnimationEffect.ScaleEasingAnimationShow(this, 0.5, 0.5, 0, 1, 5, new System.TimeSpan(0, 0, 0, 0, 150), LoadWindowScaleAnimation_Completed);
         }
 
         private void LoadWindowScaleAnimation_Completed(object sender, System.EventArgs e)
@@ -148,12 +148,12 @@ namespace CaldeLor.Dialogs
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            AnimationEffect.ScaleEasingAnimationShow(this, 0.5, 0.5, 1.0, 0.0, 5, new System.TimeSpan(0, 0, 0, 0, 150), (System.EventHandler)QuitWindowScaleAnimation_Completed);
+            AnimationEffect.ScaleEasingAnimationShow(this, 0.5, 0.5, 1.0, 0.0, 5, new System.TimeSpan(0, 0, 0, 0, 150), QuitWindowScaleAnimation_Completed);
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            AnimationEffect.ScaleEasingAnimationShow(this, 0.5, 0.5, 1.0, 0.0, 5, new System.TimeSpan(0, 0, 0, 0, 150), (System.EventHandler)CloseWindowScaleAnimation_Completed);
+            AnimationEffect.ScaleEasingAnimationShow(this, 0.5, 0.5, 1.0, 0.0, 5, new System.TimeSpan(0, 0, 0, 0, 150), CloseWindowScaleAnimation_Completed);
         }
 
         /// <summary>

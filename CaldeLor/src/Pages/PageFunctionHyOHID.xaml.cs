@@ -1332,7 +1332,7 @@ namespace CaldeLor.Pages
             // Cleared before SelectedIndex is set, so the resulting SelectionChanged does not
             // write the value just read back to the device.
             _isMausalReport = false;
-            byte rate = (byte)0;
+            byte rate = 0;
             keyboard.GetReportRate(out rate);
             // The byte read from the device is used directly as the list position. SetReportRate
             // uses the same mapping in the other direction.

@@ -1112,7 +1112,7 @@ namespace CaldeLor.Pages
             if (fm.IsWelverenDevice)
             {
                 //存在分层，将新的button参数与非分层的默认参数进行比较，判断新的功能修改模式是否是自定义模式
-                KeyButtonUnit defaultButton = mInput.GetKeyDefaultFunction(paramNew.KeyId, (byte)0);
+                KeyButtonUnit defaultButton = mInput.GetKeyDefaultFunction(paramNew.KeyId, 0);
                 // Layer 0 is passed, so a button on either layer counts as custom whenever it
                 // differs from the layer-0 default.
                 paramNew.IsCustom = !(paramNew.Compare(defaultButton));

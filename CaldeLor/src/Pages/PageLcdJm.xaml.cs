@@ -2132,7 +2132,7 @@ namespace CaldeLor.Pages
             DebugEx.DebugString($"lcd编号={INDEX}, Lcd Address= 0x{lcdAddr:X8},写入大小 Size=0x{_sendBuff.Length:X8} EndAddress=0x{lcdAddr + _sendBuff.Length:X8}");
             // packFrames is cast to byte here, which keeps only the low 8 bits: 300 would go out
             // as 44.
-            step1 = BelteTor.JmLcdInterface.WriteLCDPrepare<BelteTor.IJmLcd>(lcd, (byte)1, (byte)INDEX, (ushort)lcd.PixWidth, (ushort)lcd.PixHeight, lcdAddr, (ushort)lcdInfo.LcdSpeed, (byte)(packFrames));
+            step1 = BelteTor.JmLcdInterface.WriteLCDPrepare<BelteTor.IJmLcd>(lcd, 1, (byte)INDEX, (ushort)lcd.PixWidth, (ushort)lcd.PixHeight, lcdAddr, (ushort)lcdInfo.LcdSpeed, (byte)(packFrames));
 
             if (step1)
             {
@@ -2236,7 +2236,7 @@ namespace CaldeLor.Pages
                 int lcdAddr = GetAddress(INDEX);
                 DebugEx.DebugString($"lcd编号={INDEX}, Lcd Address= 0x{lcdAddr:X8},写入大小 Size=0x{_sendBuff.Length:X8} EndAddress=0x{lcdAddr + _sendBuff.Length:X8}");
                 step2 = false;
-                step1 = BelteTor.JmLcdInterface.WriteLCDPrepare<BelteTor.IJmLcd>(lcd, (byte)1, (byte)(INDEX + 1), (ushort)lcd.PixWidth, (ushort)lcd.PixHeight, lcdAddr, (ushort)lcdInfo.LcdSpeed, (byte)(packFrames));
+                step1 = BelteTor.JmLcdInterface.WriteLCDPrepare<BelteTor.IJmLcd>(lcd, 1, (byte)(INDEX + 1), (ushort)lcd.PixWidth, (ushort)lcd.PixHeight, lcdAddr, (ushort)lcdInfo.LcdSpeed, (byte)(packFrames));
 
                 if (step1)
                 {

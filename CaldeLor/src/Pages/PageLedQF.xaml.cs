@@ -226,7 +226,7 @@ namespace CaldeLor.Pages
                 // A single zone gets one wider button (160) and several zones get 120 each.
                 button.Width = (double)((cnt == 1) ? 160 : 120);
                 button.Height = 30;
-                button.Tag = (object)index;
+                button.Tag = index;
                 // The selected zone's button is the disabled one; zone 0 starts selected, matching
                 // the page navigated to just below.
                 button.IsEnabled = (index != 0);
@@ -290,14 +290,14 @@ namespace CaldeLor.Pages
             // btnColorBlock_Click.
             Color[] colors = new Color[8]
             {
-                Color.FromRgb((byte) 255, (byte) 0, (byte) 0),
-                Color.FromRgb((byte) 255, (byte) 128, (byte) 0),
-                Color.FromRgb((byte) 255, (byte) 255, (byte) 0),
-                Color.FromRgb((byte) 0, (byte) 255, (byte) 0),
-                Color.FromRgb((byte) 0, (byte) 255, (byte) 255),
-                Color.FromRgb((byte) 0, (byte) 0, (byte) 255),
-                Color.FromRgb((byte) 255, (byte) 0, (byte) 255),
-                Color.FromRgb((byte) 255, (byte) 255, (byte) 255)
+                Color.FromRgb(255, 0, 0),
+                Color.FromRgb(255, 128, 0),
+                Color.FromRgb(255, 255, 0),
+                Color.FromRgb(0, 255, 0),
+                Color.FromRgb(0, 255, 255),
+                Color.FromRgb(0, 0, 255),
+                Color.FromRgb(255, 0, 255),
+                Color.FromRgb(255, 255, 255)
             };
             for (int index = 0; index < 8; ++index)
             {
@@ -475,7 +475,7 @@ namespace CaldeLor.Pages
             // theme RGB 224,224,224.
             if (Global.theme.Mode == ThemeColorIndex.Dark)
             {
-                Brush brush = new SolidColorBrush(Color.FromRgb((byte)49, (byte)49, (byte)49));
+                Brush brush = new SolidColorBrush(Color.FromRgb(49, 49, 49));
                 this.gdMaskBottom.Background = brush;
                 this.gdMaskCombobox.Background = brush;
                 this.gdMaskMain.Background = brush;
@@ -594,7 +594,7 @@ namespace CaldeLor.Pages
         {
             int selectedId = this._currentLed.RegionIdToSelectedId(regionId);
             // A speed of 0 is shown as slider value 2; any other speed is passed through.
-            if (speed == (byte)0)
+            if (speed == 0)
             {
                 this._pageRegions[selectedId].SetSpeedSliderValue(2);
             }
@@ -982,7 +982,7 @@ namespace CaldeLor.Pages
             {
                 Button button = new Button();
                 button.Style = (Style)this.FindResource("LedCustomColorButtonStyle");
-                button.Tag = (object)index;
+                button.Tag = index;
                 button.Click += btnCustomColor_Click;
                 button.MouseRightButtonDown += btn_MouseRightButtonDown;
                 button.Background = new SolidColorBrush(this._obscCustomColor[index]);
@@ -1117,14 +1117,14 @@ namespace CaldeLor.Pages
             {
                 this.btnFront.Background = new SolidColorBrush(Global.COLOR_THEME);
                 this.btnFront.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);
-                this.btnSide.Background = new SolidColorBrush(Color.FromRgb((byte)33, (byte)33, (byte)33));
+                this.btnSide.Background = new SolidColorBrush(Color.FromRgb(33, 33, 33));
                 this.btnSide.Foreground = new SolidColorBrush(Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue));
                 this.btnFront.IsEnabled = false;
                 this.btnSide.IsEnabled = true;
             }
             else
             {
-                this.btnFront.Background = new SolidColorBrush(Color.FromRgb((byte)33, (byte)33, (byte)33));
+                this.btnFront.Background = new SolidColorBrush(Color.FromRgb(33, 33, 33));
                 this.btnFront.Foreground = new SolidColorBrush(Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue));
                 this.btnSide.Background = new SolidColorBrush(Global.COLOR_THEME);
                 this.btnSide.Foreground = new SolidColorBrush(Global.COLOR_SECONDARY);

@@ -464,7 +464,7 @@ namespace CaldeLor.Pages
                     // and the dialog receives the recording hot key id; other modes start at once.
                     if (_delayMode.Mode == DelayModeIndex.Realtime)
                     {
-                        this._mainWindow.bdMask.Background = new SolidColorBrush(Color.FromArgb(128, 0, (byte)0x00, (byte)0x00));
+                        this._mainWindow.bdMask.Background = new SolidColorBrush(Color.FromArgb(128, 0, 0x00, 0x00));
                         // 录制状态中,需要阻拦热键
                         CountdownDlg dialog = new CountdownDlg(3, _hotKeyId);
                         dialog.ShowInTaskbar = false;

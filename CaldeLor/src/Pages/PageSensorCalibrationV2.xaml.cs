@@ -220,7 +220,7 @@ namespace CaldeLor.Pages
                 {
                     templateName = dlg.TemplateName;
                     // A new template starts with lift and landing distance 1.
-                    CalibrationParam param = new CalibrationParam(templateName, (byte)1, (byte)1, dlg.CaliData, false);
+                    CalibrationParam param = new CalibrationParam(templateName, 1, 1, dlg.CaliData, false);
                     CustomCaliParamArray.Add(param);
                     // The new template's id comes after the five built-ins and the earlier
                     // customs. With 2 customs before the add, it is 5 + 3 − 1 = 7.
@@ -231,7 +231,7 @@ namespace CaldeLor.Pages
                     ISensorCalibrate sensorCalibrate = fm as ISensorCalibrate;
                     if (sensorCalibrate != null)
                     {
-                        SensorCalibrateInterface.AddSensorCalibrationParam(sensorCalibrate, selectId, templateName, (byte)1, (byte)1, dlg.CaliData);
+                        SensorCalibrateInterface.AddSensorCalibrationParam(sensorCalibrate, selectId, templateName, 1, 1, dlg.CaliData);
                     }
                     sliderLand.Value = param.LandingDistance;
                     sliderLifted.Value = param.LiftedDistance;

@@ -166,7 +166,7 @@ namespace CaldeLor.Pages.FunctionMenu
             param.Data[1] = (byte)((text.SendText)? 1: 0);
             param.Name = text.Name;
             param.IsCustom = true;
-            param.FunctionId = (byte)210;
+            param.FunctionId = 210;
             if (_currentDevice.SetKeyButtonFunction(param, false))
             {
                 MenuBase.KeyButtonFunctionChanged(param, buttonParamBackup);
