@@ -1031,7 +1031,7 @@ namespace BelteTor
                             region.EffectList.Add((byte)EffectId.EffectId_Stargazing2);
                             region.EffectList.Add((byte)EffectId.EffectId_Ripples2);
                             region.EffectList.Add((byte)EffectId.EffectId_Twinkle2);
-                            region.EffectList.Add((byte)152);
+                            region.EffectList.Add(152);
                         }
                         RegionList.Add(region);
                     }

@@ -112,7 +112,7 @@ namespace BelteTor
             DpiParam.LevelCount = 5;
             DpiParam.ActiveStage = 3;
             DpiParam.Speed = 0;
-            DpiParam.Rate = (byte)0x01;
+            DpiParam.Rate = 0x01;
             DpiParam.SensorParam.LiftedDistance = 1;
             DpiParam.SensorParam.IsRippleControlOn = DpiParam.SensorParam.IsAngleSnappingOn = false;
             DpiParam.SensorParam.IsMotionSyncOn = true;

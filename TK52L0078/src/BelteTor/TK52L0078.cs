@@ -470,7 +470,7 @@ namespace BelteTor
         /// </summary>
         protected override short KeyDataToKeyCode(byte functionId, byte[] data)
         {
-            short ret = (short)0;
+            short ret = 0;
             if (functionId == 0x01)
             {
                 // Mouse.

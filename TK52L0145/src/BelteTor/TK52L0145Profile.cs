@@ -500,7 +500,7 @@ namespace BelteTor
                 // Three-byte default colour list, taken as 251, 201, 49 in that order.
                 param.ColorList = new List<byte>()
                 {
-                    (byte)251,
+                    251,
                     201,
                     49
                 };
