@@ -448,9 +448,9 @@ namespace CaldeLor.Pages
         {
             // The speed labels and the two colour mode entries come from the language table by
             // key.
-            this.Slow = LangLibrary.Language.GetText((LangKey) 15);
-            this.Normal = LangLibrary.Language.GetText((LangKey) 16);
-            this.Fast = LangLibrary.Language.GetText((LangKey) 17);
+            this.Slow = LangLibrary.Language.GetText(LangKey.Slow);
+            this.Normal = LangLibrary.Language.GetText(LangKey.Normal);
+            this.Fast = LangLibrary.Language.GetText(LangKey.Fast);
             // Setting ItemsSource clears the selection, so the index is saved first and restored
             // afterwards.
             int selectedIndex = this.cmbbColorMode.SelectedIndex;

@@ -98,8 +98,8 @@ namespace CaldeLor.Pages
             TgKeyboard tgKeyboard = _devBase as TgKeyboard;
             foreach (var item in tgKeyboard.TgTravelParam.TgTravelKeyParams)
             {
-                // Only keys set to travel function 5 are listed.
-                if (item.FunctionId == (HyKeyTravelFunctionIndex)5)
+                // Only keys set to the ST travel function are listed.
+                if (item.FunctionId == HyKeyTravelFunctionIndex.ST)
                 {
                     var button = new CheckBox();
                     button.Style = (Style)FindResource("KeyCheckboxStyle");

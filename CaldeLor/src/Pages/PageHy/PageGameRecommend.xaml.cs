@@ -224,14 +224,14 @@ namespace CaldeLor.Pages.PageHy
             if (num == 0 || _isMausalSet == true)
             {
                 _isMausalSet = false;
-                _profileType = (BelteTor.ProfileType)0;
+                _profileType = BelteTor.ProfileType.Default;
                 if (_pageStrokeHy != null)
                 {
-                    _pageStrokeHy.SetGameProfileView((BelteTor.ProfileType)0);
+                    _pageStrokeHy.SetGameProfileView(BelteTor.ProfileType.Default);
                 }
                 if (_pageStrokeHyOHID != null)
                 {
-                    _pageStrokeHyOHID.SetGameProfileView((BelteTor.ProfileType)0);
+                    _pageStrokeHyOHID.SetGameProfileView(BelteTor.ProfileType.Default);
                 }
             }
 
