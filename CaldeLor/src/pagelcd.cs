@@ -2885,6 +2885,10 @@ namespace CaldeLor
             int eraseSize = _flashAttribute.eraseSize;
             /*分配空间的大小*/
             int eraseUnitOpr = lcd.FrameAddressUnit / eraseSize;
+            if ((lcd.FrameAddressUnit % eraseSize) != 0)
+            {
+                eraseUnitOpr++;
+            }
 
             // A stream with no frames is skipped without moving INDEX on, so the next stream takes
             // that slot.
