@@ -2801,6 +2801,10 @@ namespace CaldeLor
                            (byte)((AddrOpr >> 8) & 0xFF),
                            (byte)((AddrOpr >> 0) & 0xFF) };
                     ret = LcdInterface.ProgramMemoryAccess(lcd, address_byte, srcBuf);
+                    if (!ret)
+                    {
+                        break;
+                    }
                     AddrOpr += 52;
                     byteCounter += 52;
                     // Overall percent = finished frames plus the share of the current frame. With
@@ -2828,6 +2832,10 @@ namespace CaldeLor
                 if (ret && i == 0)
                 {
                     Buffer.BlockCopy(frame, 0, firstFrame, 0, frame.Length);
+                }
+                if (!ret)
+                {
+                    break;
                 }
             }
 
@@ -2988,6 +2996,10 @@ namespace CaldeLor
                                 (byte)((AddrOpr >> 0) & 0xFF) };
 
                         ret = LcdInterface.ProgramMemoryAccess(lcd, address_byte, srcBuf);
+                        if (!ret)
+                        {
+                            break;
+                        }
                         AddrOpr += 52;
                         byteCounter += 52;
                         // The share of one frame is 1/(videoCount × stream count), split over the
@@ -3014,6 +3026,10 @@ namespace CaldeLor
                     if (ret && i == 0)
                     {
                         Buffer.BlockCopy(frame, 0, firstFrame, 0, frame.Length);
+                    }
+                    if (!ret)
+                    {
+                        break;
                     }
                 }
 
