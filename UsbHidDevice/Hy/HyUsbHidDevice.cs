@@ -1167,7 +1167,7 @@ namespace UsbHidDevice
             this._package.Data[0] = 1;
             this._package.Data[1] = key;
 
-            for (int i = 3; i < paramData.Length; i++)
+            for (int i = 0; i < paramData.Length; i++)
                 this._package.Data[2 + i] = paramData[i];
 
             this._package.Len = (Byte)(this._package.Data.Length);

@@ -32,5 +32,16 @@ namespace CaldeLor.Tests
             Assert.True(hy.GetTdksFunction(30, out read));
             Assert.Equal(dks, read);
         }
+
+        [Fact]
+        public void KeyAssign_ParameterBytes_ReadBack()
+        {
+            // The parameter array holds the layout and the key code after the key.
+            var hy = new HyOHIDUsbHidDevice { Handle = 7 };
+            short[] codes = new short[1];
+            Assert.True(hy.SetKeyAssign(0, 30, new byte[] { 0, 0x34, 0x12 }));
+            Assert.True(hy.GetSingleKey(new byte[] { 30 }, new byte[] { 0 }, ref codes));
+            Assert.Equal(0x1234, codes[0]);
+        }
     }
 }
