@@ -143,7 +143,7 @@ namespace UsbHidDevice
                     this.Len = data[IDX_LENGTH];
                     this.Cmd = data[IDX_COMMAND];
                     this.CheckSum = data[IDX_CHECK_SUM];
-                    Buffer.BlockCopy(data, IDX_DATA, this.Data, 0, (int)DATA_SIZE);
+                    Buffer.BlockCopy(data, IDX_DATA, this.Data, 0, (int)DATA_SIZE - 1);
                 }
 
                 return ret;

@@ -43,5 +43,17 @@ namespace CaldeLor.Tests
             Assert.True(hy.GetSingleKey(new byte[] { 30 }, new byte[] { 0 }, ref codes));
             Assert.Equal(0x1234, codes[0]);
         }
+
+        [Fact]
+        public void Package_ConvertFromData_FullReport()
+        {
+            var package = new HyUsbHidDevice.Package { Data = new byte[HyUsbHidDevice.DATA_SIZE] };
+            byte[] report = new byte[HyUsbHidDevice.REPORT_SIZE];
+            report[HyUsbHidDevice.IDX_COMMAND] = 7;
+            report[HyUsbHidDevice.IDX_DATA] = 9;
+            Assert.True(package.ConvertFromData(report));
+            Assert.Equal(7, package.Cmd);
+            Assert.Equal(9, package.Data[0]);
+        }
     }
 }
