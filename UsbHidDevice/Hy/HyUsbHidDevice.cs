@@ -2409,8 +2409,8 @@ namespace UsbHidDevice
         while (true)
         {
             Package wPkt = new Package();
-            // A return of zero or less (a failed read) ends the update with false. Blocks already
-            // written stay in flash.
+            // A return of zero or less (a failed write or read) ends the update with false. Blocks
+            // already written stay in flash.
             if (_write_code(ref wPkt, data, fwSize, ref address, (ushort)wblockSize, 0) <= 0)
                 return ret;
 
@@ -2477,11 +2477,11 @@ namespace UsbHidDevice
                 buff[j] = 0xFF;
 
             if (!Write(buff, REPORT_SIZE, 0))
-                break;
+                return -1;
         }
 
-        // The device sends one reply per frame, not per report. It is read once, and only a failed
-        // read aborts the update; the reply content is not inspected.
+        // The device sends one reply per frame, not per report. It is read once, and a failed read
+        // aborts the update as a failed write does; the reply content is not inspected.
         byte[] bfail = new byte[REPORT_SIZE];
         if (false == Read(ref bfail, REPORT_SIZE, 0))
             return -1;
