@@ -257,6 +257,9 @@ namespace UsbHidDevice
             [DllImport("kernel32.dll", SetLastError = true)]
             public static extern Int32 WaitForSingleObject(Int32 hHandle, Int32 dwMilliseconds);
 
+            [DllImport("kernel32.dll", SetLastError = true)]
+            public static extern Boolean CancelIo(Int32 hFile);
+
 
             [DllImport("kernel32.dll")]
             internal static extern IntPtr CreateEvent(
@@ -287,18 +290,21 @@ namespace UsbHidDevice
                 overLapped.OffsetHigh = 0;
 
                 overLapped.EventHandle = CreateEvent(IntPtr.Zero, Convert.ToInt32(false), Convert.ToInt32(false), String.Empty);
+                // The buffer stays pinned while a pending write may still read it.
+                GCHandle pinned = GCHandle.Alloc(lpBuffer, GCHandleType.Pinned);
 
                 Boolean ret = WriteFile(hFile, lpBuffer, nNumberOfBytesToWrite, ref lpNumberOfBytesWrite, ref overLapped);
                 if (!ret && GetLastError() == ERROR_IO_PENDING)
                 {
                     ret = GetOverlappedResult(hFile, ref overLapped, ref lpNumberOfBytesWrite, true);
                 }
+                pinned.Free();
                 return ret;
             }
 
             /// <summary>
             /// The read waits up to 200 ms, then checks the result without blocking. A read still
-            /// pending is reported as Timeout. Any other immediate failure is Error.
+            /// pending is cancelled and reported as Timeout. Any other immediate failure is Error.
             /// </summary>
             public static ReadWriteResult ReadFileAsync(Int32 hFile, byte[] lpBuffer, UInt32 nNumberOfBytesToRead, ref UInt32 lpNumberOfBytesRead)
             {
@@ -306,6 +312,8 @@ namespace UsbHidDevice
                 overLapped.OffsetLow = 0;
                 overLapped.OffsetHigh = 0;
                 overLapped.EventHandle = CreateEvent(IntPtr.Zero, Convert.ToInt32(false), Convert.ToInt32(false), String.Empty);
+                // The buffer stays pinned while a pending read may still write into it.
+                GCHandle pinned = GCHandle.Alloc(lpBuffer, GCHandleType.Pinned);
 
                 ReadWriteResult ret = ReadWriteResult.Error;
                 if (ReadFile(hFile, lpBuffer, nNumberOfBytesToRead, ref lpNumberOfBytesRead, ref overLapped))
@@ -322,9 +330,14 @@ namespace UsbHidDevice
                     }
                     else
                     {
+                        // The read is cancelled and its end awaited, so that it no longer uses the
+                        // buffer and the overlapped structure, and a retry's read gets the reply.
+                        CancelIo(hFile);
+                        GetOverlappedResult(hFile, ref overLapped, ref lpNumberOfBytesRead, true);
                         ret = ReadWriteResult.Timeout;
                     }
                 }
+                pinned.Free();
                 return ret;
             }
 
@@ -1502,7 +1515,7 @@ namespace UsbHidDevice
     public bool OpenDevice(string devicePath, ushort nReportByteLength)
     {
         bool ret = false;
-        IntPtr handle = Win32Usb.CreateFile(devicePath, 0xC0000000, 3, IntPtr.Zero, 3, 0, IntPtr.Zero);
+        IntPtr handle = Win32Usb.CreateFile(devicePath, 0xC0000000, 3, IntPtr.Zero, 3, (int)FILE_FLAG_OVERLAPPED, IntPtr.Zero);
         if (handle == IntPtr.Zero || handle == Win32Usb.INVILD_HANLE_VALUE)
             return false;
 
