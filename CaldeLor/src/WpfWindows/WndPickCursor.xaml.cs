@@ -103,8 +103,9 @@ namespace CaldeLor.WPFWindows
         }
 
         /// <summary>
-        /// Packets with motion only refresh the shown position and return early, so such a packet
-        /// never changes button state. Bit 0x01 tracks the left button and bit 0x04 the right.
+        /// Packets with motion refresh the shown position, and their button flags are read as
+        /// well, since one packet can carry both. Bit 0x01 tracks the left button and bit 0x04 the
+        /// right.
         /// </summary>
         private void ParseMouseData(MOUSE_INPUT_DATA mouseData)
         {
@@ -123,7 +124,6 @@ namespace CaldeLor.WPFWindows
                 // Reads the OS cursor position rather than summing LastX/LastY, so X and Y are
                 // screen coordinates.
                 this.GetCurrentCursor();
-                return;
             }
 
             // 左右键 按下弹起
