@@ -608,12 +608,16 @@ namespace CaldeLor.Pages
             // TG键盘
             TgKeyboard tgVSeries = _device as TgKeyboard;
             IDeadZoneAdjust deadZoneAdjus = _device as IDeadZoneAdjust;
-            // Only TgKeyboard devices are written here.
+            // TgKeyboard devices count the dead zone in RT_Step, HyO HID keyboards in TravelStep.
             if (deadZoneAdjus != null && _device is TgKeyboard)
             {
                 // Rounded to whole steps. For example, 0.3mm with a step of 0.1 gives 3.
                 byte value = (byte)Math.Round(sldDeadZone.Value / tgVSeries.TgTravelParam.RT_Step);
                 deadZoneAdjus.SetDeadZoneValue(value);
+            }
+            else if (deadZoneAdjus != null && _device is HyOHIDKeyboard hyOKeyboard)
+            {
+                deadZoneAdjus.SetDeadZoneValue((byte)Math.Round(sldDeadZone.Value / hyOKeyboard.TravelStep));
             }
         }
     }
