@@ -28,7 +28,6 @@ namespace CaldeLor.Pages
         public PageRTOHIDV2()
         {
             InitializeComponent();
-            InitPage();
         }
 
         /// <summary>
