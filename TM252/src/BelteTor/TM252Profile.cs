@@ -277,16 +277,16 @@ namespace BelteTor
                     break;
                 //文字：寿司.
                 case 6:
-                    // Here fnLayer true selects BtnWord and false selects BtnNone; btnValue stays
-                    // all zero either way.
+                    // As in SetDefaultParam, fnLayer true selects BtnNone and false selects BtnWord;
+                    // btnValue stays all zero either way.
                     if (fnLayer)
                     {
-                        keyParam = new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnWord , btnValue);
+                        keyParam = new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnNone , btnValue);
 
                     }
                     else
                     {
-                        keyParam = new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnNone , btnValue);
+                        keyParam = new ProfileKeyButtonParam(32, (byte)ButtonFunctype.BtnWord , btnValue);
 
                     }
                     break;

@@ -19,5 +19,14 @@ namespace CaldeLor.Tests
             Assert.Equal(profile.GetDefaultKeyButtonParam(8, false).FunctionId, profile.GetDefaultKeyButtonParam(8, true).FunctionId);
             Assert.Null(profile.GetDefaultKeyButtonParam(9, false));
         }
+
+        [Fact]
+        public void TM252DefaultKeyButtonParam_GivesEachLayerItsOwnDefault()
+        {
+            var profile = new TM252Profile();
+
+            Assert.Equal(profile.ButtonsParam[6].FunctionId, profile.GetDefaultKeyButtonParam(6, false).FunctionId);
+            Assert.Equal(profile.FnButtonsParam[6].FunctionId, profile.GetDefaultKeyButtonParam(6, true).FunctionId);
+        }
     }
 }
