@@ -222,9 +222,9 @@ namespace BelteTor
             // touching ButtonsParam or FnButtonsParam.
             ProfileKeyButtonParam keyParam = null; byte[] btnValue = new byte[5];
 
-            // Only Ids 3, 4 and 6 depend on fnLayer; every other Id returns the same entry for
-            // both layers. An Id outside 0..10 falls to default and returns null, so callers must
-            // check for null.
+            // Only Ids 3, 4, 6, 7 and 8 depend on fnLayer; every other Id returns the same entry
+            // for both layers. An Id outside 0..10 falls to default and returns null, so callers
+            // must check for null.
             switch (Id)
             {
                 // 左、中、右 鼠标按键
@@ -291,12 +291,13 @@ namespace BelteTor
                     }
                     break;
                 case 7:
-                    btnValue[0] = 0x05;
+                    // As in SetDefaultParam, the FN layer swaps the values of positions 7 and 8.
+                    btnValue[0] = fnLayer ? (byte)0x05 : (byte)0x04;
                     keyParam = new ProfileKeyButtonParam(16, (byte)ButtonFunctype.BtnMouse , btnValue);
 
                     break;
                 case 8:
-                    btnValue[0] = 0x04;
+                    btnValue[0] = fnLayer ? (byte)0x04 : (byte)0x05;
                     keyParam = new ProfileKeyButtonParam(17, (byte)ButtonFunctype.BtnMouse , btnValue);
 
                     break;

@@ -27,6 +27,9 @@ namespace CaldeLor.Tests
 
             Assert.Equal(profile.ButtonsParam[6].FunctionId, profile.GetDefaultKeyButtonParam(6, false).FunctionId);
             Assert.Equal(profile.FnButtonsParam[6].FunctionId, profile.GetDefaultKeyButtonParam(6, true).FunctionId);
+            Assert.Equal(profile.ButtonsParam[7].Data, profile.GetDefaultKeyButtonParam(7, false).Data);
+            Assert.Equal(profile.ButtonsParam[8].Data, profile.GetDefaultKeyButtonParam(8, false).Data);
+            Assert.Equal(profile.FnButtonsParam[7].Data, profile.GetDefaultKeyButtonParam(7, true).Data);
         }
     }
 }
