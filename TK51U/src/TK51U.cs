@@ -168,10 +168,10 @@ namespace BelteTor
               " L 0 " + (ROW1+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW1+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW1),
-              "M " + (40*1+2) + " " + (ROW1+2) +        // Sumuzero Matrix
-              " L " + (40*1+2) + " " + (ROW1+KEY_WIDTH-2) +
-              " L " + (40*1+KEY_WIDTH-2) + " " + (ROW1+KEY_WIDTH-2) +
-              " L " + (40*1+KEY_WIDTH-2) + " " + (ROW1+2) },
+              "M " + 2 + " " + (ROW1+2) +        // Sumuzero Matrix
+              " L " + 2 + " " + (ROW1+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW1+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW1+2) },
 
             { "M " + (40*1) + " " + (ROW1) +        // Key Matrix
               " L " + (40*1) + " " + (ROW1+KEY_WIDTH) +
@@ -188,10 +188,10 @@ namespace BelteTor
               " L 0 " + (ROW2+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW2+KEY_WIDTH) +
               " L " + (40*1) + " " + ROW2,
-              "M " + (40*1+2) + " " + (ROW2+2) +     // Sumuzero Matrix
-              " L " + (40*1+2) + " " + (ROW2+KEY_WIDTH-2) +
-              " L " + (40*1+KEY_WIDTH-2) + " " + (ROW2+KEY_WIDTH-2) +
-              " L " + (40*1+KEY_WIDTH-2) + " " + (ROW2+2)},
+              "M " + 2 + " " + (ROW2+2) +     // Sumuzero Matrix
+              " L " + 2 + " " + (ROW2+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW2+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW2+2)},
 
             { "M " + (40*1) + " " + ROW2 +     // Key Matrix
               " L " + (40*1) + " " + (ROW2+KEY_WIDTH) +
@@ -208,10 +208,10 @@ namespace BelteTor
               " L 0 " + (ROW3+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW3+KEY_WIDTH) +
               " L " + (40*1) + " " + ROW3,
-              "M " + (40*1+2) + " " + (ROW3+2) +     // Sumuzero Matrix
-              " L " + (40*1+2) + " " + (ROW3+KEY_WIDTH-2) +
-              " L " + (40*1+KEY_WIDTH-2) + " " + (ROW3+KEY_WIDTH-2) +
-              " L " + (40*1+KEY_WIDTH-2) + " " + (ROW3 + 2) },
+              "M " + 2 + " " + (ROW3+2) +     // Sumuzero Matrix
+              " L " + 2 + " " + (ROW3+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW3+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW3 + 2) },
 
             { "M " + (40*1) + " " + ROW3 +      // Key Matrix
               " L " + (40*1) + " " + (ROW3+KEY_WIDTH) +
@@ -228,10 +228,10 @@ namespace BelteTor
               " L 0 " + (ROW4+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW4+KEY_WIDTH) +
               " L " + (40*1) + " " + (ROW4),
-              "M " + (40*1+2) + " " + (ROW4+2) +     // Sumuzero Matrix
-              " L " + (40*1+2) + " " + (ROW4+KEY_WIDTH-2) +
-              " L " + (40*1+40-2) + " " + (ROW4+KEY_WIDTH-2) +
-              " L " + (40*1+40-2) + " " + (ROW4+2) },
+              "M " + 2 + " " + (ROW4+2) +     // Sumuzero Matrix
+              " L " + 2 + " " + (ROW4+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW4+KEY_WIDTH-2) +
+              " L " + (40*1-2) + " " + (ROW4+2) },
 
             { "M " + (40*1) + " " + (ROW4) +    // Key Matrix
               " L " + (40*1) + " " + (ROW4+KEY_WIDTH) +
