@@ -503,6 +503,9 @@ namespace HidControl
                 }
             });
 
+            // The thread holds this instance, so its finalizer cannot end it; as a background
+            // thread it at least does not keep the process alive when Free is never called.
+            t.IsBackground = true;
             t.Start();
         }
 
@@ -677,6 +680,7 @@ namespace HidControl
                 }
             });
 
+            t.IsBackground = true;
             t.Start();
         }
 
