@@ -29,6 +29,11 @@ namespace BelteTor
         static bool[] s_isLedSynced = new bool[256];
         static double[] s_audioData;
         static Bitmap s_bitmapDesktop;
+        /// <summary>
+        /// The screen picture the last capture replaced; freed at the next capture, on the thread
+        /// that draws the frames, so no frame is still reading it.
+        /// </summary>
+        static Bitmap s_bitmapDesktopReplaced;
 
         /// <summary>
         /// Milliseconds between frames; also passed to SetLedFrame and added to the desktop capture
@@ -313,7 +318,13 @@ namespace BelteTor
                                 // The snapshot is taken on a background thread, so the effect
                                 // keeps using the previous bitmap until the new one is stored. It
                                 // is null before the first capture.
-                                var thrSaveDskScn = new Thread(() => s_bitmapDesktop = GdiPlus.GetScreenSnapshot());
+                                s_bitmapDesktopReplaced?.Dispose();
+                                var thrSaveDskScn = new Thread(() =>
+                                {
+                                    Bitmap shown = s_bitmapDesktop;
+                                    s_bitmapDesktop = GdiPlus.GetScreenSnapshot();
+                                    s_bitmapDesktopReplaced = shown;
+                                });
                                 thrSaveDskScn.IsBackground = true;
                                 thrSaveDskScn.Start();
                                 break;
