@@ -432,10 +432,10 @@ public partial class MenuMacroQf
             {
                 canSave = false;
             }
-        }//当是循环直到松开选中执行
+        }//当是循环直到再次按下选中执行
         else if (chkbLoopUntilKeyDown == (sender as RadioButton))
         {
-            if (_currentDevice.CurrentButton.FunctionId != (int)FunctionIndex.MACRO_KEYUP)
+            if (_currentDevice.CurrentButton.FunctionId != (int)FunctionIndex.MACRO_KEYDOWN)
             {
                 canSave = true;
             }
