@@ -447,10 +447,10 @@ public partial class MenuMacroQf
             {
                 canSave = false;
             }
-        }//当是循环直到再次按下选中执行
+        }//当是循环直到松开选中执行
         else if (chkbLoopUntilKeyUp == (sender as RadioButton))
         {
-            if (_currentDevice.CurrentButton.FunctionId != (int)FunctionIndex.MACRO_KEYDOWN)
+            if (_currentDevice.CurrentButton.FunctionId != (int)FunctionIndex.MACRO_KEYUP)
             {
                 canSave = true;
             }
