@@ -420,7 +420,7 @@ public partial class MenuMacroQf
             {
                 canSave = true;
             }
-            else if (((_currentDevice.CurrentButton.Data[1] << 8) | _currentDevice.CurrentButton.Data[2]) != Convert.ToInt32(tbLoop.Text))
+            else if (Regex.IsMatch(tbLoop.Text, "^[0-9]{1,5}$") && ((_currentDevice.CurrentButton.Data[1] << 8) | _currentDevice.CurrentButton.Data[2]) != Convert.ToInt32(tbLoop.Text))
             {
                 canSave = true;
             }
