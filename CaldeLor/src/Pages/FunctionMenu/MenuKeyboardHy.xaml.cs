@@ -188,7 +188,7 @@ namespace CaldeLor.Pages.FunctionMenu
 
             // The order of these names is the index that CmbbKeySource_SelectionChanged and
             // btnSave_Click switch on: 0 capture, 1 letters and digits, 2 function, 3 numpad, 4
-            // control, 5 modifiers.
+            // control, 5 modifiers, 6 symbols.
             List<string> source = new List<string>();
             source.Add(LangLibrary.Language.GetText(LangKey.KeyHyCustom));
             source.Add(LangLibrary.Language.GetText(LangKey.KeyHyLetter));
@@ -196,6 +196,7 @@ namespace CaldeLor.Pages.FunctionMenu
             source.Add(LangLibrary.Language.GetText(LangKey.KeyHyNumber));
             source.Add(LangLibrary.Language.GetText(LangKey.KeyHyControl));
             source.Add(LangLibrary.Language.GetText(LangKey.KeyHyAssistant));
+            source.Add(LangLibrary.Language.GetText(LangKey.SymbolKey));
 
             cmbbKeySource.ItemsSource = source;
             cmbbKeySource.SelectedIndex = index;
