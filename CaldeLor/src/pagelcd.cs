@@ -403,7 +403,7 @@ namespace CaldeLor
                 {
                     ILcd Lcd = fm as ILcd;
                     // GetVideos appends one frozen first-frame snapshot per video slot to
-                    // _listMemImage, reading each over USB.
+                    // _listMemImage, reading each over USB, or null where a read failed.
                     GetVideos(Lcd, ref _listMemImage);
                     for (int i = 0; i < _listMemImage.Count; i++)
                     {
@@ -616,8 +616,9 @@ namespace CaldeLor
             for (int i = 0; i < CurrentTable.MaxVideoNumb; i++)
             {
                 BitmapSource img = GetOneFreamImage(lcd, CurrentTable.VideoList[i].Address);
-                // Freezing lets the UI thread use a bitmap that was made on this worker thread.
-                img.Freeze();
+                // Freezing lets the UI thread use a bitmap that was made on this worker thread. A
+                // failed read gives null, and that slot's preview stays empty.
+                img?.Freeze();
                 listImg.Add(img);
             }
             Thread.Sleep(200);
